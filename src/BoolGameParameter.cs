@@ -1,0 +1,4 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class BoolGameParameter : GameParameter<bool>{}

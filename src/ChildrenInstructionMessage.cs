@@ -1,0 +1,7 @@
+/// <summary>
+/// Turn-based hint with no behavior of its own.
+/// </summary>
+public class ChildrenInstructionMessage : TurnInstructionMessage
+{
+
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Hint panel with no behavior of its own beyond InstructionMessage.
+/// </summary>
+public class EventClassAppearsInstructionMessage : InstructionMessage
+{
+
+}

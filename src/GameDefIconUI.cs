@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds nothing to ValuedIconUI; it exists as a distinct component type.
+/// </summary>
+public class GameDefIconUI : ValuedIconUI
+{
+
+}

@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Serialization;
+
+[CreateAssetMenu]
+public class GameElementsGameParameter : GameParameter<List<GameElementDefinitionPair>>{}

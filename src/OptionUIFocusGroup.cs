@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Focus group for option items
+/// </summary>
+public class OptionUIFocusGroup : InputFocusGroupUI<OptionUI>
+{
+}

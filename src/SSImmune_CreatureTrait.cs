@@ -1,0 +1,40 @@
+using UnityEngine;
+using Cat.Localization;
+
+
+/// <summary>
+/// Makes a creature immune to, and repel, events that apply the targeted special state.
+/// </summary>
+internal class SSImmune_CreatureTrait : CreatureTrait
+{
+    public int probabilityBonus = 1;
+
+    public override string EffectName { get { return "Cr_SSImmune"; } }
+    public override int ProbabilityBonus { get { return probabilityBonus; } }
+
+    public bool blocksAll;
+    public Alignment blocksAlignment;
+
+    public override bool IsAttractingOrRepelling { get { return true; } }
+
+    public override bool RepelsEvent(EventDefinition eventLogic, int[] pars)
+        => ImmuneToEvent(eventLogic, pars);
+
+    /// <summary>
+    /// Immune only if the event prefab applies a special state equal to the target.
+    /// </summary>
+    public override bool ImmuneToEvent(EventDefinition eventLogic,
+                                       int[] parameters)
+    {                                    
+        SpecialStateCreatureEffect ssce = eventLogic.EventLogicPrefab.
+                                                GetComponent
+                                                <SpecialStateCreatureEffect>();
+
+        // Events without that component never trigger immunity.
+        if(ssce == null)
+        {
+            return false;
+        }
+        return ssce.cssDefinition == TargetDefRef(parameters).GED;
+    }
+}

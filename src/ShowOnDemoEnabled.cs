@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class ShowOnDemoEnabled : MonoBehaviour
+{
+    /// <summary>
+    /// Shows or hides every direct child according to the demo flag, each time this object is
+    /// enabled.
+    /// </summary>
+    public void OnEnable()
+    {
+        bool demoEnabled = GConfig.I.demoEnabled;
+        foreach (object obj in base.transform)
+        {
+            Transform transform = (Transform)obj;
+            if (!(transform == base.transform))
+            {
+                transform.gameObject.SetActive(demoEnabled);
+            }
+        }
+    }
+}

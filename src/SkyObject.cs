@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SkyObject : MonoBehaviour
+{
+    public SkyObjectType objectType;
+}
