@@ -497,7 +497,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
     public IEnumerator TryBonusAction()
     {
         Debug.LogError($"Trying bonus for {ActionChoice}");
-        yield return TryAdvanceActionCompletion();
+        yield return TryAdvanceActionCompletion(1);
         yield return TryAdvanceActions(true);
     }
     

@@ -346,7 +346,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
             // GetCurrentInputResources returns this list while any worker is insane.
             if (HasInsaneWorker)
             {
-                ResourceType randomResType = Game.I.resourcesHandler.GetRandomResourceTypeFromCurrent();
+                ResourceType randomResType = Game.I.resourcesHandler.GetRandomResourceTypeFromCurrent(false);
                 insaneInputResources = new List<Resource>() { new Resource(randomResType, 1) };
                 return success;
             }

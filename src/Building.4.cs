@@ -155,7 +155,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         var res = dragger.AddNewMovementToCourse<TravelToPointMovement>(course, 0);
 		res.animChoice = AnimChoice.Transport;
 
-        res.worldPos = GetWaitFrontPosition();
+        res.worldPos = GetWaitFrontPosition(0);
 
         // Burying or imprisoning drops the creature at an inner graphics pivot taken from an
         // occupied inner slot, not at the wait position in front.

@@ -6,6 +6,7 @@ using Cat.Audio;
 using Cat.Tutorial;
 using Cat.Gui;
 using System;
+using Debug = Cat.Debug;
 
 public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 {

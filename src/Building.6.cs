@@ -845,7 +845,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		}
 		if (NEW_ABANDONED_MECHANIC)
 		{
-			result = result || !FulfillsRequirementsForProduction(deep: true, DEBUG_ABANDONED);
+			result = result || !FulfillsRequirementsForProduction(ignorePavements: true, DEBUG_ABANDONED);
 			if (DEBUG_ABANDONED && result)
 			{
 				Debug.LogError("Building " + name + " is ABANDONED due to !FulfillsRequirementsForProduction", gameObject);

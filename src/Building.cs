@@ -469,7 +469,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         bool[] indices = null;
         switch (slotType)
         {
-            case OccupySlotType.Work: indices = occupiedPosSlotIndices; break;
+            case OccupySlotType.Front: indices = occupiedPosSlotIndices; break;
             case OccupySlotType.Inner: indices = occupiedInnerIndices; break;
         }
         for(int i = 0;i<indices.Length;i++)
@@ -488,7 +488,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         bool[] indices = null;
         switch (slotType)
         {
-            case OccupySlotType.Work: indices = occupiedPosSlotIndices; break;
+            case OccupySlotType.Front: indices = occupiedPosSlotIndices; break;
             case OccupySlotType.Inner: indices = occupiedInnerIndices; break;
         }
         // Out-of-range indices, including the -1 that OccupyPosSlot returns when full, are logged
@@ -1077,7 +1077,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
             }
 
             float val = 0;
-            var flag = FilterByAllDynamicTraits(outputResources[i], ref val, autoRemoveAssignment: false);
+            var flag = FilterByAllDynamicTraits(outputResources[i], ref val, updateValue: false);
             if (!flag)
             {
 

@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using Debug = Cat.Debug;
 
 public class ExperimentalHandler : MonoBehaviour
 {

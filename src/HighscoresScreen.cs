@@ -84,7 +84,7 @@ public class HighscoresScreen : MessagePanel {
         }
         base.CloseMessage(forceClear);
 
-        if (Game.I.gamePhase == GamePhase.MAIN_MENU) {
+        if (Game.I.gamePhase == Game.GamePhase.MAIN_MENU) {
             Game.I.musicController.SetLounge(false);
         }
     }

@@ -22,12 +22,10 @@ public class PseudoRandomizer
         this.rollChance = rollChance;
     }
 
-    /// <summary>
-    /// Only totalRolls is reset; successRolls keeps counting.
-    /// </summary>
     public void Clear()
     {
         totalRolls = 0;
+        successRolls = 0;
     }
 
     public bool Roll()

@@ -3,10 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CI.QuickSave;
-using Db;
 using DG.Tweening.Plugins.Core.PathCore;
-using GameResources;
-using MapMake;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using GameSettings = MergeTown.Core.GameSettings;
 
 [DefaultExecutionOrder(-2000)]
 public class SeaCreator : MonoSingleton<SeaCreator>

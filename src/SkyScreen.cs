@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Clarity2D.Engine;
 using UnityEngine;
 
 public class SkyScreen : MonoSingleton<SkyScreen>

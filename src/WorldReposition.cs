@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameSettings = MergeTown.Core.GameSettings;
 
 [DefaultExecutionOrder(-2000)]
 public class WorldReposition : MonoSingleton<WorldReposition>

@@ -1,0 +1,12 @@
+/// <summary>
+/// Key of a voice in a VoiceDict.
+/// </summary>
+public enum AudioID
+{
+    NONE,
+    Talk,
+    Happy,
+    Sad,
+    Scared,
+    Work
+}

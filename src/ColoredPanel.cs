@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// A plain coloured area (the sea behind the tiles): it keeps its colour and hands it to its
+/// sprite renderer, when it has one.
+/// </summary>
+public class ColoredPanel : MonoBehaviour
+{
+    public Color color = Color.white;
+
+    public void SetColor(Color newColor)
+    {
+        color = newColor;
+        SpriteRenderer sr = GetComponent<SpriteRenderer>();
+        if (sr != null)
+        {
+            sr.color = newColor;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// The cursor's look over an element (CursorGui.EnterCursor).
+/// </summary>
+public enum CursorType
+{
+    DEFAULT,
+    ACTIVATE
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Short names for the timings of EventTimingType, as read where an effect's timing is compared.
+/// </summary>
+public static class EventTiming
+{
+    public const EventTimingType Appearance = EventTimingType.Appearance;
+    public const EventTimingType Continuous = EventTimingType.Continuous;
+    public const EventTimingType Synced = EventTimingType.Synced;
+    public const EventTimingType InstantFromChoice = EventTimingType.InstantFromChoice;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// The smoke of a building's chimney: its rate (puffs per second) and colour over its life, bent
+/// by the wind. It keeps these values; nothing is drawn.
+/// </summary>
+public class FXSmoke : SpecialFX
+{
+    public float rate;
+
+    public Gradient gradient;
+
+    public void SetSmokeParameters(float smokeRate, Gradient smokeGradient)
+    {
+        rate = smokeRate;
+        gradient = smokeGradient;
+    }
+}

@@ -1,0 +1,783 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Cat.Localization;
+using UnityEngine;
+
+/// <summary>
+/// The root of the game: the singleton every part reaches as Game.I. It holds the handlers and
+/// creates them when the program starts (the scene is not stored: each root object comes from
+/// its prefab Resources/Prefabs/TypeName when there is one, else it is a new object with the
+/// component), boots the data, shows the title, starts or continues a story and passes the turns.
+///
+/// Boot order (BootCO): GConfig.Define (in Awake, before any handler) - numbers - options and
+/// language - expansions - resource and event data - handlers' initialisation - save systems,
+/// profile and highscores - options screen - Ready - title.
+/// </summary>
+public class Game : MonoBehaviour
+{
+    public enum GamePhase
+    {
+        MAIN_MENU,
+        INTRO,
+        PLAY_TIME
+    }
+
+    public const string GAME_SAVE_KEY = "game";
+    public const string OPTIONS_SAVE_KEY = "options";
+    public const string STATS_SAVE_KEY = "stats";
+
+    /// <summary>
+    /// Event definitions are loaded by the boot's coroutine, not inside EventController.Initialise.
+    /// </summary>
+    public static bool LOAD_ASYNCH_AWAKE = true;
+
+    #region Statics
+
+    public static Game I { get; private set; }
+
+    /// <summary>
+    /// The handlers exist and the data is loaded.
+    /// </summary>
+    public static bool Ready { get; private set; }
+
+    /// <summary>
+    /// The day of the story, from 1 (plus TConfig.StartDay).
+    /// </summary>
+    public static int CurrentDay { get; set; } = 1;
+
+    /// <summary>
+    /// The turns passed in this story.
+    /// </summary>
+    public static int CurrentTurn { get; set; }
+
+    public static ElderDefinitionHandler ElderH
+    {
+        get { return I.elderDefinitionHandler; }
+    }
+
+    #endregion
+
+    #region Scene
+
+    public Camera MainCamera;
+    public Transform WorldTransform;
+    public GameObject guiMain;
+    public bool TEST_SCENE;
+
+    public Vector3 WorldPos
+    {
+        get { return WorldTransform.position; }
+    }
+
+    public Vector3 WorldPosForSaving;
+
+    #endregion
+
+    #region State
+
+    public GamePhase gamePhase = GamePhase.MAIN_MENU;
+    public GameControllerSaveData saveData = new GameControllerSaveData();
+    public bool isPerformingFirstPlacement;
+    public bool IsGeneratingGame;
+    public bool IsQuitting;
+    public bool IsPaused { get; private set; }
+
+    private bool gameStarted;
+
+    public Action onStartNewDay;
+    public Action onStartPhaseEndTurn;
+    public Action onStartPhaseMorning;
+    public Action onStartPhaseGathering;
+    public Action onStartApocalypse;
+    public Action onResetApocalypse;
+
+    #endregion
+
+    #region Save
+
+    public ISaveSystem saveSystemGame;
+    public ISaveSystem saveSystemOptions;
+    public ISaveSystem saveSystemStats;
+    public SaveGameData SaveGameData;
+    public PlayerProfileData PlayerProfileData;
+    public PlayerGameDetails playerGameDetails;
+    public CRandom cRandom;
+
+    #endregion
+
+    #region Handlers
+
+    public StartGameController startGameController;
+    public PassTurnController passTurnController;
+    public DifficultyHandler difficultyHandler;
+    public PlayTimeHandler playTimeHandler;
+    public CameraIntroController cameraIntroController;
+    public GameLoader gameLoader;
+    public ExpansionController expansionController;
+    public OptionsGenerator optionsGenerator;
+
+    public EventController eventController;
+    public ResourcesHandler resourcesHandler;
+    public HighscoreHandler highScoreHandler;
+    public StatisticsHandler statisticsHandler;
+    public BuildingsHandler buildingsHandler;
+    public BuildingPlacementHandler BuildingPlacementHandler;
+    public ResearchHandler researchHandler;
+    public ResearchRandomizer researchRandomizer;
+    public MapController mapController;
+    public Grid grid;
+    public WalkableGrid walkableGrid;
+    public CreaturesHandler creaturesHandler;
+    public CreaturesResourcesHandler CreaturesResourcesHandler;
+    public PipsHandler pipsHandler;
+    public Elder elder;
+    public ElderDefinitionHandler elderDefinitionHandler;
+    public ScalesHandler scalesHandler;
+    public TraitsHandler traitsHandler;
+    public SpecialStatesHandler specialStatesHandler;
+    public SpecialCreatureActionLibrary specialCreatureActionLibrary;
+    public SpecialFXHandler specialFXHandler;
+    public ItemsHandler itemsHandler;
+    public UnlocksHandler unlocksHandler;
+    public YearController yearController;
+    public WindHandler WindHandler;
+    public DayColorHandler dayColorHandler;
+    public SideMistsController SideMistsController;
+    public GameCutscenesHandler GameCutscenesHandler;
+    public TutorialController tutorialController;
+    public InstructionsHandler instructionsHandler;
+    public BugReportHandler bugReportHandler;
+    public AudioController audioController;
+    public MusicController musicController;
+    public SpritesHandler spritesHandler;
+    public MaterialHelper materialHelper;
+    public FontMaterialHelper fontHelper;
+
+    #endregion
+
+    #region Views
+
+    public CameraZoomer cameraZoomer;
+    public CameraResizer cameraResizer;
+    public CameraShaker cameraShaker;
+    public InterfaceRepositioner interfaceRepositioner;
+    public LoadingMessage loadingMessage;
+    public ConfirmationMessage confirmationMessage;
+    public OptionsMessage optionsMessage;
+    public AugurMessage augurMessage;
+    public CursorGui cursorGui;
+    public ToolTipPopUp toolTipPopUp;
+    public FloatingManager floatingManager;
+    public ResourcesPoolGui resourcesPoolGui;
+    public UIScalesHandler scalesHandlerGUI;
+    public UIPredictionsList uiPredictionList;
+    public ArrivedEventUI arrivedEventUI;
+    public ActionsUI ActionsUi_Left;
+    public BuildingInfo buildingInfo;
+    public BuildingActionMenu buildingActionMenu;
+    public BuildingViewer buildingViewer;
+    public CustomAreaPanel customAreaPanel;
+    public GameElementsInfosController gameElementsInfosController;
+    public Eventopedia eventopedia;
+    public ResearchTree researchTree;
+    public ScreenFlashGui screenFlashGui;
+    public SkyScreen skyScreen;
+
+    #endregion
+
+    #region Creation
+
+    private Transform configRoot;
+    private Transform handlersRoot;
+
+    private void Awake()
+    {
+        I = this;
+        Ready = false;
+
+        // The configs first: every handler reads GConfig.I.
+        configRoot = NewChild("Config");
+        GConfig gConfig = configRoot.gameObject.AddComponent<GConfig>();
+        TextAsset gConfigAsset = Resources.Load<TextAsset>("Config/GConfig");
+        if (gConfigAsset != null)
+        {
+            JsonUtility.FromJsonOverwrite(gConfigAsset.text, gConfig);
+        }
+        GConfig.Define();
+        configRoot.gameObject.AddComponent<PConfig>();
+
+        CreateScene();
+        CreateHandlers();
+        CreateViews();
+    }
+
+    private Transform NewChild(string childName, Transform parent = null)
+    {
+        GameObject go = new GameObject(childName);
+        go.transform.SetParent(parent != null ? parent : transform, false);
+        return go.transform;
+    }
+
+    /// <summary>
+    /// The object with T: from its prefab Resources/Prefabs/TypeName when there is one, else a new
+    /// object holding just the component.
+    /// </summary>
+    private T Create<T>(Transform parent) where T : Component
+    {
+        string typeName = typeof(T).Name;
+        try
+        {
+            GameObject prefab = Resources.Load<GameObject>("Prefabs/" + typeName);
+            if (prefab != null)
+            {
+                GameObject instance = Instantiate(prefab, parent);
+                instance.name = typeName;
+                T component = instance.GetComponentInChildren<T>(true);
+                if (component != null)
+                {
+                    return component;
+                }
+                Debug.LogError($"Prefab {typeName} has no {typeName} component");
+            }
+            GameObject go = new GameObject(typeName);
+            go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+        catch (Exception e)
+        {
+            Debug.LogError($"Could not create {typeName}: {e}");
+            return null;
+        }
+    }
+
+    private void CreateScene()
+    {
+        WorldTransform = NewChild("World");
+
+        Transform cameraTr = NewChild("Main Camera");
+        MainCamera = cameraTr.gameObject.AddComponent<Camera>();
+        MainCamera.orthographic = true;
+
+        guiMain = NewChild("GuiMain").gameObject;
+        guiMain.AddComponent<Canvas>();
+
+        gameLoader = Create<GameLoader>(transform);
+        if (gameLoader != null)
+        {
+            loadingMessage = Create<LoadingMessage>(gameLoader.transform);
+        }
+    }
+
+    private void CreateHandlers()
+    {
+        handlersRoot = NewChild("Handlers");
+        Transform h = handlersRoot;
+
+        saveSystemGame = new JSONSaveSystem(GAME_SAVE_KEY);
+        saveSystemStats = new JSONSaveSystem(STATS_SAVE_KEY);
+        JSONSaveSystem options = new JSONSaveSystem(OPTIONS_SAVE_KEY);
+        // The player's options ride along in the options save.
+        options.onBeforeSave += () => options.SetSerialized("OConfig", OConfig.Instance);
+        options.onAfterLoad += () =>
+        {
+            OConfig loaded = OConfig.CreateDefault();
+            options.PopulateSerialized("OConfig", loaded);
+            OConfig.Instance = loaded;
+        };
+        saveSystemOptions = options;
+
+        PlayerProfileData = new PlayerProfileData();
+        playerGameDetails = new PlayerGameDetails();
+        difficultyHandler = new DifficultyHandler();
+        SaveGameData = new SaveGameData();
+        cRandom = CRandom.I;
+
+        startGameController = Create<StartGameController>(h);
+        passTurnController = Create<PassTurnController>(h);
+        playTimeHandler = Create<PlayTimeHandler>(h);
+        cameraIntroController = Create<CameraIntroController>(h);
+        expansionController = Create<ExpansionController>(h);
+
+        audioController = Create<AudioController>(h);
+        musicController = Create<MusicController>(h);
+        spritesHandler = Create<SpritesHandler>(h);
+        materialHelper = Create<MaterialHelper>(h);
+        fontHelper = Create<FontMaterialHelper>(h);
+        bugReportHandler = Create<BugReportHandler>(h);
+
+        mapController = Create<MapController>(h);
+        grid = Create<Grid>(h);
+        walkableGrid = Create<WalkableGrid>(h);
+        yearController = Create<YearController>(h);
+        WindHandler = Create<WindHandler>(h);
+        dayColorHandler = Create<DayColorHandler>(h);
+        SideMistsController = Create<SideMistsController>(h);
+
+        scalesHandler = Create<ScalesHandler>(h);
+        traitsHandler = Create<TraitsHandler>(h);
+        specialStatesHandler = Create<SpecialStatesHandler>(h);
+        elderDefinitionHandler = Create<ElderDefinitionHandler>(h);
+        resourcesHandler = Create<ResourcesHandler>(h);
+        researchHandler = Create<ResearchHandler>(h);
+        researchRandomizer = Create<ResearchRandomizer>(h);
+        buildingsHandler = Create<BuildingsHandler>(h);
+        BuildingPlacementHandler = Create<BuildingPlacementHandler>(h);
+        creaturesHandler = Create<CreaturesHandler>(h);
+        CreaturesResourcesHandler = Create<CreaturesResourcesHandler>(h);
+        pipsHandler = Create<PipsHandler>(h);
+        specialCreatureActionLibrary = Create<SpecialCreatureActionLibrary>(h);
+        specialFXHandler = Create<SpecialFXHandler>(h);
+        itemsHandler = Create<ItemsHandler>(h);
+        eventController = Create<EventController>(h);
+        // EventController finds its apocalypse on its own object.
+        if (eventController != null && eventController.GetComponent<ApocalypseController>() == null)
+        {
+            eventController.gameObject.AddComponent<ApocalypseController>();
+        }
+        statisticsHandler = Create<StatisticsHandler>(h);
+        unlocksHandler = Create<UnlocksHandler>(h);
+        GameCutscenesHandler = Create<GameCutscenesHandler>(h);
+        tutorialController = Create<TutorialController>(h);
+        instructionsHandler = Create<InstructionsHandler>(h);
+    }
+
+    private void CreateViews()
+    {
+        Transform cameraTr = MainCamera.transform;
+        cameraZoomer = Create<CameraZoomer>(cameraTr);
+        cameraResizer = Create<CameraResizer>(cameraTr);
+        cameraShaker = Create<CameraShaker>(cameraTr);
+
+        Transform ui = guiMain.transform;
+        interfaceRepositioner = Create<InterfaceRepositioner>(ui);
+        cursorGui = Create<CursorGui>(ui);
+        toolTipPopUp = Create<ToolTipPopUp>(ui);
+        floatingManager = Create<FloatingManager>(ui);
+        resourcesPoolGui = Create<ResourcesPoolGui>(ui);
+        scalesHandlerGUI = Create<UIScalesHandler>(ui);
+        uiPredictionList = Create<UIPredictionsList>(ui);
+        arrivedEventUI = Create<ArrivedEventUI>(ui);
+        ActionsUi_Left = Create<ActionsUI>(ui);
+        buildingInfo = Create<BuildingInfo>(ui);
+        buildingActionMenu = Create<BuildingActionMenu>(ui);
+        buildingViewer = Create<BuildingViewer>(ui);
+        customAreaPanel = Create<CustomAreaPanel>(ui);
+        gameElementsInfosController = Create<GameElementsInfosController>(ui);
+        eventopedia = Create<Eventopedia>(ui);
+        researchTree = Create<ResearchTree>(ui);
+        screenFlashGui = Create<ScreenFlashGui>(ui);
+        skyScreen = Create<SkyScreen>(ui);
+        confirmationMessage = Create<ConfirmationMessage>(ui);
+        optionsMessage = Create<OptionsMessage>(ui);
+        augurMessage = Create<AugurMessage>(ui);
+        highScoreHandler = Create<HighscoreHandler>(ui);
+        optionsGenerator = Create<OptionsGenerator>(ui);
+
+        // The title: its prefab, or a line of text.
+        GameObject titlePrefab = Resources.Load<GameObject>("Prefabs/TitleScreen");
+        GameObject title = titlePrefab != null ? Instantiate(titlePrefab, ui) : NewChild("TitleScreen", ui).gameObject;
+        title.name = "TitleScreen";
+        if (titlePrefab == null)
+        {
+            title.AddComponent<UnityEngine.UI.Text>();
+        }
+        cameraIntroController.titleScreen = title;
+
+        // The front-end menus, when their prefabs are there.
+        CreateMenu<CurrentSlotMenu>(ui);
+        CreateMenu<NewGameMenu>(ui);
+        CreateMenu<CreditsMenu>(ui);
+    }
+
+    private static bool HasPrefab<T>()
+    {
+        return Resources.Load<GameObject>("Prefabs/" + typeof(T).Name) != null;
+    }
+
+    private void CreateMenu<T>(Transform parent) where T : Component
+    {
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/" + typeof(T).Name);
+        if (prefab == null)
+        {
+            return;
+        }
+        try
+        {
+            Instantiate(prefab, parent).name = typeof(T).Name;
+        }
+        catch (Exception e)
+        {
+            Debug.LogError($"Could not create {typeof(T).Name}: {e}");
+        }
+    }
+
+    #endregion
+
+    #region Boot
+
+    private void Start()
+    {
+        StartCoroutine(BootCO());
+    }
+
+    private IEnumerator BootCO()
+    {
+        NumbersHelper.InitNumbers();
+
+        // The stored options, then the language they name.
+        saveSystemOptions.Load();
+        LocalizationEngine.SetLanguage(Capitalized(OConfig.Instance.language), true);
+
+        SetLoadingMessage("loading");
+        expansionController.Initialise();
+
+        SetLoadingMessage("loading_resources");
+        yield return ResourcesHandler.LoadDataCO();
+        SetLoadingMessage("loading_events");
+        yield return EventController.LoadDataCO();
+
+        grid.Init();
+        resourcesHandler.Initialise();
+        eventController.Initialise(cRandom, scalesHandler, arrivedEventUI, uiPredictionList, TEST_SCENE);
+        if (LOAD_ASYNCH_AWAKE)
+        {
+            yield return eventController.LoadAvailableEventDefinitionsCO(true);
+        }
+        onStartApocalypse += RecordApocalypseStart;
+
+        // The profile of the current slot, its highscores and statistics.
+        saveSystemStats.Load();
+        PlayerProfileData.Load();
+        try
+        {
+            highScoreHandler.Initialise(saveSystemStats);
+        }
+        catch (Exception e)
+        {
+            Debug.LogError($"Highscores not initialised: {e}");
+        }
+
+        // The options screen is built only from its prefab.
+        if (optionsGenerator != null && HasPrefab<OptionsGenerator>())
+        {
+            yield return optionsGenerator.InitialiseCO();
+        }
+
+        Ready = true;
+        if (loadingMessage != null)
+        {
+            loadingMessage.HideLoading();
+        }
+        else if (gameLoader != null)
+        {
+            gameLoader.HideIt();
+        }
+
+        ShowTitle();
+
+        if (TConfig.I.skipIntro)
+        {
+            startGameController.NewGame_FromName_ToLevel();
+        }
+    }
+
+    private void SetLoadingMessage(string key)
+    {
+        if (GameLoader.I.isSet)
+        {
+            GameLoader.I.r.SetLoadingMessage(LocalizationEngine.GetText(key));
+        }
+    }
+
+    private static string Capitalized(string s)
+    {
+        return string.IsNullOrEmpty(s) ? s : char.ToUpper(s[0]) + s.Substring(1);
+    }
+
+    public void ShowTitle()
+    {
+        gamePhase = GamePhase.MAIN_MENU;
+        UnityEngine.UI.Text titleText = cameraIntroController.titleScreen.GetComponent<UnityEngine.UI.Text>();
+        if (titleText != null && string.IsNullOrEmpty(titleText.text))
+        {
+            titleText.text = LocalizationEngine.GetText("title_press_any_key");
+        }
+        cameraIntroController.MoveToTitle(true, false);
+    }
+
+    private void RecordApocalypseStart()
+    {
+        eventController.saveData.apocalypseArrived = true;
+        eventController.saveData.apocalypseDayStart = CurrentDay;
+    }
+
+    #endregion
+
+    #region Story
+
+    /// <summary>
+    /// Drops the story being played: every clearable handler empties, the day count restarts.
+    /// </summary>
+    public IEnumerator ClearGame()
+    {
+        gameStarted = false;
+        gamePhase = GamePhase.MAIN_MENU;
+        isPerformingFirstPlacement = false;
+
+        foreach (MonoBehaviour behaviour in handlersRoot.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            if (behaviour is IClearable clearable)
+            {
+                clearable.Clear();
+            }
+        }
+        foreach (MonoBehaviour behaviour in guiMain.GetComponentsInChildren<MonoBehaviour>(true))
+        {
+            if (behaviour is IClearable clearable)
+            {
+                clearable.Clear();
+            }
+        }
+        if (SaveGameData.GameDefsData != null)
+        {
+            SaveGameData.Clear();
+        }
+
+        saveData = new GameControllerSaveData();
+        CurrentDay = TConfig.I.StartDay + 1;
+        CurrentTurn = 0;
+        // Objects destroyed by the clear go at the end of this frame.
+        yield return null;
+    }
+
+    /// <summary>
+    /// Builds a new story: the map, the scales, the elder, research, buildings and creatures, then
+    /// the starting resources and events (resources need the elder and the known buildings).
+    /// </summary>
+    public IEnumerator GenerateNewGameCO()
+    {
+        IsGeneratingGame = true;
+        yield return mapController.InitialiseNewGameStartCO();
+        scalesHandler.InitialiseNewGameStart();
+        elderDefinitionHandler.InitialiseNewGameStart();
+        researchHandler.InitialiseNewGameStart();
+        buildingsHandler.InitialiseNewGameStart();
+        yield return creaturesHandler.InitialiseNewGameStartCO();
+
+        resourcesHandler.InitialiseNewGameStart();
+        resourcesHandler.InitCurrentGame();
+
+        eventController.NewGameReinit();
+        eventController.InitialiseNewGameStart();
+        IsGeneratingGame = false;
+    }
+
+    /// <summary>
+    /// After a load, once every handler has its values: today's resources, the buildings' workers
+    /// and reserves, the events' views and the view position come back.
+    /// </summary>
+    public IEnumerator InitialisePostLoad()
+    {
+        resourcesHandler.InitCurrentGame();
+        resourcesHandler.ResetResourcesDaily(true);
+
+        foreach (Building b in new List<Building>(buildingsHandler.currentBuildings))
+        {
+            b.LoadAssignedCreatures();
+            b.LoadSpendingReserves();
+            b.LoadGainingReserves();
+            b.RefreshPostLoad();
+        }
+
+        yield return eventController.InitialisePostLoad();
+        WorldTransform.position = WorldPosForSaving;
+    }
+
+    /// <summary>
+    /// The story starts (or resumes) on the village: the camera goes down, the events start and
+    /// the player gets the turn. A new story shows its first visions and is saved at once.
+    /// </summary>
+    public IEnumerator StartPlayingCO(bool newGame)
+    {
+        gamePhase = GamePhase.INTRO;
+        cameraIntroController.MoveToLevel(false);
+        yield return new WaitForSeconds(cameraIntroController.moveDuration);
+
+        eventController.StartGame();
+        if (newGame)
+        {
+            yield return eventController.ShowPendingVisionsCO(true);
+        }
+
+        gameStarted = true;
+        gamePhase = GamePhase.PLAY_TIME;
+        if (newGame && GConfig.I.enableLoading)
+        {
+            SaveGame();
+        }
+    }
+
+    public void SaveGame()
+    {
+        SaveGameData.Save(this);
+        saveSystemGame.Save();
+        highScoreHandler.SaveGameProgress();
+        PlayerProfileData.Save();
+    }
+
+    /// <summary>
+    /// Next day. Unless confirmed, idle workers are pointed out first when the options ask for it.
+    /// </summary>
+    public void ActionGoToNextDay(bool confirmed)
+    {
+        if (!CanAct())
+        {
+            return;
+        }
+
+        if (!confirmed && GConfig.I.workersPassTurnConfirmation && OConfig.Instance.confirmPassTurnOnWorkers
+            && pipsHandler.NWorkableFreePips > 0)
+        {
+            confirmationMessage.PoseQuestion(LocalizationEngine.GetText("question_passturn_workers", pipsHandler.NWorkableFreePips.ToString()),
+                () => ActionGoToNextDay(true), null, false);
+            return;
+        }
+
+        StartCoroutine(GoToNextDayCO());
+    }
+
+    private IEnumerator GoToNextDayCO()
+    {
+        yield return passTurnController.PassTurnCO();
+
+        if (GConfig.I.autoSaveEachTurn && GConfig.I.enableLoading && gameStarted)
+        {
+            SaveGame();
+        }
+    }
+
+    #endregion
+
+    #region Queries
+
+    public bool IsPhase(GamePhase phase)
+    {
+        return gamePhase == phase;
+    }
+
+    public bool GameIsStarted()
+    {
+        return gameStarted;
+    }
+
+    public bool IsCurrentlyLoading
+    {
+        get { return SaveGameData != null && SaveGameData.CurrentlyLoading; }
+    }
+
+    public bool IsPlayTime()
+    {
+        return gameStarted && gamePhase == GamePhase.PLAY_TIME && !passTurnController.IsPassing;
+    }
+
+    public bool CanAct()
+    {
+        return IsPlayTime() && !IsPaused && !IsCurrentlyLoading;
+    }
+
+    public bool IsAnyPassTurnTime()
+    {
+        return passTurnController.IsPassing;
+    }
+
+    /// <summary>
+    /// The workers are at work (morning of the pass).
+    /// </summary>
+    public bool IsPassWaitingTime()
+    {
+        return passTurnController.Phase == PassTurnController.TurnPhase.MORNING;
+    }
+
+    public bool IsPassNightTime()
+    {
+        return passTurnController.Phase == PassTurnController.TurnPhase.NIGHT;
+    }
+
+    /// <summary>
+    /// Events arrive at night.
+    /// </summary>
+    public bool IsShowingEvents()
+    {
+        return IsPassNightTime();
+    }
+
+    public bool IsInCutscene()
+    {
+        return gamePhase == GamePhase.INTRO;
+    }
+
+    public bool FirstTurnPassed()
+    {
+        return CurrentTurn > 0;
+    }
+
+    public bool ThisIsFirstTurnAtGathering()
+    {
+        return CurrentTurn == 1 && passTurnController.Phase == PassTurnController.TurnPhase.GATHERING;
+    }
+
+    public bool IsGameWon()
+    {
+        return saveData.gameWon;
+    }
+
+    #endregion
+
+    #region Actions
+
+    public void SetPaused(bool paused)
+    {
+        IsPaused = paused;
+    }
+
+    /// <summary>
+    /// Hides the menus around the village (for a zoomed view).
+    /// </summary>
+    public void HideFrontMenus(bool forceHidden, bool performAnimation)
+    {
+        foreach (HidingMenuHandler menu in guiMain.GetComponentsInChildren<HidingMenuHandler>(true))
+        {
+            menu.SetPhaseHidden(forceHidden, performAnimation);
+        }
+    }
+
+    public void ShowFrontMenus()
+    {
+        foreach (HidingMenuHandler menu in guiMain.GetComponentsInChildren<HidingMenuHandler>(true))
+        {
+            menu.SetPhaseShown();
+        }
+    }
+
+    public void WholeVillage_Scared()
+    {
+        creaturesHandler.WholeVillage_Scared();
+    }
+
+    public void WholeVillage_Dance()
+    {
+        creaturesHandler.WholeVillage_Dance();
+    }
+
+    private void OnApplicationQuit()
+    {
+        IsQuitting = true;
+        if (GConfig.I != null && GConfig.I.autoSaveAtQuit && GConfig.I.enableLoading && gameStarted && !IsCurrentlyLoading)
+        {
+            SaveGame();
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,5 @@
+// The GameDataEditor namespace: Building.4.cs opens it with a using directive but uses none of
+// its types, so it is declared here without any.
+namespace GameDataEditor
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Seasonal look of the game, chosen by GConfig.HolidayVersion.
+/// </summary>
+public enum HolidayVersion
+{
+    Base,
+    Halloween
+}

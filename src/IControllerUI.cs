@@ -1,0 +1,7 @@
+/// <summary>
+/// A UI that changes with the input system (StaticInput.RegisterUI).
+/// </summary>
+public interface IControllerUI
+{
+    void OnChangeInputSystem();
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Something that can carry special states (buildings).
+/// </summary>
+public interface ISSTarget
+{
+}

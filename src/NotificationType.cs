@@ -1,0 +1,10 @@
+/// <summary>
+/// A notification shown over a game element, with its icon from SpritesHandler.GetNotificationSprite.
+/// </summary>
+public enum NotificationType
+{
+    NONE,
+    Warning,
+    NoWorkers,
+    NoResources
+}

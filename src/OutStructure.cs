@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// A structure standing outside the village, on a side of the outer ring (MapController places
+/// them; events can require one by ID).
+/// </summary>
+public class OutStructure : MonoBehaviour
+{
+    public int ID;
+
+    public OutStructureDefinition definition;
+
+    public MapOuterTerrain outerTerrain;
+
+    public void Initialise(OutStructureDefinition def, MapOuterTerrain onTerrain)
+    {
+        definition = def;
+        ID = def != null ? def.ID : ID;
+        outerTerrain = onTerrain;
+        name = def != null ? def.name : name;
+    }
+}

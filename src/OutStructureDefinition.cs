@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A kind of structure outside the village (on the outer ring of the map).
+/// </summary>
+public class OutStructureDefinition : ScriptableObject
+{
+    public int ID;
+    public Sprite sprite;
+}

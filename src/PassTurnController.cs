@@ -1,0 +1,148 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Runs the pass of a turn, from the player's "next day" to the next day's play time.
+///
+/// The phases, in order:
+/// END_TURN  - the player's day ends (onStartPhaseEndTurn); active buildings spend their inputs.
+/// NIGHT     - the predictions move on and an event coming tonight arrives (EventController),
+///             the apocalypse may come.
+/// NEW_DAY   - the day count moves on, today's resource counters reset (onStartNewDay), buildings
+///             prepare their production.
+/// MORNING   - the workers work: every building advances its action and production at once,
+///             each with its own cosmetic delay (onStartPhaseMorning).
+/// GATHERING - the products are gathered (onStartPhaseGathering), continuous events animate,
+///             the apocalypse may end.
+/// PLAY      - back to the player; the buildings foreshadow the next turn.
+/// </summary>
+public class PassTurnController : MonoBehaviour
+{
+    public enum TurnPhase
+    {
+        PLAY,
+        END_TURN,
+        NIGHT,
+        NEW_DAY,
+        MORNING,
+        GATHERING
+    }
+
+    [Header("Timing")]
+    [Tooltip("Workers start their work at a random time up to this (seconds)")]
+    public float workTimeMax = 1.5f;
+    public float fastWorkTimeMax = 0.5f;
+    [Tooltip("Wait after a production stage before its feedback is hidden")]
+    public float postWorkHideProductionDelay = 0.5f;
+
+    public TurnPhase Phase { get; private set; } = TurnPhase.PLAY;
+
+    public bool IsPassing
+    {
+        get { return Phase != TurnPhase.PLAY; }
+    }
+
+    /// <summary>
+    /// Animations of the pass are skipped (fast pass turn options and switches).
+    /// </summary>
+    public bool IsSkipping
+    {
+        get { return IsPassing && (OConfig.Instance.superPassTurn || TConfig.I.UltraFastPassTurn); }
+    }
+
+    public float WorkTimeMax
+    {
+        get
+        {
+            if (TConfig.I.FastPassTurn_PassTurnSpeed) return 0f;
+            return OConfig.Instance.fasterPassTurn || OConfig.Instance.superPassTurn ? fastWorkTimeMax : workTimeMax;
+        }
+    }
+
+    public float PostWorkHideProductionDelay
+    {
+        get { return IsSkipping ? 0f : postWorkHideProductionDelay; }
+    }
+
+    public IEnumerator PassTurnCO()
+    {
+        Game game = Game.I;
+
+        // END_TURN
+        Phase = TurnPhase.END_TURN;
+        game.onStartPhaseEndTurn?.Invoke();
+        foreach (Building b in Buildings())
+        {
+            b.StartPhaseAutomaticSpending();
+        }
+        yield return null;
+
+        // NIGHT
+        Phase = TurnPhase.NIGHT;
+        game.eventController.CheckForNewEvents();
+        yield return game.eventController.HandleApocalypseIncomingCO();
+        if (game.eventController.HasPreparedEvent())
+        {
+            yield return game.eventController.StartEventExecutionCO();
+        }
+        yield return WaitWhilePaused();
+
+        // NEW_DAY
+        Phase = TurnPhase.NEW_DAY;
+        Game.CurrentDay++;
+        Game.CurrentTurn++;
+        game.resourcesHandler.ResetResourcesDaily(false);
+        game.onStartNewDay?.Invoke();
+        foreach (Building b in Buildings())
+        {
+            b.StartPhasePreDay();
+        }
+        yield return null;
+
+        // MORNING
+        Phase = TurnPhase.MORNING;
+        game.onStartPhaseMorning?.Invoke();
+        List<Coroutine> works = new List<Coroutine>();
+        foreach (Building b in Buildings())
+        {
+            works.Add(b.StartCoroutine(b.StartPhaseMorning()));
+        }
+        foreach (Coroutine work in works)
+        {
+            yield return work;
+        }
+        yield return WaitWhilePaused();
+
+        // GATHERING
+        Phase = TurnPhase.GATHERING;
+        game.onStartPhaseGathering?.Invoke();
+        yield return game.eventController.AnimateContinuousEventsCO();
+        yield return game.eventController.HandleApocalypseEndingCO();
+        yield return WaitWhilePaused();
+
+        // PLAY
+        foreach (Building b in Buildings())
+        {
+            b.HandleNewDay();
+        }
+        Phase = TurnPhase.PLAY;
+    }
+
+    /// <summary>
+    /// A copy: buildings may be built or removed while the phase runs.
+    /// </summary>
+    private List<Building> Buildings()
+    {
+        return new List<Building>(Game.I.buildingsHandler.currentBuildings);
+    }
+
+    private IEnumerator WaitWhilePaused()
+    {
+        while (Game.I.IsPaused)
+        {
+            yield return null;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// The saved state of one ScaleBalance.
+/// </summary>
+[Serializable]
+public class ScaleBalanceSaveData : ISaveData
+{
+    public bool Enabled;
+
+    public override string ToString()
+    {
+        return $"enabled: {Enabled}";
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The sound channels, each with its own volume and mute (AudioController).
+/// </summary>
+public enum SfxType
+{
+    Sfx,
+    UI,
+    Voice
+}

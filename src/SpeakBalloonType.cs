@@ -1,0 +1,12 @@
+/// <summary>
+/// What a speaking creature shows in its balloon.
+/// </summary>
+public enum SpeakBalloonType
+{
+    babble,
+    happy,
+    sing,
+    yes,
+    no,
+    scared
+}

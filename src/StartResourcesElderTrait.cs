@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Elder trait: resources added to the starting stock.
+/// </summary>
+public class StartResourcesElderTrait : TraitDefinition
+{
+    public List<Resource> Resources = new List<Resource>();
+
+    public override TraitType TraitType => TraitType.Elder_Trait;
+
+    public override GameDefinitionType AssignedToType => GameDefinitionType.ElderDefinition;
+
+    public override string EffectName => "elder_startresources";
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The sound a UI element makes when used.
+/// </summary>
+public enum UISfxType
+{
+    NONE,
+    Click,
+    Back,
+    Confirm
+}

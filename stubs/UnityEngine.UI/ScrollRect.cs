@@ -1,0 +1,375 @@
+// Stand-in for UnityEngine.UI.ScrollRect (Unity UI package): moves its content inside the viewport by scroll, drag, inertia and normalized position.
+using System;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// The normalized position is measured from the content's rect against the viewport's rect (content a child
+    /// of the viewport, no rotation). When the content does not overflow on an axis there is nothing to scroll;
+    /// the position told for that axis is kept and read back.
+    /// </summary>
+    [RequireComponent(typeof(RectTransform))]
+    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
+    {
+        public enum MovementType
+        {
+            Unrestricted = 0,
+            Elastic = 1,
+            Clamped = 2
+        }
+
+        public enum ScrollbarVisibility
+        {
+            Permanent = 0,
+            AutoHide = 1,
+            AutoHideAndExpandViewport = 2
+        }
+
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        [SerializeField]
+        private RectTransform m_Content;
+
+        [SerializeField]
+        private bool m_Horizontal = true;
+
+        [SerializeField]
+        private bool m_Vertical = true;
+
+        [SerializeField]
+        private MovementType m_MovementType = MovementType.Elastic;
+
+        [SerializeField]
+        private float m_Elasticity = 0.1f;
+
+        [SerializeField]
+        private bool m_Inertia = true;
+
+        [SerializeField]
+        private float m_DecelerationRate = 0.135f;
+
+        [SerializeField]
+        private float m_ScrollSensitivity = 1f;
+
+        [SerializeField]
+        private RectTransform m_Viewport;
+
+        [SerializeField]
+        private Scrollbar m_HorizontalScrollbar;
+
+        [SerializeField]
+        private Scrollbar m_VerticalScrollbar;
+
+        public ScrollbarVisibility horizontalScrollbarVisibility;
+        public ScrollbarVisibility verticalScrollbarVisibility;
+        public float horizontalScrollbarSpacing;
+        public float verticalScrollbarSpacing;
+
+        private ScrollRectEvent m_OnValueChanged;
+
+        private Vector2 m_Velocity;
+        private bool m_Dragging;
+        private Vector2 m_PointerStartPosition;
+        private Vector2 m_ContentStartPosition;
+        private Vector2 m_ToldPosition = new Vector2(0f, 1f);
+
+        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
+        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
+        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
+        public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
+        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
+        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
+        public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
+        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
+        public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { m_HorizontalScrollbar = value; } }
+        public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
+
+        public ScrollRectEvent onValueChanged
+        {
+            get { return m_OnValueChanged ?? (m_OnValueChanged = new ScrollRectEvent()); }
+            set { m_OnValueChanged = value; }
+        }
+
+        public Vector2 velocity
+        {
+            get { return m_Velocity; }
+            set { m_Velocity = value; }
+        }
+
+        protected RectTransform viewRect
+        {
+            get { return m_Viewport != null ? m_Viewport : transform as RectTransform; }
+        }
+
+        public Vector2 normalizedPosition
+        {
+            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
+            set
+            {
+                SetNormalizedPosition(value.x, 0);
+                SetNormalizedPosition(value.y, 1);
+            }
+        }
+
+        public float horizontalNormalizedPosition
+        {
+            get { return GetNormalizedPosition(0); }
+            set { SetNormalizedPosition(value, 0); }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get { return GetNormalizedPosition(1); }
+            set { SetNormalizedPosition(value, 1); }
+        }
+
+        /// <summary>Content's min and size, and the view's min and size, on one axis, in the view's space.</summary>
+        private bool GetAxisBounds(int axis, out float contentMin, out float contentSize, out float viewMin, out float viewSize)
+        {
+            contentMin = contentSize = viewMin = viewSize = 0f;
+            RectTransform view = viewRect;
+            if (m_Content == null || view == null)
+            {
+                return false;
+            }
+            Rect vr = view.rect;
+            Rect cr = m_Content.rect;
+            Vector3 offset = Vector3.zero;
+            Vector3 scale = Vector3.one;
+            for (Transform t = m_Content; t != null && t != view; t = t.parent)
+            {
+                offset = Vector3.Scale(offset, t.localScale) + t.localPosition;
+                scale = Vector3.Scale(scale, t.localScale);
+            }
+            if (axis == 0)
+            {
+                contentMin = offset.x + cr.xMin * scale.x;
+                contentSize = cr.width * scale.x;
+                viewMin = vr.xMin;
+                viewSize = vr.width;
+            }
+            else
+            {
+                contentMin = offset.y + cr.yMin * scale.y;
+                contentSize = cr.height * scale.y;
+                viewMin = vr.yMin;
+                viewSize = vr.height;
+            }
+            return true;
+        }
+
+        private float GetNormalizedPosition(int axis)
+        {
+            float contentMin, contentSize, viewMin, viewSize;
+            if (!GetAxisBounds(axis, out contentMin, out contentSize, out viewMin, out viewSize) || contentSize - viewSize <= 0.0001f)
+            {
+                return axis == 0 ? m_ToldPosition.x : m_ToldPosition.y;
+            }
+            return (viewMin - contentMin) / (contentSize - viewSize);
+        }
+
+        protected virtual void SetNormalizedPosition(float value, int axis)
+        {
+            Vector2 before = normalizedPosition;
+            if (axis == 0)
+            {
+                m_ToldPosition.x = value;
+            }
+            else
+            {
+                m_ToldPosition.y = value;
+            }
+            MoveContentTo(value, axis);
+            UpdateScrollbars();
+            if (normalizedPosition != before)
+            {
+                onValueChanged.Invoke(normalizedPosition);
+            }
+        }
+
+        /// <summary>Places the content so that the axis reads value, when it overflows the view.</summary>
+        private void MoveContentTo(float value, int axis)
+        {
+            float contentMin, contentSize, viewMin, viewSize;
+            if (GetAxisBounds(axis, out contentMin, out contentSize, out viewMin, out viewSize) && contentSize - viewSize > 0.0001f)
+            {
+                float newMin = viewMin - value * (contentSize - viewSize);
+                Vector3 lp = m_Content.localPosition;
+                if (axis == 0)
+                {
+                    lp.x += newMin - contentMin;
+                }
+                else
+                {
+                    lp.y += newMin - contentMin;
+                }
+                m_Content.localPosition = lp;
+            }
+        }
+
+        private void UpdateScrollbars()
+        {
+            if (m_HorizontalScrollbar != null)
+            {
+                m_HorizontalScrollbar.SetValueWithoutNotify(horizontalNormalizedPosition);
+            }
+            if (m_VerticalScrollbar != null)
+            {
+                m_VerticalScrollbar.SetValueWithoutNotify(verticalNormalizedPosition);
+            }
+        }
+
+        /// <summary>Moves the content, kept inside the view unless movement is unrestricted.</summary>
+        protected virtual void SetContentAnchoredPosition(Vector2 position)
+        {
+            if (m_Content == null)
+            {
+                return;
+            }
+            if (!m_Horizontal)
+            {
+                position.x = m_Content.anchoredPosition.x;
+            }
+            if (!m_Vertical)
+            {
+                position.y = m_Content.anchoredPosition.y;
+            }
+            Vector2 before = normalizedPosition;
+            m_Content.anchoredPosition = position;
+            if (m_MovementType != MovementType.Unrestricted)
+            {
+                for (int axis = 0; axis < 2; axis++)
+                {
+                    float contentMin, contentSize, viewMin, viewSize;
+                    if (GetAxisBounds(axis, out contentMin, out contentSize, out viewMin, out viewSize) && contentSize - viewSize > 0.0001f)
+                    {
+                        float n = GetNormalizedPosition(axis);
+                        if (n < 0f || n > 1f)
+                        {
+                            MoveContentTo(Mathf.Clamp01(n), axis);
+                            if (axis == 0) { m_Velocity.x = 0f; } else { m_Velocity.y = 0f; }
+                        }
+                    }
+                }
+            }
+            UpdateScrollbars();
+            if (normalizedPosition != before)
+            {
+                onValueChanged.Invoke(normalizedPosition);
+            }
+        }
+
+        public virtual void StopMovement()
+        {
+            m_Velocity = Vector2.zero;
+        }
+
+        public virtual void OnScroll(PointerEventData data)
+        {
+            if (!IsActive() || m_Content == null)
+            {
+                return;
+            }
+            Vector2 delta = data.scrollDelta;
+            // A wheel turned up moves the content down, towards its top.
+            delta.y *= -1;
+            if (vertical && !horizontal)
+            {
+                if (Mathf.Abs(delta.x) > Mathf.Abs(delta.y))
+                {
+                    delta.y = delta.x;
+                }
+                delta.x = 0;
+            }
+            if (horizontal && !vertical)
+            {
+                if (Mathf.Abs(delta.y) > Mathf.Abs(delta.x))
+                {
+                    delta.x = delta.y;
+                }
+                delta.y = 0;
+            }
+            SetContentAnchoredPosition(m_Content.anchoredPosition + delta * m_ScrollSensitivity);
+        }
+
+        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+            m_Velocity = Vector2.zero;
+        }
+
+        public virtual void OnBeginDrag(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || m_Content == null)
+            {
+                return;
+            }
+            m_PointerStartPosition = eventData.position;
+            m_ContentStartPosition = m_Content.anchoredPosition;
+            m_Dragging = true;
+        }
+
+        public virtual void OnEndDrag(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+            m_Dragging = false;
+        }
+
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !IsActive() || m_Content == null)
+            {
+                return;
+            }
+            Vector2 before = m_Content.anchoredPosition;
+            SetContentAnchoredPosition(m_ContentStartPosition + (eventData.position - m_PointerStartPosition));
+            float dt = Time.unscaledDeltaTime;
+            if (m_Inertia && dt > 0f)
+            {
+                m_Velocity = (m_Content.anchoredPosition - before) / dt;
+            }
+        }
+
+        /// <summary>Inertia: after a drag the content keeps moving and slows down by decelerationRate per second.</summary>
+        protected virtual void LateUpdate()
+        {
+            if (m_Content == null || m_Dragging || m_Velocity == Vector2.zero)
+            {
+                return;
+            }
+            float dt = Time.unscaledDeltaTime;
+            if (!m_Inertia)
+            {
+                m_Velocity = Vector2.zero;
+                return;
+            }
+            m_Velocity *= Mathf.Pow(m_DecelerationRate, dt);
+            if (Mathf.Abs(m_Velocity.x) < 1f)
+            {
+                m_Velocity.x = 0f;
+            }
+            if (Mathf.Abs(m_Velocity.y) < 1f)
+            {
+                m_Velocity.y = 0f;
+            }
+            SetContentAnchoredPosition(m_Content.anchoredPosition + m_Velocity * dt);
+        }
+
+        protected override void OnDisable()
+        {
+            m_Dragging = false;
+            m_Velocity = Vector2.zero;
+            base.OnDisable();
+        }
+    }
+}

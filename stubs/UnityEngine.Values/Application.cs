@@ -1,0 +1,128 @@
+// Stand-in for UnityEngine.Application and RuntimePlatform (Unity engine): paths, run flags and Quit for a
+// standalone run. persistentDataPath is $GAME_DATA_PATH when set, else ~/.local/share/village-game (created on use);
+// dataPath is its "Data" sub-folder. Quit raises `quitting`, then calls `Application.QuitHook` if the host or a test
+// set one, else ends the process.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
+    }
+
+    public static class Application
+    {
+        public const string DataPathVariable = "GAME_DATA_PATH";
+
+        /// Raised by Quit before the run ends.
+        public static event Action quitting;
+
+        /// Raised for every Debug message: (message, stack trace, type).
+        public static event LogCallback logMessageReceived;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// Not Unity API: when set, Quit calls this (with the exit code) instead of ending the process.
+        public static Action<int> QuitHook;
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable(DataPathVariable);
+                if (string.IsNullOrEmpty(path))
+                {
+                    string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                    path = Path.Combine(home, ".local", "share", "village-game");
+                }
+                path = Path.GetFullPath(path);
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static string dataPath
+        {
+            get
+            {
+                string path = Path.Combine(persistentDataPath, "Data");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+
+        public static string temporaryCachePath
+        {
+            get
+            {
+                string path = Path.Combine(Path.GetTempPath(), "village-game-cache");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static bool isFocused => true;
+        public static bool isBatchMode => true;
+        public static bool isMobilePlatform => false;
+        public static bool isConsolePlatform => false;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        public static string version => "1.0";
+        public static string unityVersion => "stand-in";
+        public static string productName => "village-game";
+        public static string companyName => "";
+        public static string identifier => "";
+
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+
+        public static void Quit() => Quit(0);
+
+        public static void Quit(int exitCode)
+        {
+            quitting?.Invoke();
+            if (QuitHook != null)
+            {
+                QuitHook(exitCode);
+                return;
+            }
+            Console.Out.Flush();
+            Environment.Exit(exitCode);
+        }
+
+        /// Nothing is opened: the run is offline. The address is remembered for a look by the host or tests.
+        public static void OpenURL(string url)
+        {
+            lastOpenedURL = url;
+        }
+
+        /// Not Unity API: the last address given to OpenURL.
+        public static string lastOpenedURL { get; private set; }
+
+        internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+        }
+    }
+}

@@ -1,0 +1,141 @@
+// Stand-in for UnityEngine.Random (Unity engine): a seeded xorshift128 generator whose State can be saved and restored.
+using System;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        /// The generator's whole state (four 32-bit words); a value copy that can be stored and assigned back.
+        [Serializable]
+        [JsonObject(MemberSerialization.OptIn)]
+        public struct State
+        {
+            [SerializeField] [JsonProperty] private int s0;
+            [SerializeField] [JsonProperty] private int s1;
+            [SerializeField] [JsonProperty] private int s2;
+            [SerializeField] [JsonProperty] private int s3;
+
+            internal State(uint a, uint b, uint c, uint d)
+            {
+                s0 = (int)a;
+                s1 = (int)b;
+                s2 = (int)c;
+                s3 = (int)d;
+            }
+
+            internal uint S0 => (uint)s0;
+            internal uint S1 => (uint)s1;
+            internal uint S2 => (uint)s2;
+            internal uint S3 => (uint)s3;
+        }
+
+        private static uint x, y, z, w;
+
+        static Random()
+        {
+            InitState(Environment.TickCount);
+        }
+
+        public static void InitState(int seed)
+        {
+            // Spread the seed over the four words with a Knuth-style multiplier so no word is zero.
+            x = (uint)seed;
+            y = x * 1812433253u + 1u;
+            z = y * 1812433253u + 1u;
+            w = z * 1812433253u + 1u;
+            // A few rounds so that nearby seeds give unrelated first values.
+            for (int i = 0; i < 8; i++) NextUInt();
+        }
+
+        public static State state
+        {
+            get => new State(x, y, z, w);
+            set
+            {
+                x = value.S0;
+                y = value.S1;
+                z = value.S2;
+                w = value.S3;
+                if ((x | y | z | w) == 0u) InitState(0);
+            }
+        }
+
+        private static uint NextUInt()
+        {
+            uint t = x ^ (x << 11);
+            x = y;
+            y = z;
+            z = w;
+            w = w ^ (w >> 19) ^ t ^ (t >> 8);
+            return w;
+        }
+
+        /// A float in [0, 1] (both ends included, as in Unity).
+        public static float value => (NextUInt() & 0x7FFFFFu) / 8388607f;
+
+        /// A float in [minInclusive, maxInclusive].
+        public static float Range(float minInclusive, float maxInclusive)
+        {
+            float t = value;
+            return minInclusive + (maxInclusive - minInclusive) * t;
+        }
+
+        /// An int in [minInclusive, maxExclusive); returns min when the range is empty. Swapped bounds work as Unity's do.
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (minInclusive == maxExclusive) return minInclusive;
+            if (minInclusive < maxExclusive)
+            {
+                uint span = (uint)(maxExclusive - minInclusive);
+                return minInclusive + (int)(NextUInt() % span);
+            }
+            uint back = (uint)(minInclusive - maxExclusive);
+            return minInclusive - (int)(NextUInt() % back);
+        }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float angle = value * 2f * Mathf.PI;
+                float radius = (float)Math.Sqrt(value);
+                return new Vector2((float)Math.Cos(angle) * radius, (float)Math.Sin(angle) * radius);
+            }
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                float zc = Range(-1f, 1f);
+                float angle = value * 2f * Mathf.PI;
+                float r = (float)Math.Sqrt(Math.Max(0f, 1f - zc * zc));
+                return new Vector3(r * (float)Math.Cos(angle), r * (float)Math.Sin(angle), zc);
+            }
+        }
+
+        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1.0 / 3.0);
+
+        public static Quaternion rotation
+        {
+            get
+            {
+                // Uniform random rotation (Shoemake).
+                float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
+                float a = (float)Math.Sqrt(1f - u1), b = (float)Math.Sqrt(u1);
+                return new Quaternion(a * (float)Math.Sin(u2), a * (float)Math.Cos(u2), b * (float)Math.Sin(u3), b * (float)Math.Cos(u3));
+            }
+        }
+
+        public static Color ColorHSV()
+            => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
+
+        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
+        {
+            Color c = Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax));
+            c.a = Range(alphaMin, alphaMax);
+            return c;
+        }
+    }
+}

@@ -1,0 +1,271 @@
+// Stand-in for UnityEngine.Rect, UnityEngine.RectInt and UnityEngine.Bounds (Unity engine): 2D rectangles and 3D boxes.
+using System;
+using System.Globalization;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+    [Serializable]
+    [JsonObject(MemberSerialization.OptIn)]
+    public struct Rect : IEquatable<Rect>
+    {
+        [SerializeField] [JsonProperty("x")] private float m_XMin;
+        [SerializeField] [JsonProperty("y")] private float m_YMin;
+        [SerializeField] [JsonProperty("width")] private float m_Width;
+        [SerializeField] [JsonProperty("height")] private float m_Height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            m_XMin = x;
+            m_YMin = y;
+            m_Width = width;
+            m_Height = height;
+        }
+
+        public Rect(Vector2 position, Vector2 size)
+            : this(position.x, position.y, size.x, size.y)
+        {
+        }
+
+        public Rect(Rect source)
+            : this(source.x, source.y, source.width, source.height)
+        {
+        }
+
+        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
+
+        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
+
+        public float x { get => m_XMin; set => m_XMin = value; }
+        public float y { get => m_YMin; set => m_YMin = value; }
+        public float width { get => m_Width; set => m_Width = value; }
+        public float height { get => m_Height; set => m_Height = value; }
+
+        public Vector2 position
+        {
+            get => new Vector2(m_XMin, m_YMin);
+            set
+            {
+                m_XMin = value.x;
+                m_YMin = value.y;
+            }
+        }
+
+        public Vector2 size
+        {
+            get => new Vector2(m_Width, m_Height);
+            set
+            {
+                m_Width = value.x;
+                m_Height = value.y;
+            }
+        }
+
+        public Vector2 center
+        {
+            get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
+            set
+            {
+                m_XMin = value.x - m_Width / 2f;
+                m_YMin = value.y - m_Height / 2f;
+            }
+        }
+
+        public Vector2 min
+        {
+            get => new Vector2(xMin, yMin);
+            set
+            {
+                xMin = value.x;
+                yMin = value.y;
+            }
+        }
+
+        public Vector2 max
+        {
+            get => new Vector2(xMax, yMax);
+            set
+            {
+                xMax = value.x;
+                yMax = value.y;
+            }
+        }
+
+        public float xMin
+        {
+            get => Math.Min(m_XMin, m_XMin + m_Width);
+            set
+            {
+                float oldXMax = xMax;
+                m_XMin = value;
+                m_Width = oldXMax - m_XMin;
+            }
+        }
+
+        public float yMin
+        {
+            get => Math.Min(m_YMin, m_YMin + m_Height);
+            set
+            {
+                float oldYMax = yMax;
+                m_YMin = value;
+                m_Height = oldYMax - m_YMin;
+            }
+        }
+
+        public float xMax
+        {
+            get => Math.Max(m_XMin, m_XMin + m_Width);
+            set => m_Width = value - m_XMin;
+        }
+
+        public float yMax
+        {
+            get => Math.Max(m_YMin, m_YMin + m_Height);
+            set => m_Height = value - m_YMin;
+        }
+
+        public void Set(float x, float y, float width, float height)
+        {
+            m_XMin = x;
+            m_YMin = y;
+            m_Width = width;
+            m_Height = height;
+        }
+
+        public bool Contains(Vector2 point)
+            => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+
+        public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
+
+        public bool Overlaps(Rect other)
+            => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
+
+        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
+            => new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x),
+                Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
+
+        public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
+            => new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
+
+        public static bool operator ==(Rect lhs, Rect rhs)
+            => lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
+
+        public static bool operator !=(Rect lhs, Rect rhs) => !(lhs == rhs);
+
+        public bool Equals(Rect other) => this == other;
+        public override bool Equals(object other) => other is Rect r && Equals(r);
+        public override int GetHashCode() => x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
+
+        public override string ToString()
+            => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+    }
+
+    [Serializable]
+    [JsonObject(MemberSerialization.Fields)]
+    public struct RectInt : IEquatable<RectInt>
+    {
+        public int x;
+        public int y;
+        public int width;
+        public int height;
+
+        public RectInt(int xMin, int yMin, int width, int height)
+        {
+            x = xMin;
+            y = yMin;
+            this.width = width;
+            this.height = height;
+        }
+
+        public int xMin => Math.Min(x, x + width);
+        public int yMin => Math.Min(y, y + height);
+        public int xMax => Math.Max(x, x + width);
+        public int yMax => Math.Max(y, y + height);
+        public Vector2Int position => new Vector2Int(x, y);
+        public Vector2Int size => new Vector2Int(width, height);
+
+        public bool Contains(Vector2Int p) => p.x >= xMin && p.y >= yMin && p.x < xMax && p.y < yMax;
+
+        public bool Equals(RectInt other) => x == other.x && y == other.y && width == other.width && height == other.height;
+        public override bool Equals(object other) => other is RectInt r && Equals(r);
+        public override int GetHashCode() => x ^ (y << 8) ^ (width << 16) ^ (height << 24);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0}, y:{1}, width:{2}, height:{3})", x, y, width, height);
+    }
+
+    [Serializable]
+    [JsonObject(MemberSerialization.OptIn)]
+    public struct Bounds : IEquatable<Bounds>
+    {
+        [SerializeField] [JsonProperty("center")] private Vector3 m_Center;
+        [SerializeField] [JsonProperty("extents")] private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+
+        public Vector3 min
+        {
+            get => m_Center - m_Extents;
+            set => SetMinMax(value, max);
+        }
+
+        public Vector3 max
+        {
+            get => m_Center + m_Extents;
+            set => SetMinMax(min, value);
+        }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            m_Extents = (max - min) * 0.5f;
+            m_Center = min + m_Extents;
+        }
+
+        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.min);
+            Encapsulate(bounds.max);
+        }
+
+        public void Expand(float amount)
+        {
+            amount *= 0.5f;
+            m_Extents += new Vector3(amount, amount, amount);
+        }
+
+        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
+            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
+        }
+
+        public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
+
+        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
+
+        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
+        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
+
+        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
+        public override bool Equals(object other) => other is Bounds b && Equals(b);
+        public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
+    }
+}
