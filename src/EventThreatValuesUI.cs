@@ -45,7 +45,7 @@ public class EventThreatValuesUI : MonoBehaviour
                 scaleName = cond.scale.GetGemForValue(cond.minValue).GetPrettyName();
                 sprite = cond.scale.GetBadScaleForValue(cond.minValue, true);
 			}
-			info.AddItemWPrefix(sprite, new LocKey("event_threat_format", min.ToString(), max.ToString()), new LocKey(key, scaleName, min.ToString(), max.ToString()), null, default(LocKey));
+			info.AddItemWPrefix(sprite, new LocKey("event_threat_format", min.ToString(), max.ToString()), new LocKey(key, new[] { scaleName, min.ToString(), max.ToString() }), null, default(LocKey));
 		}
  	}
 }

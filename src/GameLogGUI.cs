@@ -204,7 +204,7 @@ public class GameLogGUI : HidingMenuHandler
                 return;
             }
 
-            pl.Free(parent: false);
+            pl.Free(ignoreParent: false);
             uim.instance.SetActive(false);
             uim.instance = null;
         }

@@ -53,7 +53,7 @@ public class GameUIElement : GameVisualElement
     {
         this.idlePosition = p;
 
-        SetPos(idlePosition, smooth: false);
+        SetPos(idlePosition, moving: false);
     }
     public void RegisterCurrentPosition()
     {

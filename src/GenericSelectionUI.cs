@@ -124,7 +124,7 @@ public abstract class GenericSelectionUI : InteractableUIElement
         if (MessagePanel != null)
         {
             StaticInput.ForceInGameStopFocusOn(MessagePanel.GetComponentInChildren<SelectableFocusGroup>());
-            MessagePanel.CloseMessage(fromAction: false);
+            MessagePanel.CloseMessage(forceClear: false);
         }
         else if (HidingMenu != null) 
         {
@@ -149,7 +149,7 @@ public abstract class GenericSelectionUI : InteractableUIElement
         }
         else if (MessagePanel != null)
         {
-            MessagePanel.OpenMenu(specificBlocker: false);
+            MessagePanel.OpenMenu(skipAnimation: false);
             StaticInput.ForceInGameStartFocusOn<Selectable>(MessagePanel.GetComponentInChildren<SelectableFocusGroup>());
         }
 

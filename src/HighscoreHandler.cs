@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Age;
 using UnityEngine;
 
 public enum HighscoreSource {

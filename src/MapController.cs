@@ -70,15 +70,6 @@ public class MapController : MonoBehaviour, IClearable
 
     private static double frameStartMs;
 
-    private void Start()
-    {
-        if (Game.I != null)
-        {
-            Game.I.onStartNewDay -= OnStartNewDay;
-            Game.I.onStartNewDay += OnStartNewDay;
-        }
-    }
-
     private void OnDestroy()
     {
         if (Game.I != null)
@@ -188,6 +179,8 @@ public class MapController : MonoBehaviour, IClearable
 
     private void FinishMap()
     {
+        Game.I.onStartNewDay -= OnStartNewDay;
+        Game.I.onStartNewDay += OnStartNewDay;
         Game.I.grid.ClearDistanceCache();
         Game.I.grid.SetupPathfinding();
         RefreshReachableBorders(false, false, true);
@@ -273,10 +266,6 @@ public class MapController : MonoBehaviour, IClearable
         {
             ApplyLayer(overlayLayers[k], rnd, sizeX, sizeY, (i, j, def) =>
             {
-                if (defs[i, j] != null && (defs[i, j].isWater || defs[i, j].outer))
-                {
-                    return;
-                }
                 if (overlays[i, j] == null)
                 {
                     overlays[i, j] = new List<TerrainDefinition>();
@@ -304,7 +293,8 @@ public class MapController : MonoBehaviour, IClearable
             {
                 Cell cell = grid.GetCellAt(i, j);
                 MapTerrain terrain = CreateTerrain(cell, defs[i, j], heights[i, j]);
-                if (overlays[i, j] != null)
+                // Nothing is laid over water or over the outer terrain of an eroded corner.
+                if (overlays[i, j] != null && defs[i, j] != null && !defs[i, j].isWater && !defs[i, j].outer)
                 {
                     for (int k = 0; k < overlays[i, j].Count; k++)
                     {
@@ -648,7 +638,7 @@ public class MapController : MonoBehaviour, IClearable
     }
 
     /// <summary>
-    /// The sea below the village and the mists on its sides follow the grid.
+    /// The sea below the village, the edge objects and the mists on its sides follow the grid.
     /// </summary>
     private void PlaceWorldViews()
     {
@@ -679,6 +669,12 @@ public class MapController : MonoBehaviour, IClearable
         if (sea.seaTerrainDef != null && sea.lakeTerrainDef != null)
         {
             sea.RestoreSeaColor();
+        }
+
+        WorldReposition edges = FindObjectOfType<WorldReposition>();
+        if (edges != null && edges.leftGo != null && edges.rightGo != null && edges.topGo != null && edges.bottomGo != null)
+        {
+            edges.Reposition();
         }
 
         SideMistsController mists = Game.I.SideMistsController;

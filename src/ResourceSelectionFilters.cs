@@ -27,7 +27,7 @@ public class ResourceSelectionFilters
     /// <summary>
     /// The name is built once and cached until the Ref is cleared; later calls ignore usePlural.
     /// </summary>
-    public string GetPrettyName(bool usePlural)
+    public string GetPrettyName(bool usePlural = false)
     {
         if (_prettyNameRef.isNull)
         {

@@ -83,7 +83,7 @@ public class SelectionGridType_Manhattan : SelectionGridType
 	/// Collects every offset whose Manhattan distance is at most distance, ordered nearest first.
 	/// For distance 1 with countSelf, this gives 5 offsets.
 	/// </summary>
-	public SelectionGridType_Manhattan(int distance, bool countSelf) {
+	public SelectionGridType_Manhattan(int distance, bool countSelf = false) {
 		// The cache is static and shared, so it is cleared first and copied out with ToArray
 		// before the next construction reuses it.
 		cache.Clear();

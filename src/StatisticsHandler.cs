@@ -189,8 +189,8 @@ public class StatisticsHandler : MonoBehaviour, IClearable
     }
 
     /// <summary>
-    /// Adds amount to the counter in both scopes, for the parameter and, when it names one
-    /// definition, for the total too.
+    /// Adds amount to the counter in both scopes, for the parameter and, unless the parameter is
+    /// the total itself, for the TOTAL_PARAMETER entry too. Nothing is counted while a game loads.
     /// </summary>
     public void Increment(StatisticType type, string parameter, int amount)
     {
@@ -200,7 +200,13 @@ public class StatisticsHandler : MonoBehaviour, IClearable
             return;
         }
 
-        if (storyPending && !IsLoading())
+        // What a load rebuilds is not counted again; the loaded counters come from the save.
+        if (IsLoading())
+        {
+            return;
+        }
+
+        if (storyPending)
         {
             StartNewStory();
         }

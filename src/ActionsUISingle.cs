@@ -1,0 +1,48 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// One count of creatures (icon and number); a click calls OnClick.
+/// </summary>
+public class ActionsUISingle : InteractableUIElement, IPointerClickHandler
+{
+    public Image iconUI;
+    public TextUI textUI;
+
+    public event Action OnClick;
+
+    public int Total { get; private set; }
+
+    public void SetTotal(int total)
+    {
+        Total = total;
+        if (textUI != null)
+        {
+            textUI.Text = total.ToString();
+        }
+    }
+
+    public void ConnectToAgepedia(IGEDFeedback ged)
+    {
+        ConnectToAgepedia(ged, InfoType.Name);
+    }
+
+    public override void Activate()
+    {
+        if (!CanInteract())
+        {
+            return;
+        }
+        OnClick?.Invoke();
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (GetComponent<Button>() == null)
+        {
+            Activate();
+        }
+    }
+}

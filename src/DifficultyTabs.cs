@@ -1,0 +1,21 @@
+using Cat.Localization;
+using UnityEngine;
+
+/// <summary>
+/// The difficulty tabs of the new game menu, with the text of the chosen difficulty.
+/// </summary>
+public class DifficultyTabs : MonoBehaviour
+{
+    public TextUI textUI;
+
+    public DifficultyChoice Shown { get; private set; }
+
+    public void RefreshText(DifficultyChoice choice)
+    {
+        Shown = choice;
+        if (textUI != null)
+        {
+            textUI.Text = LocalizationEngine.GetText("difficulty_" + choice.ToString().ToLower());
+        }
+    }
+}

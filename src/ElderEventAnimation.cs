@@ -1,0 +1,6 @@
+/// <summary>
+/// The animation of an event targeting the elder.
+/// </summary>
+public class ElderEventAnimation : EventAnimation<Elder>
+{
+}

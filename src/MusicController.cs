@@ -1,0 +1,116 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The music: one track at a time on its AudioSource, with its volume and mute; the lounge music
+/// plays in the menus. Each new track is told to musicChangeHandler (with its name).
+/// </summary>
+public class MusicController : MonoBehaviour
+{
+    public string[] gameTracks = new string[] { "music_village" };
+    public string loungeTrack = "music_lounge";
+
+    public event EventHandler<string> musicChangeHandler;
+
+    public string CurrentTrack { get; private set; }
+
+    public bool IsLounge { get; private set; }
+
+    public bool Muted { get; private set; }
+
+    public float Volume { get; private set; } = 1f;
+
+    private int trackIndex = -1;
+    private AudioSource source;
+
+    private AudioSource Source
+    {
+        get
+        {
+            if (source == null)
+            {
+                source = GetComponent<AudioSource>();
+            }
+            if (source == null)
+            {
+                source = gameObject.AddComponent<AudioSource>();
+                source.playOnAwake = false;
+                source.loop = true;
+            }
+            return source;
+        }
+    }
+
+    public void PlayTrack(string trackName)
+    {
+        if (string.IsNullOrEmpty(trackName))
+        {
+            return;
+        }
+        AudioClip clip = Resources.Load<AudioClip>("Audio/" + trackName);
+        if (clip == null)
+        {
+            clip = AudioClip.Create(trackName, 1, 1, 44100, false);
+        }
+        Source.clip = clip;
+        Source.volume = Volume;
+        Source.mute = Muted;
+        Source.Play();
+        CurrentTrack = trackName;
+        musicChangeHandler?.Invoke(this, trackName);
+    }
+
+    /// <summary>
+    /// The next track of the game's music.
+    /// </summary>
+    public void PlayNextTrack()
+    {
+        if (gameTracks == null || gameTracks.Length == 0)
+        {
+            return;
+        }
+        trackIndex = (trackIndex + 1) % gameTracks.Length;
+        PlayTrack(gameTracks[trackIndex]);
+    }
+
+    /// <summary>
+    /// The lounge music (menus), or back to the game's music.
+    /// </summary>
+    public void SetLounge(bool choice)
+    {
+        if (IsLounge == choice && CurrentTrack != null)
+        {
+            return;
+        }
+        IsLounge = choice;
+        if (choice)
+        {
+            PlayTrack(loungeTrack);
+        }
+        else
+        {
+            PlayNextTrack();
+        }
+    }
+
+    public void Mute()
+    {
+        Muted = true;
+        Source.mute = true;
+    }
+
+    public void Unmute()
+    {
+        Muted = false;
+        Source.mute = false;
+    }
+
+    /// <summary>
+    /// A level of the options (0 to GConfig.maxMusicLevelShown).
+    /// </summary>
+    public void SetGlobalVolume(int level)
+    {
+        Volume = AudioController.LevelToVolume(level);
+        Source.volume = Volume;
+    }
+}

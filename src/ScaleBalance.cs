@@ -1,0 +1,24 @@
+/// <summary>
+/// The state of one scale in the current game: its definition and its saved data (enabled,
+/// destroyed). Its value lives in the scale's gems, kept by the resources.
+/// </summary>
+public class ScaleBalance
+{
+    public ScaleDefinition scale;
+    public ScaleBalanceSaveData saveData = new ScaleBalanceSaveData();
+
+    /// <summary>
+    /// Value changes waiting to be shown (from an event's appearance until it ends).
+    /// </summary>
+    public int laterModifications;
+
+    public ScaleBalance(ScaleDefinition scale)
+    {
+        this.scale = scale;
+    }
+
+    public override string ToString()
+    {
+        return (scale != null ? scale.name : "?") + " " + saveData;
+    }
+}

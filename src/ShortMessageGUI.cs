@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using Cat.Localization;
+using UnityEngine;
+
+/// <summary>
+/// Short messages of what happens in the village (a building in ruins, an event witnessed, a
+/// screenshot taken): they go to the game logs in the scene, and the last ones are kept.
+/// </summary>
+public static class ShortMessageGUI
+{
+    public const int MAX_KEPT = 50;
+
+    /// <summary>
+    /// A short message: its text (or a localisation key), its icon (a definition's, or the general
+    /// icon named spriteKey), and the element it tells of.
+    /// </summary>
+    public class Message
+    {
+        public string key;
+        public string text;
+        public string spriteKey;
+        public List<GameElementDefinition> targetDefs = new List<GameElementDefinition>();
+        public IGameplayElement targetGe;
+        public bool logged;
+
+        public Sprite Icon
+        {
+            get
+            {
+                if (targetDefs.Count > 0 && targetDefs[0] != null)
+                {
+                    return targetDefs[0].SpecificIcon;
+                }
+                return string.IsNullOrEmpty(spriteKey) ? null : SpritesHandler.Instance.GetGeneralIcon(spriteKey);
+            }
+        }
+    }
+
+    private static readonly List<Message> messages = new List<Message>();
+
+    public static IReadOnlyList<Message> Messages
+    {
+        get { return messages; }
+    }
+
+    public static void AddMessage(string text, GameElementDefinition def, IGameplayElement targetGe = null, bool logged = false)
+    {
+        var message = new Message { text = text, targetGe = targetGe, logged = logged };
+        if (def != null)
+        {
+            message.targetDefs.Add(def);
+        }
+        AddMessage(message);
+    }
+
+    public static void AddMessage(string text, string spriteKey, IGameplayElement targetGe = null, bool logged = false)
+    {
+        AddMessage(new Message { text = text, spriteKey = spriteKey, targetGe = targetGe, logged = logged });
+    }
+
+    public static void AddMessage(Message message)
+    {
+        if (message == null)
+        {
+            return;
+        }
+        if (string.IsNullOrEmpty(message.text) && !string.IsNullOrEmpty(message.key))
+        {
+            message.text = LocalizationEngine.HasKey(message.key) ? LocalizationEngine.GetText(message.key) : message.key;
+        }
+        messages.Add(message);
+        if (messages.Count > MAX_KEPT)
+        {
+            messages.RemoveAt(0);
+        }
+        Debug.Log("Message: " + message.text);
+
+        foreach (GameLogGUI log in Object.FindObjectsOfType<GameLogGUI>(true))
+        {
+            log.AddMessage(message);
+        }
+    }
+
+    public static void Clear()
+    {
+        messages.Clear();
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// A curtain over the screen below a layer: shown while a panel of its layer is open, so what is
+/// behind is covered. Show and ForceShown put it up, Hide takes it away
+/// (through the CanvasGroup of its object, when it has one).
+/// </summary>
+public class SiparioPanelController : MonoBehaviour
+{
+    public InputEnabler.InputLayer layer;
+
+    public bool IsShown { get; private set; }
+
+    private CanvasGroup canvasGroup;
+
+    private CanvasGroup Group
+    {
+        get
+        {
+            if (canvasGroup == null)
+            {
+                canvasGroup = GetComponent<CanvasGroup>();
+            }
+            return canvasGroup;
+        }
+    }
+
+    public void Show()
+    {
+        IsShown = true;
+        SetAlpha(1f);
+    }
+
+    public void ForceShown()
+    {
+        IsShown = true;
+        SetAlpha(1f);
+    }
+
+    public void Hide()
+    {
+        IsShown = false;
+        SetAlpha(0f);
+    }
+
+    private void SetAlpha(float alpha)
+    {
+        if (Group != null)
+        {
+            Group.alpha = alpha;
+            Group.blocksRaycasts = alpha > 0f;
+        }
+    }
+}
