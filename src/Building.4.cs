@@ -236,7 +236,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                 // Without such a trait the list stays unfiltered and an error is logged.
                 nonOccupiedCreatures = nonOccupiedCreatures.LWhere(c =>
                     Game.I.grid.WalkDistanceIn(terrain.cell, c.CurrentHomeTerrain.cell, affinityTerrain_BuildingTrait.Range,
-                        checkIfMoveOnWater: true, Grid.TRAITS_WORK_ON_WATER));
+                        norm1optimization: true, Grid.TRAITS_WORK_ON_WATER));
             }
             else
             {

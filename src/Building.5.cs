@@ -163,10 +163,9 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                     Debug.LogError($"[FORCE] REPLACING FREE WORKER {originalFreePip} WITH {newWorker} TO {building.name} doing {freedAction}-{freedParam}");
                 }
 
-                // The taken pip is released first and pointed at this building through
-                // cheatPipToTarget. After that the replacement is assigned on both the building
+                // The taken pip is released first (alreadyChosenPip). After that the replacement is assigned on both the building
                 // side and the pip side.
-                building.FreeLastPipFromWorking(pop: false, cheatPipToTarget: originalFreePip);
+                building.FreeLastPipFromWorking(keepTools: false, alreadyChosenPip: originalFreePip);
                 building.TakeWorker(new ActionAssignment(freedAction, freedParam), newWorker, true);
                 newWorker.SetWorkingBuilding(building, freedAction, freedParam);
 

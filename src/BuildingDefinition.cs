@@ -150,6 +150,7 @@ public class BuildingDefinition : GameElementDefinition
     public TerrainTrait worksOnTerrainWithTrait;
     public Vector2[] workOffsets = new Vector2[0];
     public Vector2[] workOffsets2 = new Vector2[0];
+    public AnimChoice[] overridenWorkAnims = new AnimChoice[0];
     public Vector2[] workOffsets3 = new Vector2[0];
     public Vector2[] workOffsets4 = new Vector2[0];
     public Vector2 workWaitOffset;

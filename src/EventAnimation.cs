@@ -54,8 +54,24 @@ public abstract class EventAnimation : MonoBehaviour
 }
 
 /// <summary>
-/// An event animation for targets of type T.
+/// An event animation for targets of type T. Played plainly (no sequence of mini animations), it
+/// waits a moment and has its logic perform the effects of the current timing on the targets;
+/// replayed after a load it does nothing, as the effects were performed before the save.
 /// </summary>
 public abstract class EventAnimation<T> : EventAnimation
 {
+    public float waitBeforeEffects = 0.2f;
+
+    public override IEnumerator AnimateAllGeneralCO(SSGAData data, bool _fastSharedAnimations = false, bool skipAnimations = false)
+    {
+        if (IsLoading)
+            yield break;
+
+        if (!skipAnimations && !TConfig.I.SuperFastPassTurn_RemoveWaits && waitBeforeEffects > 0f)
+            yield return new WaitForSeconds(waitBeforeEffects);
+
+        EventLogic el = GetComponentInParent<EventLogic>();
+        if (el != null)
+            yield return el.InternalExecutionCO(EffectType.NONE);
+    }
 }

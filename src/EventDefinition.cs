@@ -244,6 +244,22 @@ public class EventDefinition : GameElementDefinition
         }
     }
 
+    /// <summary>
+    /// Whether one of the event's traits stands for the tag.
+    /// </summary>
+    public bool HasTag(EventTag tag)
+    {
+        return traits.HasElements() && traits.Any(t => t != null && t.eventTag == tag);
+    }
+
+    /// <summary>
+    /// What its logic's first selector would take, for the effect texts.
+    /// </summary>
+    public SelectionResult PotentialSelectionResult
+    {
+        get { return EventLogicPrefab != null ? EventLogicPrefab.PotentialSelectionResult : new SelectionResult(); }
+    }
+
     public bool IsLocked()
     {
         return !IsUnlocked();

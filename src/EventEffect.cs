@@ -104,7 +104,10 @@ public abstract class EventEffect : MonoBehaviour
     public virtual string TargetedKey => Key;
     public virtual string ResultKey => "result_" + Key;
     public virtual string TooltipKey => "tp_" + Key;
-    public virtual string[] TooltipParams => new string[0];
+    /// <summary>
+    /// Parameters of the effect's texts after the targets; slot 0 may be given the targets' text.
+    /// </summary>
+    public virtual string[] TooltipParams => new string[] { "" };
     public virtual string[] MergedTooltipParams => null;
 
     /// <summary>

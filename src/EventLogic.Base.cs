@@ -49,8 +49,13 @@ public abstract class EventLogic : MonoBehaviour
     {
         eventDefinition = e;
 
+        // Every logic carries the effect of its data (its appearance runs it).
+        if (GetComponent<DataDrivenEventEffect>() == null)
+            gameObject.AddComponent<DataDrivenEventEffect>();
+
         selectors = GetComponents<EventSelector>();
-        effects = GetComponents<EventEffect>();
+        // The data's own effect is run apart (at the appearance), so it is not among the effects.
+        effects = System.Array.FindAll(GetComponents<EventEffect>(), ef => !(ef is DataDrivenEventEffect));
         constraints = GetComponents<EventConstraint>();
         animations = GetComponents<EventAnimation>();
 
@@ -208,6 +213,42 @@ public abstract class EventLogic : MonoBehaviour
     }
 
     #endregion
+
+    /// <summary>
+    /// A guess of the value of what the event does at a threat, for the balance report: the
+    /// targets its selectors would take times its effects (and tags, when asked), plus its
+    /// effects without targets and the bonus given.
+    /// </summary>
+    public float EstimatedActionValue(int threat, int bonus, bool withTags)
+    {
+        int targeted = 0;
+        int untargeted = 0;
+        for (int i = 0; i < effects.Length; i++)
+        {
+            if (effects[i] == null || effects[i].EffectType == EffectType.NONE) continue;
+            if (effects[i] is VoidEventEffect) untargeted++;
+            else targeted++;
+        }
+
+        if (withTags && eventDefinition != null)
+        {
+            if (eventDefinition.TagAssignments != null) targeted += eventDefinition.TagAssignments.Length * BalanceHelper.TagAV;
+            if (eventDefinition.ConnectionAssignments != null) targeted += eventDefinition.ConnectionAssignments.Length * BalanceHelper.TagAV;
+        }
+
+        float nTargets = 0f;
+        int villageSize = Game.I != null && Game.I.pipsHandler != null ? Game.I.pipsHandler.VillageSize : 0;
+        for (int i = 0; i < selectors.Length; i++)
+        {
+            EventSelector sel = selectors[i];
+            if (sel == null) continue;
+            if (sel.select_all) nTargets += villageSize;
+            else if (sel.IsPercentBased) nTargets += villageSize * sel.ActualSelectionPercent(threat, false);
+            else nTargets += sel.ActualSelectionN(threat);
+        }
+
+        return nTargets * targeted + untargeted + bonus;
+    }
 
     #region Execution
 

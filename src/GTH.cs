@@ -1,5 +1,4 @@
 using FullInspector;
-using Gameplay.GameReactionsBuild;
 using UnityEngine;
 
 /// <summary>

@@ -201,6 +201,11 @@ public class HidingMenuHandler : GameUIElement
 
     private void GoToPhase(HidingMenuPhase newPhase, bool animate)
     {
+        if (!initialised)
+        {
+            idlePos = ReadPosition();
+            initialised = true;
+        }
         phase = newPhase;
         MoveTo(PositionOf(newPhase), animate);
     }

@@ -13,10 +13,21 @@ public class LabelDefinition : GameElementDefinition
     public bool Hidden;
     public string activeNameKey;
     public string passiveNameKey;
+    public TagLinkType TagLinkType;
+    [Tooltip("Added to an event's action value for each pair the label links.")]
+    public int ActionValue;
 
     public override GameDefinitionType DefType => GameDefinitionType.LabelDefinition;
 
     private string Key => string.IsNullOrEmpty(prettyNameKey) ? name.ToLower() : prettyNameKey;
+
+    public void SetUnlocked(bool unlocked)
+    {
+        if (unlocked)
+            Unlock();
+        else
+            UnlockedIDs.Remove(UNIQUE_ENTITY_ID);
+    }
 
     public string CreatePrettyName()
     {

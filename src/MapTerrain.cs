@@ -559,7 +559,7 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
     /// <summary>
     /// Puts an object on the tile, as its child with reparent.
     /// </summary>
-    public override void PlaceHere(GameObject go, bool reparent)
+    public override void PlaceHere(GameObject go, bool reparent = false)
     {
         if (go == null)
         {

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -33,7 +34,6 @@ public abstract class MovementBehaviour : MonoBehaviour
     /// </summary>
     protected bool waitInterrupt;
 
-    private bool defaultsLoaded;
     private bool playing;
     private bool finished;
     private bool interrupted;
@@ -48,26 +48,16 @@ public abstract class MovementBehaviour : MonoBehaviour
         get { return finished; }
     }
 
-    protected virtual void Awake()
-    {
-        EnsureDefaults();
-    }
-
     /// <summary>
-    /// Sets the step's own interrupt flags, speed and animation. Runs once, when the step is
-    /// created, so that the creator can change them afterwards.
+    /// Sets the step's own interrupt flags, speed and animation: when it is created for a course
+    /// (the creator may change them afterwards), and as the inspector's defaults.
     /// </summary>
     public virtual void LoadDefaults()
     {
     }
 
-    public void EnsureDefaults()
+    protected virtual void Reset()
     {
-        if (defaultsLoaded)
-        {
-            return;
-        }
-        defaultsLoaded = true;
         LoadDefaults();
     }
 
@@ -139,7 +129,6 @@ public abstract class MovementBehaviour : MonoBehaviour
     {
         creature = c;
         maxDuration = duration;
-        EnsureDefaults();
     }
 
     /// <summary>
@@ -285,7 +274,7 @@ public abstract class MovementBehaviour : MonoBehaviour
         float reach = Mathf.Max(tolerance, REACH_EPSILON);
         while (creature != null)
         {
-            if (creature.CannotWalk())
+            if (creature.IsMovementHeld)
             {
                 yield return null;
                 continue;
@@ -318,8 +307,8 @@ public abstract class MovementBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// To a point of the village: the creature ends on the nearest point it may stand on unless
-    /// walkability is ignored.
+    /// To a point of the village, along the map's path between their tiles: the creature ends on
+    /// the nearest point it may stand on unless walkability is ignored.
     /// </summary>
     protected IEnumerator In_TravelToWorldPointCO(Vector3 worldPos, bool ignoreWalkability, float tolerance = 0)
     {
@@ -329,8 +318,35 @@ public abstract class MovementBehaviour : MonoBehaviour
             target = MovementHelper.GetPickablePositionAround(target);
         }
         creature.SetReachingTarget(true);
+        yield return IN_FollowPathCO(target);
         yield return IN_FinalGoTowardsPointCO(target, tolerance);
         creature.SetReachingTarget(false);
+    }
+
+    /// <summary>
+    /// Through the centres of the tiles between the creature's tile and the target's (their path on
+    /// the grid, water only for flying creatures); nothing when both are on one tile, off the
+    /// grid, or when there is no path.
+    /// </summary>
+    protected IEnumerator IN_FollowPathCO(Vector3 worldTarget)
+    {
+        Grid grid = Game.I != null ? Game.I.grid : null;
+        if (grid == null || creature.CanPassOnUnwalkableTerrain)
+        {
+            yield break;
+        }
+        bool flying = creature.definition != null && creature.definition.flying;
+        Cell start = grid.PosToCell(ToVillagePos(creature.tr.position));
+        Cell end = grid.PosToCell(ToVillagePos(worldTarget));
+        if (start == null || end == null || start == end)
+        {
+            yield break;
+        }
+        List<Cell> path = new List<Cell>(grid.FindPathTo(start, end, flying));
+        for (int i = 1; i < path.Count - 1; i++)
+        {
+            yield return IN_FinalGoTowardsPointCO(ToWorldPos(path[i].pos));
+        }
     }
 
     protected IEnumerator In_TravelToPointThenFace(Vector3 worldPos, bool faceRight, bool ignoreWalkability)

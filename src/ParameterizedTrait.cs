@@ -8,7 +8,7 @@ using UnityEngine;
 /// id. The effect questions are passed on to the trait with these parameters.
 /// </summary>
 [Serializable]
-public class ParameterizedTrait
+public class ParameterizedTrait : IGEDFeedback
 {
     public TraitDefinition trait;
     public int[] parameters = new int[0];

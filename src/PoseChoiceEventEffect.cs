@@ -52,7 +52,33 @@ public class PoseChoiceEventEffect : VoidEventEffect
             if (choices.Length > 0)
                 Choose(choices[0]);
         }
+
+        // Without a sequence that triggers the chosen option's effects, they run now.
+        if (chosenChoice != null && !HasChoiceEffectsAnimation())
+            yield return RunChosenEffects(EffectType.NONE);
+
         yield return null;
+    }
+
+    private bool HasChoiceEffectsAnimation()
+    {
+        EventLogic el = GetComponentInParent<EventLogic>();
+        if (el == null) return false;
+
+        foreach (ExecEffectMiniAnimation mini in el.GetComponentsInChildren<ExecEffectMiniAnimation>(true))
+        {
+            if (mini.areChoiceEffects) return true;
+        }
+        return false;
+    }
+
+    private IEnumerator RunChosenEffects(EffectType onlyForEffect)
+    {
+        EventLogic el = GetComponentInParent<EventLogic>();
+        if (el == null)
+            yield break;
+
+        yield return el.PerformAdditionalEffects(chosenChoice.GetComponents<EventEffect>(), onlyForEffect);
     }
 
     /// <summary>
@@ -65,10 +91,6 @@ public class PoseChoiceEventEffect : VoidEventEffect
         if (chosenChoice == null)
             yield break;
 
-        EventLogic el = GetComponentInParent<EventLogic>();
-        if (el == null)
-            yield break;
-
-        yield return el.PerformAdditionalEffects(chosenChoice.GetComponents<EventEffect>(), onlyForEffect);
+        yield return RunChosenEffects(onlyForEffect);
     }
 }

@@ -7,6 +7,7 @@ using System;
 public class ScaleBalanceSaveData : ISaveData
 {
     public bool Enabled;
+    public bool Destroyed;
 
     public override string ToString()
     {

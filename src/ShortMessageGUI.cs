@@ -17,11 +17,28 @@ public static class ShortMessageGUI
     public class Message
     {
         public string key;
-        public string text;
         public string spriteKey;
         public List<GameElementDefinition> targetDefs = new List<GameElementDefinition>();
         public IGameplayElement targetGe;
         public bool logged;
+
+        private string shownText;
+
+        /// <summary>
+        /// The text given, else the localised text of the key (the key itself when it has none).
+        /// </summary>
+        public string text
+        {
+            get
+            {
+                if (shownText != null || string.IsNullOrEmpty(key))
+                {
+                    return shownText ?? string.Empty;
+                }
+                return LocalizationEngine.HasKey(key) ? LocalizationEngine.GetText(key) : key;
+            }
+            set { shownText = value; }
+        }
 
         public Sprite Icon
         {
@@ -63,10 +80,6 @@ public static class ShortMessageGUI
         if (message == null)
         {
             return;
-        }
-        if (string.IsNullOrEmpty(message.text) && !string.IsNullOrEmpty(message.key))
-        {
-            message.text = LocalizationEngine.HasKey(message.key) ? LocalizationEngine.GetText(message.key) : message.key;
         }
         messages.Add(message);
         if (messages.Count > MAX_KEPT)

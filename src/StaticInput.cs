@@ -37,6 +37,11 @@ public static class StaticInput
 
     private static Dictionary<GameInput, KeyBinding> bindings;
 
+    /// <summary>
+    /// The options the bindings were read from: new options (loaded, reset) are read again.
+    /// </summary>
+    private static OConfig bindingsSource;
+
     private static readonly List<IControllerUI> registeredUIs = new List<IControllerUI>();
 
     private static readonly List<InputFocusGroupNonGeneric> focusStack = new List<InputFocusGroupNonGeneric>();
@@ -64,8 +69,9 @@ public static class StaticInput
     {
         get
         {
-            if (bindings == null)
+            if (bindings == null || bindingsSource != OConfig.Instance)
             {
+                bindingsSource = OConfig.Instance;
                 bindings = CreateBindings();
             }
             return bindings;
@@ -147,14 +153,6 @@ public static class StaticInput
         binding.SetKey(global::InputSystem.MouseAndKeyboard, keyboard);
         binding.SetKey(global::InputSystem.Controller, controller);
         dict[input] = binding;
-    }
-
-    /// <summary>
-    /// The bindings are read again from OConfig (after the options were loaded or reset).
-    /// </summary>
-    public static void ReloadBindings()
-    {
-        bindings = CreateBindings();
     }
 
     /// <summary>
@@ -451,7 +449,7 @@ public static class StaticInput
         {
             return;
         }
-        InputFocusGroupNonGeneric previous = FocusGroupStatics.CurrentlyFocused;
+        InputFocusGroupNonGeneric previous = FocusGroupStatics.CurrentlyFocused != null ? FocusGroupStatics.CurrentlyFocused : lastFocusGroup;
         if (previous != null && previous != group)
         {
             focusStack.Remove(previous);
@@ -470,7 +468,7 @@ public static class StaticInput
         {
             InputFocusGroupNonGeneric last = focusStack[focusStack.Count - 1];
             focusStack.RemoveAt(focusStack.Count - 1);
-            if (last != null && last.gameObject.activeInHierarchy)
+            if (last != null && last.gameObject.activeInHierarchy && last != FocusGroupStatics.CurrentlyFocused)
             {
                 if (FocusGroupStatics.CurrentlyFocused != null && FocusGroupStatics.CurrentlyFocused != last)
                 {

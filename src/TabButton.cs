@@ -15,7 +15,12 @@ public class TabButton : InteractableUIElement, IPointerClickHandler
     public virtual void SetSelected(bool choice)
     {
         IsSelected = choice;
-        KeepPressed(choice, true);
+        // The pressed look needs the Button's image; a tab without one just keeps its state.
+        Button b = GetComponent<Button>();
+        if (b == null || b.image != null)
+        {
+            KeepPressed(choice, true);
+        }
     }
 
     public override void Activate()

@@ -3,6 +3,7 @@
 // first and then sends them.
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -41,7 +42,10 @@ namespace UnityEngine
                 Debug.LogError("Instance of " + type.Name + " couldn't be created because it is abstract or generic.");
                 return null;
             }
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            // Unity creates the object without calling a constructor that takes arguments.
+            var so = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? (ScriptableObject)Activator.CreateInstance(type, true)
+                : (ScriptableObject)RuntimeHelpers.GetUninitializedObject(type);
             so.name = string.Empty;
             return so;
         }

@@ -1,0 +1,55 @@
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The panel telling of an elder's own traits. AssignTo moves it under the given pivot and shows
+/// the traits of that elder in its text (the child "Text", made when missing).
+/// </summary>
+public class CustomAreaPanel : MonoBehaviour
+{
+    public TextUI textUI;
+
+    public ElderDefinition Definition { get; private set; }
+
+    /// <summary>
+    /// True when assigned in a game, false in the menus.
+    /// </summary>
+    public bool InGame { get; private set; }
+
+    public void AssignTo(Transform pivot, bool inGame, ElderDefinition def)
+    {
+        Definition = def;
+        InGame = inGame;
+        if (pivot != null)
+        {
+            transform.SetParent(pivot, false);
+        }
+        gameObject.SetActive(def != null);
+        if (textUI == null)
+        {
+            Transform t = transform.Find("Text");
+            GameObject go = t != null ? t.gameObject : new GameObject("Text");
+            go.transform.SetParent(transform, false);
+            textUI = go.GetOrAddComponent<TextUI>();
+        }
+        textUI.Text = def != null ? TraitsText(def) : string.Empty;
+    }
+
+    private static string TraitsText(ElderDefinition def)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (TraitDefinition trait in def.traits)
+        {
+            if (trait == null)
+            {
+                continue;
+            }
+            if (sb.Length > 0)
+            {
+                sb.Append('\n');
+            }
+            sb.Append(trait.GetPrettyName(true));
+        }
+        return sb.ToString();
+    }
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A gem value on a scale: its icon and its number; hidden at zero.
+/// </summary>
+public class DefenseValueUI : GameUIElement
+{
+    public Image iconUI;
+    public TextUI textUI;
+
+    private int value;
+
+    public int Value => value;
+
+    public void Initialise()
+    {
+        if (iconUI == null) iconUI = GetComponentInChildren<Image>();
+        if (textUI == null) textUI = GetComponentInChildren<TextUI>();
+        value = 0;
+    }
+
+    public void Set(int v)
+    {
+        value = v;
+        if (textUI != null) textUI.Text = v.ToString();
+        this.SetActive(v != 0);
+    }
+}
