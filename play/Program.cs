@@ -12,7 +12,7 @@ using UnityEngine.UI;
 ///   key KEYCODE      press a key (down in one frame, up in the next)
 ///   click NAME|PATH  click an active object, by name or by path from its root ("GuiMain/Menu/Play")
 ///   frames N         run N frames
-///   show             print the active objects that show a text or can be clicked
+///   show             print the active objects that show a text or can be clicked, and the world's pieces
 ///   quit             end the run
 /// </summary>
 public static class Program
@@ -20,6 +20,19 @@ public static class Program
     private const int BOOT_FRAMES_MAX = 10000;
 
     public static int Main()
+    {
+        Console.WriteLine(Boot() ? $"ready after {Time.frameCount} frames" : "the game did not get ready");
+        string line;
+        while ((line = Console.ReadLine()) != null && Execute(line))
+        {
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Creates the scene's root with Game on it and runs frames until the boot is done.
+    /// </summary>
+    public static bool Boot()
     {
         GameObject root = new GameObject("Game");
         root.AddComponent<Game>();
@@ -30,54 +43,56 @@ public static class Program
             EngineLoop.RunFrame();
             frames++;
         }
-        Console.WriteLine(Game.Ready ? $"ready after {frames} frames" : "the game did not get ready");
+        return Game.Ready;
+    }
 
-        string line;
-        while ((line = Console.ReadLine()) != null)
+    /// <summary>
+    /// Runs one typed line; false when it ends the run.
+    /// </summary>
+    public static bool Execute(string line)
+    {
+        string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0)
         {
-            string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-            if (parts.Length == 0)
+            return true;
+        }
+        string argument = parts.Length > 1 ? parts[1].Trim() : "";
+        try
+        {
+            switch (parts[0])
             {
-                continue;
-            }
-            string argument = parts.Length > 1 ? parts[1].Trim() : "";
-            try
-            {
-                switch (parts[0])
-                {
-                    case "key":
-                        Input.SimulateKeyPress(Enum.Parse<KeyCode>(argument, true));
-                        EngineLoop.RunFrames(2);
+                case "key":
+                    Input.SimulateKeyPress(Enum.Parse<KeyCode>(argument, true));
+                    EngineLoop.RunFrames(2);
+                    break;
+                case "click":
+                    GameObject target = FindActive(argument);
+                    if (target == null)
+                    {
+                        Console.WriteLine($"no active object '{argument}'");
                         break;
-                    case "click":
-                        GameObject target = FindActive(argument);
-                        if (target == null)
-                        {
-                            Console.WriteLine($"no active object '{argument}'");
-                            break;
-                        }
-                        EventSystem.SimulateClick(target);
-                        EngineLoop.RunFrame();
-                        break;
-                    case "frames":
-                        EngineLoop.RunFrames(int.Parse(argument));
-                        break;
-                    case "show":
-                        Show();
-                        break;
-                    case "quit":
-                        return 0;
-                    default:
-                        Console.WriteLine("commands: key KEYCODE | click NAME | frames N | show | quit");
-                        break;
-                }
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine($"error: {e.Message}");
+                    }
+                    EventSystem.SimulateClick(target);
+                    EngineLoop.RunFrame();
+                    break;
+                case "frames":
+                    EngineLoop.RunFrames(int.Parse(argument));
+                    break;
+                case "show":
+                    Show();
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine("commands: key KEYCODE | click NAME | frames N | show | quit");
+                    break;
             }
         }
-        return 0;
+        catch (Exception e)
+        {
+            Console.WriteLine($"error: {e.Message}");
+        }
+        return true;
     }
 
     private static IEnumerable<Transform> Roots()
@@ -130,6 +145,15 @@ public static class Program
             {
                 Console.WriteLine($"{PathOf(t)}{(clickable ? " [click]" : "")}{(shown != null ? ": " + shown : "")}");
             }
+        }
+        // The world under the view: its pieces (the map's tiles, the villagers, the elder...) counted by kind.
+        Transform world = Game.I != null ? Game.I.WorldTransform : null;
+        if (world != null)
+        {
+            var kinds = ActiveTree(world).Where(t => t.parent == world || t.parent != null && t.parent.parent == world)
+                .Select(t => t.GetComponents<Component>().FirstOrDefault(c => !(c is Transform) && !(c is PixelTransform)))
+                .Where(c => c != null).GroupBy(c => c.GetType().Name).Select(g => $"{g.Count()} {g.Key}");
+            Console.WriteLine($"{PathOf(world)}: {string.Join(", ", kinds)}");
         }
     }
 }

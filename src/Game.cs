@@ -154,6 +154,12 @@ public class Game : MonoBehaviour
     public MaterialHelper materialHelper;
     public FontMaterialHelper fontHelper;
 
+    /// <summary>
+    /// Shows the villagers' counts on the actions UI and the pass-the-day prompt (refreshed each
+    /// frame of a started story).
+    /// </summary>
+    public ActionsHandler actionsHandler = new ActionsHandler();
+
     #endregion
 
     #region Views
@@ -183,6 +189,10 @@ public class Game : MonoBehaviour
     public ResearchTree researchTree;
     public ScreenFlashGui screenFlashGui;
     public SkyScreen skyScreen;
+    /// <summary>
+    /// The day of the story on the screen, with the date within the season.
+    /// </summary>
+    public TooltipDate dateUI;
 
     #endregion
 
@@ -262,6 +272,16 @@ public class Game : MonoBehaviour
         guiMain = NewChild("GuiMain").gameObject;
         guiMain.AddComponent<Canvas>();
 
+        // One UI layer per input layer (InputEnabler finds them in its Awake), each with the image
+        // that stops the pointer while its layer is open; only the game's layer starts open.
+        for (int i = 0; i < (int)InputEnabler.InputLayer.COUNT; i++)
+        {
+            UILayer uiLayer = NewChild("Layer_" + (InputEnabler.InputLayer)i, guiMain.transform).gameObject.AddComponent<UILayer>();
+            uiLayer.layer = (InputEnabler.InputLayer)i;
+            uiLayer.InputStopper = uiLayer.gameObject.AddComponent<UnityEngine.UI.Image>();
+            uiLayer.InputStopper.enabled = i == 0;
+        }
+
         gameLoader = Create<GameLoader>(transform);
         if (gameLoader != null)
         {
@@ -293,6 +313,7 @@ public class Game : MonoBehaviour
         SaveGameData = new SaveGameData();
         cRandom = CRandom.I;
 
+        Create<InputEnabler>(h);
         startGameController = Create<StartGameController>(h);
         passTurnController = Create<PassTurnController>(h);
         playTimeHandler = Create<PlayTimeHandler>(h);
@@ -312,7 +333,7 @@ public class Game : MonoBehaviour
         yearController = Create<YearController>(h);
         WindHandler = Create<WindHandler>(h);
         dayColorHandler = Create<DayColorHandler>(h);
-        SideMistsController = Create<SideMistsController>(h);
+        SideMistsController = Create<SideMistsController>(WorldTransform);
 
         scalesHandler = Create<ScalesHandler>(h);
         traitsHandler = Create<TraitsHandler>(h);
@@ -350,6 +371,8 @@ public class Game : MonoBehaviour
         cameraShaker = Create<CameraShaker>(cameraTr);
 
         Transform ui = guiMain.transform;
+        // The licence check covers the screen when the game runs where it may not.
+        Create<SiteLock>(ui);
         interfaceRepositioner = Create<InterfaceRepositioner>(ui);
         cursorGui = Create<CursorGui>(ui);
         toolTipPopUp = Create<ToolTipPopUp>(ui);
@@ -373,6 +396,9 @@ public class Game : MonoBehaviour
         augurMessage = Create<AugurMessage>(ui);
         highScoreHandler = Create<HighscoreHandler>(ui);
         optionsGenerator = Create<OptionsGenerator>(ui);
+        dateUI = Create<TooltipDate>(ui);
+        cameraZoomer.Initialise();
+        actionsHandler.Initialise(ActionsUi_Left, ActionsUi_Left.GetComponentInChildren<ActionsNextTurnAnimation>(true));
 
         // The title: its prefab, or a line of text.
         GameObject titlePrefab = Resources.Load<GameObject>("Prefabs/TitleScreen");
@@ -449,14 +475,7 @@ public class Game : MonoBehaviour
         // The profile of the current slot, its highscores and statistics.
         saveSystemStats.Load();
         PlayerProfileData.Load();
-        try
-        {
-            highScoreHandler.Initialise(saveSystemStats);
-        }
-        catch (Exception e)
-        {
-            Debug.LogError($"Highscores not initialised: {e}");
-        }
+        highScoreHandler.Initialise(saveSystemStats);
 
         // The options screen is built only from its prefab.
         if (optionsGenerator != null && HasPrefab<OptionsGenerator>())
@@ -498,12 +517,23 @@ public class Game : MonoBehaviour
     public void ShowTitle()
     {
         gamePhase = GamePhase.MAIN_MENU;
+        SetHudShown(false);
         UnityEngine.UI.Text titleText = cameraIntroController.titleScreen.GetComponent<UnityEngine.UI.Text>();
         if (titleText != null && string.IsNullOrEmpty(titleText.text))
         {
             titleText.text = LocalizationEngine.GetText("title_press_any_key");
         }
         cameraIntroController.MoveToTitle(true, false);
+    }
+
+    /// <summary>
+    /// The village's own widgets (villagers' counts, the next day button, the date) are shown only
+    /// while a story is played.
+    /// </summary>
+    private void SetHudShown(bool shown)
+    {
+        ActionsUi_Left.gameObject.SetActive(shown);
+        dateUI.gameObject.SetActive(shown);
     }
 
     private void RecordApocalypseStart()
@@ -610,6 +640,7 @@ public class Game : MonoBehaviour
             yield return eventController.ShowPendingVisionsCO(true);
         }
 
+        SetHudShown(true);
         gameStarted = true;
         gamePhase = GamePhase.PLAY_TIME;
         if (newGame && GConfig.I.enableLoading)
@@ -768,6 +799,15 @@ public class Game : MonoBehaviour
     public void WholeVillage_Dance()
     {
         creaturesHandler.WholeVillage_Dance();
+    }
+
+    private void LateUpdate()
+    {
+        if (gameStarted && !IsGeneratingGame && !IsCurrentlyLoading)
+        {
+            actionsHandler.UpdateCurrentAvailableActions();
+            dateUI.GetOrAddComponent<TextUI>().Text = LocalizationEngine.GetText("ui_day", CurrentDay.ToString(), dateUI.LogicTooltipText);
+        }
     }
 
     private void OnApplicationQuit()

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CI.QuickSave;
-using DG.Tweening.Plugins.Core.PathCore;
 using UnityEngine;
 
 /// <summary>

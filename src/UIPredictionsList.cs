@@ -31,6 +31,7 @@ public class UIPredictionsList : HidingMenuHandler
             if (prediction == null) return;
             string what = revealed && prediction.Event != null ? prediction.Event.GetPrettyName(true) : prediction.GetAvailableName();
             name = "Prediction_" + what + "_" + prediction.turnsBeforeArrival;
+            gameObject.GetOrAddComponent<TextUI>().Text = passed ? what : what + ": " + prediction.turnsBeforeArrival;
         }
     }
 
