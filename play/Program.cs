@@ -13,7 +13,7 @@ using UnityEngine.UI;
 ///   click NAME|PATH  click an active object, by name or by path from its root ("GuiMain/Menu/Play")
 ///   frames N         run N frames
 ///   show             print the active objects that show a text or can be clicked, and the world's pieces
-///   quit             end the run
+///   quit             close the game (as the player would: the game gets OnApplicationQuit) and end the run
 /// </summary>
 public static class Program
 {
@@ -82,6 +82,10 @@ public static class Program
                     Show();
                     break;
                 case "quit":
+                    // The player closes the game: Unity's quit (OnApplicationQuit saves the story),
+                    // and the host's run ends by returning, not by ending the process.
+                    Application.QuitHook ??= exitCode => { };
+                    Application.Quit();
                     return false;
                 default:
                     Console.WriteLine("commands: key KEYCODE | click NAME | frames N | show | quit");

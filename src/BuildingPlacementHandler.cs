@@ -27,6 +27,11 @@ public class BuildingPlacementHandler : MonoBehaviour
     public BuildingDefinition CurrentDefinition { get; private set; }
     public Building CurrentBuilding { get; private set; }
 
+    /// <summary>
+    /// A placement started, ended or was cancelled.
+    /// </summary>
+    public System.Action onPlacingChanged;
+
     private bool choosingPosition;
     private bool confirming;
     private readonly Dictionary<MapTerrain, int> distancesFromVillage = new Dictionary<MapTerrain, int>();
@@ -37,6 +42,61 @@ public class BuildingPlacementHandler : MonoBehaviour
         {
             SkipFrameDuringInteractions--;
         }
+        if (choosingPosition && Game.I.CanAct())
+        {
+            HandleKeys();
+        }
+    }
+
+    /// <summary>
+    /// Keys while the position is chosen: the arrows move over the grid's terrains, accept places
+    /// the building there, back cancels.
+    /// </summary>
+    private void HandleKeys()
+    {
+        if (StaticInput.InputDown(GameInput.back))
+        {
+            CancelPlacement();
+            return;
+        }
+        if (StaticInput.InputDown(GameInput.accept))
+        {
+            PlaceOn(hoveredTerrain);
+            return;
+        }
+        int di = (StaticInput.InputDown(GameInput.moveRight) ? 1 : 0) - (StaticInput.InputDown(GameInput.moveLeft) ? 1 : 0);
+        int dj = (StaticInput.InputDown(GameInput.moveUp) ? 1 : 0) - (StaticInput.InputDown(GameInput.moveDown) ? 1 : 0);
+        if (di == 0 && dj == 0) return;
+
+        Grid grid = Game.I.grid;
+        if (hoveredTerrain == null)
+        {
+            // The first step starts from the middle of the map.
+            Focus(Game.I.mapController.GetTerrain(grid.gridSizeX / 2, grid.gridSizeY / 2));
+            return;
+        }
+        int i = hoveredTerrain.cell.i + di;
+        int j = hoveredTerrain.cell.j + dj;
+        if (grid.IsInBounds(i, j))
+        {
+            Focus(Game.I.mapController.GetTerrain(i, j));
+        }
+    }
+
+    /// <summary>
+    /// The player points at the terrain and confirms there (a click on a tile, or accept): the
+    /// building is planned when it can stand there and be paid for, else the reason pops.
+    /// </summary>
+    public bool PlaceOn(MapTerrain terrain)
+    {
+        if (!choosingPosition || terrain == null) return false;
+        Focus(terrain);
+        if (CurrentBuilding == null)
+        {
+            CanPlaceOn(CurrentDefinition, terrain, true);
+            return false;
+        }
+        return ConfirmPlacement();
     }
 
     public bool IsChoosingPosition()
@@ -63,6 +123,7 @@ public class BuildingPlacementHandler : MonoBehaviour
         {
             Focus(hoveredTerrain);
         }
+        onPlacingChanged?.Invoke();
     }
 
     /// <summary>
@@ -93,8 +154,14 @@ public class BuildingPlacementHandler : MonoBehaviour
     {
         if (definition == null || terrain == null) return false;
         if (!Game.I.researchHandler.HasKnowledgeOf(definition)) return false;
-        if (!definition.IsTask() && terrain.HasNonTaskBuilding()) return false;
-        if (!TConfig.I.CheatBuildAnywhere && !terrain.IsDefBuildableOn(definition)) return false;
+        // The building being planned here does not stand in its own way.
+        Building standing = terrain.ActualBuilding;
+        if ((!definition.IsTask() && standing != null && standing != CurrentBuilding)
+            || (!TConfig.I.CheatBuildAnywhere && !terrain.IsDefBuildableOn(definition)))
+        {
+            if (pop) EH.I.Pop("cannot_build_here", definition.GetPrettyName(true), terrain.OwnName(true));
+            return false;
+        }
         if (!GConfig.I.canPlanWithoutResources && !TConfig.I.CheatNoBuildingCosts
             && !Game.I.resourcesHandler.CheckCanPayCost(definition.buildCost, pop))
         {
@@ -123,14 +190,20 @@ public class BuildingPlacementHandler : MonoBehaviour
         building.ConfirmPlacementAction(instantMode, multiMode);
         confirming = false;
         Game.I.buildingsHandler.HandleBuildingStatusChange();
+        onPlacingChanged?.Invoke();
         return true;
     }
 
     public void CancelPlacement()
     {
+        bool wasPlacing = choosingPosition;
         RemovePlanningBuilding();
         choosingPosition = false;
         CurrentDefinition = null;
+        if (wasPlacing)
+        {
+            onPlacingChanged?.Invoke();
+        }
     }
 
     private void RemovePlanningBuilding()

@@ -112,6 +112,85 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
     public void InitialiseNewGameStart()
     {
         Clear();
+        SpawnStartingBuildings();
+    }
+
+    /// <summary>
+    /// The village a new story starts with, as the settings ask: its first dwellings
+    /// (autoSpawnInitialDwelling, nStartDwellings) and wood producers (autoSpawnInitialWood,
+    /// nStartWood), already built.
+    /// </summary>
+    private void SpawnStartingBuildings()
+    {
+        if (GConfig.I.autoSpawnInitialDwelling)
+        {
+            SpawnStartingBuildings(d => d.IsPipDwelling(), GConfig.I.nStartDwellings);
+        }
+        if (GConfig.I.autoSpawnInitialWood)
+        {
+            ResourceType wood = Game.I.resourcesHandler.GetResourceTypeByName("Wood");
+            SpawnStartingBuildings(d => !d.IsDwelling() && !d.IsTask() && d.GetOutputsFromAllExchanges().Any(r => r.type == wood), GConfig.I.nStartWood);
+        }
+    }
+
+    /// <summary>
+    /// n buildings of the first known definition that fits, each built on the free tile nearest
+    /// the middle of the map where it can stand and produce; tiles next to the terrain its
+    /// workers work on come first.
+    /// </summary>
+    private void SpawnStartingBuildings(Func<BuildingDefinition, bool> fits, int n)
+    {
+        BuildingDefinition def = GetAllDefinitions_NoAlloc().FirstOrDefault(d => fits(d) && Game.I.researchHandler.HasKnowledgeOf(d));
+        if (def == null)
+        {
+            return;
+        }
+        List<MapTerrain> terrains = Game.I.mapController.GetAllInnerTerrains();
+        Vector3 middle = Vector3.zero;
+        for (int i = 0; i < terrains.Count; i++)
+        {
+            middle += terrains[i].transform.position / terrains.Count;
+        }
+        terrains = terrains.OrderBy(t => Vector2.Distance(t.transform.position, middle)).ToList();
+        for (int pass = 0; pass < 2 && n > 0; pass++)
+        {
+            for (int i = 0; i < terrains.Count && n > 0; i++)
+            {
+                MapTerrain terrain = terrains[i];
+                if (terrain.ActualBuilding != null || !terrain.IsDefBuildableOn(def) || (pass == 0 && !HasTerrainToWorkOn(def, terrain)))
+                {
+                    continue;
+                }
+                Building building = CreateBuilding(def, terrain);
+                building.StartConstructionOn(terrain);
+                if (!building.CanBuildOnCurrentTerrain())
+                {
+                    terrain.ClearBuilding(false);
+                    continue;
+                }
+                building.InstantConstruction();
+                n--;
+            }
+        }
+    }
+
+    /// <summary>
+    /// A building whose workers work on a neighbouring terrain (worksOnTerrain,
+    /// worksOnTerrainWithTrait) has one such neighbour there.
+    /// </summary>
+    private static bool HasTerrainToWorkOn(BuildingDefinition def, MapTerrain terrain)
+    {
+        if (def.worksOnTerrain == null && def.worksOnTerrainWithTrait == null)
+        {
+            return true;
+        }
+        ParameterizedTrait affinity = def.AllTraits.r.Find(t => t.trait is AffinityTerrain_BuildingTrait);
+        if (affinity == null)
+        {
+            return false;
+        }
+        return Game.I.mapController.GetNeighboursForTraits(terrain, ((AffinityTerrain_BuildingTrait)affinity.trait).conditionGridType)
+            .Any(t => def.worksOnTerrain != null ? t.HasDefinition(def.worksOnTerrain) : t.HasTrait(def.worksOnTerrainWithTrait));
     }
 
     #region Definitions
@@ -170,6 +249,9 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
         building.SetTerrain(terrain);
         building.SetDefinition(def);
         terrain.SetBuilding(building);
+        // The player acts on the building by clicking it (Building.ActOn: a built one gets its
+        // workers and is activated, or they are taken off again).
+        go.AddComponent<ActionButton>().action = building.ActOn;
         return building;
     }
 
@@ -320,7 +402,9 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
 
     public GameElementInfoUI GetBuildingInfoUIForTerrain(MapTerrain terrain)
     {
-        GameObject go = buildingInfoUIPrefab != null ? Instantiate(buildingInfoUIPrefab) : new GameObject("BuildingInfoUI");
+        // The labels sit on the main canvas, as the other views.
+        Transform parent = Game.I.guiMain != null ? Game.I.guiMain.transform : null;
+        GameObject go = buildingInfoUIPrefab != null ? Instantiate(buildingInfoUIPrefab, parent) : new GameObject("BuildingInfoUI");
         GameElementInfoUI infoUI = go.GetComponent<GameElementInfoUI>();
         if (infoUI == null)
         {
@@ -567,6 +651,7 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
         bool wasRefreshing = EnableRefreshing;
         EnableRefreshing = false;
         List<MapTerrain> terrains = Game.I.mapController.GetAllInnerTerrains();
+        int maxUID = 0;
         for (int i = 0; i < loaded.Count; i++)
         {
             BuildingSaveData sd = loaded[i];
@@ -576,10 +661,15 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
                 Debug.LogError($"Cannot load building with definition {sd.DefID} on terrain {sd.terrainIndex}. Skipping it.");
                 continue;
             }
+            // The building registers (and is named after) its saved UID.
+            Building.UIDs.Set(sd.UID - 1);
             Building b = CreateBuilding(def, terrains[sd.terrainIndex]);
             RestoreBuilding(b, sd);
+            maxUID = Mathf.Max(maxUID, sd.UID);
             if (i % 10 == 9) yield return null;
         }
+        // New buildings take UIDs after the loaded ones.
+        Building.UIDs.Set(maxUID);
         EnableRefreshing = wasRefreshing;
         HandleBuildingStatusChange(true, true, false);
     }
@@ -609,18 +699,8 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
         b.CurrentProductionStage = sd.currentProductionStage;
         b.actionBuildingDef = sd.ActionBuildingDefID != 0 ? GetDefinitionByID(sd.ActionBuildingDefID) : null;
 
-        // The saved payload becomes the building's own: UID, hit points, cap, action and the
-        // creatures bound to it.
-        b.saveData = sd;
-        b.RecomputeMaxHipoints(true);
-        b.loadedWorkerSequentialIDs = sd.WorkerUIDs ?? new int[0];
-        b.loadedInputCreatureUID = sd.InputCreatureUID;
-        b._weWantThisActivated = sd.weWantThisActivated;
-        if (sd.activated)
-        {
-            b.SetActivated(true);
-        }
-
+        // The special states come back before the saved payload: their effects (a blocked
+        // production clears the action) must not undo the saved action.
         if (sd.SpecialStateIDs != null)
         {
             List<BuildingSpecialStateDefinition> bssDefs = new List<BuildingSpecialStateDefinition>(DefinitionsHelper.GetAllDefinitions<BuildingSpecialStateDefinition>());
@@ -633,6 +713,18 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
                     b.GetSpecialState(bssDef).LastingTurns = sd.SpecialStateTurns[i];
                 }
             }
+        }
+
+        // The saved payload becomes the building's own: UID, hit points, cap, action and the
+        // creatures bound to it.
+        b.saveData = sd;
+        b.RecomputeMaxHipoints(true);
+        b.loadedWorkerSequentialIDs = sd.WorkerUIDs ?? new int[0];
+        b.loadedInputCreatureUID = sd.InputCreatureUID;
+        b._weWantThisActivated = sd.weWantThisActivated;
+        if (sd.activated)
+        {
+            b.SetActivated(true);
         }
     }
 

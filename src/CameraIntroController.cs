@@ -149,7 +149,9 @@ public class CameraIntroController : MonoBehaviour
 
     private void Update()
     {
-        if (phase == IntroPhase.TITLE && Game.Ready && Game.I.gamePhase == Game.GamePhase.MAIN_MENU && Input.anyKeyDown)
+        // Keys pressed in the options screen stay there.
+        if (phase == IntroPhase.TITLE && Game.Ready && Game.I.gamePhase == Game.GamePhase.MAIN_MENU && Input.anyKeyDown
+            && !Game.I.optionsMessage.IsOpen)
         {
             MoveTo_SaveSlots();
         }

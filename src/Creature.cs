@@ -298,6 +298,7 @@ public class Creature : GameWorldElement, IGameplayElement
     {
         _isFree = saveData.free;
         SetPos(new Vector3(saveData.posX, saveData.posY, tr.position.z));
+        gameObject.SetActive(!IsDead(DeathType.Disappear));
 
         specialStates.Clear();
         if (saveData.specialStateIDs != null)
@@ -758,8 +759,9 @@ public class Creature : GameWorldElement, IGameplayElement
     }
 
     /// <summary>
-    /// The creature eats one food it may eat, reserving it from the stock for the day. Without
-    /// any it goes hungry: hungry for a second turn, it dies. Returns whether it ate.
+    /// The creature eats one food it may eat: it is taken from the stock (reserved and spent at
+    /// once, through the type's substitute if it has one). Without any it goes hungry: hungry for
+    /// a second turn, it dies. Returns whether it ate.
     /// </summary>
     public bool Eat()
     {
@@ -773,7 +775,8 @@ public class Creature : GameWorldElement, IGameplayElement
             ResourceType food = edible[i];
             if (Game.I.resourcesHandler.CanPayFor(food, 1))
             {
-                Game.I.buildingsHandler.ReserveFood(food, 1);
+                Game.I.resourcesHandler.Reserve(food, 1);
+                Game.I.resourcesHandler.HandleCommitReserved(food, 1);
                 RemoveSpecialState(Game.I.specialStatesHandler.HungryCSS);
                 saveData.turnsHungry = 0;
                 return true;
@@ -902,11 +905,18 @@ public class Creature : GameWorldElement, IGameplayElement
     }
 
     /// <summary>
-    /// The creature leaves the village for good (it is counted as gone, and removed).
+    /// The creature leaves the village for good and is no longer seen. A villager stays in the lists
+    /// as gone (dead by DeathType.Disappear), as the villagers' counts and filters ask for the
+    /// disappeared ones; any other creature is removed.
     /// </summary>
     public void Disappear(bool withAnimation = true)
     {
         Die(DeathType.Disappear);
+        if (this is Pipo)
+        {
+            gameObject.SetActive(false);
+            return;
+        }
         FinalDestroy();
     }
 

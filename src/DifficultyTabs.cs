@@ -10,6 +10,24 @@ public class DifficultyTabs : MonoBehaviour
 
     public DifficultyChoice Shown { get; private set; }
 
+    /// <summary>
+    /// A difficulty tab selected shows its text.
+    /// </summary>
+    private void Awake()
+    {
+        TabButtonsGroup group = GetComponent<TabButtonsGroup>();
+        if (group != null)
+        {
+            group.onTabSelection += tab =>
+            {
+                if (tab is DifficultyChoiceUI choice)
+                {
+                    RefreshText(choice.difficulty);
+                }
+            };
+        }
+    }
+
     public void RefreshText(DifficultyChoice choice)
     {
         Shown = choice;

@@ -182,6 +182,7 @@ public class Game : MonoBehaviour
     public ActionsUI ActionsUi_Left;
     public BuildingInfo buildingInfo;
     public BuildingActionMenu buildingActionMenu;
+    public BuildingSelectionUI buildingSelectionUI;
     public BuildingViewer buildingViewer;
     public CustomAreaPanel customAreaPanel;
     public GameElementsInfosController gameElementsInfosController;
@@ -395,10 +396,18 @@ public class Game : MonoBehaviour
         optionsMessage = Create<OptionsMessage>(ui);
         augurMessage = Create<AugurMessage>(ui);
         highScoreHandler = Create<HighscoreHandler>(ui);
-        optionsGenerator = Create<OptionsGenerator>(ui);
+        // The options screen holds its generator (Prefabs/OptionsMessage).
+        optionsGenerator = optionsMessage != null ? optionsMessage.GetComponentInChildren<OptionsGenerator>(true) : null;
+        if (optionsGenerator == null)
+        {
+            optionsGenerator = Create<OptionsGenerator>(ui);
+        }
         dateUI = Create<TooltipDate>(ui);
         cameraZoomer.Initialise();
         actionsHandler.Initialise(ActionsUi_Left, ActionsUi_Left.GetComponentInChildren<ActionsNextTurnAnimation>(true));
+        // The choice of a building to build sits on the village's HUD.
+        buildingSelectionUI = Create<BuildingSelectionUI>(ActionsUi_Left.transform);
+        buildingSelectionUI.InitialiseSelection();
 
         // The title: its prefab, or a line of text.
         GameObject titlePrefab = Resources.Load<GameObject>("Prefabs/TitleScreen");
@@ -476,9 +485,12 @@ public class Game : MonoBehaviour
         saveSystemStats.Load();
         PlayerProfileData.Load();
         highScoreHandler.Initialise(saveSystemStats);
+        // The highscores screen starts shown so that Initialise finds its rows (an inactive screen
+        // has none); it hides until a story ends.
+        highScoreHandler.screen.Hide();
 
-        // The options screen is built only from its prefab.
-        if (optionsGenerator != null && HasPrefab<OptionsGenerator>())
+        // The options screen is built only when its rows' templates are there (its prefab).
+        if (optionsGenerator != null && optionsGenerator.boolPrefab != null)
         {
             yield return optionsGenerator.InitialiseCO();
         }
@@ -527,13 +539,14 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The village's own widgets (villagers' counts, the next day button, the date) are shown only
-    /// while a story is played.
+    /// The village's own widgets (villagers' counts, the next day button, the date, the pool of
+    /// resources) are shown only while a story is played.
     /// </summary>
     private void SetHudShown(bool shown)
     {
         ActionsUi_Left.gameObject.SetActive(shown);
         dateUI.gameObject.SetActive(shown);
+        resourcesPoolGui.gameObject.SetActive(shown);
     }
 
     private void RecordApocalypseStart()
@@ -597,6 +610,9 @@ public class Game : MonoBehaviour
 
         resourcesHandler.InitialiseNewGameStart();
         resourcesHandler.InitCurrentGame();
+        // The first day starts: the starting resources are the village's stock, not gains of the
+        // day (a load takes those off, to book them again from the buildings).
+        resourcesHandler.ResetResourcesDaily(false);
 
         eventController.NewGameReinit();
         eventController.InitialiseNewGameStart();
@@ -610,11 +626,29 @@ public class Game : MonoBehaviour
     public IEnumerator InitialisePostLoad()
     {
         resourcesHandler.InitCurrentGame();
-        resourcesHandler.ResetResourcesDaily(true);
+        // The day's gains and reservations are taken off the stock only when the buildings put
+        // them back from their actions (LoadGainingReserves and LoadSpendingReserves work when
+        // resources are spent on commit); otherwise the saved stock stands as it was.
+        if (GConfig.I.spendOnCommit)
+        {
+            resourcesHandler.ResetResourcesDaily(true);
+        }
 
         foreach (Building b in new List<Building>(buildingsHandler.currentBuildings))
         {
+            // A turn's work ends with the building's action cleared (StopWorkAnimation) while its
+            // workers stay: they come back for its use or its construction, and the action is
+            // cleared again, as it was saved.
+            bool idleWorkers = !b.ActionChoice.HasAction() && b.loadedWorkerSequentialIDs.HasElements();
+            if (idleWorkers)
+            {
+                b.ActionChoice.action = b.IsBuilt ? WorkAction.Use : b.definition.BuildAction;
+            }
             b.LoadAssignedCreatures();
+            if (idleWorkers)
+            {
+                b.ActionChoice.ClearAction();
+            }
             b.LoadSpendingReserves();
             b.LoadGainingReserves();
             b.RefreshPostLoad();
@@ -682,10 +716,63 @@ public class Game : MonoBehaviour
     {
         yield return passTurnController.PassTurnCO();
 
+        if (ShouldEndGame(out bool won))
+        {
+            yield return EndGameCO(won);
+            yield break;
+        }
+
         if (GConfig.I.autoSaveEachTurn && GConfig.I.enableLoading && gameStarted)
         {
             SaveGame();
         }
+    }
+
+    #endregion
+
+    #region End
+
+    /// <summary>
+    /// After a turn the story ends when the village is lost (no villager left alive), or won when
+    /// the apocalypse is over and the village came through it.
+    /// </summary>
+    public bool ShouldEndGame(out bool won)
+    {
+        won = false;
+        if (!gameStarted || saveData.gameEnded)
+        {
+            return false;
+        }
+        if (pipsHandler.GetAllAlivePips_NoAlloc().Count == 0)
+        {
+            return true;
+        }
+        won = eventController.ApocalypseIsFinished();
+        return won;
+    }
+
+    /// <summary>
+    /// The end of the story: its score is computed and stored in the highscores, which are shown
+    /// until the player closes them; the story is then over (its save goes) and the title shows.
+    /// </summary>
+    public IEnumerator EndGameCO(bool won)
+    {
+        saveData.gameEnded = true;
+        saveData.gameWon = won;
+        eventController.EndGame();
+        if (won)
+        {
+            PlayerProfileData.AddWonStory();
+        }
+
+        if (GConfig.I.EnableHighscores)
+        {
+            yield return highScoreHandler.EndGameAndWaitForCloseCO();
+        }
+
+        yield return SaveGameData.Delete();
+        yield return ClearGame();
+        ShowTitle();
     }
 
     #endregion
@@ -714,7 +801,7 @@ public class Game : MonoBehaviour
 
     public bool CanAct()
     {
-        return IsPlayTime() && !IsPaused && !IsCurrentlyLoading;
+        return IsPlayTime() && !IsPaused && !IsCurrentlyLoading && !saveData.gameEnded;
     }
 
     public bool IsAnyPassTurnTime()
@@ -810,10 +897,15 @@ public class Game : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The story in play is saved as the game closes; a turn half passed is not (the save made
+    /// when the last turn ended stands).
+    /// </summary>
     private void OnApplicationQuit()
     {
         IsQuitting = true;
-        if (GConfig.I != null && GConfig.I.autoSaveAtQuit && GConfig.I.enableLoading && gameStarted && !IsCurrentlyLoading)
+        if (GConfig.I != null && GConfig.I.autoSaveAtQuit && GConfig.I.enableLoading && gameStarted && !IsCurrentlyLoading
+            && !saveData.gameEnded && !IsAnyPassTurnTime())
         {
             SaveGame();
         }

@@ -117,8 +117,7 @@ public class HighscoreHandler : MonoBehaviour
 		// Table length equals the number of row widgets on the screen, so Initialise must run
 		// before any load or save.
 		maxScoresToShow = this.screen.NScores;
-		// Unlike DifficultyToLeaderboardTag, this keeps the enum's own casing.
-		filter.DifficultyTag = DifficultyChoice.NORMAL.ToString();
+		filter.DifficultyTag = HighScore.DifficultyToLeaderboardTag(DifficultyChoice.NORMAL);
 		filter.Source = HighscoreSource.Personal;
 		filter.ElderDefID = Game.I.elderDefinitionHandler.GetDefaultElder().ID;
 		filter.actualUniqueVersion = VersionChecker.LEADERBOARD_UNIQUE_VERSION;

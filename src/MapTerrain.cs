@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// A tile of the village map: the cell it stands on, its terrain definition (plus the definitions
@@ -7,7 +8,7 @@ using UnityEngine;
 /// on it, regrowing each day), the building placed on it and the one hidden under it while a task
 /// is performed there, and the wild creatures spawned on it.
 /// </summary>
-public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
+public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement, IPointerClickHandler
 {
     /// <summary>
     /// Extra pixel depth of the tiles: negative, so they stay behind everything on the same row.
@@ -484,6 +485,23 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
     }
 
     /// <summary>
+    /// A click on the tile while a building is being placed puts it here. Otherwise it acts on
+    /// the building standing here, as a click on the building does (Building.ActOn).
+    /// </summary>
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        BuildingPlacementHandler placement = Game.I.BuildingPlacementHandler;
+        if (placement.IsChoosingPosition() && Game.I.CanAct())
+        {
+            placement.PlaceOn(this);
+        }
+        else if (ActualBuilding != null && !placement.IsCurrentlyBuilding())
+        {
+            ActualBuilding.ActOn();
+        }
+    }
+
+    /// <summary>
     /// Destroys the standing building for good; a building hidden under it stands again.
     /// </summary>
     public void ClearBuilding(bool forceClear = false)
@@ -545,6 +563,15 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
     private static void DestroyBuilding(Building b, bool forceClear, bool wasHidden)
     {
         b.FinalDestroy(forceClear, wasHidden);
+        // Its label and its feedback were made for it alone.
+        if (b.infoUI != null)
+        {
+            Object.Destroy(b.infoUI.gameObject);
+        }
+        if (b.feedback != null)
+        {
+            Object.Destroy(b.feedback.gameObject);
+        }
         Object.Destroy(b.gameObject);
     }
 

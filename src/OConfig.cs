@@ -37,8 +37,9 @@ public class OConfig
     public int targetFramerate = 60;
     public int vsyncCount = 1;
     public bool pixelPerfect = true;
-    public int gammaChoice = 5;
-    public int saturationChoice = 5;
+    // 1 to 100 (the options screen's sliders); 50 leaves the picture as it is.
+    public int gammaChoice = 50;
+    public int saturationChoice = 50;
 
     [Header("UI")]
     public string language = "english";

@@ -55,6 +55,11 @@ public class ParamOptionsBoolHolder : OptionsValueHolder
 
     public override void ReloadPreviousValue()
     {
+        // A row never shown has no previous value of its own: the setting is left as stored.
+        if (!connected)
+        {
+            return;
+        }
         HasPending = false;
         bool stored = readFunc != null ? readFunc() : PreviousValue;
         Value = PreviousValue;

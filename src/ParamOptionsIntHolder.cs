@@ -74,6 +74,11 @@ public class ParamOptionsIntHolder : OptionsValueHolder
 
     public override void ReloadPreviousValue()
     {
+        // A row never shown has no previous value of its own: the setting is left as stored.
+        if (!connected)
+        {
+            return;
+        }
         HasPending = false;
         int stored = readFunc != null ? readFunc() : PreviousValue;
         Value = PreviousValue;

@@ -68,6 +68,11 @@ public class ParamOptionsStringHolder : OptionsValueHolder
 
     public override void ReloadPreviousValue()
     {
+        // A row never shown has no previous value of its own: the setting is left as stored.
+        if (!connected)
+        {
+            return;
+        }
         HasPending = false;
         string stored = readFunc != null ? readFunc() : PreviousValue;
         Value = PreviousValue;

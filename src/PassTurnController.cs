@@ -16,7 +16,8 @@ using UnityEngine;
 ///             each with its own cosmetic delay (onStartPhaseMorning).
 /// GATHERING - the products are gathered (onStartPhaseGathering), continuous events animate,
 ///             the apocalypse may end.
-/// PLAY      - back to the player; the buildings foreshadow the next turn.
+/// PLAY      - back to the player; the buildings foreshadow the next turn and the elder shows the
+///             visions of the predictions that came into vision range.
 /// </summary>
 public class PassTurnController : MonoBehaviour
 {
@@ -127,6 +128,7 @@ public class PassTurnController : MonoBehaviour
         {
             b.HandleNewDay();
         }
+        yield return game.eventController.ShowPendingVisionsCO();
         Phase = TurnPhase.PLAY;
     }
 

@@ -332,13 +332,14 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
 
     /// <summary>
     /// The strength an event of the scale comes with: the threat of the scale (or, for a lucky
-    /// one, of its protection), with the prediction's modifier, within the threat levels.
+    /// one, of its protection), with the prediction's modifier (a boss's bonus is that modifier,
+    /// as in EventController.ComputeScaleThreat), within the threat levels.
     /// </summary>
     public int StrengthMeasuredFromDangerOrThreat(ScaleDefinition scale, EventPrediction prediction, bool lucky, bool estimate = false)
     {
         int strength = lucky
             ? ThreatFromValue(GetDangerOrProtectionValue(scale, prediction, true))
-            : ThreatWithBoss(scale, prediction != null && prediction.Boss);
+            : ThreatWithBoss(scale, false);
 
         if (prediction != null && prediction.saveData != null)
             strength += prediction.saveData.StrengthMod;

@@ -77,7 +77,9 @@ public static class ShortMessageGUI
 
     public static void AddMessage(Message message)
     {
-        if (message == null)
+        // What a load rebuilds (a building built, a state taken) happened before the save: it is
+        // not told again.
+        if (message == null || (Game.I != null && Game.I.IsCurrentlyLoading))
         {
             return;
         }

@@ -361,9 +361,12 @@ public class StatisticsHandler : MonoBehaviour, IClearable
         }
     }
 
+    /// <summary>
+    /// Counted without a parameter: the score reads the research unlocks under "".
+    /// </summary>
     private void OnResearchCompleted(BuildingDefinition def)
     {
-        Increment(StatisticType.N_BUILDINGS_RESEARCHED, def != null ? def.UNIQUE_ENTITY_ID : "");
+        Increment(StatisticType.N_BUILDINGS_RESEARCHED);
     }
 
     private void OnDestroy()

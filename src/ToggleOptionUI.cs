@@ -1,4 +1,5 @@
 using System;
+using Cat.Localization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -7,6 +8,11 @@ using UnityEngine.UI;
 public class ToggleOptionUI : OptionUI
 {
     public Toggle toggle;
+
+    /// <summary>
+    /// Shows "on" or "off", when the row has it.
+    /// </summary>
+    public TextUI valueUI;
 
     public Action<bool> onValueChanged;
 
@@ -34,11 +40,24 @@ public class ToggleOptionUI : OptionUI
     public override void Awake()
     {
         base.Awake();
-        Control.onValueChanged.AddListener(v => onValueChanged?.Invoke(v));
+        Control.onValueChanged.AddListener(v =>
+        {
+            ShowValue(v);
+            onValueChanged?.Invoke(v);
+        });
     }
 
     public void SetValue(bool value)
     {
         Control.SetIsOnWithoutNotify(value);
+        ShowValue(value);
+    }
+
+    private void ShowValue(bool value)
+    {
+        if (valueUI != null)
+        {
+            valueUI.Text = LocalizationEngine.GetText(value ? "option_on" : "option_off");
+        }
     }
 }

@@ -10,4 +10,13 @@ public class UIDFactory
         last++;
         return last;
     }
+
+    /// <summary>
+    /// The ids up to lastUID count as given: the next Get gives lastUID + 1 (loaded elements keep
+    /// their saved ids).
+    /// </summary>
+    public void Set(int lastUID)
+    {
+        last = lastUID;
+    }
 }

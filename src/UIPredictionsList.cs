@@ -65,6 +65,8 @@ public class UIPredictionsList : HidingMenuHandler
         go.transform.SetParent(transform, false);
         Item item = go.AddComponent<Item>();
         item.prediction = prediction;
+        // Listed once, it stays listed: the mark is saved with the prediction.
+        prediction.saveData.shown = true;
         item.Refresh();
         return item;
     }
@@ -176,16 +178,28 @@ public class UIPredictionsList : HidingMenuHandler
         }
     }
 
+    /// <summary>
+    /// A new day: a prediction whose event arrived last night shows that event, as passed (it
+    /// leaves the list at the end of a day once its event is no longer active).
+    /// </summary>
     public void UpdateAllPredictions_StartOfTurn()
     {
         for (int i = 0; i < uiPredictions.Count; i++)
         {
-            (uiPredictions[i] as Item)?.Refresh();
+            Item item = uiPredictions[i] as Item;
+            if (item == null) continue;
+            if (item.prediction != null && item.prediction.IsPassed())
+            {
+                item.passed = true;
+                item.revealed = true;
+            }
+            item.Refresh();
         }
     }
 
     /// <summary>
-    /// After a load, the controller's coming and active predictions are listed again.
+    /// After a load, the controller's active predictions and the coming ones that were listed
+    /// (seen in a vision) are listed again.
     /// </summary>
     public IEnumerator InitialisePostLoad()
     {
@@ -196,7 +210,8 @@ public class UIPredictionsList : HidingMenuHandler
             if (ec.activePredictionsList != null)
                 foreach (EventPrediction p in ec.activePredictionsList) InsertPassedPrediction(p, Game.CurrentDay);
             if (ec.nextPredictionsList != null)
-                foreach (EventPrediction p in ec.nextPredictionsList) InsertNewEventPrediction(p);
+                foreach (EventPrediction p in ec.nextPredictionsList)
+                    if (p.saveData.shown) InsertNewEventPrediction(p);
         }
         yield return null;
     }

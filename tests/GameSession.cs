@@ -46,6 +46,14 @@ public sealed class GameSession : IDisposable
         return output.ToString();
     }
 
+    /// <summary>
+    /// From the title, as a player does: a key, the slot menu's play, the new game menu's play; then day 1.
+    /// </summary>
+    public string NewGame()
+    {
+        return Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100", "click NewGameMenu/BtnPlay", "frames 200");
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();

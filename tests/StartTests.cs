@@ -3,12 +3,15 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void BootShowsTheTitleAndAKeyStartsANewGameOnDayOne()
+    public void BootShowsTheTitleAndTheMenusStartANewGameOnDayOne()
     {
         using GameSession session = new GameSession();
         Assert.Contains("TitleScreen", session.Run("show"));
 
-        string shown = session.Run("key Space", "frames 200", "show");
+        // A key at the title opens the current slot menu; with no saved game, its play button leads to the new game
+        // menu, whose play button starts the story.
+        string shown = session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100",
+            "click NewGameMenu/BtnPlay", "frames 200", "show");
         Assert.Equal(1, Game.CurrentDay);
         Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
         Assert.Equal(4, Game.I.pipsHandler.GetAllPips().Count);

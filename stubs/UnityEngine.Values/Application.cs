@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Application and RuntimePlatform (Unity engine): paths, run flags and Quit for a
 // standalone run. persistentDataPath is $GAME_DATA_PATH when set, else ~/.local/share/village-game (created on use);
-// dataPath is its "Data" sub-folder. Quit raises `quitting`, then calls `Application.QuitHook` if the host or a test
-// set one, else ends the process.
+// dataPath is its "Data" sub-folder. Quit sends OnApplicationQuit to the active behaviours, raises `quitting`, then
+// calls `Application.QuitHook` if the host or a test set one, else ends the process.
 using System;
 using System.IO;
 
@@ -101,6 +101,17 @@ namespace UnityEngine
 
         public static void Quit(int exitCode)
         {
+            // As in Unity, every behaviour of the active objects gets OnApplicationQuit first.
+            foreach (GameObject go in EngineLoop.LiveObjects())
+            {
+                if (Object.IsAlive(go) && go.activeInHierarchy)
+                {
+                    foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                    {
+                        EngineLoop.CallMessage(mb, "OnApplicationQuit");
+                    }
+                }
+            }
             quitting?.Invoke();
             if (QuitHook != null)
             {

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// The title: any key goes on to the menus (CameraIntroController); its buttons open the options
+/// screen and the credits.
+/// </summary>
+public class TitleScreen : MonoBehaviour
+{
+    public ActionButton BtnOptions;
+    public ActionButton BtnCredits;
+
+    private void Awake()
+    {
+        BtnOptions.action = () => Game.I.optionsMessage.Open();
+        BtnCredits.action = () => Game.I.cameraIntroController.MoveToCredits();
+    }
+}
