@@ -280,6 +280,7 @@ public class BuildingFeedback : MonoBehaviour
     public void ProduceResource(Resource res, int index)
     {
         if (res == null || res.type == null) return;
+        Game.I.statisticsHandler.Increment(StatisticType.N_RESOURCES_PRODUCED, res.type.UNIQUE_ENTITY_ID, res.max);
         PopUps.Add($"+{res.max} {res.name}");
     }
 

@@ -135,8 +135,8 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
 
     /// <summary>
     /// n buildings of the first known definition that fits, each built on the free tile nearest
-    /// the middle of the map where it can stand and produce; tiles next to the terrain its
-    /// workers work on come first.
+    /// the middle of the map where it can stand and produce and a road reaches it from the
+    /// buildings already there; tiles next to the terrain its workers work on come first.
     /// </summary>
     private void SpawnStartingBuildings(Func<BuildingDefinition, bool> fits, int n)
     {
@@ -163,7 +163,7 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
                 }
                 Building building = CreateBuilding(def, terrain);
                 building.StartConstructionOn(terrain);
-                if (!building.CanBuildOnCurrentTerrain())
+                if (!building.CanBuildOnCurrentTerrain() || !Game.I.BuildingPlacementHandler.CanBeReachedWithRoad(building, null))
                 {
                     terrain.ClearBuilding(false);
                     continue;

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Runs the pass of a turn, from the player's "next day" to the next day's play time.
 ///
 /// The phases, in order:
-/// END_TURN  - the player's day ends (onStartPhaseEndTurn); active buildings spend their inputs.
+/// END_TURN  - the player's day ends (onStartPhaseEndTurn).
 /// NIGHT     - the predictions move on and an event coming tonight arrives (EventController),
 ///             the apocalypse may come.
 /// NEW_DAY   - the day count moves on, today's resource counters reset (onStartNewDay), buildings
@@ -16,7 +16,9 @@ using UnityEngine;
 ///             each with its own cosmetic delay (onStartPhaseMorning).
 /// GATHERING - the products are gathered (onStartPhaseGathering), continuous events animate,
 ///             the apocalypse may end.
-/// PLAY      - back to the player; the buildings foreshadow the next turn and the elder shows the
+/// PLAY      - back to the player; active buildings spend their inputs and keep their workers (what
+///             the morning's work left: a planned building's builders, a producer's workers), the
+///             buildings foreshadow the next turn and the elder shows the
 ///             visions of the predictions that came into vision range.
 /// </summary>
 public class PassTurnController : MonoBehaviour
@@ -74,10 +76,6 @@ public class PassTurnController : MonoBehaviour
         // END_TURN
         Phase = TurnPhase.END_TURN;
         game.onStartPhaseEndTurn?.Invoke();
-        foreach (Building b in Buildings())
-        {
-            b.StartPhaseAutomaticSpending();
-        }
         yield return null;
 
         // NIGHT
@@ -124,6 +122,10 @@ public class PassTurnController : MonoBehaviour
         yield return WaitWhilePaused();
 
         // PLAY
+        foreach (Building b in Buildings())
+        {
+            b.StartPhaseAutomaticSpending();
+        }
         foreach (Building b in Buildings())
         {
             b.HandleNewDay();

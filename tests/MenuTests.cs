@@ -88,7 +88,7 @@ public class MenuTests
         using (GameSession session = new GameSession())
         {
             dataPath = session.DataPath;
-            session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100", "click NewGameMenu/BtnPlay", "frames 200");
+            session.NewGame();
             Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
         }
 

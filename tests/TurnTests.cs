@@ -8,7 +8,7 @@ public class TurnTests
     /// </summary>
     private static void StartNewGame(GameSession session)
     {
-        session.Run("key Space", "frames 30", "click CurrentSlotMenu/BtnPlay", "frames 30", "click NewGameMenu/BtnPlay", "frames 300");
+        session.NewGame();
         Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
         Assert.Equal(1, Game.CurrentDay);
     }

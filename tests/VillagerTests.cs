@@ -9,7 +9,7 @@ public class VillagerTests
 {
     private static Building StartWithWoodcutter(GameSession session)
     {
-        session.Run("key Space", "frames 50", "click CurrentSlotMenu/BtnPlay", "frames 50", "click NewGameMenu/BtnPlay", "frames 300");
+        session.NewGame();
         Assert.True(Game.I.GameIsStarted());
         // The new village has its first wood producer, built (GConfig autoSpawnInitialWood).
         Building woodcutter = Game.I.buildingsHandler.currentBuildings.Single(b => b.definition.name == "Woodcutter");
@@ -39,12 +39,14 @@ public class VillagerTests
         Assert.Same(woodcutter, worker.WorkingBuilding);
         Assert.True(woodcutter.Activated);
 
-        // Two days: the worker stays on the job and each day's work goes into the pool.
+        // Two days: the worker stays on the job and each day's work is booked into the pool as the day starts.
         session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
         session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
         Assert.Equal(3, Game.CurrentDay);
         Assert.Same(worker, Assert.Single(woodcutter.GetWorkers()));
-        Assert.Equal(wood + 2 * output, Wood());
+        Assert.Equal(wood + 3 * output, Wood());
+        // What the work produced counts for the score.
+        Assert.True(Game.I.statisticsHandler.GetValue(StatisticScope.Game, StatisticType.N_RESOURCES_PRODUCED, "total") >= output);
 
         shown = session.Run("click " + building, "frames 100", "show");
         Assert.Contains("free 4/4 | busy 0", shown);
