@@ -12,11 +12,6 @@ public class ActionButton : InteractableUIElement, IPointerClickHandler
 
     private bool interactable = true;
 
-    public bool IsInteractable
-    {
-        get { return interactable; }
-    }
-
     /// <summary>
     /// genericSetGO: the Button component is switched on and off with it too.
     /// </summary>

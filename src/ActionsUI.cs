@@ -19,11 +19,6 @@ public class ActionsUI : MonoBehaviour
         {
             DataAvailable = true;
         }
-
-        public void Clear()
-        {
-            DataAvailable = false;
-        }
     }
 
     public TextUI countsUI;

@@ -45,20 +45,6 @@ public class AnimatedTextUI : TextUI
         animation = StartCoroutine(AnimateCO(speed));
     }
 
-    /// <summary>
-    /// The whole text at once.
-    /// </summary>
-    public void SkipAnimation()
-    {
-        if (animation != null)
-        {
-            StopCoroutine(animation);
-            animation = null;
-        }
-        Text = FullText;
-        IsAnimating = false;
-    }
-
     private IEnumerator AnimateCO(float speed)
     {
         IsAnimating = true;

@@ -34,11 +34,6 @@ public class AstarOnCells : MonoBehaviour
 
     private readonly PriorityQueue<Node, float> open = new PriorityQueue<Node, float>();
 
-    public int NodeCount
-    {
-        get { return nodes.Count; }
-    }
-
     public void Initialise()
     {
         nodes.Clear();

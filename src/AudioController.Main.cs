@@ -121,12 +121,6 @@ public class AudioController : MonoSingleton<AudioController>
         }
     }
 
-    public bool IsPlaying(string clipName, SfxType type = SfxType.Sfx)
-    {
-        AudioSource source;
-        return clipName != null && Config(type).sourcesDict.TryGetValue(clipName, out source) && source != null && source.isPlaying;
-    }
-
     private AudioSource SourceFor(AudioConfig config, string key, SfxType type)
     {
         AudioSource source;

@@ -30,11 +30,6 @@ public class BuildingSpecialStateLogic : MonoBehaviour
         get { return bssDef != null && bssDef.productionBlocked; }
     }
 
-    public Building Building
-    {
-        get { return building; }
-    }
-
     public void Initialize(Building building, SpecialStateComponent component)
     {
         this.building = building;

@@ -94,10 +94,6 @@ public class BuildingTrait : ParameterizableTraitDefinition
 
     protected virtual bool MatchesOuterCondition(MapOuterTerrain terrain) => false;
 
-    public bool CheckCondition(MapTerrain terrain) => MatchesCondition(terrain);
-
-    public bool CheckOuterCondition(MapOuterTerrain terrain) => MatchesOuterCondition(terrain);
-
     public virtual bool AffectsTerrainSelection => false;
 
     public virtual bool ShowWrongTiles => false;

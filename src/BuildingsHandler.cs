@@ -491,9 +491,6 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
         saveData.aSpecialStateWasSeen = true;
     }
 
-    public bool AnExchangeWasSeen => saveData.anExchangeWasSeen;
-    public bool ASpecialStateWasSeen => saveData.aSpecialStateWasSeen;
-
     /// <summary>
     /// Villagers without a home move into a built dwelling that has room and is not blocked;
     /// dwellers of a blocked dwelling leave it.
@@ -522,17 +519,6 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
     #endregion
 
     #region Food reserved for the next turn
-
-    /// <summary>
-    /// Food set aside from the stock for the next turn (what the villagers will eat).
-    /// </summary>
-    public void ReserveFood(ResourceType type, int amount)
-    {
-        if (amount <= 0) return;
-        if (!Game.I.resourcesHandler.Reserve(type, amount)) return;
-        reservedFood.TryGetValue(type, out int current);
-        reservedFood[type] = current + amount;
-    }
 
     public int FoodCostFor(ResourceType type)
     {

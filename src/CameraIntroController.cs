@@ -33,11 +33,6 @@ public class CameraIntroController : MonoBehaviour
     private IntroPhase phase = IntroPhase.TITLE;
     private Coroutine moveCo;
 
-    public IntroPhase Phase
-    {
-        get { return phase; }
-    }
-
     public bool IsInGamePhase
     {
         get { return phase == IntroPhase.LEVEL; }

@@ -10,11 +10,6 @@ public class ColorizedTile : MonoBehaviour
 
     public Color[] layerColors = { Color.white, Color.white };
 
-    public Color GetColor(int layer = 0)
-    {
-        return layer >= 0 && layer < layerColors.Length ? layerColors[layer] : Color.white;
-    }
-
     /// <summary>
     /// With keepAlpha the layer keeps its own transparency.
     /// </summary>

@@ -165,19 +165,9 @@ public class Creature : GameWorldElement, IGameplayElement
         get { return definition; }
     }
 
-    public DynamicTraits DynamicTraits
-    {
-        get { return dynamicTraits; }
-    }
-
     public bool IsMachine
     {
         get { return definition != null && definition.isMachine; }
-    }
-
-    public bool IsAnimal
-    {
-        get { return definition != null && definition.isAnimal; }
     }
 
     public virtual bool IsElder
@@ -387,14 +377,6 @@ public class Creature : GameWorldElement, IGameplayElement
         RefreshTraitsUI();
     }
 
-    public void RemoveDynamicTrait(ParameterizedTrait ptr)
-    {
-        dynamicTraits.Remove(ptr);
-        tags.Remove(ptr);
-        MustRecomputeFood = true;
-        RefreshTraitsUI();
-    }
-
     /// <summary>
     /// The traits of the creature's definition (and, for villagers, of its job, class...), then
     /// its dynamic ones.
@@ -444,11 +426,6 @@ public class Creature : GameWorldElement, IGameplayElement
         get { return tags.Count; }
     }
 
-    public List<ParameterizedTrait> Tags
-    {
-        get { return tags; }
-    }
-
     public bool HasTag(TraitDefinition tagTrait)
     {
         if (tagTrait == null)
@@ -491,15 +468,6 @@ public class Creature : GameWorldElement, IGameplayElement
         }
         tags.Add(ptr);
         AddDynamicTrait(ptr);
-    }
-
-    public void RemoveTag(TraitDefinition tagTrait)
-    {
-        ParameterizedTrait ptr = tags.FirstOrDefault(t => SameTrait(t.trait, tagTrait));
-        if (ptr != null)
-        {
-            RemoveDynamicTrait(ptr);
-        }
     }
 
     public virtual void RefreshTraitsUI()
@@ -1083,11 +1051,6 @@ public class Creature : GameWorldElement, IGameplayElement
 
     public float LastVoiceTime { get; private set; }
 
-    public IReadOnlyCollection<string> ShownIcons
-    {
-        get { return shownIcons; }
-    }
-
     public void ShowIcon(string icon)
     {
         if (!string.IsNullOrEmpty(icon))
@@ -1104,21 +1067,11 @@ public class Creature : GameWorldElement, IGameplayElement
         }
     }
 
-    public bool IsIconShown(string icon)
-    {
-        return shownIcons.Contains(icon);
-    }
-
     public bool HoverInfoShown { get; private set; }
 
     public void ShowHoverInfo()
     {
         HoverInfoShown = true;
-    }
-
-    public void HideHoverInfo()
-    {
-        HoverInfoShown = false;
     }
 
     #endregion
@@ -1215,11 +1168,6 @@ public class Creature : GameWorldElement, IGameplayElement
         return ViewGrid.PixelToWorld(pixels) * factor;
     }
 
-    public PipSpeedChoice CurrentSpeed
-    {
-        get { return currentSpeed; }
-    }
-
     /// <summary>
     /// A step starting: its animation and speed become the creature's.
     /// </summary>
@@ -1249,14 +1197,6 @@ public class Creature : GameWorldElement, IGameplayElement
 
     private readonly List<ResourceType> transportedResources = new List<ResourceType>();
 
-    /// <summary>
-    /// What the creature carries (a worker bringing its building's resources).
-    /// </summary>
-    public List<ResourceType> TransportedResources
-    {
-        get { return transportedResources; }
-    }
-
     public void AddTransportedResource(ResourceType resType)
     {
         if (resType != null)
@@ -1278,16 +1218,6 @@ public class Creature : GameWorldElement, IGameplayElement
     private Creature draggedBy;
     private Creature ridingOn;
     private Creature drivenBy;
-
-    public Creature Dragging
-    {
-        get { return dragging; }
-    }
-
-    public Creature RidingOn
-    {
-        get { return ridingOn; }
-    }
 
     public RidingType CurrentRidingType { get; private set; }
 
@@ -1332,15 +1262,6 @@ public class Creature : GameWorldElement, IGameplayElement
         CurrentRidingType = ridingType;
     }
 
-    public void StopRiding()
-    {
-        if (ridingOn != null && ridingOn.drivenBy == this)
-        {
-            ridingOn.drivenBy = null;
-        }
-        ridingOn = null;
-    }
-
     public override void SetPos(Vector3 p, bool moving = false)
     {
         base.SetPos(p, moving);
@@ -1366,22 +1287,12 @@ public class Creature : GameWorldElement, IGameplayElement
     private bool eventControlled;
     private Transform movementsRoot;
 
-    public MovementBehaviour CurrentMovement
-    {
-        get { return currentMovement; }
-    }
-
     /// <summary>
     /// A course other than the free one is being played (or waits to be).
     /// </summary>
     public bool IsInMiddleOfCourse
     {
         get { return courseRoutine != null && !playingFreeCourse; }
-    }
-
-    public bool IsPlayingFreeCourse
-    {
-        get { return courseRoutine != null && playingFreeCourse; }
     }
 
     public bool IsEventControlled
@@ -1679,11 +1590,6 @@ public class Creature : GameWorldElement, IGameplayElement
     public void ClearPauseLogic()
     {
         movementsPaused = false;
-    }
-
-    public bool IsPaused
-    {
-        get { return movementsPaused; }
     }
 
     public void SetEventControlled(bool choice)

@@ -34,16 +34,6 @@ public class CreaturePicker : MonoSingleton<CreaturePicker>
 
     public bool IsCreaturePicking { get; private set; }
 
-    public List<Pipo> Pickable
-    {
-        get { return pickable; }
-    }
-
-    public List<Pipo> Picked
-    {
-        get { return picked; }
-    }
-
     public void StartPickingPhase(WorkAction action, int param, int nWorkers, List<Pipo> pickablePips, Building building)
     {
         this.action = action;
@@ -61,59 +51,6 @@ public class CreaturePicker : MonoSingleton<CreaturePicker>
         {
             pip.ShowIcon("pickable");
         }
-    }
-
-    /// <summary>
-    /// The player picks a villager: it goes to work at the building.
-    /// </summary>
-    public bool PickCreature(Pipo pip)
-    {
-        if (!IsCreaturePicking || pip == null || !pickable.Contains(pip) || picked.Contains(pip))
-        {
-            return false;
-        }
-        if (!pip.Free && pip.WorkingBuilding != null && pip.WorkingBuilding != building)
-        {
-            pip.CleanRemoveFromCurrentAction(false);
-        }
-        picked.Add(pip);
-        pip.HideIcon("pickable");
-        building.DirectAddWorkerAndActivate(new ActionAssignment(action, param), pip, true);
-        if (picked.Count >= nToPick)
-        {
-            EndPicking();
-        }
-        return true;
-    }
-
-    /// <summary>
-    /// Picking ends; the workers still missing are the closest free ones.
-    /// </summary>
-    public void EndPicking()
-    {
-        if (!IsCreaturePicking)
-        {
-            return;
-        }
-        IsCreaturePicking = false;
-        foreach (Pipo pip in pickable)
-        {
-            if (pip != null)
-            {
-                pip.HideIcon("pickable");
-            }
-        }
-        if (building != null)
-        {
-            for (int i = picked.Count; i < nToPick; i++)
-            {
-                if (!building.TakeWorker(new ActionAssignment(action, param)))
-                {
-                    break;
-                }
-            }
-        }
-        pickable.Clear();
     }
 
     public IEnumerator WaitForCreaturePickingCO()

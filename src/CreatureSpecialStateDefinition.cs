@@ -25,10 +25,6 @@ public class CreatureSpecialStateDefinition : GameElementDefinition
 
     public Sprite Icon => SpecificIcon;
 
-    public bool IsGood => alignment == Alignment.Good;
-
-    public bool IsBad => alignment == Alignment.Bad;
-
     public override string GetPrettyName(bool forceNoColor = false)
     {
         string key = string.IsNullOrEmpty(prettyNameKey) ? name.ToLower() : prettyNameKey;

@@ -158,11 +158,6 @@ public class CreaturesHandler : MonoBehaviour, IClearable, ISaveable
         return creatures.FirstOrDefault(c => c != null && c.UID == uid);
     }
 
-    public int NCreatures
-    {
-        get { return creatures.Count(c => c != null && c.IsAlive); }
-    }
-
     /// <summary>
     /// Waits while any of the creatures is still playing a course of its own (not the free one).
     /// </summary>

@@ -21,8 +21,6 @@ public static class DataLoader
     private static Dictionary<string, List<ScriptableObject>> byName;
     private static HashSet<ScriptableObject> fixedEvents;
 
-    public static bool IsLoaded => allObjects != null;
-
     #region Loading
 
     public static void EnsureLoaded()
@@ -52,16 +50,6 @@ public static class DataLoader
                 ((GameElementDefinition)so).ApplyOwnTraits();
             }
         }
-    }
-
-    /// <summary>
-    /// Forgets the lists, so the next call builds them again (the assets stay cached).
-    /// </summary>
-    public static void Unload()
-    {
-        allObjects = null;
-        byName = null;
-        fixedEvents = null;
     }
 
     /// <summary>
@@ -246,34 +234,13 @@ public static class DataLoader
         return list;
     }
 
-    public static List<BuildingDefinition> LoadAllBuildingDefinitions() => LoadAll<BuildingDefinition>();
-
-    /// <summary>
-    /// Every creature kind, villagers included.
-    /// </summary>
-    public static List<CreatureDefinition> LoadAllCreatureDefinitions() => LoadAll<CreatureDefinition>();
-
-    public static List<TerrainDefinition> LoadAllTerrainDefinitions() => LoadAll<TerrainDefinition>();
-
     public static List<CreatureSpecialStateDefinition> LoadAllCSSDefinitions() => LoadAll<CreatureSpecialStateDefinition>();
 
     public static List<BuildingSpecialStateDefinition> LoadAllBSSDefinitions() => LoadAll<BuildingSpecialStateDefinition>();
 
-    public static List<LabelDefinition> LoadAllLabelDefinitions() => LoadAll<LabelDefinition>();
-
     public static List<ElderDefinition> LoadAllElderDefinitions() => LoadAll<ElderDefinition>();
 
     public static List<TraitDefinition> LoadAllTraitDefinitions() => LoadAll<TraitDefinition>();
-
-    public static List<RaceDefinition> LoadAllRaceDefinitions() => LoadAll<RaceDefinition>();
-
-    public static List<ClassDefinition> LoadAllClassDefinitions() => LoadAll<ClassDefinition>();
-
-    public static List<JobDefinition> LoadAllJobDefinitions() => LoadAll<JobDefinition>();
-
-    public static List<VipDefinition> LoadAllVipDefinitions() => LoadAll<VipDefinition>();
-
-    public static List<MorphDefinition> LoadAllMorphDefinitions() => LoadAll<MorphDefinition>();
 
     public static List<ScaleDefinition> LoadAllScaleDefinitions() => LoadAll<ScaleDefinition>();
 

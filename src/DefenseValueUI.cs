@@ -11,8 +11,6 @@ public class DefenseValueUI : GameUIElement
 
     private int value;
 
-    public int Value => value;
-
     public void Initialise()
     {
         if (iconUI == null) iconUI = GetComponentInChildren<Image>();

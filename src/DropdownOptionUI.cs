@@ -27,11 +27,6 @@ public class DropdownOptionUI : OptionUI
         }
     }
 
-    public int Value
-    {
-        get { return Control.value; }
-    }
-
     public override void Awake()
     {
         base.Awake();

@@ -7,10 +7,6 @@ using UnityEngine;
 /// </summary>
 public class EH : BasicSingleton<EH>
 {
-    public EH()
-    {
-    }
-
     /// <summary>
     /// The last text popped (also written to the log).
     /// </summary>

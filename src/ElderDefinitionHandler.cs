@@ -160,16 +160,6 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
         return false;
     }
 
-    public ElderDefinition.SaveData GetOrCreateData(int elderId)
-    {
-        if (!data.elders.TryGetValue(elderId, out ElderDefinition.SaveData elderData))
-        {
-            elderData = new ElderDefinition.SaveData();
-            data.elders[elderId] = elderData;
-        }
-        return elderData;
-    }
-
     /// <summary>
     /// Makes the current elder's traits global (and drops the previous elder's).
     /// </summary>

@@ -17,6 +17,4 @@ public class EventChoice : MonoBehaviour
     public string Path => name;
 
     public EventDuration Duration => duration;
-
-    public EventEffect[] Effects => GetComponentsInChildren<EventEffect>(true);
 }

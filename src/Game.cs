@@ -425,11 +425,6 @@ public class Game : MonoBehaviour
         CreateMenu<CreditsMenu>(ui);
     }
 
-    private static bool HasPrefab<T>()
-    {
-        return Resources.Load<GameObject>("Prefabs/" + typeof(T).Name) != null;
-    }
-
     private void CreateMenu<T>(Transform parent) where T : Component
     {
         GameObject prefab = Resources.Load<GameObject>("Prefabs/" + typeof(T).Name);

@@ -27,8 +27,6 @@ public class GameDefRef
         return GED as T;
     }
 
-    public bool IsEmpty => Type == GameDefinitionType.NONE && ID == 0;
-
     public override string ToString()
     {
         return Type + ":" + ID;

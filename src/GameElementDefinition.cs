@@ -222,19 +222,6 @@ public class GameElementDefinition : ScriptableObject, IGEDFeedback
         examinedIDs.Add(UNIQUE_ENTITY_ID);
     }
 
-    /// <summary>
-    /// Forgets what was seen in the current game; called when a new game starts.
-    /// </summary>
-    public static void ClearSeenThisGame()
-    {
-        seenThisGameIDs.Clear();
-    }
-
-    /// <summary>
-    /// The persistent sets, for the save system: encountered, examined and unlocked ids.
-    /// </summary>
-    public static HashSet<string> EncounteredIDs => encounteredIDs;
-    public static HashSet<string> ExaminedIDs => examinedIDs;
     public static HashSet<string> UnlockedIDs => unlockedIDs;
 
     #endregion

@@ -27,11 +27,6 @@ public abstract class GameParameter<T> : ScriptableObject
         return result;
     }
 
-    public void SetBaseValue(T newValue)
-    {
-        value = newValue;
-    }
-
     public void AddModifier(Modifier<T> modifier)
     {
         if (!modifiers.Contains(modifier))
@@ -43,10 +38,5 @@ public abstract class GameParameter<T> : ScriptableObject
     public void RemoveModifier(Modifier<T> modifier)
     {
         modifiers.Remove(modifier);
-    }
-
-    public void ClearModifiers()
-    {
-        modifiers.Clear();
     }
 }

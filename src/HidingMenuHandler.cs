@@ -45,31 +45,6 @@ public class HidingMenuHandler : GameUIElement
 
     private Coroutine moveRoutine;
 
-    public HidingMenuPhase Phase
-    {
-        get { return phase; }
-    }
-
-    public bool IsKeptInPhase
-    {
-        get { return keepCurrentPhase; }
-    }
-
-    public bool IsAutoBlocked
-    {
-        get { return autoBlocked; }
-    }
-
-    public bool HasManualControl
-    {
-        get { return manualControl; }
-    }
-
-    public bool IsMenuEnabled
-    {
-        get { return enabledMenu; }
-    }
-
     /// <summary>
     /// The position the menu is at, or moving to.
     /// </summary>
@@ -132,11 +107,6 @@ public class HidingMenuHandler : GameUIElement
     {
         enabledMenu = true;
         gameObject.SetActive(true);
-    }
-
-    public void Disable()
-    {
-        enabledMenu = false;
     }
 
     #endregion Setup

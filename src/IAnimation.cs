@@ -3,9 +3,5 @@
 /// </summary>
 public interface IAnimation
 {
-    void EnableAnimation();
-    void DisableAnimation();
-    void UpdateFrame(int frameIndex);
     void TickNextFrame(float time, int sharedFrameIndex);
-    float GetTimer(float t);
 }

@@ -3,5 +3,4 @@
 /// </summary>
 public interface ISaveable
 {
-    ISaveData SaveData { get; }
 }

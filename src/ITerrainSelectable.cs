@@ -18,9 +18,4 @@ public interface ITerrainSelectable
     bool HasTrait(TerrainTrait trait);
 
     bool HasAnyTrait(TerrainTrait[] traits);
-
-    /// <summary>
-    /// It can yield resources at all.
-    /// </summary>
-    bool CanProduce();
 }

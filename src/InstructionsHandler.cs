@@ -14,11 +14,6 @@ public class InstructionsHandler : MonoBehaviour
 
     public InstructionMessage Current { get; private set; }
 
-    public bool IsUnlocked(string hintName)
-    {
-        return unlocked.Contains(hintName);
-    }
-
     /// <summary>
     /// The hint of that name becomes due (its InstructionMessage, named "...-hintName", is triggered).
     /// </summary>

@@ -953,12 +953,6 @@ public class MapController : MonoBehaviour, IClearable
 
     #region Reachable borders
 
-    public bool IsBorderReachable(Direction side)
-    {
-        int d = (int)side;
-        return d >= 0 && d < reachableBorders.Length && reachableBorders[d];
-    }
-
     /// <summary>
     /// Which sides of the village can be walked to from its buildings (from the village's start
     /// when nothing is built yet): a flood over the walkable tiles, over water too with allowWater.

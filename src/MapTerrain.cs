@@ -676,15 +676,6 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
         get { return definition; }
     }
 
-    /// <summary>
-    /// The traits events put on the tile for a while (or for good).
-    /// </summary>
-    public DynamicTraits DynamicTraits
-    {
-        get { return dynamicTraits; }
-        set { dynamicTraits = value ?? new DynamicTraits(); }
-    }
-
     public void AddDynamicTrait(ParameterizedTrait ptr, int duration = 0)
     {
         if (ptr == null || ptr.trait == null)
@@ -693,12 +684,6 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
         }
         ptr.trait.SetEncountered();
         dynamicTraits.Add(ptr, duration);
-        RefreshTraitsUI();
-    }
-
-    public void RemoveDynamicTrait(ParameterizedTrait ptr)
-    {
-        dynamicTraits.Remove(ptr);
         RefreshTraitsUI();
     }
 
@@ -727,31 +712,6 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
     {
         Pulse();
         CameraZoomer.I.MoveTo(transform.position, true);
-    }
-
-    public bool HasTag(TraitDefinition tagTrait)
-    {
-        if (tagTrait == null)
-        {
-            return false;
-        }
-        if (definition != null && definition.HasTrait(tagTrait))
-        {
-            return true;
-        }
-        for (int i = 0; i < additionalDefinitions.Count; i++)
-        {
-            if (additionalDefinitions[i] != null && additionalDefinitions[i].HasTrait(tagTrait))
-            {
-                return true;
-            }
-        }
-        return dynamicTraits.Has(tagTrait);
-    }
-
-    public void AddTag(TraitDefinition tagTrait)
-    {
-        AddDynamicTrait(tagTrait.DefaultParameterized);
     }
 
     public void AddTag(TraitDefinition tagTrait, int level, GameElementDefinition gedTarget, GameElementDefinition gedCondition,

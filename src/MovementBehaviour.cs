@@ -38,16 +38,6 @@ public abstract class MovementBehaviour : MonoBehaviour
     private bool finished;
     private bool interrupted;
 
-    public bool IsPlaying
-    {
-        get { return playing; }
-    }
-
-    public bool IsFinished
-    {
-        get { return finished; }
-    }
-
     /// <summary>
     /// Sets the step's own interrupt flags, speed and animation: when it is created for a course
     /// (the creator may change them afterwards), and as the inspector's defaults.

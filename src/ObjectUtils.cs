@@ -64,19 +64,6 @@ public static class ObjectUtils
         }
     }
 
-    public static void SetActiveFast(this Component c, bool active)
-    {
-        c.gameObject.SetActiveFast(active);
-    }
-
-    /// <summary>
-    /// A copy beside the original (same parent).
-    /// </summary>
-    public static GameObject Clone(this GameObject original)
-    {
-        return Object.Instantiate(original, original.transform.parent);
-    }
-
     public static GameObject Clone(this GameObject original, Transform parent)
     {
         return Object.Instantiate(original, parent);

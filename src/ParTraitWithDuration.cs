@@ -8,14 +8,4 @@ public class ParTraitWithDuration
 {
     public ParameterizedTrait trait;
     public int duration;
-
-    public ParTraitWithDuration()
-    {
-    }
-
-    public ParTraitWithDuration(ParameterizedTrait trait, int duration)
-    {
-        this.trait = trait;
-        this.duration = duration;
-    }
 }

@@ -99,10 +99,6 @@ public class ParameterizedTrait : IGEDFeedback
 
     public Sprite SpecificIcon => trait.SpecificIcon;
 
-    public Sprite Sprite1 => trait.Sprite1(parameters);
-
-    public Sprite Sprite2 => trait.Sprite2(parameters);
-
     public bool IsUnlocked() => trait.IsUnlocked();
 
     #endregion
@@ -136,10 +132,6 @@ public class ParameterizedTrait : IGEDFeedback
     }
 
     public bool RequiredForAnyOutputAtAll_CheckOutputs => BTrait != null && BTrait.RequiredForAnyOutputAtAll_CheckOutputs;
-
-    public bool RequiredForAnyOutputAtAll_CheckBuildable => BTrait != null && BTrait.RequiredForAnyOutputAtAll_CheckBuildable;
-
-    public bool RequiredForAnyOutputAtAll => RequiredForAnyOutputAtAll_CheckOutputs || RequiredForAnyOutputAtAll_CheckBuildable;
 
     public bool CanCure(CreatureSpecialStateDefinition cssDef) => BTrait != null && BTrait.CanCure(cssDef, parameters);
 

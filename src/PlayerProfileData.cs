@@ -96,10 +96,4 @@ public class PlayerProfileData
         saveData.tutorialCompleted = false;
         Save();
     }
-
-    public void SetTutorialCompleted()
-    {
-        saveData.tutorialCompleted = true;
-        Save();
-    }
 }

@@ -38,8 +38,6 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
     /// <summary>The science available for research now.</summary>
     public int CurrentPoints { get; private set; }
 
-    public BuildingDefinition CurrentResearch => currentResearch;
-    public int ResearchProgress => saveData.researchProgress;
     public int CurrentMaxUnlockedTier => saveData.maxUnlockedTier;
 
     public ISaveData SaveData => saveData;

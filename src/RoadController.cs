@@ -36,11 +36,6 @@ public class RoadController : MonoBehaviour
 
     private readonly List<RoadEdge> edges = new List<RoadEdge>();
 
-    public List<RoadEdge> Edges
-    {
-        get { return edges; }
-    }
-
     /// <summary>
     /// Lays a road along the path (consecutive cells); the edges of the road are returned.
     /// </summary>

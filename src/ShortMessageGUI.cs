@@ -55,11 +55,6 @@ public static class ShortMessageGUI
 
     private static readonly List<Message> messages = new List<Message>();
 
-    public static IReadOnlyList<Message> Messages
-    {
-        get { return messages; }
-    }
-
     public static void AddMessage(string text, GameElementDefinition def, IGameplayElement targetGe = null, bool logged = false)
     {
         var message = new Message { text = text, targetGe = targetGe, logged = logged };
@@ -94,10 +89,5 @@ public static class ShortMessageGUI
         {
             log.AddMessage(message);
         }
-    }
-
-    public static void Clear()
-    {
-        messages.Clear();
     }
 }

@@ -29,11 +29,6 @@ public class SliderOptionUI : OptionUI
         }
     }
 
-    public int Value
-    {
-        get { return Mathf.RoundToInt(Control.value); }
-    }
-
     public override void Awake()
     {
         base.Awake();

@@ -64,21 +64,6 @@ public class SpecialCreatureActionLibrary : MonoBehaviour, IClearable
         assignments.Remove(building);
     }
 
-    public Assignment GetAssignment(Building building)
-    {
-        Assignment assignment;
-        assignments.TryGetValue(building, out assignment);
-        return assignment;
-    }
-
-    /// <summary>
-    /// The special action the creature takes part in, if any.
-    /// </summary>
-    public Assignment GetAssignmentOf(Creature creature)
-    {
-        return assignments.Values.FirstOrDefault(a => a.creatures.Contains(creature));
-    }
-
     private static void SetCreatures(Assignment assignment, Creature[] creatures)
     {
         assignment.creatures.Clear();

@@ -11,11 +11,6 @@ public class SpecialFXTarget : MonoBehaviour
 
     private readonly List<GameObject> fxs = new List<GameObject>();
 
-    public List<GameObject> FXs
-    {
-        get { return fxs; }
-    }
-
     public void AddFX(GameObject fx)
     {
         if (fx == null)

@@ -68,7 +68,5 @@ public class SpecialStatesHandler : MonoBehaviour
         return GetAllCSSDefinitions().Find(x => string.Equals(x.name, cssName, System.StringComparison.OrdinalIgnoreCase));
     }
 
-    public BuildingSpecialStateDefinition GetBSSByID(int id) => GetAllBSSDefinitions().Find(x => x.ID == id);
-
     public CreatureSpecialStateDefinition GetCSSByID(int id) => GetAllCSSDefinitions().Find(x => x.ID == id);
 }

@@ -261,18 +261,6 @@ public static class StaticInput
         return false;
     }
 
-    public static bool InputUp(GameInput input)
-    {
-        foreach (KeyCode key in KeysOf(input))
-        {
-            if (Input.GetKeyUp(key))
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
     /// <summary>
     /// A navigation step: the key held, or the controller's stick pushed that way.
     /// </summary>

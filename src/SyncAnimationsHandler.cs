@@ -44,19 +44,6 @@ public class SyncAnimationsHandler : MonoSingleton<SyncAnimationsHandler>
         }
     }
 
-    public int NRegistered
-    {
-        get
-        {
-            int n = 0;
-            foreach (SpeedGroup g in groups.Values)
-            {
-                n += g.anims.Count;
-            }
-            return n;
-        }
-    }
-
     private static float FramesPerSecond(SpriteSwapAnimation.AnimSpeed speed)
     {
         if (GConfig.I == null)

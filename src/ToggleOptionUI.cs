@@ -32,11 +32,6 @@ public class ToggleOptionUI : OptionUI
         }
     }
 
-    public bool Value
-    {
-        get { return Control.isOn; }
-    }
-
     public override void Awake()
     {
         base.Awake();

@@ -12,11 +12,6 @@ public class TraitsAreaUI : GameUIElement
     private readonly List<ParameterizedTrait> traits = new List<ParameterizedTrait>();
     private readonly Dictionary<ParameterizedTrait, TraitIconUI> icons = new Dictionary<ParameterizedTrait, TraitIconUI>();
 
-    public IReadOnlyList<ParameterizedTrait> Traits
-    {
-        get { return traits; }
-    }
-
     public void AssignTraits(IEnumerable<ParameterizedTrait> newTraits)
     {
         foreach (ParameterizedTrait tr in new List<ParameterizedTrait>(traits))

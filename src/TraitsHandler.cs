@@ -44,12 +44,4 @@ public class TraitsHandler : MonoBehaviour
         Initialise();
         return allTraits;
     }
-
-    public TraitDefinition GetTraitByName(string traitName)
-    {
-        Initialise();
-        return allTraits.Find(x => string.Equals(x.name, traitName, System.StringComparison.OrdinalIgnoreCase));
-    }
-
-    public TraitDefinition GetTraitByID(int id) => GetAllTraits_NoAlloc().Find(x => x.ID == id);
 }

@@ -36,11 +36,6 @@ public class TutorialController : MonoBehaviour
         return !IsEnabled() || completed.Contains(section);
     }
 
-    public void CompleteSection(TutorialSection section)
-    {
-        completed.Add(section);
-    }
-
     /// <summary>
     /// The tutorial has reached the events: the balances and predictions show.
     /// </summary>
@@ -60,11 +55,5 @@ public class TutorialController : MonoBehaviour
     public void SetCurrent(TutorialInstance instance)
     {
         CurrentInstance = instance;
-    }
-
-    public void ResetTutorial()
-    {
-        completed.Clear();
-        CurrentInstance = null;
     }
 }

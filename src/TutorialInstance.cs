@@ -19,14 +19,4 @@ public class TutorialInstance : MonoBehaviour
             Game.I.tutorialController.SetCurrent(this);
         }
     }
-
-    public void Close()
-    {
-        IsShown = false;
-        if (Game.I != null && Game.I.tutorialController != null)
-        {
-            Game.I.tutorialController.CompleteSection(section);
-        }
-        gameObject.SetActive(false);
-    }
 }

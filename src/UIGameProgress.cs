@@ -10,11 +10,6 @@ public class UIGameProgress : MonoBehaviour
 
     public HighScore Progress { get; private set; }
 
-    public bool IsEmpty
-    {
-        get { return Progress == null; }
-    }
-
     public void SetProgress(HighScore progress)
     {
         Progress = progress;

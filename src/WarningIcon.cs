@@ -5,11 +5,4 @@ using UnityEngine;
 /// </summary>
 public class WarningIcon : MonoBehaviour
 {
-    public bool IsWarning { get; private set; }
-
-    public void SetWarning(bool choice)
-    {
-        IsWarning = choice;
-        gameObject.SetActive(choice);
-    }
 }

@@ -248,7 +248,5 @@ public class YearController : MonoSingleton<YearController>
         }
     }
 
-    public Season ShownSeason => shownSeason;
-
     #endregion
 }

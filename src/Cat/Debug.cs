@@ -13,19 +13,9 @@ namespace Cat
             UnityEngine.Debug.Log(message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            UnityEngine.Debug.Log(message, context);
-        }
-
         public static void LogWarning(object message)
         {
             UnityEngine.Debug.LogWarning(message);
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            UnityEngine.Debug.LogWarning(message, context);
         }
 
         public static void LogError(object message)

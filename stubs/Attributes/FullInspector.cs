@@ -7,8 +7,5 @@ namespace FullInspector
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property | AttributeTargets.Method, AllowMultiple = true)]
     public class InspectorCommentAttribute : Attribute
     {
-        public InspectorCommentAttribute(string comment)
-        {
-        }
     }
 }

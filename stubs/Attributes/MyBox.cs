@@ -10,9 +10,5 @@ namespace MyBox
         public SeparatorAttribute()
         {
         }
-
-        public SeparatorAttribute(string title)
-        {
-        }
     }
 }

@@ -5,8 +5,6 @@ namespace OnlineServices
 {
     public static class LeaderboardService
     {
-        public static bool IsReachable => false;
-
         /// <summary>
         /// Posts one score (JSON) to the table named by leaderboardTag.
         /// </summary>

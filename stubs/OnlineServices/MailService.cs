@@ -21,8 +21,6 @@ namespace OnlineServices
 
     public static class MailService
     {
-        public static bool IsReachable => false;
-
         public static ServiceRequest Send(MailMessage message)
         {
             return ServiceRequest.Unreachable(nameof(MailService));

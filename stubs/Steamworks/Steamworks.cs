@@ -1,29 +1,11 @@
-// Stand-in for Steamworks.NET (Steamworks): Steam is never running here. SteamAPI.Init answers false, and the
-// client calls that need a running Steam throw, as the wrapper does when it is not initialised.
+// Stand-in for Steamworks.NET (Steamworks): Steam is never running here. The client calls that need a running
+// Steam throw, as the wrapper does when it is not initialised.
 using System;
 
 namespace Steamworks
 {
     public static class SteamAPI
     {
-        public static bool Init()
-        {
-            return false;
-        }
-
-        public static bool IsSteamRunning()
-        {
-            return false;
-        }
-
-        public static void RunCallbacks()
-        {
-        }
-
-        public static void Shutdown()
-        {
-        }
-
         internal static void RequireRunning()
         {
             throw new InvalidOperationException("Steamworks is not initialized.");
@@ -35,16 +17,6 @@ namespace Steamworks
         public static readonly CSteamID Nil = new CSteamID();
 
         public ulong m_SteamID;
-
-        public CSteamID(ulong ulSteamID)
-        {
-            m_SteamID = ulSteamID;
-        }
-
-        public bool IsValid()
-        {
-            return m_SteamID != 0;
-        }
 
         public bool Equals(CSteamID other)
         {
@@ -64,16 +36,6 @@ namespace Steamworks
         public override string ToString()
         {
             return m_SteamID.ToString();
-        }
-
-        public static bool operator ==(CSteamID a, CSteamID b)
-        {
-            return a.m_SteamID == b.m_SteamID;
-        }
-
-        public static bool operator !=(CSteamID a, CSteamID b)
-        {
-            return a.m_SteamID != b.m_SteamID;
         }
     }
 

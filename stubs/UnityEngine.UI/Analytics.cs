@@ -19,31 +19,6 @@ namespace UnityEngine.Analytics
 
         private static readonly string m_UserId = Guid.NewGuid().ToString("N");
 
-        public static AnalyticsSessionState sessionState
-        {
-            get { return AnalyticsSessionState.kSessionStopped; }
-        }
-
-        public static long sessionId
-        {
-            get { return 0; }
-        }
-
-        public static long sessionCount
-        {
-            get { return 0; }
-        }
-
-        public static long sessionElapsedTime
-        {
-            get { return 0; }
-        }
-
-        public static bool sessionFirstRun
-        {
-            get { return true; }
-        }
-
         /// <summary>An id for this run of the program (nothing is sent anywhere).</summary>
         public static string userId
         {

@@ -66,11 +66,6 @@ namespace UnityEngine
             get { return Array.FindAll(FindObjectsOfType<Camera>(), c => c.isActiveAndEnabled); }
         }
 
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
-        }
-
         public int pixelWidth
         {
             get { return Mathf.RoundToInt(Screen.width * rect.width); }
@@ -90,11 +85,6 @@ namespace UnityEngine
         {
             get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
             set { m_Aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            m_Aspect = -1f;
         }
 
         /// <summary>World units per screen pixel.</summary>
@@ -134,22 +124,6 @@ namespace UnityEngine
         {
             Rect pr = pixelRect;
             return new Vector3(pr.width > 0f ? (position.x - pr.x) / pr.width : 0f, pr.height > 0f ? (position.y - pr.y) / pr.height : 0f, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect pr = pixelRect;
-            return new Vector3(pr.x + position.x * pr.width, pr.y + position.y * pr.height, position.z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            return ScreenToWorldPoint(ViewportToScreenPoint(position));
-        }
-
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            return ScreenToViewportPoint(WorldToScreenPoint(position));
         }
 
         /// <summary>Nothing is drawn; the render callbacks of the camera's scripts run.</summary>

@@ -28,49 +28,6 @@ namespace UnityEngine
         public float scaleFactor = 1f;
         public int targetDisplay;
         public AdditionalCanvasShaderChannels additionalShaderChannels;
-
-        public static event Action preWillRenderCanvases;
-        public static event Action willRenderCanvases;
-
-        public bool isRootCanvas
-        {
-            get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Transform t = transform.parent; t != null; t = t.parent)
-                {
-                    Canvas c = t.GetComponent<Canvas>();
-                    if (c != null)
-                    {
-                        root = c;
-                    }
-                }
-                return root;
-            }
-        }
-
-        public Rect pixelRect
-        {
-            get { return new Rect(0f, 0f, Screen.width, Screen.height); }
-        }
-
-        /// <summary>Layout is applied when it is asked for (LayoutRebuilder), so there is nothing pending here.</summary>
-        public static void ForceUpdateCanvases()
-        {
-            if (preWillRenderCanvases != null)
-            {
-                preWillRenderCanvases();
-            }
-            if (willRenderCanvases != null)
-            {
-                willRenderCanvases();
-            }
-        }
     }
 
     [Flags]
@@ -155,23 +112,5 @@ namespace UnityEngine.UI
 
         public bool ignoreReversedGraphics = true;
         public BlockingObjects blockingObjects = BlockingObjects.None;
-
-        /// <summary>Nothing is drawn, so only the object the host put the pointer on can be hit (see EventSystem).</summary>
-        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
-        {
-            GameObject hovered = EventSystem.SimulatedHoveredObject;
-            if (hovered == null || !hovered.activeInHierarchy)
-            {
-                return;
-            }
-            for (Transform t = hovered.transform; t != null; t = t.parent)
-            {
-                if (t == transform)
-                {
-                    resultAppendList.Add(new RaycastResult { gameObject = hovered, screenPosition = eventData.position });
-                    return;
-                }
-            }
-        }
     }
 }

@@ -19,17 +19,10 @@ namespace UnityEngine.EventSystems
             return isActiveAndEnabled;
         }
 
-        public bool IsDestroyed()
-        {
-            return this == null;
-        }
-
         protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnBeforeTransformParentChanged() { }
         protected virtual void OnTransformParentChanged() { }
         protected virtual void OnDidApplyAnimationProperties() { }
         protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnCanvasHierarchyChanged() { }
     }
 
     /// <summary>
@@ -84,26 +77,8 @@ namespace UnityEngine.EventSystems
 
         private bool m_SelectionGuard;
 
-        /// <summary>The object the host last put the pointer on (SimulatePointerEnter / SimulateClick).</summary>
+        /// <summary>The object the host last put the pointer on (SimulateClick).</summary>
         private static GameObject hoveredObject;
-
-        public bool sendNavigationEvents
-        {
-            get { return m_sendNavigationEvents; }
-            set { m_sendNavigationEvents = value; }
-        }
-
-        public int pixelDragThreshold
-        {
-            get { return m_DragThreshold; }
-            set { m_DragThreshold = value; }
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
 
         public GameObject currentSelectedGameObject
         {
@@ -111,16 +86,6 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject lastSelectedGameObject { get; private set; }
-
-        public bool alreadySelecting
-        {
-            get { return m_SelectionGuard; }
-        }
-
-        public bool isFocused
-        {
-            get { return true; }
-        }
 
         protected override void OnEnable()
         {
@@ -193,21 +158,6 @@ namespace UnityEngine.EventSystems
             return hoveredObject != null && hoveredObject.activeInHierarchy;
         }
 
-        /// <summary>Only the object the host put the pointer on is "hit" (there is no rendering to ray cast against).</summary>
-        public void RaycastAll(PointerEventData eventDataCurrentPosition, List<RaycastResult> raycastResults)
-        {
-            raycastResults.Clear();
-            if (hoveredObject != null && hoveredObject.activeInHierarchy)
-            {
-                raycastResults.Add(new RaycastResult
-                {
-                    gameObject = hoveredObject,
-                    screenPosition = eventDataCurrentPosition != null ? eventDataCurrentPosition.position : Vector2.zero,
-                    worldPosition = hoveredObject.transform.position
-                });
-            }
-        }
-
         public override string ToString()
         {
             return "<b>Selected:</b>" + (m_CurrentSelected != null ? m_CurrentSelected.name : "null");
@@ -269,79 +219,6 @@ namespace UnityEngine.EventSystems
                 }
             }
             return false;
-        }
-
-        /// <summary>The object the host last put the pointer on, or null.</summary>
-        public static GameObject SimulatedHoveredObject
-        {
-            get { return hoveredObject; }
-        }
-
-        /// <summary>
-        /// Moves the pointer onto target (null, or an object it cannot land on: off every object): pointer-exit
-        /// goes to the old object and its parents that do not also contain the new one, pointer-enter to the new
-        /// object and its parents up to the shared one, as the input module does when the pointer moves.
-        /// </summary>
-        public static void SimulatePointerEnter(GameObject target)
-        {
-            if (target != null && !IsSimulatedHitAllowed(target))
-            {
-                target = null;
-            }
-            if (target == hoveredObject)
-            {
-                return;
-            }
-            PointerEventData data = NewPointerData(target);
-            GameObject commonRoot = FindCommonRoot(hoveredObject, target);
-
-            for (Transform t = hoveredObject != null ? hoveredObject.transform : null; t != null; t = t.parent)
-            {
-                if (commonRoot != null && t.gameObject == commonRoot)
-                {
-                    break;
-                }
-                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
-                data.hovered.Remove(t.gameObject);
-            }
-
-            hoveredObject = target;
-            data.pointerEnter = target;
-
-            for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
-            {
-                if (commonRoot != null && t.gameObject == commonRoot)
-                {
-                    break;
-                }
-                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
-                data.hovered.Add(t.gameObject);
-            }
-        }
-
-        /// <summary>Moves the pointer off every object (pointer-exit to the hovered object and its parents).</summary>
-        public static void SimulatePointerExit()
-        {
-            SimulatePointerEnter(null);
-        }
-
-        private static GameObject FindCommonRoot(GameObject a, GameObject b)
-        {
-            if (a == null || b == null)
-            {
-                return null;
-            }
-            for (Transform ta = a.transform; ta != null; ta = ta.parent)
-            {
-                for (Transform tb = b.transform; tb != null; tb = tb.parent)
-                {
-                    if (ta == tb)
-                    {
-                        return ta.gameObject;
-                    }
-                }
-            }
-            return null;
         }
 
         /// <summary>
@@ -406,29 +283,6 @@ namespace UnityEngine.EventSystems
             data.pointerPress = null;
             data.rawPointerPress = null;
             return clicked;
-        }
-
-        /// <summary>Sends a scroll (wheel delta, y up) to the first object from target up its parents that handles it.</summary>
-        public static bool SimulateScroll(GameObject target, Vector2 scrollDelta)
-        {
-            if (!IsSimulatedHitAllowed(target))
-            {
-                return false;
-            }
-            PointerEventData data = NewPointerData(target);
-            data.scrollDelta = scrollDelta;
-            return ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.scrollHandler) != null;
-        }
-
-        /// <summary>Sends submit (the "accept" key on the selected object) to the selected object of the current system.</summary>
-        public static bool SimulateSubmit()
-        {
-            EventSystem system = current;
-            if (system == null || system.currentSelectedGameObject == null)
-            {
-                return false;
-            }
-            return ExecuteEvents.Execute(system.currentSelectedGameObject, new BaseEventData(system), ExecuteEvents.submitHandler);
         }
     }
 
@@ -497,20 +351,10 @@ namespace UnityEngine.EventSystems
 
         public virtual void OnPointerEnter(PointerEventData eventData) { Execute(EventTriggerType.PointerEnter, eventData); }
         public virtual void OnPointerExit(PointerEventData eventData) { Execute(EventTriggerType.PointerExit, eventData); }
-        public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
-        public virtual void OnDrop(PointerEventData eventData) { Execute(EventTriggerType.Drop, eventData); }
         public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
         public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
         public virtual void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
         public virtual void OnDeselect(BaseEventData eventData) { Execute(EventTriggerType.Deselect, eventData); }
-        public virtual void OnScroll(PointerEventData eventData) { Execute(EventTriggerType.Scroll, eventData); }
-        public virtual void OnMove(AxisEventData eventData) { Execute(EventTriggerType.Move, eventData); }
-        public virtual void OnUpdateSelected(BaseEventData eventData) { Execute(EventTriggerType.UpdateSelected, eventData); }
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData) { Execute(EventTriggerType.InitializePotentialDrag, eventData); }
-        public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
-        public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
-        public virtual void OnSubmit(BaseEventData eventData) { Execute(EventTriggerType.Submit, eventData); }
-        public virtual void OnCancel(BaseEventData eventData) { Execute(EventTriggerType.Cancel, eventData); }
     }
 }

@@ -10,18 +10,18 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-    public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-    public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
+    public interface IInitializePotentialDragHandler : IEventSystemHandler { }
+    public interface IBeginDragHandler : IEventSystemHandler { }
+    public interface IDragHandler : IEventSystemHandler { }
+    public interface IEndDragHandler : IEventSystemHandler { }
+    public interface IDropHandler : IEventSystemHandler { }
+    public interface IScrollHandler : IEventSystemHandler { }
+    public interface IUpdateSelectedHandler : IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { }
+    public interface ISubmitHandler : IEventSystemHandler { }
+    public interface ICancelHandler : IEventSystemHandler { }
 
     public enum MoveDirection
     {
@@ -39,8 +39,6 @@ namespace UnityEngine.EventSystems
         public virtual bool used { get { return m_Used; } }
 
         public virtual void Reset() { m_Used = false; }
-
-        public virtual void Use() { m_Used = true; }
     }
 
     public class BaseEventData : AbstractEventData
@@ -50,12 +48,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
             m_EventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set { if (m_EventSystem != null) { m_EventSystem.SetSelectedGameObject(value, this); } }
         }
     }
 
@@ -83,13 +75,6 @@ namespace UnityEngine.EventSystems
         public Vector3 worldNormal;
         public Vector2 screenPosition;
 
-        public bool isValid { get { return gameObject != null; } }
-
-        public void Clear()
-        {
-            this = default(RaycastResult);
-        }
-
         public override string ToString()
         {
             return "Name: " + (gameObject != null ? gameObject.name : "null") + "\nscreenPosition: " + screenPosition;
@@ -105,18 +90,9 @@ namespace UnityEngine.EventSystems
             Middle = 2
         }
 
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
-        }
-
         public GameObject pointerEnter { get; set; }
         public GameObject lastPress { get; private set; }
         public GameObject rawPointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         public GameObject pointerClick { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
@@ -164,19 +140,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public Camera enterEventCamera { get { return null; } }
-        public Camera pressEventCamera { get { return null; } }
-
-        public bool IsPointerMoving()
-        {
-            return delta.sqrMagnitude > 0f;
-        }
-
-        public bool IsScrolling()
-        {
-            return scrollDelta.sqrMagnitude > 0f;
-        }
-
         public override string ToString()
         {
             return "<b>Position</b>: " + position + "\n<b>button</b>: " + button + "\n<b>pointerId</b>: " + pointerId
@@ -204,23 +167,11 @@ namespace UnityEngine.EventSystems
             return result;
         }
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IDropHandler> dropHandler { get; } = (h, d) => h.OnDrop(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
-        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
 
         private static List<T> GetEventList<T>(GameObject go) where T : IEventSystemHandler
         {

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic, MaskableGraphic, Image, RawImage, Text, Mask, RectMask2D, Shadow, Outline (Unity UI package): they hold what they are told; nothing is drawn.
+// Stand-in for UnityEngine.UI.Graphic, MaskableGraphic, Image, RawImage, Text (Unity UI package): they hold what they are told; nothing is drawn.
 using System;
 using UnityEngine.EventSystems;
 
@@ -54,8 +54,6 @@ namespace UnityEngine.UI
             set { m_RaycastTarget = value; }
         }
 
-        public Vector4 raycastPadding { get; set; }
-
         /// <summary>No shader is loaded; a graphic without its own material has none.</summary>
         public virtual Material defaultMaterial
         {
@@ -76,11 +74,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual Material materialForRendering
-        {
-            get { return material; }
-        }
-
         public virtual Texture mainTexture
         {
             get { return null; }
@@ -89,22 +82,6 @@ namespace UnityEngine.UI
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public Canvas canvas
-        {
-            get { return GetComponentInParent<Canvas>(); }
-        }
-
-        public int depth
-        {
-            get { return -1; }
-        }
-
-        /// <summary>The tint a cross-fade ends on (Unity fades the renderer's colour, not color).</summary>
-        internal Color CrossFadeTint
-        {
-            get { return m_CrossFadeColor; }
         }
 
         public virtual void SetAllDirty()
@@ -147,28 +124,12 @@ namespace UnityEngine.UI
             c.a = alpha;
             m_CrossFadeColor = c;
         }
-
-        public virtual bool Raycast(Vector2 sp, Camera eventCamera)
-        {
-            return isActiveAndEnabled && raycastTarget;
-        }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
         [SerializeField]
         private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
-
-        public bool isMaskingGraphic { get; set; }
-
-        public virtual void RecalculateClipping() { }
-        public virtual void RecalculateMasking() { }
     }
 
     public class Image : MaskableGraphic
@@ -189,12 +150,6 @@ namespace UnityEngine.UI
             Radial180 = 3,
             Radial360 = 4
         }
-
-        public enum OriginHorizontal { Left = 0, Right = 1 }
-        public enum OriginVertical { Bottom = 0, Top = 1 }
-        public enum Origin90 { BottomLeft = 0, TopLeft = 1, TopRight = 2, BottomRight = 3 }
-        public enum Origin180 { Bottom = 0, Left = 1, Top = 2, Right = 3 }
-        public enum Origin360 { Bottom = 0, Right = 1, Top = 2, Left = 3 }
 
         [SerializeField]
         private Sprite m_Sprite;
@@ -250,21 +205,10 @@ namespace UnityEngine.UI
             set { m_Type = value; }
         }
 
-        public FillMethod fillMethod
-        {
-            get { return m_FillMethod; }
-            set { m_FillMethod = value; }
-        }
-
         public float fillAmount
         {
             get { return m_FillAmount; }
             set { m_FillAmount = Mathf.Clamp01(value); }
-        }
-
-        public bool hasBorder
-        {
-            get { return false; }
         }
 
         public float pixelsPerUnit
@@ -306,12 +250,6 @@ namespace UnityEngine.UI
         {
             get { return m_Texture; }
             set { m_Texture = value; SetAllDirty(); }
-        }
-
-        public Rect uvRect
-        {
-            get { return m_UVRect; }
-            set { m_UVRect = value; }
         }
 
         public override Texture mainTexture
@@ -374,92 +312,5 @@ namespace UnityEngine.UI
         {
             return name + " (Text: " + m_Text + ")";
         }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class Mask : UIBehaviour
-    {
-        [SerializeField]
-        private bool m_ShowMaskGraphic = true;
-
-        public bool showMaskGraphic
-        {
-            get { return m_ShowMaskGraphic; }
-            set { m_ShowMaskGraphic = value; }
-        }
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
-
-        public Graphic graphic
-        {
-            get { return GetComponent<Graphic>(); }
-        }
-
-        public virtual bool MaskEnabled()
-        {
-            return IsActive() && graphic != null;
-        }
-    }
-
-    [RequireComponent(typeof(RectTransform))]
-    public class RectMask2D : UIBehaviour
-    {
-        public Vector4 padding;
-        public Vector2Int softness;
-
-        public RectTransform rectTransform
-        {
-            get { return transform as RectTransform; }
-        }
-
-        public Rect canvasRect
-        {
-            get { RectTransform rt = rectTransform; return rt != null ? rt.rect : default(Rect); }
-        }
-    }
-
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-        protected Graphic graphic
-        {
-            get { return GetComponent<Graphic>(); }
-        }
-    }
-
-    public class Shadow : BaseMeshEffect
-    {
-        [SerializeField]
-        private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-
-        [SerializeField]
-        private Vector2 m_EffectDistance = new Vector2(1f, -1f);
-
-        [SerializeField]
-        private bool m_UseGraphicAlpha = true;
-
-        public Color effectColor
-        {
-            get { return m_EffectColor; }
-            set { m_EffectColor = value; }
-        }
-
-        public Vector2 effectDistance
-        {
-            get { return m_EffectDistance; }
-            set { m_EffectDistance = value; }
-        }
-
-        public bool useGraphicAlpha
-        {
-            get { return m_UseGraphicAlpha; }
-            set { m_UseGraphicAlpha = value; }
-        }
-    }
-
-    public class Outline : Shadow
-    {
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI layout (Unity UI package): LayoutElement, LayoutGroup, Horizontal/Vertical/GridLayoutGroup, ContentSizeFitter, LayoutRebuilder, and UnityEngine.RectOffset.
+// Stand-in for UnityEngine.UI layout (Unity UI package): LayoutElement, LayoutGroup, Vertical/GridLayoutGroup, ContentSizeFitter, LayoutRebuilder, and UnityEngine.RectOffset.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
@@ -15,14 +15,6 @@ namespace UnityEngine
 
         public RectOffset() { }
 
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
-
         public int horizontal { get { return left + right; } }
         public int vertical { get { return top + bottom; } }
 
@@ -37,7 +29,6 @@ namespace UnityEngine.UI
 {
     public interface ILayoutIgnorer
     {
-        bool ignoreLayout { get; }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -53,13 +44,8 @@ namespace UnityEngine.UI
         [SerializeField] private int m_LayoutPriority = 1;
 
         public virtual bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
-        public virtual float minWidth { get { return m_MinWidth; } set { m_MinWidth = value; } }
-        public virtual float minHeight { get { return m_MinHeight; } set { m_MinHeight = value; } }
         public virtual float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }
         public virtual float preferredHeight { get { return m_PreferredHeight; } set { m_PreferredHeight = value; } }
-        public virtual float flexibleWidth { get { return m_FlexibleWidth; } set { m_FlexibleWidth = value; } }
-        public virtual float flexibleHeight { get { return m_FlexibleHeight; } set { m_FlexibleHeight = value; } }
-        public virtual int layoutPriority { get { return m_LayoutPriority; } set { m_LayoutPriority = value; } }
     }
 
     /// <summary>Arranges its active children when the layout is rebuilt (LayoutRebuilder).</summary>
@@ -68,9 +54,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
         [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
-
-        public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-        public TextAnchor childAlignment { get { return m_ChildAlignment; } set { m_ChildAlignment = value; } }
 
         protected RectTransform rectTransform
         {
@@ -157,15 +140,6 @@ namespace UnityEngine.UI
         [SerializeField] protected bool m_ChildScaleHeight;
         [SerializeField] protected bool m_ReverseArrangement;
 
-        public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-        public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; } }
-        public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; } }
-        public bool childControlWidth { get { return m_ChildControlWidth; } set { m_ChildControlWidth = value; } }
-        public bool childControlHeight { get { return m_ChildControlHeight; } set { m_ChildControlHeight = value; } }
-        public bool childScaleWidth { get { return m_ChildScaleWidth; } set { m_ChildScaleWidth = value; } }
-        public bool childScaleHeight { get { return m_ChildScaleHeight; } set { m_ChildScaleHeight = value; } }
-        public bool reverseArrangement { get { return m_ReverseArrangement; } set { m_ReverseArrangement = value; } }
-
         protected abstract int MainAxis { get; }
 
         public override float GetPreferredSize(int axis)
@@ -218,11 +192,6 @@ namespace UnityEngine.UI
         }
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-        protected override int MainAxis { get { return 0; } }
-    }
-
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
     {
         protected override int MainAxis { get { return 1; } }
@@ -240,13 +209,6 @@ namespace UnityEngine.UI
         [SerializeField] protected Vector2 m_Spacing = Vector2.zero;
         [SerializeField] protected Constraint m_Constraint = Constraint.Flexible;
         [SerializeField] protected int m_ConstraintCount = 2;
-
-        public Corner startCorner { get { return m_StartCorner; } set { m_StartCorner = value; } }
-        public Axis startAxis { get { return m_StartAxis; } set { m_StartAxis = value; } }
-        public Vector2 cellSize { get { return m_CellSize; } set { m_CellSize = value; } }
-        public Vector2 spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-        public Constraint constraint { get { return m_Constraint; } set { m_Constraint = value; } }
-        public int constraintCount { get { return m_ConstraintCount; } set { m_ConstraintCount = Math.Max(1, value); } }
 
         private int Columns(int count)
         {
@@ -299,9 +261,6 @@ namespace UnityEngine.UI
 
         [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
-
-        public FitMode horizontalFit { get { return m_HorizontalFit; } set { m_HorizontalFit = value; } }
-        public FitMode verticalFit { get { return m_VerticalFit; } set { m_VerticalFit = value; } }
 
         /// <summary>Sizes the rect to what its layout group (or its Text) prefers.</summary>
         public void SetLayout()
@@ -386,21 +345,5 @@ namespace UnityEngine.UI
                 group.SetLayout();
             }
         }
-    }
-
-    public static class LayoutUtility
-    {
-        public static float GetPreferredSize(RectTransform rect, int axis)
-        {
-            LayoutGroup group = rect.GetComponent<LayoutGroup>();
-            if (group != null && group.enabled)
-            {
-                return group.GetPreferredSize(axis);
-            }
-            return LayoutGroup.PreferredSize(rect, axis);
-        }
-
-        public static float GetPreferredWidth(RectTransform rect) { return GetPreferredSize(rect, 0); }
-        public static float GetPreferredHeight(RectTransform rect) { return GetPreferredSize(rect, 1); }
     }
 }

@@ -17,18 +17,6 @@ namespace UnityEngine
             Vertical = 1
         }
 
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3
-        }
-
-        public delegate void ReapplyDrivenProperties(RectTransform driven);
-
-        public static event ReapplyDrivenProperties reapplyDrivenProperties;
-
         private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         private Vector2 m_SizeDelta = new Vector2(100f, 100f);
@@ -164,36 +152,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = new Vector2(value.x, value.y); Vector3 lp = localPosition; localPosition = new Vector3(lp.x, lp.y, value.z); }
-        }
-
-        /// <summary>Lower-left corner offset from the lower-left anchor.</summary>
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-            set
-            {
-                Vector2 offset = value - (anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot));
-                m_SizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
-            }
-        }
-
-        /// <summary>Upper-right corner offset from the upper-right anchor.</summary>
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set
-            {
-                Vector2 offset = value - (anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot));
-                m_SizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, m_Pivot);
-            }
-        }
-
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             int i = (int)axis;
@@ -210,44 +168,6 @@ namespace UnityEngine
                 sd.y = size - parentSize * anchorSpan;
             }
             m_SizeDelta = sd;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            int axis = (edge == Edge.Top || edge == Edge.Bottom) ? 1 : 0;
-            bool end = edge == Edge.Top || edge == Edge.Right;
-            float anchorValue = end ? 1f : 0f;
-            Vector2 keepPivot = m_Pivot;
-            Vector2 aMin = m_AnchorMin;
-            Vector2 aMax = m_AnchorMax;
-            Vector2 sd = m_SizeDelta;
-            if (axis == 0)
-            {
-                aMin.x = anchorValue;
-                aMax.x = anchorValue;
-                sd.x = size;
-            }
-            else
-            {
-                aMin.y = anchorValue;
-                aMax.y = anchorValue;
-                sd.y = size;
-            }
-            m_AnchorMin = aMin;
-            m_AnchorMax = aMax;
-            m_SizeDelta = sd;
-            Vector2 ap = anchoredPosition;
-            float p = axis == 0 ? keepPivot.x : keepPivot.y;
-            float pos = end ? -inset - size * (1f - p) : inset + size * p;
-            if (axis == 0)
-            {
-                ap.x = pos;
-            }
-            else
-            {
-                ap.y = pos;
-            }
-            anchoredPosition = ap;
         }
 
         /// <summary>Corners in this transform's local space: bottom-left, top-left, top-right, bottom-right.</summary>
@@ -287,68 +207,6 @@ namespace UnityEngine
                 point = Vector3.Scale(point, cur.localScale) + cur.localPosition;
             }
             return point;
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
-        }
-    }
-
-    public static class RectTransformUtility
-    {
-        /// <summary>Whether a screen point falls inside the rect (orthographic cameras, no rotation).</summary>
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-        {
-            if (rect == null)
-            {
-                return false;
-            }
-            Vector3[] corners = new Vector3[4];
-            rect.GetWorldCorners(corners);
-            Vector2 a = WorldToScreenPoint(cam, corners[0]);
-            Vector2 b = WorldToScreenPoint(cam, corners[2]);
-            return screenPoint.x >= Mathf.Min(a.x, b.x) && screenPoint.x <= Mathf.Max(a.x, b.x)
-                && screenPoint.y >= Mathf.Min(a.y, b.y) && screenPoint.y <= Mathf.Max(a.y, b.y);
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
-        }
-
-        /// <summary>With no camera the world is the screen (an overlay canvas).</summary>
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-        {
-            if (cam == null)
-            {
-                return new Vector2(worldPoint.x, worldPoint.y);
-            }
-            Vector3 s = cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(s.x, s.y);
-        }
-
-        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
-        {
-            localPoint = Vector2.zero;
-            if (rect == null)
-            {
-                return false;
-            }
-            Vector3 world = cam == null ? new Vector3(screenPoint.x, screenPoint.y, 0f) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
-            Vector3 origin = RectTransform.LocalToWorld(rect, Vector3.zero);
-            Vector3 unit = RectTransform.LocalToWorld(rect, Vector3.one) - origin;
-            localPoint = new Vector2(unit.x != 0f ? (world.x - origin.x) / unit.x : 0f, unit.y != 0f ? (world.y - origin.y) / unit.y : 0f);
-            return true;
-        }
-
-        public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
-        {
-            worldPoint = cam == null ? new Vector3(screenPoint.x, screenPoint.y, 0f) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
-            if (rect != null)
-            {
-                worldPoint.z = rect.position.z;
-            }
-            return rect != null;
         }
     }
 }

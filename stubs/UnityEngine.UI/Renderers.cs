@@ -15,12 +15,6 @@ namespace UnityEngine
         public int rendererPriority;
         public bool receiveShadows;
 
-        public bool enabled
-        {
-            get { return m_Enabled; }
-            set { m_Enabled = value; }
-        }
-
         /// <summary>Nothing is culled: an enabled renderer on an active object counts as seen.</summary>
         public bool isVisible
         {
@@ -56,18 +50,6 @@ namespace UnityEngine
                 m_SharedMaterial = value;
                 m_OwnsMaterial = value != null;
             }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get { return m_SharedMaterial != null ? new[] { m_SharedMaterial } : Array.Empty<Material>(); }
-            set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
-        }
-
-        public Material[] materials
-        {
-            get { Material m = material; return m != null ? new[] { m } : Array.Empty<Material>(); }
-            set { material = value != null && value.Length > 0 ? value[0] : null; }
         }
     }
 
@@ -144,12 +126,6 @@ namespace UnityEngine
         public Color color = Color.white;
     }
 
-    public enum PlayMode
-    {
-        StopSameLayer = 0,
-        StopAll = 4
-    }
-
     /// <summary>
     /// Legacy animation player. There are no clips to sample, so a played animation ends at once: Play reports
     /// false (nothing was played) and isPlaying stays false.
@@ -159,53 +135,12 @@ namespace UnityEngine
         public bool playAutomatically = true;
         public bool animatePhysics;
 
-        public bool isPlaying
-        {
-            get { return false; }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            return false;
-        }
-
         public bool Play()
         {
             return false;
         }
 
-        public bool Play(PlayMode mode)
-        {
-            return Play();
-        }
-
-        public bool Play(string animation)
-        {
-            return false;
-        }
-
-        public bool Play(string animation, PlayMode mode)
-        {
-            return Play(animation);
-        }
-
         public void Rewind()
-        {
-        }
-
-        public void Rewind(string name)
-        {
-        }
-
-        public void Stop()
-        {
-        }
-
-        public void Stop(string name)
-        {
-        }
-
-        public void Sample()
         {
         }
     }

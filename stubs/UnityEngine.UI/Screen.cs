@@ -33,30 +33,15 @@ namespace UnityEngine
         public int height { get; set; }
         public int refreshRate { get; set; }
 
-        public RefreshRate refreshRateRatio
-        {
-            get { return new RefreshRate { numerator = (uint)refreshRate, denominator = 1 }; }
-            set { refreshRate = (int)Math.Round(value.value); }
-        }
-
         public override string ToString()
         {
             return string.Format("{0} x {1} @ {2}Hz", width, height, refreshRate);
         }
     }
 
-    public enum ScreenOrientation
-    {
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5
-    }
-
     /// <summary>
     /// The display offers a fixed list of resolutions (the largest is the desktop's); SetResolution changes the
-    /// window's size and mode as told. The host may resize it with SimulateDisplay (not Unity API).
+    /// window's size and mode as told.
     /// </summary>
     public static class Screen
     {
@@ -99,55 +84,15 @@ namespace UnityEngine
             get { return m_Height; }
         }
 
-        public static float dpi
-        {
-            get { return 96f; }
-        }
-
         public static Resolution[] resolutions
         {
             get { return (Resolution[])available.Clone(); }
-        }
-
-        /// <summary>The desktop's resolution in a window mode, else the one set.</summary>
-        public static Resolution currentResolution
-        {
-            get
-            {
-                if (m_FullScreenMode == FullScreenMode.ExclusiveFullScreen)
-                {
-                    return new Resolution { width = m_Width, height = m_Height, refreshRate = m_RefreshRate };
-                }
-                return desktop;
-            }
         }
 
         public static FullScreenMode fullScreenMode
         {
             get { return m_FullScreenMode; }
             set { m_FullScreenMode = value; }
-        }
-
-        public static bool fullScreen
-        {
-            get { return m_FullScreenMode != FullScreenMode.Windowed; }
-            set
-            {
-                if (value == fullScreen)
-                {
-                    return;
-                }
-                m_FullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
-            }
-        }
-
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-
-        public static int sleepTimeout { get; set; }
-
-        public static Rect safeArea
-        {
-            get { return new Rect(0f, 0f, m_Width, m_Height); }
         }
 
         public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate)
@@ -163,36 +108,6 @@ namespace UnityEngine
             {
                 m_RefreshRate = preferredRefreshRate;
             }
-        }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-        {
-            SetResolution(width, height, fullscreenMode, 0);
-        }
-
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, RefreshRate preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreenMode, (int)Math.Round(preferredRefreshRate.value));
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed, preferredRefreshRate);
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            SetResolution(width, height, fullscreen, 0);
-        }
-
-        /// <summary>Host: a display of this size and refresh rate (its resolutions list up to it); the window takes that size.</summary>
-        public static void SimulateDisplay(int width, int height, int refreshRate = 60)
-        {
-            available = BuildResolutions(width, height, refreshRate);
-            desktop = available[available.Length - 1];
-            m_Width = width;
-            m_Height = height;
-            m_RefreshRate = refreshRate;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.ScrollRect (Unity UI package): moves its content inside the viewport by scroll, drag, inertia and normalized position.
+// Stand-in for UnityEngine.UI.ScrollRect (Unity UI package): moves its content inside the viewport by scroll, inertia and normalized position.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -79,14 +79,7 @@ namespace UnityEngine.UI
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
-        public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
-        public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public Scrollbar horizontalScrollbar { get { return m_HorizontalScrollbar; } set { m_HorizontalScrollbar = value; } }
-        public Scrollbar verticalScrollbar { get { return m_VerticalScrollbar; } set { m_VerticalScrollbar = value; } }
 
         public ScrollRectEvent onValueChanged
         {
@@ -263,11 +256,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void StopMovement()
-        {
-            m_Velocity = Vector2.zero;
-        }
-
         public virtual void OnScroll(PointerEventData data)
         {
             if (!IsActive() || m_Content == null)
@@ -296,51 +284,7 @@ namespace UnityEngine.UI
             SetContentAnchoredPosition(m_Content.anchoredPosition + delta * m_ScrollSensitivity);
         }
 
-        public virtual void OnInitializePotentialDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            m_Velocity = Vector2.zero;
-        }
-
-        public virtual void OnBeginDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || m_Content == null)
-            {
-                return;
-            }
-            m_PointerStartPosition = eventData.position;
-            m_ContentStartPosition = m_Content.anchoredPosition;
-            m_Dragging = true;
-        }
-
-        public virtual void OnEndDrag(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            m_Dragging = false;
-        }
-
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (!m_Dragging || eventData.button != PointerEventData.InputButton.Left || !IsActive() || m_Content == null)
-            {
-                return;
-            }
-            Vector2 before = m_Content.anchoredPosition;
-            SetContentAnchoredPosition(m_ContentStartPosition + (eventData.position - m_PointerStartPosition));
-            float dt = Time.unscaledDeltaTime;
-            if (m_Inertia && dt > 0f)
-            {
-                m_Velocity = (m_Content.anchoredPosition - before) / dt;
-            }
-        }
-
-        /// <summary>Inertia: after a drag the content keeps moving and slows down by decelerationRate per second.</summary>
+        /// <summary>Inertia: the content keeps moving at its velocity and slows down by the deceleration rate per second.</summary>
         protected virtual void LateUpdate()
         {
             if (m_Content == null || m_Dragging || m_Velocity == Vector2.zero)

@@ -43,8 +43,6 @@ namespace UnityEngine.UI
 
         public override bool Equals(object obj) { return obj is ColorBlock other && Equals(other); }
         public override int GetHashCode() { return normalColor.GetHashCode() ^ pressedColor.GetHashCode(); }
-        public static bool operator ==(ColorBlock a, ColorBlock b) { return a.Equals(b); }
-        public static bool operator !=(ColorBlock a, ColorBlock b) { return !a.Equals(b); }
     }
 
     [Serializable]
@@ -162,50 +160,16 @@ namespace UnityEngine.UI
         private bool isPointerDown;
         private bool hasSelection;
 
-        public static Selectable[] allSelectablesArray
-        {
-            get { return s_Selectables.ToArray(); }
-        }
-
-        public static int allSelectableCount
-        {
-            get { return s_Selectables.Count; }
-        }
-
         public Navigation navigation
         {
             get { return m_Navigation; }
             set { m_Navigation = value; }
         }
 
-        public Transition transition
-        {
-            get { return m_Transition; }
-            set { m_Transition = value; OnSetProperty(); }
-        }
-
-        public ColorBlock colors
-        {
-            get { return m_Colors; }
-            set { m_Colors = value; OnSetProperty(); }
-        }
-
         public SpriteState spriteState
         {
             get { return m_SpriteState; }
             set { m_SpriteState = value; OnSetProperty(); }
-        }
-
-        public AnimationTriggers animationTriggers
-        {
-            get { return m_AnimationTriggers; }
-            set { m_AnimationTriggers = value; }
-        }
-
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; OnSetProperty(); }
         }
 
         public bool interactable
@@ -366,16 +330,6 @@ namespace UnityEngine.UI
             }
         }
 
-        protected bool IsHighlighted()
-        {
-            return IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection;
-        }
-
-        protected bool IsPressed()
-        {
-            return IsActive() && IsInteractable() && isPointerDown;
-        }
-
         private void EvaluateAndTransitionToSelectionState()
         {
             if (!IsActive() || !IsInteractable())
@@ -383,16 +337,6 @@ namespace UnityEngine.UI
                 return;
             }
             DoStateTransition(currentSelectionState, false);
-        }
-
-        public virtual void Select()
-        {
-            EventSystem system = EventSystem.current;
-            if (system == null || system.alreadySelecting)
-            {
-                return;
-            }
-            system.SetSelectedGameObject(gameObject);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -442,75 +386,6 @@ namespace UnityEngine.UI
             hasSelection = false;
             EvaluateAndTransitionToSelectionState();
         }
-
-        public virtual void OnMove(AxisEventData eventData)
-        {
-            Selectable next = null;
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Right: next = FindSelectableOnRight(); break;
-                case MoveDirection.Up: next = FindSelectableOnUp(); break;
-                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
-                case MoveDirection.Down: next = FindSelectableOnDown(); break;
-            }
-            if (next != null && next.IsActive())
-            {
-                eventData.selectedObject = next.gameObject;
-            }
-        }
-
-        /// <summary>The nearest active, interactable selectable whose position lies in that direction.</summary>
-        public Selectable FindSelectable(Vector3 dir)
-        {
-            dir = dir.normalized;
-            Vector3 from = transform.position;
-            Selectable best = null;
-            float bestScore = float.NegativeInfinity;
-            foreach (Selectable other in s_Selectables)
-            {
-                if (other == null || other == this || !other.IsInteractable() || other.navigation.mode == Navigation.Mode.None)
-                {
-                    continue;
-                }
-                Vector3 v = other.transform.position - from;
-                float dot = Vector3.Dot(dir, v);
-                if (dot <= 0f)
-                {
-                    continue;
-                }
-                float score = dot / v.sqrMagnitude;
-                if (score > bestScore)
-                {
-                    bestScore = score;
-                    best = other;
-                }
-            }
-            return best;
-        }
-
-        public virtual Selectable FindSelectableOnLeft()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) { return m_Navigation.selectOnLeft; }
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(Vector3.left) : null;
-        }
-
-        public virtual Selectable FindSelectableOnRight()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) { return m_Navigation.selectOnRight; }
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(Vector3.right) : null;
-        }
-
-        public virtual Selectable FindSelectableOnUp()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) { return m_Navigation.selectOnUp; }
-            return (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(Vector3.up) : null;
-        }
-
-        public virtual Selectable FindSelectableOnDown()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) { return m_Navigation.selectOnDown; }
-            return (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(Vector3.down) : null;
-        }
     }
 
     /// <summary>onClick runs on a left click or submit, only while the button is active, enabled and interactable.</summary>
@@ -544,11 +419,6 @@ namespace UnityEngine.UI
             }
             Press();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-        }
     }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
@@ -577,27 +447,6 @@ namespace UnityEngine.UI
         {
             get { return m_OnValueChanged ?? (m_OnValueChanged = new ToggleEvent()); }
             set { m_OnValueChanged = value; }
-        }
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null)
-                {
-                    m_Group.UnregisterToggle(this);
-                }
-                m_Group = value;
-                if (m_Group != null && IsActive())
-                {
-                    m_Group.RegisterToggle(this);
-                    if (m_IsOn)
-                    {
-                        m_Group.NotifyToggleOn(this);
-                    }
-                }
-            }
         }
 
         public bool isOn
@@ -681,11 +530,6 @@ namespace UnityEngine.UI
             }
             InternalToggle();
         }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            InternalToggle();
-        }
     }
 
     public class ToggleGroup : UIBehaviour
@@ -736,34 +580,6 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn()
         {
             return m_Toggles.Exists(t => t.isOn);
-        }
-
-        public IEnumerable<Toggle> ActiveToggles()
-        {
-            return m_Toggles.FindAll(t => t.isOn);
-        }
-
-        public Toggle GetFirstActiveToggle()
-        {
-            return m_Toggles.Find(t => t.isOn);
-        }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool oldAllow = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle t in m_Toggles.ToArray())
-            {
-                if (sendCallback)
-                {
-                    t.isOn = false;
-                }
-                else
-                {
-                    t.SetIsOnWithoutNotify(false);
-                }
-            }
-            m_AllowSwitchOff = oldAllow;
         }
     }
 
@@ -826,12 +642,6 @@ namespace UnityEngine.UI
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
         }
 
         public virtual void SetValueWithoutNotify(float input)
@@ -905,18 +715,6 @@ namespace UnityEngine.UI
             set { Set(value, true); }
         }
 
-        public float size
-        {
-            get { return m_Size; }
-            set { m_Size = Mathf.Clamp01(value); }
-        }
-
-        public int numberOfSteps
-        {
-            get { return m_NumberOfSteps; }
-            set { m_NumberOfSteps = value; Set(m_Value, true); }
-        }
-
         public virtual void SetValueWithoutNotify(float input)
         {
             Set(input, false);
@@ -935,35 +733,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public virtual void OnBeginDrag(PointerEventData eventData) { }
-
-        /// <summary>Drags the handle by the pointer delta measured against the bar's rect.</summary>
-        public virtual void OnDrag(PointerEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            RectTransform rt = transform as RectTransform;
-            if (rt == null)
-            {
-                return;
-            }
-            Rect r = rt.rect;
-            bool vertical = direction == Direction.BottomToTop || direction == Direction.TopToBottom;
-            float length = (vertical ? r.height : r.width) * (1f - m_Size);
-            if (length <= 0f)
-            {
-                return;
-            }
-            float d = (vertical ? eventData.delta.y : eventData.delta.x) / length;
-            if (direction == Direction.RightToLeft || direction == Direction.TopToBottom)
-            {
-                d = -d;
-            }
-            value = m_Value + d;
-        }
     }
 
     public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
@@ -979,8 +748,6 @@ namespace UnityEngine.UI
 
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
-            public OptionData(Sprite image) { m_Image = image; }
-            public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
 
             public string text { get { return m_Text; } set { m_Text = value; } }
             public Sprite image { get { return m_Image; } set { m_Image = value; } }
@@ -1066,24 +833,9 @@ namespace UnityEngine.UI
             }
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            this.options.AddRange(options);
-            RefreshShownValue();
-        }
-
         public void AddOptions(List<string> options)
         {
             foreach (string s in options)
-            {
-                this.options.Add(new OptionData(s));
-            }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite s in options)
             {
                 this.options.Add(new OptionData(s));
             }
@@ -1106,24 +858,9 @@ namespace UnityEngine.UI
             IsExpanded = true;
         }
 
-        public void Hide()
-        {
-            IsExpanded = false;
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             Show();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Show();
-        }
-
-        public virtual void OnCancel(BaseEventData eventData)
-        {
-            Hide();
         }
     }
 
@@ -1178,12 +915,6 @@ namespace UnityEngine.UI
             set { m_OnEndEdit = value; }
         }
 
-        public SubmitEvent onSubmit
-        {
-            get { return m_OnSubmit ?? (m_OnSubmit = new SubmitEvent()); }
-            set { m_OnSubmit = value; }
-        }
-
         public OnChangeEvent onValueChanged
         {
             get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); }
@@ -1194,11 +925,6 @@ namespace UnityEngine.UI
         {
             get { return m_Text; }
             set { SetText(value, true); }
-        }
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         private void SetText(string value, bool sendCallback)
@@ -1262,23 +988,6 @@ namespace UnityEngine.UI
                 return;
             }
             ActivateInputField();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            if (isFocused)
-            {
-                onSubmit.Invoke(m_Text);
-                DeactivateInputField();
-            }
-            else
-            {
-                ActivateInputField();
-            }
         }
     }
 }

@@ -7,9 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public enum UnityEventCallState
     {
@@ -54,45 +51,11 @@ namespace UnityEngine.Events
             return index >= 0 && index < persistentCalls.Count ? persistentCalls[index].methodName : string.Empty;
         }
 
-        public void SetPersistentListenerState(int index, UnityEventCallState state)
-        {
-            if (index >= 0 && index < persistentCalls.Count)
-            {
-                persistentCalls[index].state = state;
-            }
-        }
-
-        /// <summary>Not Unity API: wires a persistent call as the inspector would (used by the prefab loader or tests).</summary>
-        internal void AddPersistentListener(Object target, string methodName)
-        {
-            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
-        }
-
-        public void RemoveAllListeners()
-        {
-            runtimeCalls.Clear();
-        }
-
         protected void AddCall(Delegate call)
         {
             if (call != null)
             {
                 runtimeCalls.Add(call);
-            }
-        }
-
-        protected void RemoveCall(Delegate call)
-        {
-            if (call == null)
-            {
-                return;
-            }
-            for (int i = runtimeCalls.Count - 1; i >= 0; i--)
-            {
-                if (runtimeCalls[i].Equals(call))
-                {
-                    runtimeCalls.RemoveAt(i);
-                }
             }
         }
 
@@ -149,7 +112,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke()
         {
             foreach (Delegate d in InvokePersistentAndSnapshot(Array.Empty<object>())) { ((UnityAction)d)(); }
@@ -160,43 +122,9 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in InvokePersistentAndSnapshot(new object[] { arg0 })) { ((UnityAction<T0>)d)(arg0); }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate d in InvokePersistentAndSnapshot(new object[] { arg0, arg1 })) { ((UnityAction<T0, T1>)d)(arg0, arg1); }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate d in InvokePersistentAndSnapshot(new object[] { arg0, arg1, arg2 })) { ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
-        {
-            foreach (Delegate d in InvokePersistentAndSnapshot(new object[] { arg0, arg1, arg2, arg3 })) { ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3); }
         }
     }
 }

@@ -17,14 +17,6 @@ namespace UnityEngine
         Clamp = 1
     }
 
-    public enum WeightedMode
-    {
-        None = 0,
-        In = 1,
-        Out = 2,
-        Both = 3
-    }
-
     [Serializable]
     [JsonObject(MemberSerialization.OptIn)]
     public struct Keyframe
@@ -34,24 +26,10 @@ namespace UnityEngine
         [SerializeField] [JsonProperty("inTangent")] private float m_InTangent;
         [SerializeField] [JsonProperty("outTangent")] private float m_OutTangent;
 
-        public Keyframe(float time, float value)
-            : this(time, value, 0f, 0f)
-        {
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            m_Time = time;
-            m_Value = value;
-            m_InTangent = inTangent;
-            m_OutTangent = outTangent;
-        }
-
         public float time { get => m_Time; set => m_Time = value; }
         public float value { get => m_Value; set => m_Value = value; }
         public float inTangent { get => m_InTangent; set => m_InTangent = value; }
         public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
-        public WeightedMode weightedMode { get => WeightedMode.None; set { } }
     }
 
     [Serializable]
@@ -82,10 +60,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Count;
-
-        public Keyframe this[int index] => m_Keys[index];
-
         public WrapMode preWrapMode { get => m_PreWrapMode; set => m_PreWrapMode = value; }
         public WrapMode postWrapMode { get => m_PostWrapMode; set => m_PostWrapMode = value; }
 
@@ -102,53 +76,6 @@ namespace UnityEngine
             var sorted = new List<Keyframe>(m_Keys);
             sorted.Sort((a, b) => a.time.CompareTo(b.time));
             m_Keys = sorted;
-        }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++)
-            {
-                if (m_Keys[i].time == key.time) return -1;
-            }
-            m_Keys.Add(key);
-            SortKeys();
-            return m_Keys.IndexOf(key);
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            m_Keys.Add(key);
-            SortKeys();
-            return m_Keys.IndexOf(key);
-        }
-
-        public void RemoveKey(int index)
-        {
-            m_Keys.RemoveAt(index);
-        }
-
-        public void ClearKeys()
-        {
-            m_Keys.Clear();
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
         }
 
         public float Evaluate(float time)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application and RuntimePlatform (Unity engine): paths, run flags and Quit for a
+// Stand-in for UnityEngine.Application (Unity engine): paths, run flags and Quit for a
 // standalone run. persistentDataPath is $GAME_DATA_PATH when set, else ~/.local/share/village-game (created on use);
 // dataPath is its "Data" sub-folder. Quit sends OnApplicationQuit to the active behaviours, raises `quitting`, then
 // calls `Application.QuitHook` if the host or a test set one, else ends the process.
@@ -7,26 +7,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
-    }
-
     public static class Application
     {
         public const string DataPathVariable = "GAME_DATA_PATH";
@@ -68,31 +48,8 @@ namespace UnityEngine
             }
         }
 
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-
-        public static string temporaryCachePath
-        {
-            get
-            {
-                string path = Path.Combine(Path.GetTempPath(), "village-game-cache");
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
-
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isFocused => true;
-        public static bool isBatchMode => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
-        public static string version => "1.0";
-        public static string unityVersion => "stand-in";
-        public static string productName => "village-game";
-        public static string companyName => "";
-        public static string identifier => "";
 
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }
@@ -121,15 +78,6 @@ namespace UnityEngine
             Console.Out.Flush();
             Environment.Exit(exitCode);
         }
-
-        /// Nothing is opened: the run is offline. The address is remembered for a look by the host or tests.
-        public static void OpenURL(string url)
-        {
-            lastOpenedURL = url;
-        }
-
-        /// Not Unity API: the last address given to OpenURL.
-        public static string lastOpenedURL { get; private set; }
 
         internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
         {

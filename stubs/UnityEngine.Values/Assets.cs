@@ -35,10 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes => (byte[])data.Clone();
-
-        public long dataSize => data.Length;
-
         public override string ToString() => text;
     }
 
@@ -52,7 +48,6 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }
@@ -77,9 +72,6 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
             => Create(texture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.Tight, Vector4.zero);
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType)
-            => Create(texture, rect, pivot, pixelsPerUnit, extrude, meshType, Vector4.zero);
 
         /// pivot is given relative to the rect (0..1), as in Unity; the property holds it in pixels.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
@@ -118,52 +110,9 @@ namespace UnityEngine
         {
             this.name = name;
         }
-
-        public Material material { get; set; }
-        public int fontSize { get; set; } = 16;
-        public int lineHeight { get; set; } = 16;
-        public bool dynamic => true;
-        public string[] fontNames { get; set; } = new string[0];
-
-        public bool HasCharacter(char c) => true;
-
-        public static string[] GetOSInstalledFontNames() => new string[0];
     }
 
     public sealed class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-        public int[] triangles { get; set; } = new int[0];
-        public Vector2[] uv { get; set; } = new Vector2[0];
-        public Color[] colors { get; set; } = new Color[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
-        public Bounds bounds { get; set; }
-        public int vertexCount => vertices.Length;
-
-        public void Clear()
-        {
-            vertices = new Vector3[0];
-            triangles = new int[0];
-            uv = new Vector2[0];
-            colors = new Color[0];
-            normals = new Vector3[0];
-            bounds = default(Bounds);
-        }
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0)
-            {
-                bounds = default(Bounds);
-                return;
-            }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (Vector3 v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-
-        public void RecalculateNormals()
-        {
-        }
     }
 }

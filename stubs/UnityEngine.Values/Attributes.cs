@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
@@ -44,17 +43,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class MinAttribute : PropertyAttribute
-    {
-        public readonly float min;
-
-        public MinAttribute(float min)
-        {
-            this.min = min;
-        }
-    }
-
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class | AttributeTargets.Struct, Inherited = true, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
@@ -71,72 +59,9 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class MultilineAttribute : PropertyAttribute
-    {
-        public readonly int lines;
-
-        public MultilineAttribute()
-        {
-            lines = 3;
-        }
-
-        public MultilineAttribute(int lines)
-        {
-            this.lines = lines;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class TextAreaAttribute : PropertyAttribute
-    {
-        public readonly int minLines;
-        public readonly int maxLines;
-
-        public TextAreaAttribute()
-        {
-            minLines = 3;
-            maxLines = 3;
-        }
-
-        public TextAreaAttribute(int minLines, int maxLines)
-        {
-            this.minLines = minLines;
-            this.maxLines = maxLines;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class DelayedAttribute : PropertyAttribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class ColorUsageAttribute : PropertyAttribute
-    {
-        public readonly bool showAlpha;
-        public readonly bool hdr;
-
-        public ColorUsageAttribute(bool showAlpha)
-        {
-            this.showAlpha = showAlpha;
-        }
-
-        public ColorUsageAttribute(bool showAlpha, bool hdr)
-        {
-            this.showAlpha = showAlpha;
-            this.hdr = hdr;
-        }
-    }
-
     /// Marks a non-public field as serialized (JsonUtility, prefab loading and Instantiate copy it).
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class SerializeField : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class SerializeReference : Attribute
     {
     }
 
@@ -148,9 +73,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {
-        public string menuName { get; set; }
-        public string fileName { get; set; }
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Method, Inherited = true, AllowMultiple = true)]
@@ -178,19 +100,6 @@ namespace UnityEngine
         }
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public sealed class ContextMenuItemAttribute : PropertyAttribute
-    {
-        public readonly string name;
-        public readonly string function;
-
-        public ContextMenuItemAttribute(string name, string function)
-        {
-            this.name = name;
-            this.function = function;
-        }
-    }
-
     /// Orders script execution in Unity; the stand-in records the number only.
     [AttributeUsage(AttributeTargets.Class)]
     public class DefaultExecutionOrder : Attribute
@@ -208,50 +117,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteAlways : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class SelectionBaseAttribute : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public string componentMenu { get; }
-        public int componentOrder { get; }
-
-        public AddComponentMenu(string menuName)
-        {
-            componentMenu = menuName;
-        }
-
-        public AddComponentMenu(string menuName, int order)
-        {
-            componentMenu = menuName;
-            componentOrder = order;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class HelpURLAttribute : Attribute
-    {
-        public string URL { get; }
-
-        public HelpURLAttribute(string url)
-        {
-            URL = url;
-        }
-    }
-
     /// Names components that must sit on the same GameObject (recorded only).
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
@@ -263,19 +128,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent)
         {
             m_Type0 = requiredComponent;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
         }
     }
 
@@ -296,22 +148,6 @@ namespace UnityEngine
         public RuntimeInitializeOnLoadMethodAttribute()
         {
             loadType = RuntimeInitializeLoadType.AfterSceneLoad;
-        }
-
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
-        {
-            this.loadType = loadType;
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class InspectorNameAttribute : PropertyAttribute
-    {
-        public readonly string displayName;
-
-        public InspectorNameAttribute(string displayName)
-        {
-            this.displayName = displayName;
         }
     }
 

@@ -22,11 +22,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public Color(float r, float g, float b)
-            : this(r, g, b, 1f)
-        {
-        }
-
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
         public static Color blue => new Color(0f, 0f, 1f, 1f);
@@ -34,92 +29,14 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color yellow => new Color(1f, 0.92156863f, 0.015686275f, 1f);
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
-        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-        public float maxColorComponent => Math.Max(Math.Max(r, g), b);
-
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return r;
-                    case 1: return g;
-                    case 2: return b;
-                    case 3: return a;
-                    default: throw new IndexOutOfRangeException("Invalid Color index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: r = value; break;
-                    case 1: g = value; break;
-                    case 2: b = value; break;
-                    case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color index!");
-                }
-            }
-        }
 
         public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
         public static Color LerpUnclamped(Color a, Color b, float t)
             => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 
-        public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
-        {
-            float max = Math.Max(rgbColor.r, Math.Max(rgbColor.g, rgbColor.b));
-            float min = Math.Min(rgbColor.r, Math.Min(rgbColor.g, rgbColor.b));
-            float delta = max - min;
-            V = max;
-            S = max > 0f ? delta / max : 0f;
-            if (delta <= 0f)
-            {
-                H = 0f;
-                return;
-            }
-            float h;
-            if (max == rgbColor.r) h = (rgbColor.g - rgbColor.b) / delta;
-            else if (max == rgbColor.g) h = 2f + (rgbColor.b - rgbColor.r) / delta;
-            else h = 4f + (rgbColor.r - rgbColor.g) / delta;
-            h /= 6f;
-            if (h < 0f) h += 1f;
-            H = h;
-        }
-
-        public static Color HSVToRGB(float H, float S, float V)
-        {
-            if (S <= 0f) return new Color(V, V, V, 1f);
-            float h = (H - (float)Math.Floor(H)) * 6f;
-            int i = (int)Math.Floor(h);
-            float f = h - i;
-            float p = V * (1f - S);
-            float q = V * (1f - S * f);
-            float t = V * (1f - S * (1f - f));
-            switch (i % 6)
-            {
-                case 0: return new Color(V, t, p, 1f);
-                case 1: return new Color(q, V, p, 1f);
-                case 2: return new Color(p, V, t, 1f);
-                case 3: return new Color(p, q, V, 1f);
-                case 4: return new Color(t, p, V, 1f);
-                default: return new Color(V, p, q, 1f);
-            }
-        }
-
-        public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-        public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-        public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
         public static Color operator *(Color a, float b) => new Color(a.r * b, a.g * b, a.b * b, a.a * b);
-        public static Color operator *(float b, Color a) => new Color(a.r * b, a.g * b, a.b * b, a.a * b);
-        public static Color operator /(Color a, float b) => new Color(a.r / b, a.g / b, a.b / b, a.a / b);
 
         public static bool operator ==(Color lhs, Color rhs)
         {
@@ -128,9 +45,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Color lhs, Color rhs) => !(lhs == rhs);
-
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
         public bool Equals(Color other) => r == other.r && g == other.g && b == other.b && a == other.a;
         public override bool Equals(object other) => other is Color c && Equals(c);
@@ -161,12 +75,6 @@ namespace UnityEngine
 
         public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-
-        public static Color32 Lerp(Color32 a, Color32 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-        }
 
         public bool Equals(Color32 other) => r == other.r && g == other.g && b == other.b && a == other.a;
         public override bool Equals(object other) => other is Color32 c && Equals(c);

@@ -54,22 +54,6 @@ namespace UnityEngine
             s.strings.Remove(key);
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Store s = Current;
-            Remove(s, key);
-            s.ints[key] = value;
-            Save();
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Store s = Current;
-            Remove(s, key);
-            s.floats[key] = value;
-            Save();
-        }
-
         public static void SetString(string key, string value)
         {
             Store s = Current;
@@ -78,31 +62,7 @@ namespace UnityEngine
             Save();
         }
 
-        public static int GetInt(string key, int defaultValue) => Current.ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static int GetInt(string key) => GetInt(key, 0);
-        public static float GetFloat(string key, float defaultValue) => Current.floats.TryGetValue(key, out float v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static string GetString(string key, string defaultValue) => Current.strings.TryGetValue(key, out string v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, string.Empty);
-
-        public static bool HasKey(string key)
-        {
-            Store s = Current;
-            return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Remove(Current, key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            store = new Store();
-            storePath = FilePath;
-            Save();
-        }
 
         public static void Save()
         {

@@ -31,21 +31,6 @@ namespace UnityEngine
             set => this = Euler(value);
         }
 
-        public Quaternion normalized => Normalize(this);
-
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
-
-        public void Normalize()
-        {
-            this = Normalize(this);
-        }
-
         public static Quaternion Normalize(Quaternion q)
         {
             float mag = (float)Math.Sqrt(Dot(q, q));
@@ -116,95 +101,6 @@ namespace UnityEngine
             float sq = Dot(q, q);
             if (sq < Mathf.Epsilon) return identity;
             return new Quaternion(-q.x / sq, -q.y / sq, -q.z / sq, q.w / sq);
-        }
-
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
-        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            Vector3 f = fromDirection.normalized;
-            Vector3 t = toDirection.normalized;
-            float dot = Vector3.Dot(f, t);
-            if (dot < -0.999999f)
-            {
-                Vector3 axis = Vector3.Cross(Vector3.right, f);
-                if (axis.sqrMagnitude < 1E-6f) axis = Vector3.Cross(Vector3.up, f);
-                return AngleAxis(180f, axis);
-            }
-            Vector3 c = Vector3.Cross(f, t);
-            return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
-        }
-
-        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-        {
-            Vector3 f = forward.normalized;
-            if (f.sqrMagnitude < Mathf.Epsilon) return identity;
-            Vector3 r = Vector3.Cross(upwards, f).normalized;
-            if (r.sqrMagnitude < Mathf.Epsilon) return FromToRotation(Vector3.forward, f);
-            Vector3 u = Vector3.Cross(f, r);
-            // Build from the rotation matrix with columns r, u, f.
-            float trace = r.x + u.y + f.z;
-            Quaternion q;
-            if (trace > 0f)
-            {
-                float s = (float)Math.Sqrt(trace + 1f) * 2f;
-                q = new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
-            }
-            else if (r.x > u.y && r.x > f.z)
-            {
-                float s = (float)Math.Sqrt(1f + r.x - u.y - f.z) * 2f;
-                q = new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
-            }
-            else if (u.y > f.z)
-            {
-                float s = (float)Math.Sqrt(1f + u.y - r.x - f.z) * 2f;
-                q = new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
-            }
-            else
-            {
-                float s = (float)Math.Sqrt(1f + f.z - r.x - u.y) * 2f;
-                q = new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
-            }
-            return Normalize(q);
-        }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            float dot = Dot(a, b);
-            if (dot < 0f)
-            {
-                b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-                dot = -dot;
-            }
-            if (dot > 0.9995f) return LerpUnclamped(a, b, t);
-            float theta = (float)Math.Acos(dot);
-            float sinTheta = (float)Math.Sin(theta);
-            float wa = (float)Math.Sin((1f - t) * theta) / sinTheta;
-            float wb = (float)Math.Sin(t * theta) / sinTheta;
-            return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
-        {
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-        }
-
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float angle = Angle(from, to);
-            if (angle == 0f) return to;
-            return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
         }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)

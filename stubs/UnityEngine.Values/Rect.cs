@@ -22,54 +22,10 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-            : this(position.x, position.y, size.x, size.y)
-        {
-        }
-
-        public Rect(Rect source)
-            : this(source.x, source.y, source.width, source.height)
-        {
-        }
-
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
         public float x { get => m_XMin; set => m_XMin = value; }
         public float y { get => m_YMin; set => m_YMin = value; }
         public float width { get => m_Width; set => m_Width = value; }
         public float height { get => m_Height; set => m_Height = value; }
-
-        public Vector2 position
-        {
-            get => new Vector2(m_XMin, m_YMin);
-            set
-            {
-                m_XMin = value.x;
-                m_YMin = value.y;
-            }
-        }
-
-        public Vector2 size
-        {
-            get => new Vector2(m_Width, m_Height);
-            set
-            {
-                m_Width = value.x;
-                m_Height = value.y;
-            }
-        }
-
-        public Vector2 center
-        {
-            get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
-            set
-            {
-                m_XMin = value.x - m_Width / 2f;
-                m_YMin = value.y - m_Height / 2f;
-            }
-        }
 
         public Vector2 min
         {
@@ -125,29 +81,6 @@ namespace UnityEngine
             set => m_Height = value - m_YMin;
         }
 
-        public void Set(float x, float y, float width, float height)
-        {
-            m_XMin = x;
-            m_YMin = y;
-            m_Width = width;
-            m_Height = height;
-        }
-
-        public bool Contains(Vector2 point)
-            => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public bool Contains(Vector3 point) => Contains(new Vector2(point.x, point.y));
-
-        public bool Overlaps(Rect other)
-            => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
-        public static Vector2 NormalizedToPoint(Rect rectangle, Vector2 normalizedRectCoordinates)
-            => new Vector2(Mathf.Lerp(rectangle.x, rectangle.xMax, normalizedRectCoordinates.x),
-                Mathf.Lerp(rectangle.y, rectangle.yMax, normalizedRectCoordinates.y));
-
-        public static Vector2 PointToNormalized(Rect rectangle, Vector2 point)
-            => new Vector2(Mathf.InverseLerp(rectangle.x, rectangle.xMax, point.x), Mathf.InverseLerp(rectangle.y, rectangle.yMax, point.y));
-
         public static bool operator ==(Rect lhs, Rect rhs)
             => lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
 
@@ -169,23 +102,6 @@ namespace UnityEngine
         public int y;
         public int width;
         public int height;
-
-        public RectInt(int xMin, int yMin, int width, int height)
-        {
-            x = xMin;
-            y = yMin;
-            this.width = width;
-            this.height = height;
-        }
-
-        public int xMin => Math.Min(x, x + width);
-        public int yMin => Math.Min(y, y + height);
-        public int xMax => Math.Max(x, x + width);
-        public int yMax => Math.Max(y, y + height);
-        public Vector2Int position => new Vector2Int(x, y);
-        public Vector2Int size => new Vector2Int(width, height);
-
-        public bool Contains(Vector2Int p) => p.x >= xMin && p.y >= yMin && p.x < xMax && p.y < yMax;
 
         public bool Equals(RectInt other) => x == other.x && y == other.y && width == other.width && height == other.height;
         public override bool Equals(object other) => other is RectInt r && Equals(r);
@@ -227,38 +143,6 @@ namespace UnityEngine
             m_Extents = (max - min) * 0.5f;
             m_Center = min + m_Extents;
         }
-
-        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            m_Extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
-
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
 
         public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
         public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);

@@ -9,17 +9,7 @@ namespace UnityEngine
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static int pixelLightCount { get; set; } = 4;
-        public static int masterTextureLimit { get; set; }
         private static int level = 0;
-        public static string[] names { get; } = { "Default" };
-
-        public static int GetQualityLevel() => level;
-
-        public static void SetQualityLevel(int index) => level = index;
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
     }
 
     public static class GL
@@ -36,25 +26,6 @@ namespace UnityEngine
             GL.bottom = bottom;
             GL.top = top;
             pixelMatrixSet = true;
-        }
-
-        /// Pixel coordinates of the target itself.
-        public static void LoadPixelMatrix()
-        {
-            pixelMatrixSet = false;
-        }
-
-        public static void PushMatrix()
-        {
-        }
-
-        public static void PopMatrix()
-        {
-        }
-
-        public static void LoadOrtho()
-        {
-            LoadPixelMatrix(0f, 1f, 0f, 1f);
         }
 
         public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
@@ -85,8 +56,6 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static RenderTexture activeColorBuffer => RenderTexture.active;
-
         public static void SetRenderTarget(RenderTexture rt)
         {
             RenderTexture.active = rt;
@@ -117,17 +86,6 @@ namespace UnityEngine
                     rt.pixels[py * rt.width + px] = texture.Sample(u, v);
                 }
             }
-        }
-
-        public static void DrawTexture(Rect screenRect, Texture texture, Material mat) => DrawTexture(screenRect, texture);
-
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-            RenderTexture previous = RenderTexture.active;
-            RenderTexture.active = dest;
-            GL.LoadPixelMatrix(0f, 1f, 1f, 0f);
-            DrawTexture(new Rect(0f, 0f, 1f, 1f), source);
-            RenderTexture.active = previous;
         }
     }
 
@@ -217,52 +175,10 @@ namespace UnityEngine
             set => SetColor("_Color", value);
         }
 
-        public Texture mainTexture
-        {
-            get => GetTexture("_MainTex");
-            set => SetTexture("_MainTex", value);
-        }
-
-        public bool HasProperty(string name)
-            => floats.ContainsKey(name) || colors.ContainsKey(name) || vectors.ContainsKey(name) || textures.ContainsKey(name);
-
-        public bool HasProperty(int nameID) => HasProperty(Shader.NameOf(nameID));
-
         public void SetFloat(string name, float value) => floats[name] = value;
         public void SetFloat(int nameID, float value) => SetFloat(Shader.NameOf(nameID), value);
-        public float GetFloat(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
-        public float GetFloat(int nameID) => GetFloat(Shader.NameOf(nameID));
-
-        public void SetInt(string name, int value) => floats[name] = value;
-        public void SetInt(int nameID, int value) => SetInt(Shader.NameOf(nameID), value);
-        public int GetInt(string name) => (int)GetFloat(name);
-        public int GetInt(int nameID) => GetInt(Shader.NameOf(nameID));
 
         public void SetColor(string name, Color value) => colors[name] = value;
-        public void SetColor(int nameID, Color value) => SetColor(Shader.NameOf(nameID), value);
         public Color GetColor(string name) => colors.TryGetValue(name, out Color c) ? c : Color.white;
-        public Color GetColor(int nameID) => GetColor(Shader.NameOf(nameID));
-
-        public void SetVector(string name, Vector4 value) => vectors[name] = value;
-        public void SetVector(int nameID, Vector4 value) => SetVector(Shader.NameOf(nameID), value);
-        public Vector4 GetVector(string name) => vectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero;
-        public Vector4 GetVector(int nameID) => GetVector(Shader.NameOf(nameID));
-
-        public void SetTexture(string name, Texture value) => textures[name] = value;
-        public void SetTexture(int nameID, Texture value) => SetTexture(Shader.NameOf(nameID), value);
-        public Texture GetTexture(string name) => textures.TryGetValue(name, out Texture t) ? t : null;
-        public Texture GetTexture(int nameID) => GetTexture(Shader.NameOf(nameID));
-
-        public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
-        public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            foreach (var p in mat.floats) floats[p.Key] = p.Value;
-            foreach (var p in mat.colors) colors[p.Key] = p.Value;
-            foreach (var p in mat.vectors) vectors[p.Key] = p.Value;
-            foreach (var p in mat.textures) textures[p.Key] = p.Value;
-        }
     }
 }

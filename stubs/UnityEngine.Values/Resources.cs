@@ -101,8 +101,6 @@ namespace UnityEngine
                || type == typeof(Font) || type == typeof(Material) || type == typeof(Shader) || type == typeof(Mesh)
                || type == typeof(AudioMixer);
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -259,8 +257,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
         /// Every asset of the type in the folder and its sub-folders (or the one at the path), in path order.
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -286,13 +282,6 @@ namespace UnityEngine
                 if (asset != null && type.IsInstanceOfType(asset)) result.Add(asset);
             }
             return result.ToArray();
-        }
-
-        /// Unity frees unreferenced assets here; the stand-in keeps its cache, so it finishes at once.
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
     }
 }

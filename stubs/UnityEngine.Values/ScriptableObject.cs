@@ -13,17 +13,6 @@ namespace UnityEngine
         {
         }
 
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type type = PrefabLoader.FindType(className);
-            if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
-            {
-                Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-                return null;
-            }
-            return CreateInstance(type);
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = CreateWithoutMessages(type);
@@ -68,10 +57,6 @@ namespace UnityEngine
                     return;
                 }
             }
-        }
-
-        public void SetDirty()
-        {
         }
     }
 }

@@ -14,14 +14,6 @@ namespace UnityEngine
         Trilinear = 2
     }
 
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1,
-        Mirror = 2,
-        MirrorOnce = 3
-    }
-
     public enum TextureFormat
     {
         Alpha8 = 1,
@@ -67,10 +59,7 @@ namespace UnityEngine
         }
 
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-        public int anisoLevel { get; set; } = 1;
         public int mipmapCount { get; protected set; } = 1;
-        public Vector2 texelSize => new Vector2(m_Width > 0 ? 1f / m_Width : 0f, m_Height > 0 ? 1f / m_Height : 0f);
 
         internal void Allocate(int w, int h)
         {
@@ -110,7 +99,6 @@ namespace UnityEngine
     public class Texture2D : Texture
     {
         public TextureFormat format { get; private set; }
-        public bool isReadable => true;
 
         public Texture2D(int width, int height)
             : this(width, height, TextureFormat.RGBA32, true, false)
@@ -129,84 +117,10 @@ namespace UnityEngine
             Allocate(width, height);
         }
 
-        public static Texture2D whiteTexture
-        {
-            get
-            {
-                var t = new Texture2D(4, 4);
-                t.Fill(new Color32(255, 255, 255, 255));
-                return t;
-            }
-        }
-
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                var t = new Texture2D(4, 4);
-                t.Fill(new Color32(0, 0, 0, 255));
-                return t;
-            }
-        }
-
-        private void Fill(Color32 c)
-        {
-            for (int i = 0; i < pixels.Length; i++) pixels[i] = c;
-        }
-
         public bool Reinitialize(int width, int height)
         {
             Allocate(width, height);
             return true;
-        }
-
-        public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.format = format;
-            Allocate(width, height);
-            return true;
-        }
-
-        public bool Resize(int width, int height) => Reinitialize(width, height);
-
-        public Color GetPixel(int x, int y)
-        {
-            if (wrapMode == TextureWrapMode.Repeat && m_Width > 0 && m_Height > 0)
-            {
-                x = ((x % m_Width) + m_Width) % m_Width;
-                y = ((y % m_Height) + m_Height) % m_Height;
-            }
-            return PixelClamped(x, y);
-        }
-
-        public Color GetPixelBilinear(float u, float v) => Sample(u, v);
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-            pixels[y * m_Width + x] = color;
-        }
-
-        public Color[] GetPixels()
-        {
-            var result = new Color[pixels.Length];
-            for (int i = 0; i < pixels.Length; i++) result[i] = pixels[i];
-            return result;
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            if (colors == null) throw new ArgumentNullException(nameof(colors));
-            int n = Math.Min(colors.Length, pixels.Length);
-            for (int i = 0; i < n; i++) pixels[i] = colors[i];
-        }
-
-        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null) throw new ArgumentNullException(nameof(colors));
-            Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
         }
 
         /// Uploads to the GPU in Unity; the pixels already live here, so nothing more is needed.
@@ -215,10 +129,6 @@ namespace UnityEngine
         }
 
         public void Apply(bool updateMipmaps)
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
         {
         }
 
@@ -272,39 +182,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] GetRawTextureData()
-        {
-            int bpp = BytesPerPixel;
-            var data = new byte[pixels.Length * bpp];
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                Color32 c = pixels[i];
-                int o = i * bpp;
-                switch (format)
-                {
-                    case TextureFormat.ARGB32:
-                        data[o] = c.a; data[o + 1] = c.r; data[o + 2] = c.g; data[o + 3] = c.b;
-                        break;
-                    case TextureFormat.BGRA32:
-                        data[o] = c.b; data[o + 1] = c.g; data[o + 2] = c.r; data[o + 3] = c.a;
-                        break;
-                    case TextureFormat.RGB24:
-                        data[o] = c.r; data[o + 1] = c.g; data[o + 2] = c.b;
-                        break;
-                    case TextureFormat.Alpha8:
-                        data[o] = c.a;
-                        break;
-                    case TextureFormat.R8:
-                        data[o] = c.r;
-                        break;
-                    default:
-                        data[o] = c.r; data[o + 1] = c.g; data[o + 2] = c.b; data[o + 3] = c.a;
-                        break;
-                }
-            }
-            return data;
-        }
-
         /// Copies pixels from the active RenderTexture (Graphics/GL target), or from the screen, which in this
         /// stand-in is never drawn and reads as transparent black.
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -327,12 +204,6 @@ namespace UnityEngine
 
         /// A real PNG (8-bit RGBA, or RGB for RGB24 textures) of the pixels.
         public byte[] EncodeToPNG() => PngEncoder.Encode(pixels, m_Width, m_Height, format != TextureFormat.RGB24);
-
-        public bool LoadImage(byte[] data)
-        {
-            // Decoding image files is not needed by the callers; the texture keeps its size.
-            return false;
-        }
     }
 
     public class RenderTexture : Texture
@@ -353,22 +224,6 @@ namespace UnityEngine
             this.depth = depth;
             this.format = format;
             Allocate(width, height);
-        }
-
-        public bool Create() => true;
-
-        public void Release()
-        {
-        }
-
-        public bool IsCreated() => true;
-
-        public static RenderTexture GetTemporary(int width, int height) => new RenderTexture(width, height, 0);
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
-
-        public static void ReleaseTemporary(RenderTexture temp)
-        {
         }
     }
 

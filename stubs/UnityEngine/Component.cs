@@ -19,45 +19,14 @@ namespace UnityEngine
             get { return (object)go == null ? null : go.transform; }
         }
 
-        public string tag
-        {
-            get { return go.tag; }
-            set { go.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return go.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            return go.TryGetComponent(out component);
-        }
-
         public T[] GetComponents<T>()
         {
             return go.GetComponents<T>();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            go.GetComponents(results);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return go.GetComponents(type);
         }
 
         public T GetComponentInChildren<T>()
@@ -70,16 +39,6 @@ namespace UnityEngine
             return go.GetComponentInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return go.GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            return go.GetComponentInChildren(type, includeInactive);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return go.GetComponentsInChildren<T>(false);
@@ -88,26 +47,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return go.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            go.GetComponentsInChildren(false, results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            go.GetComponentsInChildren(includeInactive, results);
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return go.GetComponentsInChildren(type, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            return go.GetComponentsInChildren(type, includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -120,29 +59,9 @@ namespace UnityEngine
             return go.GetComponentInParent<T>(includeInactive);
         }
 
-        public Component GetComponentInParent(Type type)
-        {
-            return go.GetComponentInParent(type, false);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            return go.GetComponentInParent(type, includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return go.GetComponentsInParent<T>(false);
-        }
-
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             return go.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
-        {
-            go.GetComponentsInParent(includeInactive, results);
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Coroutine and the yield instructions (Unity engine): YieldInstruction, Coroutine,
-// WaitForSeconds (game time), WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction,
+// WaitForSeconds (game time), WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction,
 // WaitUntil, WaitWhile. EngineLoop runs them.
 using System;
 using System.Collections;
@@ -58,11 +58,6 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>No physics step here: resumes on the next frame.</summary>
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     /// <summary>A yield instruction that keeps its coroutine waiting while keepWaiting is true (checked once a frame).</summary>
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -87,11 +82,6 @@ namespace UnityEngine
     {
         private readonly Func<bool> predicate;
 
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
         public override bool keepWaiting
         {
             get { return !predicate(); }
@@ -102,11 +92,6 @@ namespace UnityEngine
     {
         private readonly Func<bool> predicate;
 
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
         public override bool keepWaiting
         {
             get { return predicate(); }
@@ -114,8 +99,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Waits the given seconds of unscaled time (Time.realtimeSinceStartup, which here is the unscaled frame clock
-    /// so that runs are repeatable).
+    /// Waits the given seconds of unscaled time (the unscaled frame clock, so that runs are
+    /// repeatable).
     /// </summary>
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {

@@ -11,7 +11,7 @@ using System.Reflection;
 namespace UnityEngine
 {
     /// <summary>
-    /// One RunFrame: Time advances by FixedStep (time and deltaTime scaled by Time.timeScale), OnFrameStart,
+    /// One RunFrame: Time advances by FixedStep (time and deltaTime scaled by timeScale), OnFrameStart,
     /// Start for behaviours enabled since the last frame, Update, OnFrameUpdate (DOTween and others hook here),
     /// Invoke timers, coroutines (yield null / WaitForSeconds / custom instructions), LateUpdate, WaitForEndOfFrame
     /// coroutines, pending Destroy, OnFrameEnd. Exceptions in game code are logged (Debug.LogException) and the
@@ -69,16 +69,6 @@ namespace UnityEngine
 
         // ================= public API for the host =================
 
-        public static int FrameCount
-        {
-            get { return frame; }
-        }
-
-        public static bool InFrame
-        {
-            get { return inFrame; }
-        }
-
         public static void RunFrame()
         {
             if (inFrame)
@@ -118,20 +108,6 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs frames until the condition holds (checked before each frame); false if maxFrames ran out.</summary>
-        public static bool RunUntil(Func<bool> condition, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames; i++)
-            {
-                if (condition())
-                {
-                    return true;
-                }
-                RunFrame();
-            }
-            return condition();
-        }
-
         /// <summary>Destroys every scene object (with OnDisable/OnDestroy), drops coroutines, invokes and pending
         /// destroys, and sets the clock back to zero. Templates (prefabs) are kept.</summary>
         public static void Reset()
@@ -161,19 +137,6 @@ namespace UnityEngine
             deltaTime = FixedStep;
             unscaledDeltaTime = FixedStep;
             Raise(OnReset);
-        }
-
-        /// <summary>For SceneManager.LoadScene: destroys the scene's root objects not kept by DontDestroyOnLoad.</summary>
-        internal static void UnloadSceneObjects()
-        {
-            foreach (GameObject go in live.ToArray())
-            {
-                if (Object.IsAlive(go) && (object)go.tr.parentTr == null && !go.dontDestroyOnLoad)
-                {
-                    DestroyNow(go);
-                }
-            }
-            levelLoadTime = time;
         }
 
         // ================= frame phases =================
@@ -815,11 +778,6 @@ namespace UnityEngine
             {
                 invokes.RemoveAll(e => e.cancelled);
             }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string methodName)
-        {
-            return invokes.Any(e => !e.cancelled && ReferenceEquals(e.owner, mb) && (methodName == null || e.methodName == methodName));
         }
 
         // ================= coroutines =================

@@ -27,17 +27,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false, typeof(Transform))
-        {
-            if (components != null)
-            {
-                foreach (Type t in components)
-                {
-                    AddComponent(t);
-                }
-            }
-        }
-
         internal GameObject(string name, bool template, Type transformType)
         {
             objectName = name;
@@ -70,12 +59,6 @@ namespace UnityEngine
                 go.tr.SetParent(parent, false);
             }
             return go;
-        }
-
-        /// <summary>True for a template (prefab) object, false for one in the scene.</summary>
-        internal bool IsTemplate
-        {
-            get { return isTemplate; }
         }
 
         public Transform transform
@@ -181,12 +164,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> list = new List<T>();
@@ -206,19 +183,6 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c) && !c.isDestroyed)
-                {
-                    list.Add(c);
-                }
-            }
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentInChildren<T>(false);
@@ -231,17 +195,6 @@ namespace UnityEngine
             return list.Count > 0 ? list[0] : default(T);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            Component[] all = GetComponentsInChildren(type, includeInactive);
-            return all.Length > 0 ? all[0] : null;
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -252,29 +205,6 @@ namespace UnityEngine
             List<T> list = new List<T>();
             CollectInChildren(this, includeInactive, list, false);
             return list.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            GetComponentsInChildren(false, results);
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            CollectInChildren(this, includeInactive, results, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type)
-        {
-            return GetComponentsInChildren(type, false);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> all = new List<Component>();
-            CollectInChildren(this, includeInactive, all, false);
-            return all.FindAll(c => type.IsInstanceOfType(c)).ToArray();
         }
 
         /// <summary>Depth-first, the object itself first, as Unity orders them.</summary>
@@ -325,33 +255,6 @@ namespace UnityEngine
                 }
             }
             return default(T);
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            return GetComponentInParent(type, false);
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            for (Transform cur = tr; (object)cur != null; cur = cur.parentTr)
-            {
-                if (!includeInactive && !cur.go.activeInHierarchy)
-                {
-                    continue;
-                }
-                Component found = cur.go.GetComponent(type);
-                if ((object)found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
         }
 
         public T[] GetComponentsInParent<T>(bool includeInactive)
@@ -420,17 +323,6 @@ namespace UnityEngine
                 cur = cur.parentTr;
             }
             return !anchored || (object)cur == null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
         }
 
         public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.MonoBehaviour (Unity engine): base of the game's scripts; life-cycle messages found by
-// name (see EngineLoop), coroutines, Invoke/InvokeRepeating on game time, print.
+// name (see EngineLoop), coroutines, Invoke on game time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,21 +38,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine, methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (routine == null)
-            {
-                return;
-            }
-            foreach (Coroutine co in coroutines.ToArray())
-            {
-                if (ReferenceEquals(co.routine, routine))
-                {
-                    EngineLoop.StopCoroutine(co);
-                }
-            }
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine == null || !ReferenceEquals(routine.owner, this))
@@ -60,17 +45,6 @@ namespace UnityEngine
                 return;
             }
             EngineLoop.StopCoroutine(routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in coroutines.ToArray())
-            {
-                if (co.methodName == methodName)
-                {
-                    EngineLoop.StopCoroutine(co);
-                }
-            }
         }
 
         public void StopAllCoroutines()
@@ -85,36 +59,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             EngineLoop.ScheduleInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.ScheduleInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineLoop.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

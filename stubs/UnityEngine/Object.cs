@@ -52,11 +52,6 @@ namespace UnityEngine
             return copy;
         }
 
-        public int GetInstanceID()
-        {
-            return instanceId;
-        }
-
         internal static bool IsAlive(Object o)
         {
             return (object)o != null && !o.isDestroyed;
@@ -111,31 +106,6 @@ namespace UnityEngine
 
         // ---- Instantiate ----
 
-        public static Object Instantiate(Object original)
-        {
-            return ObjectCopier.Instantiate(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return ObjectCopier.Instantiate(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return ObjectCopier.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return ObjectCopier.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return ObjectCopier.Instantiate(original, parent, false, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)ObjectCopier.Instantiate(original, null, false, null, null);
@@ -149,16 +119,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)ObjectCopier.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)ObjectCopier.Instantiate(original, parent, false, position, rotation);
         }
 
         // ---- Destroy ----
@@ -217,16 +177,6 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T), false);
         }
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T), includeInactive);
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            return FindObjectOfType(type, false);
-        }
-
         public static Object FindObjectOfType(Type type, bool includeInactive)
         {
             List<Object> found = EngineLoop.FindObjects(type, includeInactive, true);
@@ -247,16 +197,6 @@ namespace UnityEngine
                 result[i] = (T)found[i];
             }
             return result;
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return FindObjectsOfType(type, false);
-        }
-
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-        {
-            return EngineLoop.FindObjects(type, includeInactive, false).ToArray();
         }
     }
 }

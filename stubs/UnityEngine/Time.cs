@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Time (Unity engine): the frame clock. Every EngineLoop.RunFrame advances it by
-// EngineLoop.FixedStep (scaled by timeScale for time/deltaTime); realtimeSinceStartup follows the unscaled clock.
+// EngineLoop.FixedStep.
 namespace UnityEngine
 {
     public class Time
@@ -9,17 +9,7 @@ namespace UnityEngine
             get { return (float)EngineLoop.time; }
         }
 
-        public static double timeAsDouble
-        {
-            get { return EngineLoop.time; }
-        }
-
         public static float deltaTime
-        {
-            get { return EngineLoop.deltaTime; }
-        }
-
-        public static float smoothDeltaTime
         {
             get { return EngineLoop.deltaTime; }
         }
@@ -34,29 +24,9 @@ namespace UnityEngine
             get { return EngineLoop.unscaledDeltaTime; }
         }
 
-        public static float realtimeSinceStartup
-        {
-            get { return (float)EngineLoop.unscaledTime; }
-        }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(EngineLoop.time - EngineLoop.levelLoadTime); }
-        }
-
         public static int frameCount
         {
             get { return EngineLoop.frame; }
         }
-
-        public static float timeScale
-        {
-            get { return EngineLoop.timeScale; }
-            set { EngineLoop.timeScale = value < 0f ? 0f : value; }
-        }
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
     }
 }

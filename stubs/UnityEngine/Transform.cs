@@ -70,31 +70,11 @@ namespace UnityEngine
             get { return (object)parentTr == null ? localScale : Vector3.Scale(parentTr.lossyScale, localScale); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         /// <summary>A point in this transform's local space to world space.</summary>
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 p = localPosition + localRotation * Vector3.Scale(localScale, point);
             return (object)parentTr == null ? p : parentTr.TransformPoint(p);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         /// <summary>A world point to this transform's local space.</summary>
@@ -104,78 +84,9 @@ namespace UnityEngine
             return InverseScale(Quaternion.Inverse(localRotation) * (p - localPosition), localScale);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return TransformPoint(vector) - TransformPoint(Vector3.zero);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            return InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero);
-        }
-
         private static Vector3 InverseScale(Vector3 v, Vector3 scale)
         {
             return new Vector3(scale.x == 0f ? 0f : v.x / scale.x, scale.y == 0f ? 0f : v.y / scale.y, scale.z == 0f ? 0f : v.z / scale.z);
-        }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position = position + (relativeTo == Space.World ? translation : TransformDirection(translation));
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
         }
 
         // ---- hierarchy ----
@@ -293,14 +204,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
-        }
-
         /// <summary>A child by name, or a path of names separated by '/'; inactive children are found too.</summary>
         public Transform Find(string n)
         {
@@ -391,12 +294,6 @@ namespace UnityEngine
         }
     }
 
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     public class UnityException : Exception
     {
         public UnityException()
@@ -404,10 +301,6 @@ namespace UnityEngine
         }
 
         public UnityException(string message) : base(message)
-        {
-        }
-
-        public UnityException(string message, Exception innerException) : base(message, innerException)
         {
         }
     }

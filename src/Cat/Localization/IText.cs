@@ -6,10 +6,5 @@ namespace Cat.Localization
     /// </summary>
     public interface IText
     {
-        string Text { get; }
-
-        bool Exists { get; }
-
-        bool HasAutoTooltip { get; }
     }
 }
