@@ -73,7 +73,8 @@ public class YearController : MonoSingleton<YearController>
     }
 
     /// <summary>
-    /// Days since the first day of the day's year (its first period).
+    /// Days since the first day of the day's year (its first period); year 0 starts with the game
+    /// (day 0), not with the calendar days before it, so a day of year 0 is the game's own day.
     /// </summary>
     public static int DayInYearFromAbsDay(int day)
     {
@@ -82,7 +83,7 @@ public class YearController : MonoSingleton<YearController>
         for (int i = 0; i < periods.Length; i++)
         {
             if (!periods[i].Disabled && periods[i].Year == year)
-                return day - Sequence.StartDayOf(i);
+                return day - Mathf.Max(0, Sequence.StartDayOf(i));
         }
         return day;
     }

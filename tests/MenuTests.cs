@@ -39,6 +39,8 @@ public class MenuTests
         {
             string slot = session.Run("key Space", "frames 100", "show");
             Assert.Contains("CurrentSlotMenu/BtnDelete", slot);
+            // The saved story's progress counts the game's own days, not the calendar's before its start.
+            Assert.Contains("CurrentSlotMenu/Progress: Day 1, year 0,", slot);
 
             session.Run("click CurrentSlotMenu/BtnPlay", "frames 300");
             Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
