@@ -423,6 +423,7 @@ public class Game : MonoBehaviour
         CreateMenu<CurrentSlotMenu>(ui);
         CreateMenu<NewGameMenu>(ui);
         CreateMenu<CreditsMenu>(ui);
+        CreateMenu<GameMenu>(ui);
     }
 
     private void CreateMenu<T>(Transform parent) where T : Component

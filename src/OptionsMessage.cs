@@ -26,6 +26,12 @@ public class OptionsMessage : MonoBehaviour
     /// </summary>
     public ActionButton[] tabButtons = new ActionButton[0];
 
+    /// <summary>
+    /// On the controls tab: opens the keyboard's binding rows; back on them: closes them.
+    /// </summary>
+    public ActionButton BtnKeyboardBindings;
+    public ActionButton BtnCloseBindings;
+
     private int shownGroup;
 
     public bool IsOpen
@@ -50,6 +56,14 @@ public class OptionsMessage : MonoBehaviour
                 Game.I.optionsGenerator.ReloadOptions();
                 Close();
             };
+        }
+        if (BtnKeyboardBindings != null)
+        {
+            BtnKeyboardBindings.action = () => Game.I.optionsGenerator.OpenKeyboardBindings();
+        }
+        if (BtnCloseBindings != null)
+        {
+            BtnCloseBindings.action = () => Game.I.optionsGenerator.CloseBindings();
         }
         for (int i = 0; i < tabButtons.Length; i++)
         {
@@ -76,8 +90,12 @@ public class OptionsMessage : MonoBehaviour
         Game.I.optionsGenerator.ShowGroup(group);
     }
 
+    /// <summary>
+    /// The bindings are left too, so the screen opens again on its tabs.
+    /// </summary>
     public void Close()
     {
+        Game.I.optionsGenerator.CloseBindings();
         gameObject.SetActive(false);
     }
 }

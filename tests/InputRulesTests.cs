@@ -4,18 +4,24 @@ using Xunit;
 
 public class InputRulesTests
 {
-    // A key rebound on the options' binding row (its value goes to OConfig and to StaticInput) takes over
-    // the game input at once: Return no longer accepts the pass-day question, the new key does; and the
+    // A key rebound on the options' keyboard bindings (click the row, press the new key, apply) takes over
+    // the game input: Return no longer accepts the pass-day question, the new key does; and the
     // saved options bring the binding back at the next start, and only to the player who saved them.
     [Fact]
     public void AReboundKeyDrivesItsInputAndComesBackWithTheSavedOptions()
     {
         string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-input-" + System.Guid.NewGuid().ToString("N"));
-        using (GameSession session = NewStory.Start(dataPath))
+        using (GameSession session = new GameSession(dataPath: dataPath))
         {
-            OConfig.Instance.KeyBindings_Keyboard[(int)GameInput.accept] = (int)KeyCode.Y;
-            StaticInput.SetBinding(GameInput.accept, (SharedKey)(int)KeyCode.Y, InputSystem.MouseAndKeyboard);
-            Game.I.optionsGenerator.ConfirmOptions();
+            string rows = session.Run("click BtnOptions", "frames 30", "click TabControls", "frames 5", "click BtnKeyboardBindings", "frames 5", "show");
+            Assert.Contains("KeyboardArea/Column1/Option_bind_accept/Key: Return", rows);
+            Assert.Contains("Option_bind_passTurn/Key: Space", rows);
+
+            string rebound = session.Run("click Option_bind_accept", "frames 2", "key Y", "frames 2", "click BtnApply", "frames 2", "show");
+            Assert.Contains("Option_bind_accept/Key: Y", rebound);
+            session.Run("click BtnCloseBindings", "click OptionsMessage/BtnBack", "frames 5");
+            session.NewGame();
+            Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
 
             Assert.Contains("ConfirmationMessage/Yes", session.Run("click NextDayButton", "frames 30", "show"));
             session.Run("key Return", "frames 200");
