@@ -4,16 +4,11 @@ using System;
 /// An option among values (DropdownOptionUI): values are what is applied, locValues what is shown
 /// (same order); locValuesKeys, when given, are their localisation keys.
 /// </summary>
-public class ParamOptionsStringHolder : OptionsValueHolder
+public class ParamOptionsStringHolder : ParamOptionsHolder<string>
 {
-    public Func<string> readFunc;
-    public Action<string> onApply;
     public string[] values = new string[0];
     public string[] locValues;
     public string[] locValuesKeys;
-
-    public string Value { get; private set; }
-    public string PreviousValue { get; private set; }
 
     private DropdownOptionUI ui;
 
@@ -33,53 +28,11 @@ public class ParamOptionsStringHolder : OptionsValueHolder
         }
     }
 
-    public void SetValue(string v)
-    {
-        Value = v;
-        Show();
-        OnChanged();
-    }
-
-    private void Show()
+    protected override void Show()
     {
         if (ui != null)
         {
             ui.SetValue(Math.Max(0, Array.IndexOf(values, Value)));
-        }
-    }
-
-    protected override void ReadCurrent()
-    {
-        Value = readFunc != null ? readFunc() : Value;
-        Show();
-    }
-
-    protected override void ApplyPending()
-    {
-        onApply?.Invoke(Value);
-    }
-
-    public override void ConfirmPreviousValue()
-    {
-        ReadCurrent();
-        PreviousValue = Value;
-        HasPending = false;
-    }
-
-    public override void ReloadPreviousValue()
-    {
-        // A row never shown has no previous value of its own: the setting is left as stored.
-        if (!connected)
-        {
-            return;
-        }
-        HasPending = false;
-        string stored = readFunc != null ? readFunc() : PreviousValue;
-        Value = PreviousValue;
-        Show();
-        if (stored != PreviousValue)
-        {
-            onApply?.Invoke(PreviousValue);
         }
     }
 }
