@@ -14,8 +14,11 @@ public class StartTests
             "click NewGameMenu/BtnPlay", "frames 200", "show");
         Assert.Equal(1, Game.CurrentDay);
         Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
+        // A generated map, the villagers, the elder and the year's predictions, whose visions come later.
+        Assert.NotEmpty(Game.I.mapController.GetAllInnerTerrains());
         Assert.Equal(4, Game.I.pipsHandler.GetAllPips().Count);
         Assert.NotNull(Game.I.elder);
+        Assert.NotEmpty(Game.I.eventController.nextPredictionsList);
         Assert.Contains("NextDayButton", shown);
     }
 }
