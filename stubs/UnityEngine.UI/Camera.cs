@@ -5,15 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     /// <summary>
     /// Orthographic projection looking down +z with no rotation: the screen's height spans 2 * orthographicSize
     /// world units, centred on the camera; screen z is the distance in front of the camera. Nothing is drawn;
@@ -29,19 +20,6 @@ namespace UnityEngine
 
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
-        public RenderTexture targetTexture;
-        public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public bool allowHDR;
-        public bool allowMSAA;
-
-        private float m_Aspect = -1f;
 
         /// <summary>The first enabled camera tagged MainCamera, else null.</summary>
         public static Camera main
@@ -59,32 +37,19 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current { get; private set; }
-
-        public static Camera[] allCameras
+        private static Camera[] allCameras
         {
             get { return Array.FindAll(FindObjectsOfType<Camera>(), c => c.isActiveAndEnabled); }
         }
 
-        public int pixelWidth
+        private static int pixelWidth
         {
-            get { return Mathf.RoundToInt(Screen.width * rect.width); }
+            get { return Screen.width; }
         }
 
-        public int pixelHeight
+        private static int pixelHeight
         {
-            get { return Mathf.RoundToInt(Screen.height * rect.height); }
-        }
-
-        public Rect pixelRect
-        {
-            get { return new Rect(Screen.width * rect.x, Screen.height * rect.y, pixelWidth, pixelHeight); }
-        }
-
-        public float aspect
-        {
-            get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
-            set { m_Aspect = value; }
+            get { return Screen.height; }
         }
 
         /// <summary>World units per screen pixel.</summary>
@@ -96,38 +61,28 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             Vector3 c = transform.position;
-            Rect pr = pixelRect;
             float u = UnitsPerPixel;
-            return new Vector3(
-                c.x + (position.x - pr.x - pr.width / 2f) * u * (aspect / ((float)pixelWidth / Math.Max(1, pixelHeight))),
-                c.y + (position.y - pr.y - pr.height / 2f) * u,
-                c.z + position.z);
+            return new Vector3(c.x + (position.x - pixelWidth / 2f) * u, c.y + (position.y - pixelHeight / 2f) * u, c.z + position.z);
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 c = transform.position;
-            Rect pr = pixelRect;
             float u = UnitsPerPixel;
-            float ax = aspect / ((float)pixelWidth / Math.Max(1, pixelHeight));
-            if (u == 0f || ax == 0f)
+            if (u == 0f)
             {
-                return new Vector3(pr.x + pr.width / 2f, pr.y + pr.height / 2f, position.z - c.z);
+                return new Vector3(pixelWidth / 2f, pixelHeight / 2f, position.z - c.z);
             }
-            return new Vector3(
-                pr.x + pr.width / 2f + (position.x - c.x) / (u * ax),
-                pr.y + pr.height / 2f + (position.y - c.y) / u,
-                position.z - c.z);
+            return new Vector3(pixelWidth / 2f + (position.x - c.x) / u, pixelHeight / 2f + (position.y - c.y) / u, position.z - c.z);
         }
 
         public Vector3 ScreenToViewportPoint(Vector3 position)
         {
-            Rect pr = pixelRect;
-            return new Vector3(pr.width > 0f ? (position.x - pr.x) / pr.width : 0f, pr.height > 0f ? (position.y - pr.y) / pr.height : 0f, position.z);
+            return new Vector3(pixelWidth > 0 ? position.x / pixelWidth : 0f, pixelHeight > 0 ? position.y / pixelHeight : 0f, position.z);
         }
 
         /// <summary>Nothing is drawn; the render callbacks of the camera's scripts run.</summary>
-        public void Render()
+        private void Render()
         {
             SendRenderMessage("OnPreRender");
             SendRenderMessage("OnPostRender");
@@ -142,14 +97,12 @@ namespace UnityEngine
                     c.Render();
                 }
             }
-            current = null;
         }
 
         private static readonly Dictionary<(Type, string), MethodInfo> messageCache = new Dictionary<(Type, string), MethodInfo>();
 
         private void SendRenderMessage(string message)
         {
-            current = this;
             foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
             {
                 if (script == null || !script.isActiveAndEnabled)

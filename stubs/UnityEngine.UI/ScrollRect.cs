@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.UI.ScrollRect (Unity UI package): moves its content inside the viewport by scroll, inertia and normalized position.
-using System;
-using UnityEngine.Events;
+// Stand-in for UnityEngine.UI.ScrollRect (Unity UI package): moves its content inside the viewport by scroll and normalized position.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -11,25 +9,8 @@ namespace UnityEngine.UI
     /// the position told for that axis is kept and read back.
     /// </summary>
     [RequireComponent(typeof(RectTransform))]
-    public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
+    public class ScrollRect : UIBehaviour
     {
-        public enum MovementType
-        {
-            Unrestricted = 0,
-            Elastic = 1,
-            Clamped = 2
-        }
-
-        public enum ScrollbarVisibility
-        {
-            Permanent = 0,
-            AutoHide = 1,
-            AutoHideAndExpandViewport = 2
-        }
-
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField]
         private RectTransform m_Content;
 
@@ -40,40 +21,8 @@ namespace UnityEngine.UI
         private bool m_Vertical = true;
 
         [SerializeField]
-        private MovementType m_MovementType = MovementType.Elastic;
-
-        [SerializeField]
-        private float m_Elasticity = 0.1f;
-
-        [SerializeField]
-        private bool m_Inertia = true;
-
-        [SerializeField]
-        private float m_DecelerationRate = 0.135f;
-
-        [SerializeField]
-        private float m_ScrollSensitivity = 1f;
-
-        [SerializeField]
         private RectTransform m_Viewport;
 
-        [SerializeField]
-        private Scrollbar m_HorizontalScrollbar;
-
-        [SerializeField]
-        private Scrollbar m_VerticalScrollbar;
-
-        public ScrollbarVisibility horizontalScrollbarVisibility;
-        public ScrollbarVisibility verticalScrollbarVisibility;
-        public float horizontalScrollbarSpacing;
-        public float verticalScrollbarSpacing;
-
-        private ScrollRectEvent m_OnValueChanged;
-
-        private Vector2 m_Velocity;
-        private bool m_Dragging;
-        private Vector2 m_PointerStartPosition;
-        private Vector2 m_ContentStartPosition;
         private Vector2 m_ToldPosition = new Vector2(0f, 1f);
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
@@ -81,17 +30,7 @@ namespace UnityEngine.UI
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 
-        public ScrollRectEvent onValueChanged
-        {
-            get { return m_OnValueChanged ?? (m_OnValueChanged = new ScrollRectEvent()); }
-            set { m_OnValueChanged = value; }
-        }
-
-        public Vector2 velocity
-        {
-            get { return m_Velocity; }
-            set { m_Velocity = value; }
-        }
+        public Vector2 velocity { get; set; }
 
         protected RectTransform viewRect
         {
@@ -167,7 +106,6 @@ namespace UnityEngine.UI
 
         protected virtual void SetNormalizedPosition(float value, int axis)
         {
-            Vector2 before = normalizedPosition;
             if (axis == 0)
             {
                 m_ToldPosition.x = value;
@@ -177,11 +115,6 @@ namespace UnityEngine.UI
                 m_ToldPosition.y = value;
             }
             MoveContentTo(value, axis);
-            UpdateScrollbars();
-            if (normalizedPosition != before)
-            {
-                onValueChanged.Invoke(normalizedPosition);
-            }
         }
 
         /// <summary>Places the content so that the axis reads value, when it overflows the view.</summary>
@@ -204,19 +137,7 @@ namespace UnityEngine.UI
             }
         }
 
-        private void UpdateScrollbars()
-        {
-            if (m_HorizontalScrollbar != null)
-            {
-                m_HorizontalScrollbar.SetValueWithoutNotify(horizontalNormalizedPosition);
-            }
-            if (m_VerticalScrollbar != null)
-            {
-                m_VerticalScrollbar.SetValueWithoutNotify(verticalNormalizedPosition);
-            }
-        }
-
-        /// <summary>Moves the content, kept inside the view unless movement is unrestricted.</summary>
+        /// <summary>Moves the content, kept inside the view.</summary>
         protected virtual void SetContentAnchoredPosition(Vector2 position)
         {
             if (m_Content == null)
@@ -231,28 +152,18 @@ namespace UnityEngine.UI
             {
                 position.y = m_Content.anchoredPosition.y;
             }
-            Vector2 before = normalizedPosition;
             m_Content.anchoredPosition = position;
-            if (m_MovementType != MovementType.Unrestricted)
+            for (int axis = 0; axis < 2; axis++)
             {
-                for (int axis = 0; axis < 2; axis++)
+                float contentMin, contentSize, viewMin, viewSize;
+                if (GetAxisBounds(axis, out contentMin, out contentSize, out viewMin, out viewSize) && contentSize - viewSize > 0.0001f)
                 {
-                    float contentMin, contentSize, viewMin, viewSize;
-                    if (GetAxisBounds(axis, out contentMin, out contentSize, out viewMin, out viewSize) && contentSize - viewSize > 0.0001f)
+                    float n = GetNormalizedPosition(axis);
+                    if (n < 0f || n > 1f)
                     {
-                        float n = GetNormalizedPosition(axis);
-                        if (n < 0f || n > 1f)
-                        {
-                            MoveContentTo(Mathf.Clamp01(n), axis);
-                            if (axis == 0) { m_Velocity.x = 0f; } else { m_Velocity.y = 0f; }
-                        }
+                        MoveContentTo(Mathf.Clamp01(n), axis);
                     }
                 }
-            }
-            UpdateScrollbars();
-            if (normalizedPosition != before)
-            {
-                onValueChanged.Invoke(normalizedPosition);
             }
         }
 
@@ -281,39 +192,7 @@ namespace UnityEngine.UI
                 }
                 delta.y = 0;
             }
-            SetContentAnchoredPosition(m_Content.anchoredPosition + delta * m_ScrollSensitivity);
-        }
-
-        /// <summary>Inertia: the content keeps moving at its velocity and slows down by the deceleration rate per second.</summary>
-        protected virtual void LateUpdate()
-        {
-            if (m_Content == null || m_Dragging || m_Velocity == Vector2.zero)
-            {
-                return;
-            }
-            float dt = Time.unscaledDeltaTime;
-            if (!m_Inertia)
-            {
-                m_Velocity = Vector2.zero;
-                return;
-            }
-            m_Velocity *= Mathf.Pow(m_DecelerationRate, dt);
-            if (Mathf.Abs(m_Velocity.x) < 1f)
-            {
-                m_Velocity.x = 0f;
-            }
-            if (Mathf.Abs(m_Velocity.y) < 1f)
-            {
-                m_Velocity.y = 0f;
-            }
-            SetContentAnchoredPosition(m_Content.anchoredPosition + m_Velocity * dt);
-        }
-
-        protected override void OnDisable()
-        {
-            m_Dragging = false;
-            m_Velocity = Vector2.zero;
-            base.OnDisable();
+            SetContentAnchoredPosition(m_Content.anchoredPosition + delta);
         }
     }
 }

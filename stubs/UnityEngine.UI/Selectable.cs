@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Selectable and its widgets Button, Toggle, ToggleGroup, Slider, Scrollbar, Dropdown, InputField (Unity UI package).
+// Stand-in for UnityEngine.UI.Selectable and its widgets Button, Toggle, Slider, Scrollbar, Dropdown (Unity UI package).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -7,192 +7,41 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     [Serializable]
-    public struct ColorBlock : IEquatable<ColorBlock>
+    public struct SpriteState
     {
-        public Color normalColor;
-        public Color highlightedColor;
-        public Color pressedColor;
-        public Color selectedColor;
-        public Color disabledColor;
-        public float colorMultiplier;
-        public float fadeDuration;
-
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = new Color(1f, 1f, 1f, 1f),
-                    highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-                    pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f),
-                    selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
-                    disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
-                    colorMultiplier = 1f,
-                    fadeDuration = 0.1f
-                };
-            }
-        }
-
-        public bool Equals(ColorBlock other)
-        {
-            return normalColor == other.normalColor && highlightedColor == other.highlightedColor && pressedColor == other.pressedColor
-                && selectedColor == other.selectedColor && disabledColor == other.disabledColor
-                && colorMultiplier == other.colorMultiplier && fadeDuration == other.fadeDuration;
-        }
-
-        public override bool Equals(object obj) { return obj is ColorBlock other && Equals(other); }
-        public override int GetHashCode() { return normalColor.GetHashCode() ^ pressedColor.GetHashCode(); }
-    }
-
-    [Serializable]
-    public struct SpriteState : IEquatable<SpriteState>
-    {
-        public Sprite highlightedSprite;
         public Sprite pressedSprite;
-        public Sprite selectedSprite;
-        public Sprite disabledSprite;
-
-        public bool Equals(SpriteState other)
-        {
-            return highlightedSprite == other.highlightedSprite && pressedSprite == other.pressedSprite
-                && selectedSprite == other.selectedSprite && disabledSprite == other.disabledSprite;
-        }
-
-        public override bool Equals(object obj) { return obj is SpriteState other && Equals(other); }
-        public override int GetHashCode() { return 0; }
-    }
-
-    [Serializable]
-    public struct Navigation : IEquatable<Navigation>
-    {
-        [Flags]
-        public enum Mode
-        {
-            None = 0,
-            Horizontal = 1,
-            Vertical = 2,
-            Automatic = 3,
-            Explicit = 4
-        }
-
-        public Mode mode;
-        public bool wrapAround;
-        public Selectable selectOnUp;
-        public Selectable selectOnDown;
-        public Selectable selectOnLeft;
-        public Selectable selectOnRight;
-
-        public static Navigation defaultNavigation
-        {
-            get { return new Navigation { mode = Mode.Automatic, wrapAround = false }; }
-        }
-
-        public bool Equals(Navigation other)
-        {
-            return mode == other.mode && selectOnUp == other.selectOnUp && selectOnDown == other.selectOnDown
-                && selectOnLeft == other.selectOnLeft && selectOnRight == other.selectOnRight;
-        }
-
-        public override bool Equals(object obj) { return obj is Navigation other && Equals(other); }
-        public override int GetHashCode() { return (int)mode; }
-    }
-
-    [Serializable]
-    public class AnimationTriggers
-    {
-        public string normalTrigger = "Normal";
-        public string highlightedTrigger = "Highlighted";
-        public string pressedTrigger = "Pressed";
-        public string selectedTrigger = "Selected";
-        public string disabledTrigger = "Disabled";
     }
 
     /// <summary>
-    /// Interactable state (its own flag and the CanvasGroups above it), a selection state driven by the pointer
-    /// and selection events, and the sprite-swap transition on the target Image. A colour tint is kept as the
-    /// graphic's cross-fade tint; nothing is drawn.
+    /// Interactable state: its own flag and the CanvasGroups above it. The pointer's enter and exit reach the game's
+    /// handlers that derive from it.
     /// </summary>
-    public class Selectable : UIBehaviour, IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler,
-        IPointerExitHandler, ISelectHandler, IDeselectHandler
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
-        public enum Transition
-        {
-            None = 0,
-            ColorTint = 1,
-            SpriteSwap = 2,
-            Animation = 3
-        }
-
-        protected enum SelectionState
-        {
-            Normal = 0,
-            Highlighted = 1,
-            Pressed = 2,
-            Selected = 3,
-            Disabled = 4
-        }
-
-        private static readonly List<Selectable> s_Selectables = new List<Selectable>();
-
-        [SerializeField]
-        private Navigation m_Navigation = Navigation.defaultNavigation;
-
-        [SerializeField]
-        private Transition m_Transition = Transition.ColorTint;
-
-        [SerializeField]
-        private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
-
         [SerializeField]
         private SpriteState m_SpriteState;
-
-        [SerializeField]
-        private AnimationTriggers m_AnimationTriggers = new AnimationTriggers();
 
         [SerializeField]
         private bool m_Interactable = true;
 
         [SerializeField]
-        private Graphic m_TargetGraphic;
-
-        private bool isPointerInside;
-        private bool isPointerDown;
-        private bool hasSelection;
-
-        public Navigation navigation
-        {
-            get { return m_Navigation; }
-            set { m_Navigation = value; }
-        }
+        private Image m_TargetGraphic;
 
         public SpriteState spriteState
         {
             get { return m_SpriteState; }
-            set { m_SpriteState = value; OnSetProperty(); }
+            set { m_SpriteState = value; }
         }
 
         public bool interactable
         {
             get { return m_Interactable; }
-            set
-            {
-                if (m_Interactable == value)
-                {
-                    return;
-                }
-                m_Interactable = value;
-                if (!m_Interactable && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
-                {
-                    EventSystem.current.SetSelectedGameObject(null);
-                }
-                OnSetProperty();
-            }
+            set { m_Interactable = value; }
         }
 
         public Image image
         {
-            get { return m_TargetGraphic as Image; }
+            get { return m_TargetGraphic; }
             set { m_TargetGraphic = value; }
         }
 
@@ -221,175 +70,26 @@ namespace UnityEngine.UI
             return true;
         }
 
-        protected SelectionState currentSelectionState
-        {
-            get
-            {
-                if (!IsInteractable())
-                {
-                    return SelectionState.Disabled;
-                }
-                if (isPointerDown)
-                {
-                    return SelectionState.Pressed;
-                }
-                if (hasSelection)
-                {
-                    return SelectionState.Selected;
-                }
-                if (isPointerInside)
-                {
-                    return SelectionState.Highlighted;
-                }
-                return SelectionState.Normal;
-            }
-        }
-
         protected override void Awake()
         {
             base.Awake();
             if (m_TargetGraphic == null)
             {
-                m_TargetGraphic = GetComponent<Graphic>();
+                m_TargetGraphic = GetComponent<Image>();
             }
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (!s_Selectables.Contains(this))
-            {
-                s_Selectables.Add(this);
-            }
-            if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
-            {
-                hasSelection = true;
-            }
-            isPointerDown = false;
-            DoStateTransition(currentSelectionState, true);
-        }
-
-        protected override void OnDisable()
-        {
-            s_Selectables.Remove(this);
-            InstantClearState();
-            base.OnDisable();
-        }
-
-        protected virtual void InstantClearState()
-        {
-            isPointerInside = false;
-            isPointerDown = false;
-            hasSelection = false;
-            DoStateTransition(SelectionState.Normal, true);
-        }
-
-        private void OnSetProperty()
-        {
-            DoStateTransition(currentSelectionState, false);
-        }
-
-        protected virtual void DoStateTransition(SelectionState state, bool instant)
-        {
-            if (!isActiveAndEnabled && !instant)
-            {
-                return;
-            }
-            switch (m_Transition)
-            {
-                case Transition.ColorTint:
-                    if (m_TargetGraphic != null)
-                    {
-                        Color tint;
-                        switch (state)
-                        {
-                            case SelectionState.Highlighted: tint = m_Colors.highlightedColor; break;
-                            case SelectionState.Pressed: tint = m_Colors.pressedColor; break;
-                            case SelectionState.Selected: tint = m_Colors.selectedColor; break;
-                            case SelectionState.Disabled: tint = m_Colors.disabledColor; break;
-                            default: tint = m_Colors.normalColor; break;
-                        }
-                        m_TargetGraphic.CrossFadeColor(tint * m_Colors.colorMultiplier, instant ? 0f : m_Colors.fadeDuration, true, true);
-                    }
-                    break;
-                case Transition.SpriteSwap:
-                    if (image != null)
-                    {
-                        Sprite s;
-                        switch (state)
-                        {
-                            case SelectionState.Highlighted: s = m_SpriteState.highlightedSprite; break;
-                            case SelectionState.Pressed: s = m_SpriteState.pressedSprite; break;
-                            case SelectionState.Selected: s = m_SpriteState.selectedSprite; break;
-                            case SelectionState.Disabled: s = m_SpriteState.disabledSprite; break;
-                            default: s = null; break;
-                        }
-                        image.overrideSprite = s;
-                    }
-                    break;
-            }
-        }
-
-        private void EvaluateAndTransitionToSelectionState()
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            DoStateTransition(currentSelectionState, false);
-        }
-
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            if (IsInteractable() && navigation.mode != Navigation.Mode.None && EventSystem.current != null)
-            {
-                EventSystem.current.SetSelectedGameObject(gameObject, eventData);
-            }
-            isPointerDown = true;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            isPointerDown = false;
-            EvaluateAndTransitionToSelectionState();
         }
 
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
-            isPointerInside = true;
-            EvaluateAndTransitionToSelectionState();
         }
 
         public virtual void OnPointerExit(PointerEventData eventData)
         {
-            isPointerInside = false;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnSelect(BaseEventData eventData)
-        {
-            hasSelection = true;
-            EvaluateAndTransitionToSelectionState();
-        }
-
-        public virtual void OnDeselect(BaseEventData eventData)
-        {
-            hasSelection = false;
-            EvaluateAndTransitionToSelectionState();
         }
     }
 
-    /// <summary>onClick runs on a left click or submit, only while the button is active, enabled and interactable.</summary>
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    /// <summary>onClick runs on a left click, only while the button is active, enabled and interactable.</summary>
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -402,41 +102,20 @@ namespace UnityEngine.UI
             set { m_OnClick = value; }
         }
 
-        private void Press()
+        public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable())
+            if (eventData != null && eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
             {
                 return;
             }
             onClick.Invoke();
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            Press();
-        }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition
-        {
-            None = 0,
-            Fade = 1
-        }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
-
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-        public Graphic graphic;
-
-        [SerializeField]
-        private ToggleGroup m_Group;
 
         [SerializeField]
         private bool m_IsOn;
@@ -460,29 +139,6 @@ namespace UnityEngine.UI
             Set(value, false);
         }
 
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (m_Group != null)
-            {
-                m_Group.RegisterToggle(this);
-                if (m_IsOn)
-                {
-                    m_Group.NotifyToggleOn(this, false);
-                }
-            }
-            PlayEffect();
-        }
-
-        protected override void OnDisable()
-        {
-            if (m_Group != null)
-            {
-                m_Group.UnregisterToggle(this);
-            }
-            base.OnDisable();
-        }
-
         private void Set(bool value, bool sendCallback)
         {
             if (m_IsOn == value)
@@ -490,96 +146,19 @@ namespace UnityEngine.UI
                 return;
             }
             m_IsOn = value;
-            if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
-            {
-                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
-                {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this, sendCallback);
-                }
-            }
-            PlayEffect();
             if (sendCallback)
             {
                 onValueChanged.Invoke(m_IsOn);
             }
         }
 
-        private void PlayEffect()
+        public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (graphic != null)
-            {
-                graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
-            }
-        }
-
-        private void InternalToggle()
-        {
-            if (!IsActive() || !IsInteractable())
+            if (eventData != null && eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable())
             {
                 return;
             }
             isOn = !isOn;
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            InternalToggle();
-        }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        [SerializeField]
-        private bool m_AllowSwitchOff;
-
-        private readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff
-        {
-            get { return m_AllowSwitchOff; }
-            set { m_AllowSwitchOff = value; }
-        }
-
-        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
-        {
-            foreach (Toggle other in m_Toggles.ToArray())
-            {
-                if (other == toggle)
-                {
-                    continue;
-                }
-                if (sendCallback)
-                {
-                    other.isOn = false;
-                }
-                else
-                {
-                    other.SetIsOnWithoutNotify(false);
-                }
-            }
-        }
-
-        public void UnregisterToggle(Toggle toggle)
-        {
-            m_Toggles.Remove(toggle);
-        }
-
-        public void RegisterToggle(Toggle toggle)
-        {
-            if (!m_Toggles.Contains(toggle))
-            {
-                m_Toggles.Add(toggle);
-            }
-        }
-
-        public bool AnyTogglesOn()
-        {
-            return m_Toggles.Exists(t => t.isOn);
         }
     }
 
@@ -668,71 +247,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Scrollbar : Selectable, IBeginDragHandler, IDragHandler
+    /// <summary>Only told apart from the other selectables: no scroll view here has one.</summary>
+    public class Scrollbar : Selectable
     {
-        public enum Direction
-        {
-            LeftToRight = 0,
-            RightToLeft = 1,
-            BottomToTop = 2,
-            TopToBottom = 3
-        }
-
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-
-        public RectTransform handleRect;
-        public Direction direction = Direction.LeftToRight;
-
-        [SerializeField]
-        private float m_Value;
-
-        [SerializeField]
-        private float m_Size = 0.2f;
-
-        [SerializeField]
-        private int m_NumberOfSteps;
-
-        private ScrollEvent m_OnValueChanged;
-
-        public ScrollEvent onValueChanged
-        {
-            get { return m_OnValueChanged ?? (m_OnValueChanged = new ScrollEvent()); }
-            set { m_OnValueChanged = value; }
-        }
-
-        public float value
-        {
-            get
-            {
-                float v = m_Value;
-                if (m_NumberOfSteps > 1)
-                {
-                    v = Mathf.Round(v * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1);
-                }
-                return v;
-            }
-            set { Set(value, true); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(float input, bool sendCallback)
-        {
-            float currentValue = m_Value;
-            m_Value = Mathf.Clamp01(input);
-            if (currentValue == value)
-            {
-                return;
-            }
-            if (sendCallback)
-            {
-                onValueChanged.Invoke(value);
-            }
-        }
     }
 
     public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
@@ -861,133 +378,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             Show();
-        }
-    }
-
-    public class InputField : Selectable, IPointerClickHandler, ISubmitHandler
-    {
-        public enum ContentType
-        {
-            Standard = 0,
-            Autocorrected = 1,
-            IntegerNumber = 2,
-            DecimalNumber = 3,
-            Alphanumeric = 4,
-            Name = 5,
-            EmailAddress = 6,
-            Password = 7,
-            Pin = 8,
-            Custom = 9
-        }
-
-        public enum LineType
-        {
-            SingleLine = 0,
-            MultiLineSubmit = 1,
-            MultiLineNewline = 2
-        }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-
-        public Text textComponent;
-        public Graphic placeholder;
-        public ContentType contentType = ContentType.Standard;
-        public LineType lineType = LineType.SingleLine;
-        public int characterLimit;
-        public bool readOnly;
-
-        [SerializeField]
-        protected string m_Text = string.Empty;
-
-        private SubmitEvent m_OnEndEdit;
-        private SubmitEvent m_OnSubmit;
-        private OnChangeEvent m_OnValueChanged;
-
-        public bool isFocused { get; private set; }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return m_OnEndEdit ?? (m_OnEndEdit = new SubmitEvent()); }
-            set { m_OnEndEdit = value; }
-        }
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return m_OnValueChanged ?? (m_OnValueChanged = new OnChangeEvent()); }
-            set { m_OnValueChanged = value; }
-        }
-
-        public string text
-        {
-            get { return m_Text; }
-            set { SetText(value, true); }
-        }
-
-        private void SetText(string value, bool sendCallback)
-        {
-            string v = value ?? string.Empty;
-            if (lineType == LineType.SingleLine)
-            {
-                v = v.Replace("\n", string.Empty).Replace("\r", string.Empty);
-            }
-            if (characterLimit > 0 && v.Length > characterLimit)
-            {
-                v = v.Substring(0, characterLimit);
-            }
-            if (v == m_Text)
-            {
-                return;
-            }
-            m_Text = v;
-            if (textComponent != null)
-            {
-                textComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', v.Length) : v;
-            }
-            if (placeholder != null)
-            {
-                placeholder.enabled = string.IsNullOrEmpty(v);
-            }
-            if (sendCallback)
-            {
-                onValueChanged.Invoke(m_Text);
-            }
-        }
-
-        public void ActivateInputField()
-        {
-            if (IsActive() && IsInteractable())
-            {
-                isFocused = true;
-            }
-        }
-
-        public void DeactivateInputField()
-        {
-            if (!isFocused)
-            {
-                return;
-            }
-            isFocused = false;
-            onEndEdit.Invoke(m_Text);
-        }
-
-        public override void OnDeselect(BaseEventData eventData)
-        {
-            DeactivateInputField();
-            base.OnDeselect(eventData);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData != null && eventData.button != PointerEventData.InputButton.Left)
-            {
-                return;
-            }
-            ActivateInputField();
         }
     }
 }

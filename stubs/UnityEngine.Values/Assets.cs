@@ -56,17 +56,6 @@ namespace UnityEngine
         {
         }
 
-        /// Size in world units, centred on the pivot.
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
-                Vector3 center = new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f);
-                return new Bounds(center, size);
-            }
-        }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
             => Create(texture, rect, pivot, 100f);
 

@@ -1,35 +1,10 @@
-// Stand-in for UnityEngine.Random (Unity engine): a seeded xorshift128 generator whose State can be saved and restored.
+// Stand-in for UnityEngine.Random (Unity engine): a seeded xorshift128 generator.
 using System;
-using Newtonsoft.Json;
 
 namespace UnityEngine
 {
     public static class Random
     {
-        /// The generator's whole state (four 32-bit words); a value copy that can be stored and assigned back.
-        [Serializable]
-        [JsonObject(MemberSerialization.OptIn)]
-        public struct State
-        {
-            [SerializeField] [JsonProperty] private int s0;
-            [SerializeField] [JsonProperty] private int s1;
-            [SerializeField] [JsonProperty] private int s2;
-            [SerializeField] [JsonProperty] private int s3;
-
-            internal State(uint a, uint b, uint c, uint d)
-            {
-                s0 = (int)a;
-                s1 = (int)b;
-                s2 = (int)c;
-                s3 = (int)d;
-            }
-
-            internal uint S0 => (uint)s0;
-            internal uint S1 => (uint)s1;
-            internal uint S2 => (uint)s2;
-            internal uint S3 => (uint)s3;
-        }
-
         private static uint x, y, z, w;
 
         static Random()
@@ -46,19 +21,6 @@ namespace UnityEngine
             w = z * 1812433253u + 1u;
             // A few rounds so that nearby seeds give unrelated first values.
             for (int i = 0; i < 8; i++) NextUInt();
-        }
-
-        public static State state
-        {
-            get => new State(x, y, z, w);
-            set
-            {
-                x = value.S0;
-                y = value.S1;
-                z = value.S2;
-                w = value.S3;
-                if ((x | y | z | w) == 0u) InitState(0);
-            }
         }
 
         private static uint NextUInt()

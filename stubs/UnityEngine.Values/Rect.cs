@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Rect, UnityEngine.RectInt and UnityEngine.Bounds (Unity engine): 2D rectangles and 3D boxes.
+// Stand-in for UnityEngine.Rect (Unity engine): 2D rectangles.
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
@@ -94,62 +94,4 @@ namespace UnityEngine
             => string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
     }
 
-    [Serializable]
-    [JsonObject(MemberSerialization.Fields)]
-    public struct RectInt : IEquatable<RectInt>
-    {
-        public int x;
-        public int y;
-        public int width;
-        public int height;
-
-        public bool Equals(RectInt other) => x == other.x && y == other.y && width == other.width && height == other.height;
-        public override bool Equals(object other) => other is RectInt r && Equals(r);
-        public override int GetHashCode() => x ^ (y << 8) ^ (width << 16) ^ (height << 24);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "(x:{0}, y:{1}, width:{2}, height:{3})", x, y, width, height);
-    }
-
-    [Serializable]
-    [JsonObject(MemberSerialization.OptIn)]
-    public struct Bounds : IEquatable<Bounds>
-    {
-        [SerializeField] [JsonProperty("center")] private Vector3 m_Center;
-        [SerializeField] [JsonProperty("extents")] private Vector3 m_Extents;
-
-        public Bounds(Vector3 center, Vector3 size)
-        {
-            m_Center = center;
-            m_Extents = size * 0.5f;
-        }
-
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
-
-        public Vector3 min
-        {
-            get => m_Center - m_Extents;
-            set => SetMinMax(value, max);
-        }
-
-        public Vector3 max
-        {
-            get => m_Center + m_Extents;
-            set => SetMinMax(min, value);
-        }
-
-        public void SetMinMax(Vector3 min, Vector3 max)
-        {
-            m_Extents = (max - min) * 0.5f;
-            m_Center = min + m_Extents;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.center == rhs.center && lhs.extents == rhs.extents;
-        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
-
-        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
-        public override bool Equals(object other) => other is Bounds b && Equals(b);
-        public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
-    }
 }

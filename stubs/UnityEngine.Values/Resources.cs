@@ -241,7 +241,7 @@ namespace UnityEngine
             else if (type == typeof(AudioClip)) placeholder = AudioClip.Create(name, 0, 1, 44100, false);
             else if (type == typeof(Font)) placeholder = new Font(name);
             else if (type == typeof(Material)) placeholder = new Material();
-            else if (type == typeof(Shader)) placeholder = Shader.Find(name);
+            else if (type == typeof(Shader)) placeholder = new Shader();
             else if (type == typeof(Mesh)) placeholder = new Mesh();
             else placeholder = new AudioMixer();
             placeholder.name = name;

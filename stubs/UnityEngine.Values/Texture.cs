@@ -59,7 +59,6 @@ namespace UnityEngine
         }
 
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public int mipmapCount { get; protected set; } = 1;
 
         internal void Allocate(int w, int h)
         {
@@ -74,25 +73,6 @@ namespace UnityEngine
             x = Mathf.Clamp(x, 0, m_Width - 1);
             y = Mathf.Clamp(y, 0, m_Height - 1);
             return pixels[y * m_Width + x];
-        }
-
-        /// Colour at normalized (u, v), nearest or bilinear after the filter mode.
-        internal Color Sample(float u, float v)
-        {
-            if (m_Width == 0 || m_Height == 0) return new Color(0f, 0f, 0f, 0f);
-            float fx = u * m_Width - 0.5f;
-            float fy = v * m_Height - 0.5f;
-            if (filterMode == FilterMode.Point)
-            {
-                return PixelClamped((int)Math.Round(fx), (int)Math.Round(fy));
-            }
-            int x0 = (int)Math.Floor(fx);
-            int y0 = (int)Math.Floor(fy);
-            float tx = fx - x0;
-            float ty = fy - y0;
-            Color bottom = Color.LerpUnclamped(PixelClamped(x0, y0), PixelClamped(x0 + 1, y0), tx);
-            Color top = Color.LerpUnclamped(PixelClamped(x0, y0 + 1), PixelClamped(x0 + 1, y0 + 1), tx);
-            return Color.LerpUnclamped(bottom, top, ty);
         }
     }
 
@@ -113,7 +93,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
         {
             format = textureFormat;
-            mipmapCount = mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
             Allocate(width, height);
         }
 
@@ -132,54 +111,9 @@ namespace UnityEngine
         {
         }
 
-        private int BytesPerPixel
-        {
-            get
-            {
-                switch (format)
-                {
-                    case TextureFormat.RGB24: return 3;
-                    case TextureFormat.Alpha8:
-                    case TextureFormat.R8: return 1;
-                    default: return 4;
-                }
-            }
-        }
-
-        /// Fills the pixels from raw bytes in the texture's format (rows bottom-up).
+        /// Steam's avatars are never loaded here (Steam is never running).
         public void LoadRawTextureData(byte[] data)
         {
-            if (data == null) throw new ArgumentNullException(nameof(data));
-            int bpp = BytesPerPixel;
-            if (data.Length < pixels.Length * bpp)
-            {
-                throw new ArgumentException("LoadRawTextureData: not enough data provided (will result in overread).");
-            }
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                int o = i * bpp;
-                switch (format)
-                {
-                    case TextureFormat.ARGB32:
-                        pixels[i] = new Color32(data[o + 1], data[o + 2], data[o + 3], data[o]);
-                        break;
-                    case TextureFormat.BGRA32:
-                        pixels[i] = new Color32(data[o + 2], data[o + 1], data[o], data[o + 3]);
-                        break;
-                    case TextureFormat.RGB24:
-                        pixels[i] = new Color32(data[o], data[o + 1], data[o + 2], 255);
-                        break;
-                    case TextureFormat.Alpha8:
-                        pixels[i] = new Color32(255, 255, 255, data[o]);
-                        break;
-                    case TextureFormat.R8:
-                        pixels[i] = new Color32(data[o], 0, 0, 255);
-                        break;
-                    default:
-                        pixels[i] = new Color32(data[o], data[o + 1], data[o + 2], data[o + 3]);
-                        break;
-                }
-            }
         }
 
         /// Copies pixels from the active RenderTexture (Graphics/GL target), or from the screen, which in this

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Vector2Int and UnityEngine.Vector3Int (Unity engine): integer vectors.
+// Stand-in for UnityEngine.Vector2Int (Unity engine): integer vectors.
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
@@ -27,20 +27,4 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x, y);
     }
 
-    [Serializable]
-    [JsonObject(MemberSerialization.Fields)]
-    public struct Vector3Int : IEquatable<Vector3Int>
-    {
-        public int x;
-        public int y;
-        public int z;
-
-        public static bool operator ==(Vector3Int lhs, Vector3Int rhs) => lhs.x == rhs.x && lhs.y == rhs.y && lhs.z == rhs.z;
-        public static bool operator !=(Vector3Int lhs, Vector3Int rhs) => !(lhs == rhs);
-
-        public bool Equals(Vector3Int other) => this == other;
-        public override bool Equals(object other) => other is Vector3Int v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 4) ^ (z.GetHashCode() >> 4);
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", x, y, z);
-    }
 }

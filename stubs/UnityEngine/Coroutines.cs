@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Coroutine and the yield instructions (Unity engine): YieldInstruction, Coroutine,
-// WaitForSeconds (game time), WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction,
-// WaitUntil, WaitWhile. EngineLoop runs them.
+// WaitForSeconds (game time), WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction.
+// EngineLoop runs them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,26 +75,6 @@ namespace UnityEngine
 
         public virtual void Reset()
         {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
         }
     }
 
