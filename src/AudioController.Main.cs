@@ -4,8 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game's sounds: each is played by an AudioSource of its channel (SfxType), which keeps its
-/// own volume and mute under the master ones. Clips come from Resources/Audio/ by name, else a
-/// silent clip of that name: nothing sounds, but every source knows what it plays.
+/// own volume and mute under the master ones. Clips come from Resources/Audio/ by name.
 /// </summary>
 public class AudioController : MonoSingleton<AudioController>
 {

@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Error reports. The online report service is never reachable here, so a report is logged and
-/// written to a local file (bug_reports.txt in the persistent data folder).
+/// Error reports: a report is logged and written to a local file (bug_reports.txt in the persistent
+/// data folder).
 /// </summary>
 public class BugReportHandler : MonoBehaviour
 {

@@ -4,9 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// What a building shows: its state (planning, planned, under construction, built, ruins), its
-/// stage, its workers, its production and resource pop-ups, and its warnings. Nothing is drawn;
-/// the shown state is kept here. Spending and giving back a resource from the pool also go through
-/// here, as the pop-up that carries it would.
+/// stage, its workers, its production and resource pop-ups, and its warnings. Spending and giving
+/// back a resource from the pool also go through here, as the pop-up that carries it would.
 /// </summary>
 public class BuildingFeedback : MonoBehaviour
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The building's sprite as shown: its construction stage and the last motion it made (jump,
-/// tremble, pulse). Nothing is drawn; the state is kept for whoever shows it.
+/// tremble, pulse).
 /// </summary>
 public class BuildingSpriteFeedback
 {

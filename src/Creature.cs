@@ -12,8 +12,7 @@ using UnityEngine;
 ///
 /// It moves through courses: lists of MovementBehaviour steps (each on its own child object) played
 /// one after the other. When it has nothing to do it plays its free course (wandering, by kind).
-/// Events pause it, take control of it and let it go again. Nothing is drawn: its position,
-/// animation, facing, speech and icons are state that callers set and read.
+/// Events pause it, take control of it and let it go again.
 /// </summary>
 public class Creature : GameWorldElement, IGameplayElement
 {

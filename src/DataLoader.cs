@@ -5,11 +5,11 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Loads the game's definitions (the original's assets). Each definition is one JSON file under
+/// Loads the game's definitions. Each definition is one JSON file under
 /// Resources/Data (Data/Buildings/BasicDwell1.json...): "$script" names its class, the file name is
 /// its name, the other keys are its serialized fields, and a field holding another definition (or
-/// a prefab, sprite...) names it by its Resources path ("Data/Resources/Wood"). The Resources
-/// stand-in reads them, so configs can name definitions the same way and get the same objects.
+/// a prefab, sprite...) names it by its Resources path ("Data/Resources/Wood"), so configs can name
+/// definitions the same way and get the same objects.
 /// Everything under Data is read once, on first use; events in Data/FixedEvents are the fixed ones.
 /// </summary>
 public static class DataLoader

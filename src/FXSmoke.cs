@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The smoke of a building's chimney: its rate (puffs per second) and colour over its life, bent
-/// by the wind. It keeps these values; nothing is drawn.
+/// by the wind.
 /// </summary>
 public class FXSmoke : SpecialFX
 {

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Resources floating between the village and the pool. Nothing is drawn: a float lasts
-/// floatDuration and, when it arrives, the pool takes or gives the resources (the transaction of
+/// Resources floating between the village and the pool: a float lasts floatDuration and, when it arrives, the pool takes or gives the resources (the transaction of
 /// the action that sent them). floatController tells when all have arrived.
 /// </summary>
 public class FloatingManager : MonoBehaviour

@@ -6,9 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// The root of the game: the singleton every part reaches as Game.I. It holds the handlers and
-/// creates them when the program starts (the scene is not stored: each root object comes from
-/// its prefab Resources/Prefabs/TypeName when there is one, else it is a new object with the
-/// component), boots the data, shows the title, starts or continues a story and passes the turns.
+/// creates them when the program starts (each root object comes from its prefab
+/// Resources/Prefabs/TypeName when there is one, else it is a new object with the component), boots the data, shows the title, starts or continues a story and passes the turns.
 ///
 /// Boot order (BootCO): GConfig.Define (in Awake, before any handler) - numbers - options and
 /// language - expansions - resource and event data - handlers' initialisation - save systems,

@@ -730,7 +730,7 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
     #region View
 
     /// <summary>
-    /// The tile's colours follow its definition (nothing is drawn, the colours are kept).
+    /// The tile's colours follow its definition.
     /// </summary>
     private void RefreshView()
     {

@@ -1,6 +1,6 @@
 /// <summary>
-/// The store platform (Steam). It is never running here, so it is never initialised and the game
-/// takes its offline path.
+/// The store platform (Steam): initialised only when it runs; otherwise the game takes its offline
+/// path.
 /// </summary>
 public static class PlatformManager
 {

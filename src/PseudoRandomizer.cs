@@ -22,10 +22,12 @@ public class PseudoRandomizer
         this.rollChance = rollChance;
     }
 
+    /// <summary>
+    /// Only totalRolls is reset; successRolls keeps counting.
+    /// </summary>
     public void Clear()
     {
         totalRolls = 0;
-        successRolls = 0;
     }
 
     public bool Roll()

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The roads of the village: edges between neighbouring cells. A road is the chain of edges along
 /// a walk between two buildings; roads share the edges they have in common, and an edge stays
-/// while any road still uses it. Nothing is drawn: the edges are kept.
+/// while any road still uses it.
 /// </summary>
 public class RoadController : MonoBehaviour
 {

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// A special effect (fire, dust, sparkles...): it keeps whether it plays and the wind it is
-/// given; nothing is drawn.
+/// A special effect (fire, dust, sparkles...): whether it plays and the wind it is given.
 /// </summary>
 public class SpecialFX : MonoBehaviour
 {

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The game's icons by name. There is no art here: each icon is a blank placeholder sprite named
-/// after it (a sprite in Resources/Sprites/ of that name is taken first), made once and kept.
+/// The game's icons by name, from Resources/Sprites/, made once and kept.
 /// </summary>
 public class SpritesHandler : MonoBehaviour
 {
