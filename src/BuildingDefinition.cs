@@ -106,6 +106,8 @@ public class BuildingDefinition : GameElementDefinition
     public bool CanAutoBuildPavement;
     public TerrainDefinition autoChangeTerrain;
     public BuildingDefinition unlockedWithBuilding;
+    [Tooltip("The research tier where the building is researched; 0: known without research.")]
+    public int researchTier;
 
     [Header("Production")]
     public ResourceExchange[] resourceExchanges = new ResourceExchange[0];

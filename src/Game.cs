@@ -389,7 +389,7 @@ public class Game : MonoBehaviour
         customAreaPanel = Create<CustomAreaPanel>(ui);
         gameElementsInfosController = Create<GameElementsInfosController>(ui);
         eventopedia = Create<Eventopedia>(ui);
-        researchTree = Create<ResearchTree>(ui);
+        researchTree = Create<ResearchTree>(ActionsUi_Left.transform);
         screenFlashGui = Create<ScreenFlashGui>(ui);
         skyScreen = Create<SkyScreen>(ui);
         confirmationMessage = Create<ConfirmationMessage>(ui);

@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cat.Localization;
 using UnityEngine;
 
 /// <summary>
 /// What the village knows how to build. A building definition is known when it is unlocked (from
-/// the start, or when its unlock trigger is reached) or researched. One research at a time: it
-/// takes its turns, paid with the science resource each day, and each completed research opens the
-/// next tier.
+/// the start, or when its unlock trigger is reached) or researched: the buildings with a research
+/// tier are researched, one at a time and in an open tier. Each day the research under way gathers
+/// the village's research points (ResearchPointsBase, and ResearchPointsIncrease more for each tier
+/// opened) until it holds as many as its tier; each completed research opens the next tier.
 /// </summary>
 public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
 {
@@ -23,11 +25,6 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
         public int maxUnlockedTier = 1;
     }
 
-    [Tooltip("Turns of research a building needs")]
-    public int researchTurns = 3;
-    [Tooltip("Science spent per research turn")]
-    public int sciencePerTurn = 1;
-
     public Action<BuildingDefinition> onResearchStarted;
     public Action<BuildingDefinition> onResearchCompleted;
 
@@ -35,7 +32,7 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
     private BuildingDefinition currentResearch;
     private bool subscribed;
 
-    /// <summary>The science available for research now.</summary>
+    /// <summary>The research points the village gathers a day.</summary>
     public int CurrentPoints { get; private set; }
 
     public int CurrentMaxUnlockedTier => saveData.maxUnlockedTier;
@@ -72,11 +69,12 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
         List<BuildingDefinition> all = AllDefinitions;
         for (int i = 0; i < all.Count; i++)
         {
-            if (all[i].IsUnlocked())
+            if (all[i].IsUnlocked() && (all[i].researchTier == 0 || !GConfig.I.EnabledResearch))
             {
                 AddKnowledge(all[i]);
             }
         }
+        RefreshCurrentPoints();
     }
 
     public void Clear()
@@ -157,7 +155,7 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
         for (int i = 0; i < all.Count; i++)
         {
             BuildingDefinition def = all[i];
-            if (HasKnowledgeOf(def)) continue;
+            if (HasKnowledgeOf(def) || def.researchTier > 0) continue;
             if (def.IsUnlocked() || def.TryUnlock())
             {
                 AddKnowledge(def);
@@ -174,9 +172,32 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
         return currentResearch != null;
     }
 
+    /// <summary>
+    /// The buildings that are researched, by tier.
+    /// </summary>
+    public List<BuildingDefinition> GetResearchableBuildings()
+    {
+        return AllDefinitions.Where(d => d.researchTier > 0).OrderBy(d => d.researchTier).ThenBy(d => d.ID).ToList();
+    }
+
+    public bool IsTierOpen(int tier)
+    {
+        if (GConfig.I.demoEnabled && tier > GConfig.I.demoMaxResearchTier) return false;
+        return tier <= saveData.maxUnlockedTier;
+    }
+
+    public bool IsResearching(BuildingDefinition def) => currentResearch == def;
+
+    public int ResearchProgress => saveData.researchProgress;
+
+    public int PointsNeeded(BuildingDefinition def) => def.researchTier;
+
+    /// <summary>
+    /// A research starts when no other is under way and the building, not known yet, is in an open tier.
+    /// </summary>
     public bool StartResearch(BuildingDefinition def)
     {
-        if (def == null || HasKnowledgeOf(def)) return false;
+        if (def == null || HasKnowledgeOf(def) || IsCurrentlyResearchingSomething() || !IsTierOpen(def.researchTier)) return false;
         currentResearch = def;
         saveData.currentResearchID = def.ID;
         saveData.researchProgress = 0;
@@ -193,27 +214,19 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
 
     public void RefreshCurrentPoints()
     {
-        ResourceType science = Game.I.resourcesHandler.scienceResourceType;
-        CurrentPoints = science != null ? Game.I.resourcesHandler.GetCurrentResourceValueForType(science) : 0;
+        CurrentPoints = Mathf.FloorToInt(GConfig.I.ResearchPointsBase + GConfig.I.ResearchPointsIncrease * (saveData.maxUnlockedTier - 1));
     }
 
     /// <summary>
-    /// A new day: the research advances by a turn if the science for it can be paid, and
-    /// completes after its turns.
+    /// A new day: the research under way gathers the day's points, and completes once it holds the
+    /// points it needs.
     /// </summary>
     private void AdvanceResearch()
     {
         RefreshCurrentPoints();
         if (currentResearch == null) return;
-        ResourceType science = Game.I.resourcesHandler.scienceResourceType;
-        if (science != null && sciencePerTurn > 0)
-        {
-            if (CurrentPoints < sciencePerTurn) return;
-            Game.I.resourcesHandler.Remove(science, sciencePerTurn);
-            RefreshCurrentPoints();
-        }
-        saveData.researchProgress++;
-        if (saveData.researchProgress >= researchTurns)
+        saveData.researchProgress += CurrentPoints;
+        if (saveData.researchProgress >= PointsNeeded(currentResearch))
         {
             CompleteResearch();
         }
@@ -226,6 +239,8 @@ public class ResearchHandler : MonoBehaviour, IClearable, ISaveable
         def.Unlock();
         AddKnowledge(def);
         saveData.maxUnlockedTier++;
+        RefreshCurrentPoints();
+        ShortMessageGUI.AddMessage(LocalizationEngine.GetText("msg_research_completed", def.GetPrettyName(true)), def);
         onResearchCompleted?.Invoke(def);
     }
 

@@ -1,6 +1,6 @@
 /// <summary>
 /// An entry of the research tree that tells of its definition when the pointer (or the
-/// controller's focus) is on it.
+/// controller's focus) is on it; picked, it asks the tree to research it.
 /// </summary>
 public class ResearchTreeInfoHover : InteractableUIElement
 {
@@ -12,5 +12,10 @@ public class ResearchTreeInfoHover : InteractableUIElement
         {
             ConnectToAgepedia(definition, InfoType.Description);
         }
+    }
+
+    public override void Activate()
+    {
+        Game.I.researchTree.Pick((BuildingDefinition)definition);
     }
 }

@@ -24,11 +24,10 @@ public class ScoreRulesTests
             Assert.Equal(predicted, stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, StatisticInstance.TOTAL_PARAMETER));
             Assert.Equal(predicted, stats.GetValue(StatisticScope.Current, StatisticType.N_EVENTS_PREDICTED, ""));
 
-            // The data's buildings are all known from the start: one is forgotten, to be researched again.
-            BuildingDefinition def = Game.I.buildingsHandler.GetAllDefinitions_NoAlloc().First(d => !d.IsTask() && !d.isFakeForAction);
-            ((ResearchHandler.HandlerSaveData)Game.I.researchHandler.SaveData).knownBuildingIDs.Remove(def.ID);
+            // A building of the first tier is researched, at a research point a day.
+            BuildingDefinition def = Game.I.researchHandler.GetResearchableBuildings().First();
             Assert.True(Game.I.researchHandler.StartResearch(def));
-            for (int i = 0; i < Game.I.researchHandler.researchTurns; i++)
+            for (int i = 0; i < Game.I.researchHandler.PointsNeeded(def); i++)
             {
                 NewStory.PassDay(session);
             }
