@@ -3,27 +3,6 @@ using Xunit;
 
 public class BuildTests
 {
-    private static GameSession NewGame()
-    {
-        GameSession session = new GameSession();
-        session.NewGame();
-        Assert.True(Game.I.GameIsStarted());
-        return session;
-    }
-
-    /// <summary>
-    /// Next day; the question about idle villagers is answered yes.
-    /// </summary>
-    private static string NextDay(GameSession session)
-    {
-        string shown = session.Run("click NextDayButton", "frames 5", "show");
-        if (shown.Contains("ConfirmationMessage/Yes"))
-        {
-            session.Run("click Yes");
-        }
-        return session.Run("frames 600", "show");
-    }
-
     /// <summary>
     /// A free tile where the building can stand, within road reach of the village (and, for a
     /// building whose workers work on a neighbouring terrain, next to such a terrain).
@@ -50,7 +29,7 @@ public class BuildTests
     [Fact]
     public void ChosenBuildingIsPlacedPaidAndBuiltByVillagersOverItsTurns()
     {
-        using GameSession session = NewGame();
+        using GameSession session = GameSession.StartNewGame();
         int wood = Wood();
 
         string menu = session.Run("click BuildButton", "frames 30", "show");
@@ -68,19 +47,19 @@ public class BuildTests
         Assert.Equal(1, building.NWorkers);
         Assert.Contains(building, Game.I.buildingsHandler.AllBuildings());
 
-        NextDay(session);
+        session.PassDay();
         Assert.Equal(BuildingState.WIP, building.state);
         Assert.Equal(1, building.CurrentBuildingStage);
         Assert.Equal(2, building.MaxBuildingStage);
 
-        NextDay(session);
+        session.PassDay();
         Assert.Equal(BuildingState.Built, building.state);
         // Its cost was spent; the pool may already hold the first day's wood it books once at work.
         ResourceType woodType = Game.I.resourcesHandler.GetResourceTypeByName("Wood");
         Assert.Equal(2, Game.I.statisticsHandler.GetValue(StatisticScope.Game, StatisticType.N_RESOURCES_SPENT, woodType.UNIQUE_ENTITY_ID));
         Assert.Equal(wood - 2 + (building.Activated ? building.outputResources.Sum(r => r.max) : 0), Wood());
         // The builder stays on the job: the woodcutter works from the next day.
-        NextDay(session);
+        session.PassDay();
         Assert.True(building.Activated);
         Assert.Equal(1, building.NWorkers);
     }
@@ -88,7 +67,7 @@ public class BuildTests
     [Fact]
     public void PlacementRefusesWhatCannotBePaidOrStandThereAndKeysMoveConfirmAndCancel()
     {
-        using GameSession session = NewGame();
+        using GameSession session = GameSession.StartNewGame();
 
         // The cart shed needs tools the village has not: it cannot be chosen.
         string menu = session.Run("click BuildButton", "frames 30", "click CartShed", "show");

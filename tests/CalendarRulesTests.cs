@@ -10,7 +10,7 @@ public class CalendarRulesTests
     [Fact]
     public void SeasonsBossDaysAndTheApocalypseFollowThePeriods()
     {
-        using GameSession session = NewStory.Start();
+        using GameSession session = GameSession.StartNewGame();
         YearController year = Game.I.yearController;
 
         List<int> seasonStarts = new List<int>();
@@ -55,7 +55,7 @@ public class CalendarRulesTests
     [Fact]
     public void ScalesStartAtTheirThreatAndEventChangesMoveTheirValue()
     {
-        using GameSession session = NewStory.Start();
+        using GameSession session = GameSession.StartNewGame();
         ScalesHandler scales = Game.I.scalesHandler;
 
         Assert.NotEmpty(scales.GameplayScales);
@@ -90,7 +90,7 @@ public class CalendarRulesTests
     [Fact]
     public void ANearBossAddsItsStrengthOnce()
     {
-        using GameSession session = NewStory.Start();
+        using GameSession session = GameSession.StartNewGame();
         ScalesHandler scales = Game.I.scalesHandler;
         EventPrediction boss = Game.I.eventController.nextPredictionsList.Where(p => p.Boss).OrderBy(p => p.turnsBeforeArrival).First();
         ScaleDefinition scale = boss.ScaleDef;
@@ -102,36 +102,12 @@ public class CalendarRulesTests
             {
                 Game.I.resourcesHandler.ForceTo(food, 100);
             }
-            NewStory.PassDay(session);
+            session.PassDay();
         }
         int threat = scales.ThreatWithBoss(scale, false);
         int shown = scales.ThreatWithBoss(scale);
         Assert.Equal(threat + GConfig.I.BossStrengthMod, shown);
         Assert.Equal(threat + boss.saveData.StrengthMod, scales.StrengthMeasuredFromDangerOrThreat(scale, boss, false));
         Assert.Equal(shown, scales.StrengthMeasuredFromDangerOrThreat(scale, boss, false, true));
-    }
-}
-
-/// <summary>
-/// A fresh game started as the player does (GameSession.NewGame), and its days passed, for the rules tests.
-/// </summary>
-internal static class NewStory
-{
-    internal static GameSession Start(string dataPath = null)
-    {
-        GameSession session = new GameSession(dataPath: dataPath);
-        session.NewGame();
-        Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
-        return session;
-    }
-
-    /// <summary>
-    /// The player ends the day (saying yes when asked about idle villagers) and the next one starts.
-    /// </summary>
-    internal static void PassDay(GameSession session)
-    {
-        int day = Game.CurrentDay;
-        session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-        Assert.Equal(day + 1, Game.CurrentDay);
     }
 }

@@ -23,11 +23,11 @@ public class CreatureRulesTests
     [Fact]
     public void SpecialStatesLastTheirTurnsAndDeathsAreCountedByTheirType()
     {
-        using GameSession session = NewStory.Start();
+        using GameSession session = GameSession.StartNewGame();
         void PassFedDay()
         {
             SetFood(10);
-            NewStory.PassDay(session);
+            session.PassDay();
         }
         PipsHandler pips = Game.I.pipsHandler;
         List<Pipo> alive = pips.GetAllAlivePips_NoAlloc().ToList();
@@ -67,23 +67,23 @@ public class CreatureRulesTests
     [Fact]
     public void AVillagerHungryTwoDaysInARowDies()
     {
-        using GameSession session = NewStory.Start();
+        using GameSession session = GameSession.StartNewGame();
         PipsHandler pips = Game.I.pipsHandler;
         CreatureSpecialStateDefinition hungry = Game.I.specialStatesHandler.HungryCSS;
         SetFood(0);
-        NewStory.PassDay(session);
+        session.PassDay();
         List<Pipo> alive = pips.GetAllAlivePips_NoAlloc().ToList();
         Assert.Equal(4, alive.Count);
         Assert.All(alive, p => Assert.True(p.HasSpecialState(hungry)));
 
         SetFood(2);
-        NewStory.PassDay(session);
+        session.PassDay();
         Assert.Equal(2, pips.VillageSize);
         Assert.All(pips.GetAllAlivePips_NoAlloc(), p => Assert.False(p.HasSpecialState(hungry)));
         Assert.True(pips.HasAtLeastNDeadPips(2, DeathType.Death));
 
         SetFood(0);
-        NewStory.PassDay(session);
+        session.PassDay();
         Assert.Equal(2, pips.VillageSize);
         Assert.All(pips.GetAllAlivePips_NoAlloc(), p => Assert.True(p.HasSpecialState(hungry)));
     }

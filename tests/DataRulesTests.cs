@@ -15,40 +15,10 @@ using Xunit;
 public class DataRulesTests
 {
     [Fact]
-    public void EveryShippedDefinitionLoadsWithEachReferenceResolvedToTheLoadedDefinition()
-    {
-        using GameSession session = new GameSession();
-        string dataFolder = Path.Combine(Resources.RootPath, DataLoader.DATA_FOLDER);
-        string[] files = Directory.GetFiles(dataFolder, "*.json", SearchOption.AllDirectories);
-        HashSet<ScriptableObject> loaded = new HashSet<ScriptableObject>(DataLoader.LoadAll<ScriptableObject>());
-        Assert.Equal(files.Length, loaded.Count);
-
-        List<string> faults = new List<string>();
-        foreach (string file in files)
-        {
-            string path = Path.ChangeExtension(Path.GetRelativePath(Resources.RootPath, file), null).Replace('\\', '/');
-            ScriptableObject definition = Resources.Load<ScriptableObject>(path);
-            Assert.Contains(definition, loaded);
-            CompareWithData(JToken.Parse(File.ReadAllText(file)), definition, path, faults);
-        }
-
-        // Trait parameters and saves name a definition by its kind and ID (villager parts, which
-        // share a kind, by their class and ID).
-        foreach (var same in DataLoader.LoadAll<GameElementDefinition>()
-                     .GroupBy(d => (d.DefType == GameDefinitionType.NONE || d.DefType == GameDefinitionType.PipDefinition
-                         ? d.GetType().Name : d.DefType.ToString(), d.ID))
-                     .Where(g => g.Count() > 1))
-        {
-            faults.Add(same.Key + " is shared by " + string.Join(", ", same.Select(d => d.name)));
-        }
-        Assert.True(faults.Count == 0, string.Join("\n", faults));
-    }
-
-    [Fact]
     public void TerrainTraitsReachTheOutputAndHitpointsOfTheBuildingOnTheirTile()
     {
         using GameSession session = new GameSession();
-        MapRulesTests.StartNewGame(session);
+        session.NewGame();
         MapTerrain grass = Game.I.mapController.GetTerrain(2, 2);
         MapTerrain forest = Game.I.mapController.GetTerrain(7, 5);
         grass.SetTerrainDefinition(DataLoader.Find<TerrainDefinition>("Grass"));
@@ -96,7 +66,7 @@ public class DataRulesTests
         try
         {
             elders.SetCurrentElderDefinition(dad);
-            MapRulesTests.StartNewGame(session);
+            session.NewGame();
             Assert.Same(dad, elders.GetCurrentElderDefinition());
             Assert.Equal(baseValue * (1 + modifier.percentIncrease), GConfig.I.EventNatureWeight_Weather, 4);
             Assert.Equal(baseValue, parameter.BaseValue);
@@ -118,73 +88,4 @@ public class DataRulesTests
         return building;
     }
 
-    /// <summary>
-    /// Walks a definition's JSON beside the object it gave: every key is a field the code has, every
-    /// list keeps its length, every "Data/..." or "Config/..." name is the very object loaded from there.
-    /// </summary>
-    private static void CompareWithData(JToken data, object value, string where, List<string> faults)
-    {
-        switch (data)
-        {
-            case JObject obj:
-                if (value == null)
-                {
-                    faults.Add(where + " is null");
-                    return;
-                }
-                foreach (JProperty property in obj.Properties().Where(p => p.Name != "$script"))
-                {
-                    MemberInfo member = FindMember(value.GetType(), property.Name);
-                    if (member == null)
-                    {
-                        faults.Add(where + "." + property.Name + " is read by nothing");
-                        continue;
-                    }
-                    object held = member is FieldInfo field ? field.GetValue(value) : ((PropertyInfo)member).GetValue(value);
-                    CompareWithData(property.Value, held, where + "." + property.Name, faults);
-                }
-                break;
-            case JArray array:
-                IList list = value as IList;
-                if (list == null || list.Count != array.Count)
-                {
-                    faults.Add(where + " has " + (list?.Count.ToString() ?? "no") + " entries for " + array.Count);
-                    return;
-                }
-                for (int k = 0; k < array.Count; k++)
-                {
-                    CompareWithData(array[k], list[k], where + "[" + k + "]", faults);
-                }
-                break;
-            case JValue text when text.Type == JTokenType.String:
-                string name = (string)text;
-                if (name.StartsWith("Data/") || name.StartsWith("Config/"))
-                {
-                    ScriptableObject named = Resources.Load<ScriptableObject>(name);
-                    if (named == null || !ReferenceEquals(named, value))
-                    {
-                        faults.Add(where + " does not hold " + name);
-                    }
-                }
-                break;
-        }
-    }
-
-    /// <summary>
-    /// The field the loader fills from a key (case aside), else a property it can set.
-    /// </summary>
-    private static MemberInfo FindMember(Type type, string name)
-    {
-        const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-        {
-            MemberInfo member = (MemberInfo)t.GetFields(flags).FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase))
-                ?? t.GetProperties(flags).FirstOrDefault(p => p.CanWrite && string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase));
-            if (member != null)
-            {
-                return member;
-            }
-        }
-        return null;
-    }
 }

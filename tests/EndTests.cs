@@ -6,12 +6,6 @@ public class EndTests
 {
     private const int DAYS_MAX = 20;
 
-    private static void StartNewGame(GameSession session)
-    {
-        session.NewGame();
-        Assert.True(Game.I.GameIsStarted());
-    }
-
     /// <summary>
     /// Passes the days, nobody at work, until the story ends and its highscores show; gives what
     /// the screen shows then.
@@ -41,7 +35,7 @@ public class EndTests
         using (GameSession session = new GameSession())
         {
             dataPath = session.DataPath;
-            StartNewGame(session);
+            session.NewGame();
             string shown = PassDaysUntilTheEnd(session);
 
             // Lost: no villager alive, the score of the days lived shown and first in the table.
@@ -71,7 +65,7 @@ public class EndTests
             Assert.Contains($"Rows/Row1/Score: {first.score}\n", session.Run("frames 5", "show"));
             session.Run("click HighscoreHandler/Screen/Close", "frames 100");
 
-            StartNewGame(session);
+            session.NewGame();
             string shown = PassDaysUntilTheEnd(session);
             HighScore second = Game.I.highScoreHandler.endScorePanel.LatestScore;
             int[] expected = { first.score, second.score };
@@ -90,7 +84,7 @@ public class EndTests
     public void LivingThroughTheApocalypseWinsTheStory()
     {
         using GameSession session = new GameSession();
-        StartNewGame(session);
+        session.NewGame();
         int wonBefore = Game.I.PlayerProfileData.saveData.nWonStories;
 
         Game.CurrentDay = GConfig.I.TurnApocalypseForcefullyStarts;

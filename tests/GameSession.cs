@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -10,15 +11,32 @@ using Xunit;
 /// </summary>
 public sealed class GameSession : IDisposable
 {
+    private static readonly HashSet<string> dataFolders = new HashSet<string>();
+
+    static GameSession()
+    {
+        AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+        {
+            foreach (string folder in dataFolders)
+            {
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
+        };
+    }
+
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-    public GameSession(bool keepData = false, string dataPath = null)
+    public GameSession(string dataPath = null)
     {
         if (dataPath != null)
         {
             DataPath = dataPath;
         }
         Directory.CreateDirectory(DataPath);
+        dataFolders.Add(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         EngineLoop.Reset();
         Assert.True(Program.Boot(), "the game did not get ready");
@@ -51,7 +69,32 @@ public sealed class GameSession : IDisposable
     /// </summary>
     public string NewGame()
     {
-        return Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100", "click NewGameMenu/BtnPlay", "frames 200");
+        string shown = Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100", "click NewGameMenu/BtnPlay", "frames 200");
+        Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
+        return shown;
+    }
+
+    /// <summary>
+    /// A game started as play starts it, with a new story on its first day.
+    /// </summary>
+    public static GameSession StartNewGame(string dataPath = null)
+    {
+        GameSession session = new GameSession(dataPath);
+        session.NewGame();
+        return session;
+    }
+
+    /// <summary>
+    /// The player ends the day (saying yes when asked about idle villagers); gives what the screen shows once the
+    /// next day has come.
+    /// </summary>
+    public string PassDay()
+    {
+        if (Run("click NextDayButton", "frames 5", "show").Contains("ConfirmationMessage/Yes"))
+        {
+            Run("click ConfirmationMessage/Yes");
+        }
+        return Run("frames 600", "show");
     }
 
     public void Dispose()

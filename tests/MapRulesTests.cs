@@ -12,7 +12,7 @@ public class MapRulesTests
     public void TheSameSeedGivesTheSameMapAndAnotherSeedAnother()
     {
         using GameSession session = new GameSession();
-        StartNewGame(session);
+        session.NewGame();
         MapController map = Game.I.mapController;
         int seed = map.saveData.seed;
         Assert.Equal(Game.I.cRandom.Seed, seed);
@@ -30,7 +30,7 @@ public class MapRulesTests
     public void PathsGoTheShortestWayAroundWaterAndNoneWhenItBlocks()
     {
         using GameSession session = new GameSession();
-        StartNewGame(session);
+        session.NewGame();
         Grid grid = Game.I.grid;
         TerrainDefinition grassDef = DataLoader.Find<TerrainDefinition>("Grass");
         TerrainDefinition waterDef = DataLoader.Find<TerrainDefinition>("Water");
@@ -81,7 +81,7 @@ public class MapRulesTests
     public void AValuedTerrainDepletesWithWorkAndRegrowsEachDayUpToItsCap()
     {
         using GameSession session = new GameSession();
-        StartNewGame(session);
+        session.NewGame();
         MapController map = Game.I.mapController;
         MapTerrain forest = map.GetTerrain(1, 1);
         MapTerrain rocks = map.GetTerrain(8, 6);
@@ -178,21 +178,4 @@ public class MapRulesTests
         return length;
     }
 
-    /// <summary>
-    /// Starts a new game as a player does: a key on the title, then the play buttons of the menus that come.
-    /// </summary>
-    internal static void StartNewGame(GameSession session)
-    {
-        string shown = session.Run("key Space", "frames 100", "show");
-        for (int k = 0; k < 4 && Game.I.gamePhase != Game.GamePhase.PLAY_TIME; k++)
-        {
-            string play = shown.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.Contains("/BtnPlay [click]"));
-            if (play == null)
-            {
-                break;
-            }
-            shown = session.Run("click " + play.Substring(0, play.IndexOf(" [click]")), "frames 200", "show");
-        }
-        Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
-    }
 }

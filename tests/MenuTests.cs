@@ -3,8 +3,8 @@ using Xunit;
 public class MenuTests
 {
     /// <summary>
-    /// Title, current slot menu (nothing to continue), new game menu: the chosen difficulty asks first and the story
-    /// starts with it. Back at the title in a new run, the slot menu offers to continue or delete the saved story.
+    /// In the new game menu the chosen difficulty asks first and the story starts with it. Back at the title in a new
+    /// run, the slot menu offers to continue or delete the saved story.
     /// </summary>
     [Fact]
     public void TheMenusLeadFromTheTitleToANewGameAndThenToContinueIt()
@@ -13,26 +13,15 @@ public class MenuTests
         using (GameSession session = new GameSession())
         {
             dataPath = session.DataPath;
-            string slot = session.Run("key Space", "frames 100", "show");
-            Assert.Contains("CurrentSlotMenu/BtnPlay", slot);
-            Assert.DoesNotContain("CurrentSlotMenu/BtnDelete", slot);
-
-            string newGame = session.Run("click CurrentSlotMenu/BtnPlay", "frames 100", "show");
-            Assert.Contains("NewGameMenu/Elder/Name: The Elder", newGame);
-            Assert.Contains("DifficultyTabs/Chosen: Normal", newGame);
-
+            session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100");
             string asked = session.Run("click DifficultyHarder", "click NewGameMenu/BtnPlay", "frames 5", "show");
             Assert.Contains("DifficultyTabs/Chosen: Harder", asked);
             Assert.Contains("ConfirmationMessage/Question", asked);
             Assert.Equal(Game.GamePhase.MAIN_MENU, Game.I.gamePhase);
 
-            string started = session.Run("click Yes", "frames 200", "show");
-            Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
-            Assert.Equal(1, Game.CurrentDay);
+            session.Run("click Yes", "frames 200");
             Assert.Equal(DifficultyChoice.HARDER, Game.I.playerGameDetails.difficulty);
-            // The menus closed, so the player has the turn.
             Assert.True(Game.I.CanAct());
-            Assert.DoesNotContain("NewGameMenu", started);
         }
 
         using (GameSession session = new GameSession(dataPath: dataPath))

@@ -8,7 +8,7 @@ public class ResearchTests
     [Fact]
     public void AResearchPickedInTheTreeMakesItsBuildingBuildable()
     {
-        using GameSession session = NewStory.Start();
+        using GameSession session = GameSession.StartNewGame();
         ResearchHandler research = Game.I.researchHandler;
         BuildingDefinition quarry = Game.I.buildingsHandler.GetDefinitionByName("Quarry");
         Assert.False(research.HasKnowledgeOf(quarry));
@@ -26,7 +26,7 @@ public class ResearchTests
         session.Run("key Escape", "frames 30");
         Assert.False(Game.I.researchTree.IsOpen);
 
-        NewStory.PassDay(session);
+        session.PassDay();
         Assert.True(research.HasKnowledgeOf(quarry));
         Assert.Equal(2, research.CurrentMaxUnlockedTier);
         Assert.Contains("Quarry [click]: Quarry (Wood 3)", session.Run("click BuildButton", "frames 30", "show"));

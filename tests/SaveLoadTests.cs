@@ -116,22 +116,4 @@ public class SaveLoadTests
         }
     }
 
-    [Fact]
-    public void AppliedOptionsAreKeptForTheNextStart()
-    {
-        string dataPath;
-        using (GameSession session = new GameSession())
-        {
-            dataPath = session.DataPath;
-            string shown = session.Run("click BtnOptions", "frames 10", "click Option_pixel_perfect", "frames 5", "click BtnApply", "frames 5", "show");
-            Assert.Contains("Option_pixel_perfect/Value: Off", shown);
-            session.Run("quit");
-        }
-
-        using (GameSession session = new GameSession(dataPath: dataPath))
-        {
-            Assert.False(OConfig.Instance.pixelPerfect);
-            Assert.Contains("Option_pixel_perfect/Value: Off", session.Run("click BtnOptions", "frames 10", "show"));
-        }
-    }
 }

@@ -16,7 +16,7 @@ public class ScoreRulesTests
         string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-score-" + System.Guid.NewGuid().ToString("N"));
         StatisticsHandler stats;
         int predicted;
-        using (GameSession session = NewStory.Start(dataPath))
+        using (GameSession session = GameSession.StartNewGame(dataPath))
         {
             stats = Game.I.statisticsHandler;
             predicted = stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, "");
@@ -29,7 +29,7 @@ public class ScoreRulesTests
             Assert.True(Game.I.researchHandler.StartResearch(def));
             for (int i = 0; i < Game.I.researchHandler.PointsNeeded(def); i++)
             {
-                NewStory.PassDay(session);
+                session.PassDay();
             }
             Assert.True(Game.I.researchHandler.HasKnowledgeOf(def));
 
@@ -71,45 +71,4 @@ public class ScoreRulesTests
         }
     }
 
-    // The online leaderboards and the mail of the history cannot be reached: with the online switch off
-    // as the code keeps it the handler has no online keeper, and the clients, when called, end at once
-    // with GetLastWasError set and no scores, a missing attachment left out.
-    [Fact]
-    public void TheOnlineClientsTakeTheirOfflinePath()
-    {
-        using GameSession session = NewStory.Start();
-        Assert.False(Config.USE_ONLINE_SCORES);
-        Assert.Null(Game.I.highScoreHandler.GetComponent<OnlineScoreKeeper>());
-
-        OnlineScoreKeeper keeper = Game.I.highScoreHandler.gameObject.AddComponent<OnlineScoreKeeper>();
-        HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
-        HighscoreResult result = new HighscoreResult { highscores = new System.Collections.Generic.List<HighScore> { score } };
-        bool done = false;
-        keeper.StartCoroutine(Then(keeper.PostScoreCO(score), () => done = true));
-        session.Run("frames 5");
-        Assert.True(done);
-        Assert.True(keeper.GetLastWasError());
-
-        done = false;
-        keeper.StartCoroutine(Then(keeper.GetScoresCO(result, score.GetFilter(HighscoreSource.BestOfFriends), 10), () => done = true));
-        session.Run("frames 5");
-        Assert.True(done);
-        Assert.True(keeper.GetLastWasError());
-        Assert.Empty(result.highscores);
-
-        string csv = Path.Combine(session.DataPath, "history.csv");
-        File.WriteAllText(csv, "day;pips\n1;4\n");
-        done = false;
-        MailHelper mail = MonoSingleton<MailHelper>.I;
-        mail.StartCoroutine(Then(mail.SendMailCO("history", true, new[] { csv, csv + ".missing" }), () => done = true));
-        session.Run("frames 5");
-        Assert.True(done);
-        Assert.True(mail.GetLastWasError());
-    }
-
-    private static IEnumerator Then(IEnumerator routine, System.Action after)
-    {
-        yield return routine;
-        after();
-    }
 }

@@ -3,16 +3,6 @@ using Xunit;
 
 public class TurnTests
 {
-    /// <summary>
-    /// A new story from the title, through the start menus when they are there.
-    /// </summary>
-    private static void StartNewGame(GameSession session)
-    {
-        session.NewGame();
-        Assert.Equal(Game.GamePhase.PLAY_TIME, Game.I.gamePhase);
-        Assert.Equal(1, Game.CurrentDay);
-    }
-
     private static int Food()
     {
         ResourcesHandler rh = Game.I.resourcesHandler;
@@ -23,7 +13,7 @@ public class TurnTests
     public void TheKeyAndTheButtonPassTheDayAndTheVillagersEat()
     {
         using GameSession session = new GameSession();
-        StartNewGame(session);
+        session.NewGame();
         int villagers = Game.I.pipsHandler.VillageSize;
         int food = Food();
         Assert.Equal(4, villagers);
@@ -51,7 +41,7 @@ public class TurnTests
     public void AVisionIsListedOnceInRangeAndItsEventArrivesOnItsDayOnItsTargets()
     {
         using GameSession session = new GameSession();
-        StartNewGame(session);
+        session.NewGame();
         EventController ec = Game.I.eventController;
         EventPrediction prediction = ec.nextPredictionsList.OrderBy(p => p.PredictedArrivalTurn).First();
         int arrival = prediction.PredictedArrivalTurn;
