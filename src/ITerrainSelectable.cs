@@ -1,3 +1,4 @@
+using System.Linq;
 /// <summary>
 /// A terrain that selections and traits can look at: a tile of the village (MapTerrain) or a side
 /// of the ring outside it (MapOuterTerrain).
@@ -13,9 +14,18 @@ public interface ITerrainSelectable
 
     bool HasDefinition(TerrainDefinition definition);
 
-    bool HasAnyDefinition(TerrainDefinition[] definitions);
-
     bool HasTrait(TerrainTrait trait);
+}
 
-    bool HasAnyTrait(TerrainTrait[] traits);
+public static class TerrainSelectableExtensions
+{
+    public static bool HasAnyDefinition(this ITerrainSelectable terrain, TerrainDefinition[] definitions)
+    {
+        return definitions != null && definitions.Any(terrain.HasDefinition);
+    }
+
+    public static bool HasAnyTrait(this ITerrainSelectable terrain, TerrainTrait[] traits)
+    {
+        return traits != null && traits.Any(terrain.HasTrait);
+    }
 }

@@ -41,41 +41,9 @@ public class MapOuterTerrain : MonoBehaviour, ITerrainSelectable
         return def != null && definition != null && (def == definition || def.ID == definition.ID);
     }
 
-    public bool HasAnyDefinition(TerrainDefinition[] defs)
-    {
-        if (defs == null)
-        {
-            return false;
-        }
-        for (int i = 0; i < defs.Length; i++)
-        {
-            if (HasDefinition(defs[i]))
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
     public bool HasTrait(TerrainTrait trait)
     {
         return trait != null && definition != null && definition.HasTrait(trait);
-    }
-
-    public bool HasAnyTrait(TerrainTrait[] traits)
-    {
-        if (traits == null)
-        {
-            return false;
-        }
-        for (int i = 0; i < traits.Length; i++)
-        {
-            if (HasTrait(traits[i]))
-            {
-                return true;
-            }
-        }
-        return false;
     }
 
     /// <summary>

@@ -209,22 +209,6 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
         return false;
     }
 
-    public bool HasAnyDefinition(TerrainDefinition[] defs)
-    {
-        if (defs == null)
-        {
-            return false;
-        }
-        for (int i = 0; i < defs.Length; i++)
-        {
-            if (HasDefinition(defs[i]))
-            {
-                return true;
-            }
-        }
-        return false;
-    }
-
     public bool HasTrait(TerrainTrait trait)
     {
         if (trait == null)
@@ -243,22 +227,6 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
             }
         }
         return dynamicTraits.Has(trait);
-    }
-
-    public bool HasAnyTrait(TerrainTrait[] traits)
-    {
-        if (traits == null)
-        {
-            return false;
-        }
-        for (int i = 0; i < traits.Length; i++)
-        {
-            if (HasTrait(traits[i]))
-            {
-                return true;
-            }
-        }
-        return false;
     }
 
     private static bool SameDefinition(TerrainDefinition a, TerrainDefinition b)

@@ -22,30 +22,18 @@ public class RaiseScaleVoidEventEffect : VoidEventEffect, IRiseScaleEffect
         scaleChanges.Add(new ScaleChange { scale = scale, value = value, lucky = lucky });
     }
 
-    public ScaleDefinition ScaleDef => scaleChanges.Count > 0 ? scaleChanges[0].scale : null;
+    public ScaleDefinition ScaleDef => scaleChanges.FirstScale();
 
-    public ResourceType AffectedScaleGem
-    {
-        get
-        {
-            if (scaleChanges.Count == 0 || scaleChanges[0].scale == null) return null;
-            return scaleChanges[0].scale.GetGem(scaleChanges[0].lucky);
-        }
-    }
+    public ResourceType AffectedScaleGem => scaleChanges.FirstGem();
 
     public override int GetEffectValueUI(bool showResult)
     {
-        return scaleChanges.Count > 0 ? scaleChanges[0].value : 0;
+        return scaleChanges.FirstValue();
     }
 
     protected override IEnumerator PerformVoid()
     {
-        for (int i = 0; i < scaleChanges.Count; i++)
-        {
-            ScaleChange change = scaleChanges[i];
-            if (change.scale != null)
-                Game.I.scalesHandler.ApplyScaleChange(change, 1, transform);
-        }
+        scaleChanges.ApplyAll(transform);
         yield return null;
     }
 }

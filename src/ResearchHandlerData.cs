@@ -1,40 +1,20 @@
 /// <summary>
-/// Saves the ResearchHandler (known buildings and research in progress). The handler keeps its
-/// state in one payload (ISaveable.SaveData): it is written as a whole, read back into the live
-/// payload, and the handler then rebuilds itself from it (LoadFromSaveData).
+/// Saves the ResearchHandler (known buildings and research in progress).
 /// </summary>
-public class ResearchHandlerData : AbstractSaveData
+public class ResearchHandlerData : PayloadSaveData
 {
-    private const string KEY = "researchHandler";
-
-    private ISaveData data;
-    private bool loaded;
+    public ResearchHandlerData() : base("researchHandler")
+    {
+    }
 
     public void SetValues(ResearchHandler handler)
     {
-        data = handler.SaveData;
+        Keep(handler.SaveData);
     }
 
     public void GetValues(ResearchHandler handler)
     {
-        if (loaded)
-        {
-            SS.PopulateSerialized(KEY, handler.SaveData);
-        }
+        Populate(handler.SaveData);
         handler.LoadFromSaveData();
-    }
-
-    public void Save()
-    {
-        SS.SetSerialized(KEY, data);
-    }
-
-    public void Load()
-    {
-        loaded = SS.HasKey(KEY);
-        if (!loaded)
-        {
-            UnityEngine.Debug.LogWarning("No researchHandler data in the save");
-        }
     }
 }
