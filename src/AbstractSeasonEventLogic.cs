@@ -11,12 +11,13 @@ public class AbstractSeasonEventLogic : VoidEventLogic
 public class InitialSeason : AbstractSeasonEventLogic
 {
 	/// <summary>
-	/// Forces the season graphics before the event runs.
+	/// Forces the season graphics before the event runs; the music goes on to its next track.
 	/// </summary>
 	public override void PrepareExecution()
 	{
 		base.PrepareExecution();
 
 		Game.I.yearController.ForceSeasonGraphics(season, false);
+		Game.I.musicController.PlayNextTrack();
 	}
 }

@@ -269,6 +269,12 @@ public class Game : MonoBehaviour
         Transform cameraTr = NewChild("Main Camera");
         MainCamera = cameraTr.gameObject.AddComponent<Camera>();
         MainCamera.orthographic = true;
+        // The screenshot key's capture runs after the camera's drawing (OnPostRender).
+        cameraTr.gameObject.AddComponent<HiResScreenShots>().SaveFolder = Application.persistentDataPath + "/Screenshots/";
+
+        GameObject staticCamera = NewChild("Static Camera").gameObject;
+        staticCamera.AddComponent<Camera>();
+        staticCamera.AddComponent<PixelPerfectStaticCamera>();
 
         guiMain = NewChild("GuiMain").gameObject;
         guiMain.AddComponent<Canvas>();
@@ -335,6 +341,13 @@ public class Game : MonoBehaviour
         WindHandler = Create<WindHandler>(h);
         dayColorHandler = Create<DayColorHandler>(h);
         SideMistsController = Create<SideMistsController>(WorldTransform);
+        Create<SyncAnimationsHandler>(h);
+        // The world around the village: its forests and props (placed on the grid's edges), the
+        // volcano, the sea.
+        Create<WorldReposition>(WorldTransform);
+        Create<VolcanoController>(WorldTransform);
+        Create<SeaAreaController>(WorldTransform);
+        Create<SeaCreator>(WorldTransform).CreateTiles_FakeGrid();
 
         scalesHandler = Create<ScalesHandler>(h);
         traitsHandler = Create<TraitsHandler>(h);
@@ -392,6 +405,7 @@ public class Game : MonoBehaviour
         researchTree = Create<ResearchTree>(ui);
         screenFlashGui = Create<ScreenFlashGui>(ui);
         skyScreen = Create<SkyScreen>(ui);
+        Create<CurrentTrackGUI>(ui).Initialise();
         confirmationMessage = Create<ConfirmationMessage>(ui);
         optionsMessage = Create<OptionsMessage>(ui);
         augurMessage = Create<AugurMessage>(ui);
@@ -484,6 +498,7 @@ public class Game : MonoBehaviour
         // The highscores screen starts shown so that Initialise finds its rows (an inactive screen
         // has none); it hides until a story ends.
         highScoreHandler.screen.Hide();
+        skyScreen.Initialise();
 
         // The options screen is built only when its rows' templates are there (its prefab).
         if (optionsGenerator != null && optionsGenerator.boolPrefab != null)
@@ -526,6 +541,7 @@ public class Game : MonoBehaviour
     {
         gamePhase = GamePhase.MAIN_MENU;
         SetHudShown(false);
+        musicController.SetLounge(true);
         UnityEngine.UI.Text titleText = cameraIntroController.titleScreen.GetComponent<UnityEngine.UI.Text>();
         if (titleText != null && string.IsNullOrEmpty(titleText.text))
         {
@@ -661,6 +677,7 @@ public class Game : MonoBehaviour
     public IEnumerator StartPlayingCO(bool newGame)
     {
         gamePhase = GamePhase.INTRO;
+        yearController.ForceSeasonGraphics(YearController.SeasonFromAbsDay(CurrentDay), true);
         cameraIntroController.MoveToLevel(false);
         yield return new WaitForSeconds(cameraIntroController.moveDuration);
 
@@ -673,6 +690,7 @@ public class Game : MonoBehaviour
         SetHudShown(true);
         gameStarted = true;
         gamePhase = GamePhase.PLAY_TIME;
+        musicController.SetLounge(false);
         if (newGame && GConfig.I.enableLoading)
         {
             SaveGame();
@@ -755,6 +773,8 @@ public class Game : MonoBehaviour
     {
         saveData.gameEnded = true;
         saveData.gameWon = won;
+        // The story is over: the highscores close onto the menus.
+        gamePhase = GamePhase.MAIN_MENU;
         eventController.EndGame();
         if (won)
         {
