@@ -4,8 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The difficulty of the story, kept in PlayerGameDetails. Each difficulty multiplies the
-/// threat (and the score) by its modifier, from Resources/Config/Difficulty.json (one value per
-/// DifficultyChoice, in the enum's order).
+/// threat (and the score) by its modifier and registers its group of modifiers (DifficultyModifiers)
+/// while it is played, from Resources/Config/Difficulty.json (one entry per DifficultyChoice, in
+/// the enum's order).
 /// </summary>
 public class DifficultyHandler
 {
@@ -13,6 +14,7 @@ public class DifficultyHandler
     private class Settings
     {
         public List<float> threatModifiers = new List<float>();
+        public List<DifficultyModifiers> modifiers = new List<DifficultyModifiers>();
     }
 
     private Settings settings;
@@ -40,6 +42,16 @@ public class DifficultyHandler
             int index = (int)GetCurrentDifficultyChoice();
             return index >= 0 && index < settings.threatModifiers.Count ? settings.threatModifiers[index] : 1f;
         }
+    }
+
+    /// <summary>
+    /// The modifiers of the story's difficulty replace those of the other difficulties (a new game,
+    /// a load).
+    /// </summary>
+    public void RegisterCurrentModifiers()
+    {
+        foreach (var modifiers in settings.modifiers) modifiers.Unregister();
+        settings.modifiers[(int)GetCurrentDifficultyChoice()].Register();
     }
 
     /// <summary>

@@ -34,6 +34,7 @@ public class ElderDefinition : GameElementDefinition
     [Tooltip("Winning a game with this elder unlocks the elder that names it here.")]
     public ElderDefinition unlockingElder;
     public TraitDefinition[] traits = new TraitDefinition[0];
+    public ElderModifiers modifiers = new ElderModifiers();
     public CustomElderTraitTag[] customTraitTags = new CustomElderTraitTag[0];
     public Details DefaultDetails = new Details();
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Knows the elder definitions and which one leads the current game (Game.I.elderDefinitionHandler).
 /// The current elder's traits are the "elder traits" the rules ask for; while it leads, its traits
-/// are registered as global traits. The state (current elder, what is kept per elder) is one
+/// are registered as global traits and its modifiers (ElderModifiers) are registered. The state (current elder, what is kept per elder) is one
 /// payload, SaveData, written as a whole by ElderDefinitionHandlerData.
 /// </summary>
 public class ElderDefinitionHandler : MonoBehaviour, ISaveable
@@ -161,7 +161,8 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
     }
 
     /// <summary>
-    /// Makes the current elder's traits global (and drops the previous elder's).
+    /// Makes the current elder's traits global and registers its modifiers (and drops the previous
+    /// elder's).
     /// </summary>
     private void RegisterCurrentElderTraits()
     {
@@ -171,6 +172,7 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
             {
                 if (t != null) t.Unregister();
             }
+            registeredElder.modifiers.Unregister();
         }
         registeredElder = GetCurrentElderDefinition();
         if (registeredElder != null)
@@ -179,6 +181,7 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
             {
                 if (t != null) t.Register();
             }
+            registeredElder.modifiers.Register();
         }
     }
 }

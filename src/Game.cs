@@ -600,6 +600,7 @@ public class Game : MonoBehaviour
         yield return mapController.InitialiseNewGameStartCO();
         scalesHandler.InitialiseNewGameStart();
         elderDefinitionHandler.InitialiseNewGameStart();
+        difficultyHandler.RegisterCurrentModifiers();
         researchHandler.InitialiseNewGameStart();
         buildingsHandler.InitialiseNewGameStart();
         yield return creaturesHandler.InitialiseNewGameStartCO();

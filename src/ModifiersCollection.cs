@@ -7,4 +7,20 @@ using System;
 public class ModifiersCollection
 {
     public Modifier[] modifiers = new Modifier[0];
+
+    public void Register()
+    {
+        for (var i = 0; i < modifiers.Length; i++)
+        {
+            modifiers[i].Register();
+        }
+    }
+
+    public void Unregister()
+    {
+        for (var i = 0; i < modifiers.Length; i++)
+        {
+            modifiers[i].Unregister();
+        }
+    }
 }

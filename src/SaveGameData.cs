@@ -191,6 +191,7 @@ public class SaveGameData: AbstractSaveData
 
         randomData.GetValues(gameController.cRandom);
         playerGameDetailsData.GetValues(gameController.playerGameDetails);
+        gameController.difficultyHandler.RegisterCurrentModifiers();
         loadedSaveVersion = gameController.playerGameDetails.saveData.saveVersion;
         Debug.LogError($"Loaded save version: {loadedSaveVersion}");
         elderDefinitionHandlerData.GetValues(gameController.elderDefinitionHandler);

@@ -88,8 +88,8 @@ public class DataRulesTests
     {
         using GameSession session = new GameSession();
         ElderDefinitionHandler elders = Game.I.elderDefinitionHandler;
-        ElderDefinition dad = elders.GetAllElderDefinitions().Single(e => e.traits.Any(t => t is FloatPercentModifier));
-        FloatPercentModifier modifier = dad.traits.OfType<FloatPercentModifier>().Single();
+        ElderDefinition dad = elders.GetAllElderDefinitions().Single(e => e.modifiers.modifiers.Any(t => t is FloatPercentModifier));
+        FloatPercentModifier modifier = dad.modifiers.modifiers.OfType<FloatPercentModifier>().Single();
         GameParameter<float> parameter = modifier.Parameter;
         Assert.Same(PConfig.I.EventNatureWeight_Weather, parameter);
         float baseValue = parameter.BaseValue;
