@@ -9,7 +9,8 @@ using Debug = UnityEngine.Debug;
 /// The village map. For a new game it sizes and creates the Grid, then builds a tile (MapTerrain)
 /// on every cell from the story's seed: the base terrain, the noise layers of GConfig laid one
 /// over the other (the bounty and bonus layers are laid over the tile's own terrain), the clumps
-/// of mapConfig, the eroded corners; then the four sides of the outer ring (MapOuterTerrain) with
+/// of mapConfig, the eroded corners, the outer lands along a border and the river (each with
+/// GConfig's chance); then the four sides of the outer ring (MapOuterTerrain) with
 /// their structures, the spawn points, the sea and the side mists. The same seed always gives the
 /// same map, so a save keeps the seed and what changed since (each tile's definition and data).
 /// It answers what the game asks of the map: tiles and buildings at cells, walkability, the
@@ -285,6 +286,14 @@ public class MapController : MonoBehaviour, IClearable
         // The outer ring: one terrain per side, the sea to the south.
         TerrainDefinition[] sideDefs = ChooseOuterDefinitions(rnd);
         ErodeCorners(rnd, defs, heights, sideDefs, sizeX, sizeY, config.erodeCorners);
+        if (config.forcedOuterLands && rnd.RollControlled(config.outerLandsChance))
+        {
+            CreateOuterLands(rnd, defs, heights, sideDefs, sizeX, sizeY);
+        }
+        if (config.createRiver && rnd.RollControlled(config.riverChance))
+        {
+            CreateRiver(rnd, defs, heights, sizeX, sizeY);
+        }
 
         // The tiles.
         for (int i = 0; i < sizeX; i++)
@@ -508,6 +517,51 @@ public class MapController : MonoBehaviour, IClearable
                 defs[p.x, p.y] = def;
                 heights[p.x, p.y] = HeightOf(def, 1);
             }
+        }
+    }
+
+    /// <summary>
+    /// The tiles along one land border (north, east or west) take that side's outer terrain; a
+    /// walkable one turns into the forest layer's terrain when GConfig.replaceOuterWalkableWithForest.
+    /// </summary>
+    private static void CreateOuterLands(CRandom rnd, TerrainDefinition[,] defs, int[,] heights, TerrainDefinition[] sideDefs,
+        int sizeX, int sizeY)
+    {
+        Direction[] sides = { Direction.N, Direction.E, Direction.W };
+        Direction side = sides[rnd.Int(sides.Length)];
+        TerrainDefinition def = sideDefs[(int)side];
+        if (def.walkable && GConfig.I.replaceOuterWalkableWithForest)
+        {
+            def = GConfig.I.forestLayer.TerrainDef;
+        }
+        for (int i = 0; i < sizeX; i++)
+        {
+            for (int j = 0; j < sizeY; j++)
+            {
+                if ((side == Direction.N && j == sizeY - 1) || (side == Direction.E && i == sizeX - 1) || (side == Direction.W && i == 0))
+                {
+                    defs[i, j] = def;
+                    heights[i, j] = HeightOf(def, 1);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// A river of the lake's terrain flows from a tile of the north border down to the sea, turning
+    /// a tile aside now and then.
+    /// </summary>
+    private void CreateRiver(CRandom rnd, TerrainDefinition[,] defs, int[,] heights, int sizeX, int sizeY)
+    {
+        TerrainDefinition water = FindInnerWaterDefinition();
+        int i = rnd.Int(sizeX);
+        for (int j = sizeY - 1; j >= 0; j--)
+        {
+            defs[i, j] = water;
+            heights[i, j] = 0;
+            i = Mathf.Clamp(i + rnd.Int(-1, 2), 0, sizeX - 1);
+            defs[i, j] = water;
+            heights[i, j] = 0;
         }
     }
 
