@@ -159,5 +159,10 @@ public static class Program
                 .Where(c => c != null).GroupBy(c => c.GetType().Name).Select(g => $"{g.Count()} {g.Key}");
             Console.WriteLine($"{PathOf(world)}: {string.Join(", ", kinds)}");
         }
+        // The view: what the camera frames (its size) and where the world is moved to.
+        if (Game.I != null && Game.I.MainCamera != null)
+        {
+            Console.WriteLine($"{PathOf(Game.I.MainCamera.transform)}: size {Game.I.MainCamera.orthographicSize:0.##}, world at {(Vector2)Game.I.WorldPos}");
+        }
     }
 }

@@ -158,8 +158,8 @@ public class CameraZoomer : GameVisualElement
         pixelTransform = Game.I.WorldTransform.GetOrAddComponent<PixelTransform>();
         _isAnimatingZoom = false;
         CanPan = true;
-        ResetZoomLevel();
         UpdateUnzoomedOrthoSize();
+        ResetZoomLevel();
     }
 
     public void UpdateUnzoomedOrthoSize()

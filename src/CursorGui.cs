@@ -66,6 +66,7 @@ public class CursorGui : GameUIElement
     private void Update()
     {
         RefreshMouse();
+        StaticInput.DetectInputSystem(mouseMoved);
         if (StaticInput.CurrentInputSystem == InputSystem.Mouse && mouseMoved)
         {
             transform.position = Input.mousePosition;

@@ -269,6 +269,8 @@ public class Game : MonoBehaviour
         Transform cameraTr = NewChild("Main Camera");
         MainCamera = cameraTr.gameObject.AddComponent<Camera>();
         MainCamera.orthographic = true;
+        // The gamma and saturation options act on the camera's colour correction.
+        cameraTr.gameObject.AddComponent<UnityStandardAssets.ImageEffects.ColorCorrectionCurves>();
 
         guiMain = NewChild("GuiMain").gameObject;
         guiMain.AddComponent<Canvas>();
@@ -403,6 +405,7 @@ public class Game : MonoBehaviour
             optionsGenerator = Create<OptionsGenerator>(ui);
         }
         dateUI = Create<TooltipDate>(ui);
+        cameraResizer.SetOrthoSize(cameraResizer.defaultOrthoSize, true);
         cameraZoomer.Initialise();
         actionsHandler.Initialise(ActionsUi_Left, ActionsUi_Left.GetComponentInChildren<ActionsNextTurnAnimation>(true));
         // The choice of a building to build sits on the village's HUD.
@@ -489,6 +492,11 @@ public class Game : MonoBehaviour
         if (optionsGenerator != null && optionsGenerator.boolPrefab != null)
         {
             yield return optionsGenerator.InitialiseCO();
+            // The stored options take effect once, as their rows apply them.
+            foreach (OptionsValueHolder holder in optionsMessage.GetComponentsInChildren<OptionsValueHolder>(true))
+            {
+                holder.ApplyStored();
+            }
         }
 
         Ready = true;

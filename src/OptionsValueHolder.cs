@@ -68,6 +68,11 @@ public abstract class OptionsValueHolder : MonoBehaviour
 
     protected abstract void ApplyPending();
 
+    /// <summary>
+    /// Applies the stored setting as a change on the row would (once, at start).
+    /// </summary>
+    public abstract void ApplyStored();
+
     public abstract void ConfirmPreviousValue();
 
     public abstract void ReloadPreviousValue();

@@ -44,6 +44,11 @@ public abstract class ParamOptionsHolder<T> : OptionsValueHolder
         onApply?.Invoke(Value);
     }
 
+    public override void ApplyStored()
+    {
+        onApply?.Invoke(readFunc());
+    }
+
     public override void ConfirmPreviousValue()
     {
         ReadCurrent();

@@ -27,6 +27,17 @@ public class ParamOptionsIntHolder : ParamOptionsHolder<int>
     }
 
     /// <summary>
+    /// A key binding is not applied: StaticInput reads the player's keys from the options itself.
+    /// </summary>
+    public override void ApplyStored()
+    {
+        if (GetComponent<BindingOptionUI>() == null)
+        {
+            base.ApplyStored();
+        }
+    }
+
+    /// <summary>
     /// A binding's value is a key; any other is kept between minimum and maximum.
     /// </summary>
     protected override int Limit(int v)

@@ -356,15 +356,17 @@ public static class StaticInput
     /// </summary>
     public static void SwitchInputSystem(global::InputSystem system)
     {
-        if (system == global::InputSystem.MouseAndKeyboard)
-        {
-            system = global::InputSystem.Mouse;
-        }
+        bool fromMouse = currentInputSystem == global::InputSystem.Mouse && system != global::InputSystem.Mouse;
         if (system != currentInputSystem)
         {
             switchFrame = Time.frameCount;
         }
         currentInputSystem = system;
+        // The keys take the focus up where the mouse left it.
+        if (fromMouse && lastFocusGroup != null && lastFocusGroup.gameObject.activeInHierarchy)
+        {
+            lastFocusGroup.StartFocusing();
+        }
 
         registeredUIs.RemoveAll(ui => ui == null || (ui is Object o && o == null));
         foreach (IControllerUI ui in registeredUIs.ToArray())
@@ -374,6 +376,33 @@ public static class StaticInput
         if (Game.I != null && Game.I.cursorGui != null)
         {
             Game.I.cursorGui.Show(true);
+        }
+    }
+
+    /// <summary>
+    /// The player plays with what was used last: a key (the keyboard), a joystick button (the
+    /// controller) or the mouse moved.
+    /// </summary>
+    public static void DetectInputSystem(bool mouseMoved)
+    {
+        global::InputSystem system = currentInputSystem;
+        if (Input.anyKeyDown)
+        {
+            for (KeyCode key = KeyCode.Backspace; key <= KeyCode.Joystick8Button19; key++)
+            {
+                if (Input.GetKeyDown(key) && (key < KeyCode.Mouse0 || key > KeyCode.Mouse6))
+                {
+                    system = key >= KeyCode.JoystickButton0 ? global::InputSystem.Controller : global::InputSystem.MouseAndKeyboard;
+                }
+            }
+        }
+        else if (mouseMoved)
+        {
+            system = global::InputSystem.Mouse;
+        }
+        if (system != currentInputSystem)
+        {
+            SwitchInputSystem(system);
         }
     }
 
