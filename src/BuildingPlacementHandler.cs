@@ -49,38 +49,20 @@ public class BuildingPlacementHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Keys while the position is chosen: the arrows move over the grid's terrains, accept places
-    /// the building there, back cancels.
+    /// Back cancels while the position is chosen (the map's GridInputFocusGroup moves over the
+    /// terrains and places the building with accept).
     /// </summary>
     private void HandleKeys()
     {
         if (StaticInput.InputDown(GameInput.back))
         {
             CancelPlacement();
-            return;
         }
-        if (StaticInput.InputDown(GameInput.accept))
-        {
-            PlaceOn(hoveredTerrain);
-            return;
-        }
-        int di = (StaticInput.InputDown(GameInput.moveRight) ? 1 : 0) - (StaticInput.InputDown(GameInput.moveLeft) ? 1 : 0);
-        int dj = (StaticInput.InputDown(GameInput.moveUp) ? 1 : 0) - (StaticInput.InputDown(GameInput.moveDown) ? 1 : 0);
-        if (di == 0 && dj == 0) return;
+    }
 
-        Grid grid = Game.I.grid;
-        if (hoveredTerrain == null)
-        {
-            // The first step starts from the middle of the map.
-            Focus(Game.I.mapController.GetTerrain(grid.gridSizeX / 2, grid.gridSizeY / 2));
-            return;
-        }
-        int i = hoveredTerrain.cell.i + di;
-        int j = hoveredTerrain.cell.j + dj;
-        if (grid.IsInBounds(i, j))
-        {
-            Focus(Game.I.mapController.GetTerrain(i, j));
-        }
+    private GridInputFocusGroup GridFocusGroup
+    {
+        get { return Game.I.WorldTransform.GetComponentInChildren<GridInputFocusGroup>(true); }
     }
 
     /// <summary>
@@ -123,6 +105,12 @@ public class BuildingPlacementHandler : MonoBehaviour
         {
             Focus(hoveredTerrain);
         }
+        if (choosingPosition)
+        {
+            // The keys start from the hovered terrain, or from the middle of the map.
+            Grid grid = Game.I.grid;
+            StaticInput.ForceInGameStartFocusOn(GridFocusGroup, hoveredTerrain != null ? hoveredTerrain : Game.I.mapController.GetTerrain(grid.gridSizeX / 2, grid.gridSizeY / 2));
+        }
         onPlacingChanged?.Invoke();
     }
 
@@ -133,6 +121,7 @@ public class BuildingPlacementHandler : MonoBehaviour
     public void Focus(MapTerrain terrain)
     {
         hoveredTerrain = terrain;
+        GridFocusGroup.Current = terrain;
         if (!choosingPosition) return;
 
         RemovePlanningBuilding();
@@ -185,6 +174,7 @@ public class BuildingPlacementHandler : MonoBehaviour
         if (!multiMode)
         {
             choosingPosition = false;
+            StaticInput.ForceInGameStopFocusOn(GridFocusGroup);
         }
         SkipFrameDuringInteractions = 1;
         building.ConfirmPlacementAction(instantMode, multiMode);
@@ -202,6 +192,7 @@ public class BuildingPlacementHandler : MonoBehaviour
         CurrentDefinition = null;
         if (wasPlacing)
         {
+            StaticInput.ForceInGameStopFocusOn(GridFocusGroup);
             onPlacingChanged?.Invoke();
         }
     }

@@ -723,6 +723,8 @@ public class MapController : MonoBehaviour, IClearable
         Transform parent = Game.I.WorldTransform != null ? Game.I.WorldTransform : transform;
         go.transform.SetParent(parent, false);
         mapRoot = go.transform;
+        // The keys move over the map's terrains while a building is placed.
+        go.AddComponent<GridInputFocusGroup>();
     }
 
     #endregion

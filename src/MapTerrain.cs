@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 /// on it, regrowing each day), the building placed on it and the one hidden under it while a task
 /// is performed there, and the wild creatures spawned on it.
 /// </summary>
-public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement, IPointerClickHandler
+public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement, IPointerClickHandler, IPointerEnterHandler
 {
     /// <summary>
     /// Extra pixel depth of the tiles: negative, so they stay behind everything on the same row.
@@ -482,6 +482,14 @@ public class MapTerrain : GameWorldElement, ITerrainSelectable, IGameplayElement
         {
             building.ConfirmPlanned();
         }
+    }
+
+    /// <summary>
+    /// The pointer (or the keys' focus) is on the tile: a building being placed is shown here.
+    /// </summary>
+    public void OnPointerEnter(PointerEventData eventData)
+    {
+        Game.I.BuildingPlacementHandler.Focus(this);
     }
 
     /// <summary>
