@@ -185,6 +185,7 @@ public class AudioController : MonoSingleton<AudioController>
     /// </summary>
     public void SetMasterVolume(int level)
     {
+        OConfig.Instance.masterLevel = level;
         MasterVolume = LevelToVolume(level);
         RefreshSources();
     }

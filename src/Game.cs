@@ -274,6 +274,7 @@ public class Game : MonoBehaviour
 
         guiMain = NewChild("GuiMain").gameObject;
         guiMain.AddComponent<Canvas>();
+        NewChild("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
 
         // One UI layer per input layer (InputEnabler finds them in its Awake), each with the image
         // that stops the pointer while its layer is open; only the game's layer starts open.

@@ -53,6 +53,7 @@ public class OConfig
 
     [Header("Audio")]
     public bool masterOn = true;
+    public int masterLevel = 5;
     public bool musicOn = true;
     public bool sfxsOn = true;
     public bool uisfxOn = true;

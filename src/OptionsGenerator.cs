@@ -299,7 +299,7 @@ public class OptionsGenerator : MonoBehaviour
 			yield return null;
 		}
 
-		GenerateOption("master_level", this.newPivot_Audio, () => 5, new Action<int>(Game.I.audioController.SetMasterVolume), 0, GConfig.I.maxMusicLevelShown, true, false);
+		GenerateOption("master_level", this.newPivot_Audio, () => OConfig.Instance.masterLevel, new Action<int>(Game.I.audioController.SetMasterVolume), 0, GConfig.I.maxMusicLevelShown, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
 			yield return null;

@@ -115,6 +115,23 @@ namespace UnityEngine.EventSystems
             }
         }
 
+        /// <summary>The input module's navigation: an arrow key pressed sends a move to the selected object.</summary>
+        protected virtual void Update()
+        {
+            if (!m_sendNavigationEvents || m_CurrentSelected == null)
+            {
+                return;
+            }
+            MoveDirection dir = Input.GetKeyDown(KeyCode.LeftArrow) ? MoveDirection.Left
+                : Input.GetKeyDown(KeyCode.RightArrow) ? MoveDirection.Right
+                : Input.GetKeyDown(KeyCode.UpArrow) ? MoveDirection.Up
+                : Input.GetKeyDown(KeyCode.DownArrow) ? MoveDirection.Down : MoveDirection.None;
+            if (dir != MoveDirection.None)
+            {
+                ExecuteEvents.Execute(m_CurrentSelected, new AxisEventData(this) { moveDir = dir }, ExecuteEvents.moveHandler);
+            }
+        }
+
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
             if (m_SelectionGuard)
@@ -356,5 +373,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
         public virtual void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
         public virtual void OnDeselect(BaseEventData eventData) { Execute(EventTriggerType.Deselect, eventData); }
+        public virtual void OnMove(AxisEventData eventData) { Execute(EventTriggerType.Move, eventData); }
     }
 }

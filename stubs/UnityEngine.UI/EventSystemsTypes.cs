@@ -19,7 +19,7 @@ namespace UnityEngine.EventSystems
     public interface IUpdateSelectedHandler : IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { }
     public interface ICancelHandler : IEventSystemHandler { }
 
@@ -172,6 +172,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
+        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
 
         private static List<T> GetEventList<T>(GameObject go) where T : IEventSystemHandler
         {

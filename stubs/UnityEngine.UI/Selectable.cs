@@ -375,6 +375,11 @@ namespace UnityEngine.UI
             EvaluateAndTransitionToSelectionState();
         }
 
+        /// <summary>The game moves between its items with its own focus groups: a plain selectable keeps the selection.</summary>
+        public virtual void OnMove(AxisEventData eventData)
+        {
+        }
+
         public virtual void OnSelect(BaseEventData eventData)
         {
             hasSelection = true;
@@ -649,6 +654,40 @@ namespace UnityEngine.UI
             Set(input, false);
         }
 
+        /// <summary>A whole number, or a tenth of the range, per step.</summary>
+        private float stepSize
+        {
+            get { return m_WholeNumbers ? 1f : (maxValue - minValue) * 0.1f; }
+        }
+
+        /// <summary>The arrows along the slider step its value while it is selected.</summary>
+        public override void OnMove(AxisEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            bool reversed = direction == Direction.RightToLeft || direction == Direction.TopToBottom;
+            bool horizontal = direction == Direction.LeftToRight || direction == Direction.RightToLeft;
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Left:
+                case MoveDirection.Right:
+                    if (horizontal)
+                    {
+                        Set(value + ((eventData.moveDir == MoveDirection.Right) != reversed ? stepSize : -stepSize));
+                    }
+                    break;
+                case MoveDirection.Up:
+                case MoveDirection.Down:
+                    if (!horizontal)
+                    {
+                        Set(value + ((eventData.moveDir == MoveDirection.Up) != reversed ? stepSize : -stepSize));
+                    }
+                    break;
+            }
+        }
+
         protected virtual void Set(float input, bool sendCallback = true)
         {
             float newValue = Mathf.Clamp(input, minValue, maxValue);
@@ -782,6 +821,8 @@ namespace UnityEngine.UI
 
         public bool IsExpanded { get; private set; }
 
+        private GameObject m_Dropdown;
+
         public DropdownEvent onValueChanged
         {
             get { return m_OnValueChanged ?? (m_OnValueChanged = new DropdownEvent()); }
@@ -849,6 +890,10 @@ namespace UnityEngine.UI
             RefreshShownValue();
         }
 
+        /// <summary>
+        /// Opens the list: a "Dropdown List" child with one item a option ("Item 0: text"), a Toggle on for the
+        /// current value; a click on an item takes its value and closes the list.
+        /// </summary>
         public void Show()
         {
             if (!IsActive() || !IsInteractable() || IsExpanded)
@@ -856,6 +901,37 @@ namespace UnityEngine.UI
                 return;
             }
             IsExpanded = true;
+            m_Dropdown = new GameObject("Dropdown List");
+            m_Dropdown.transform.SetParent(transform, false);
+            for (int i = 0; i < options.Count; i++)
+            {
+                GameObject item = new GameObject("Item " + i + ": " + options[i].text);
+                item.transform.SetParent(m_Dropdown.transform, false);
+                item.AddComponent<Text>().text = options[i].text;
+                Toggle toggle = item.AddComponent<Toggle>();
+                toggle.SetIsOnWithoutNotify(i == value);
+                toggle.onValueChanged.AddListener(x => OnSelectItem(toggle));
+            }
+        }
+
+        private void OnSelectItem(Toggle toggle)
+        {
+            if (!toggle.isOn)
+            {
+                toggle.isOn = true;
+            }
+            value = toggle.transform.GetSiblingIndex();
+            Hide();
+        }
+
+        public void Hide()
+        {
+            if (m_Dropdown != null)
+            {
+                Destroy(m_Dropdown);
+            }
+            m_Dropdown = null;
+            IsExpanded = false;
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
