@@ -1,0 +1,107 @@
+using Xunit;
+
+public class OptionsInputTests
+{
+    /// <summary>
+    /// Sound turned off and applied on the options screen: the next start is silent.
+    /// </summary>
+    [Fact]
+    public void SoundTurnedOffStaysOffAtTheNextStart()
+    {
+        string dataPath;
+        using (GameSession session = new GameSession())
+        {
+            dataPath = session.DataPath;
+            session.Run("click BtnOptions", "click TabAudio", "click Option_master_on", "click BtnApply", "quit");
+        }
+
+        OConfig.Instance = OConfig.CreateDefault();
+        using (GameSession session = new GameSession(dataPath: dataPath))
+        {
+            Assert.True(Game.I.audioController.MasterMuted);
+        }
+    }
+
+    /// <summary>
+    /// A drop-down's item clicked and a slider stepped by the arrows, applied: both are shown again after a restart.
+    /// </summary>
+    [Fact]
+    public void ADropDownItemAndASliderStepAreKept()
+    {
+        string dataPath;
+        using (GameSession session = new GameSession())
+        {
+            dataPath = session.DataPath;
+            string list = session.Run("click BtnOptions", "click TabVideo", "click Option_target_framerate", "show");
+            Assert.Contains("Option_target_framerate/Dropdown List/Item 3: Uncapped [click]: Uncapped", list);
+            string shown = session.Run("click Item 3: Uncapped", "frames 1", "click TabAudio", "click Option_master_level",
+                "key RightArrow", "key RightArrow", "click BtnApply", "show");
+            Assert.DoesNotContain("Dropdown List", shown);
+            Assert.Contains("Option_master_level/Value: 7", shown);
+            Assert.Equal(-1, OConfig.Instance.targetFramerate);
+        }
+
+        OConfig.Instance = OConfig.CreateDefault();
+        using (GameSession session = new GameSession(dataPath: dataPath))
+        {
+            string shown = session.Run("click BtnOptions", "click TabVideo", "show", "click TabAudio", "show");
+            Assert.Contains("Option_target_framerate/Value: Uncapped", shown);
+            Assert.Contains("Option_master_level/Value: 7", shown);
+        }
+    }
+
+    /// <summary>
+    /// In play, E zooms in, D pans the view, Q zooms back out.
+    /// </summary>
+    [Fact]
+    public void ZoomAndPanKeysChangeTheView()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        float unzoomed = Game.I.MainCamera.orthographicSize;
+        Assert.True(unzoomed > 0);
+
+        session.Run("key E", "frames 30");
+        Assert.True(Game.I.MainCamera.orthographicSize < unzoomed);
+        float x = Game.I.WorldPos.x;
+        session.Run("key D");
+        Assert.NotEqual(x, Game.I.WorldPos.x);
+        session.Run("key Q", "frames 30");
+        Assert.Equal(unzoomed, Game.I.MainCamera.orthographicSize, 3);
+    }
+
+    /// <summary>
+    /// The slot menu and the new game menu by keys alone: Return plays, the arrows reach a difficulty and the start.
+    /// </summary>
+    [Fact]
+    public void ArrowsAndReturnPickTheMenusButtons()
+    {
+        using GameSession session = new GameSession();
+        session.Run("key Space", "frames 100", "key Return", "frames 100");
+        string chosen = session.Run("key UpArrow", "key RightArrow", "key Return", "show");
+        Assert.Contains("DifficultyTabs/Chosen: Hard", chosen);
+
+        session.Run("key DownArrow", "key Return", "frames 200");
+        Assert.True(Game.I.GameIsStarted());
+    }
+
+    /// <summary>
+    /// While a building is placed the keys drive the map's GridInputFocusGroup; cancelling lets it go.
+    /// </summary>
+    [Fact]
+    public void PlacementByKeysGoesThroughTheGridFocusGroup()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30");
+        GridInputFocusGroup group = Assert.IsType<GridInputFocusGroup>(FocusGroupStatics.CurrentlyFocused);
+
+        session.Run("key RightArrow");
+        MapTerrain hovered = Game.I.BuildingPlacementHandler.hoveredTerrain;
+        Assert.Equal(Game.I.grid.gridSizeX / 2 + 1, hovered.cell.i);
+        Assert.Same(hovered, group.Current);
+
+        session.Run("key Escape", "frames 2");
+        Assert.Null(FocusGroupStatics.CurrentlyFocused);
+    }
+}
