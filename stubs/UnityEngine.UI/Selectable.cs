@@ -924,6 +924,12 @@ namespace UnityEngine.UI
             Hide();
         }
 
+        protected override void OnDisable()
+        {
+            Hide();
+            base.OnDisable();
+        }
+
         public void Hide()
         {
             if (m_Dropdown != null)
