@@ -268,6 +268,8 @@ public class Game : MonoBehaviour
         Transform cameraTr = NewChild("Main Camera");
         MainCamera = cameraTr.gameObject.AddComponent<Camera>();
         MainCamera.orthographic = true;
+        // The gamma and saturation options act on the camera's colour correction.
+        cameraTr.gameObject.AddComponent<UnityStandardAssets.ImageEffects.ColorCorrectionCurves>();
         // The screenshot key's capture runs after the camera's drawing (OnPostRender).
         cameraTr.gameObject.AddComponent<HiResScreenShots>().SaveFolder = Application.persistentDataPath + "/Screenshots/";
 
@@ -277,6 +279,7 @@ public class Game : MonoBehaviour
 
         guiMain = NewChild("GuiMain").gameObject;
         guiMain.AddComponent<Canvas>();
+        NewChild("EventSystem").gameObject.AddComponent<UnityEngine.EventSystems.EventSystem>();
 
         // One UI layer per input layer (InputEnabler finds them in its Awake), each with the image
         // that stops the pointer while its layer is open; only the game's layer starts open.
@@ -416,6 +419,7 @@ public class Game : MonoBehaviour
             optionsGenerator = Create<OptionsGenerator>(ui);
         }
         dateUI = Create<TooltipDate>(ui);
+        cameraResizer.SetOrthoSize(cameraResizer.defaultOrthoSize, true);
         cameraZoomer.Initialise();
         actionsHandler.Initialise(ActionsUi_Left, ActionsUi_Left.GetComponentInChildren<ActionsNextTurnAnimation>(true));
         // The choice of a building to build sits on the village's HUD.
@@ -503,6 +507,11 @@ public class Game : MonoBehaviour
         if (optionsGenerator != null && optionsGenerator.boolPrefab != null)
         {
             yield return optionsGenerator.InitialiseCO();
+            // The stored options take effect once, as their rows apply them.
+            foreach (OptionsValueHolder holder in optionsMessage.GetComponentsInChildren<OptionsValueHolder>(true))
+            {
+                holder.ApplyStored();
+            }
         }
 
         Ready = true;

@@ -57,6 +57,9 @@ namespace UnityEngine.EventSystems
             }
         }
 
+        /// <summary>The selectable last clicked: the arrow keys move on it.</summary>
+        private GameObject m_CurrentSelected;
+
         /// <summary>The object the host last put the pointer on (SimulateClick).</summary>
         private static GameObject hoveredObject;
 
@@ -77,6 +80,23 @@ namespace UnityEngine.EventSystems
                 fallbackCurrent = null;
             }
             base.OnDisable();
+        }
+
+        /// <summary>The input module's navigation: an arrow key pressed sends a move to the selected object.</summary>
+        protected virtual void Update()
+        {
+            if (m_CurrentSelected == null)
+            {
+                return;
+            }
+            MoveDirection dir = Input.GetKeyDown(KeyCode.LeftArrow) ? MoveDirection.Left
+                : Input.GetKeyDown(KeyCode.RightArrow) ? MoveDirection.Right
+                : Input.GetKeyDown(KeyCode.UpArrow) ? MoveDirection.Up
+                : Input.GetKeyDown(KeyCode.DownArrow) ? MoveDirection.Down : MoveDirection.None;
+            if (dir != MoveDirection.None)
+            {
+                ExecuteEvents.Execute(m_CurrentSelected, new AxisEventData(this) { moveDir = dir }, ExecuteEvents.moveHandler);
+            }
         }
 
         public bool IsPointerOverGameObject()
@@ -142,6 +162,10 @@ namespace UnityEngine.EventSystems
             if (!IsSimulatedHitAllowed(target))
             {
                 return false;
+            }
+            if (current != null)
+            {
+                current.m_CurrentSelected = ExecuteEvents.GetEventHandler<IMoveHandler>(target);
             }
             Vector3 mouse = Input.mousePosition;
             PointerEventData data = new PointerEventData(current) { position = new Vector2(mouse.x, mouse.y) };

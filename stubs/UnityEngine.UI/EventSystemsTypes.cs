@@ -10,12 +10,31 @@ namespace UnityEngine.EventSystems
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { }
     public interface ICancelHandler : IEventSystemHandler { }
+
+    public enum MoveDirection
+    {
+        Left = 0,
+        Up = 1,
+        Right = 2,
+        Down = 3,
+        None = 4
+    }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem)
+        {
+        }
+    }
+
+    public class AxisEventData : BaseEventData
+    {
+        public MoveDirection moveDir { get; set; }
+
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
     }
@@ -51,6 +70,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown((PointerEventData)d);
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp((PointerEventData)d);
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick((PointerEventData)d);
+        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove((AxisEventData)d);
 
         private static List<T> GetEventList<T>(GameObject go) where T : IEventSystemHandler
         {
