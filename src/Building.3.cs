@@ -330,7 +330,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
         if (DEBUG_CONSTRUCTION || DEBUG_PIPO_ASSIGNMENT) Print($"Adding worker");
 
-        bool success = TakeWorker(action, prechosenWorker);
+        bool success = TakeWorker(action, prechosenWorker, !atLoad);
 
         if (success)
         {
@@ -465,6 +465,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                 loadedPip.TeleportPos(GetWaitFrontPosition(0));
                 DirectAddWorker(saveData.actionChoice.ActionAssignment, loadedPip, true, true);
             }
+            MoveBookedWorkersHere();
         }
 
         // DirectAddWorker reassigns the action and resets its remaining turns, so the backed-up

@@ -1510,6 +1510,7 @@ public class Creature : GameWorldElement, IGameplayElement
         }
         courseRoutine = null;
         playingFreeCourse = false;
+        IsReachingTarget = false;
         // After a course the creature goes about on its own, unless an event or a pause holds it.
         if (!free && IsAlive && !movementsPaused && !eventControlled)
         {

@@ -185,6 +185,7 @@ public class CurrentSlotMenu : MessagePanel
 			{
 				Cat.Debug.LogError("Found exception while loading: " + e.StackTrace);
 				Game.I.bugReportHandler.SendErrorReport("Loading game state.", true);
+				someActionPerformed = false;
 				// Rethrown after reporting so the failure still reaches the caller.
 				throw;
 			}

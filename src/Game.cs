@@ -720,6 +720,11 @@ public class Game : MonoBehaviour
 
         if (GConfig.I.autoSaveEachTurn && GConfig.I.enableLoading && gameStarted)
         {
+            // The day's work is done once no building is still advancing its construction.
+            while (buildingsHandler.currentBuildings.Exists(b => b.isWipAdvancing))
+            {
+                yield return null;
+            }
             SaveGame();
         }
     }

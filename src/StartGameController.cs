@@ -21,8 +21,13 @@ public class StartGameController : MonoBehaviour
         StartStory(NewGameCO(true));
     }
 
+    /// <summary>
+    /// The save is read at once, so that a damaged one throws to the caller (the slot menu reports
+    /// it) before the story in play is cleared.
+    /// </summary>
     public void LoadGame_FromIntro()
     {
+        Game.I.saveSystemGame.Load();
         StartStory(LoadGameCO(true));
     }
 
@@ -96,7 +101,10 @@ public class StartGameController : MonoBehaviour
         yield return game.ClearGame();
         GConfig.I.SetupForNormalGame();
 
-        game.saveSystemGame.Load();
+        if (!fromIntro)
+        {
+            game.saveSystemGame.Load();
+        }
         game.SaveGameData.Initialise(game);
         yield return game.SaveGameData.Load(game, default);
 

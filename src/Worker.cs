@@ -185,7 +185,6 @@ public class Worker : Creature
         travel.pos = worldPos;
         travel.ignoreWalkability = true;
         PerformCourse(newCourse);
-        ForceReachingTarget();
     }
 
     /// <summary>

@@ -1,0 +1,41 @@
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// A story saved with a villager at work goes on when it is continued: the days pass and the
+/// building produces as before the save.
+/// </summary>
+public class ContinuedStoryTests
+{
+    private static int Wood()
+    {
+        return Game.I.resourcesHandler.resourceContainers.Values.First(c => c.ResourceType.name == "Wood").Available;
+    }
+
+    [Fact]
+    public void AContinuedStoryWithAVillagerAtWorkPassesItsDaysAndProduces()
+    {
+        string dataPath;
+        using (GameSession session = new GameSession())
+        {
+            dataPath = session.DataPath;
+            session.NewGame();
+            Building woodcutter = Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter");
+            session.Run("click " + woodcutter.name, "frames 100", "click NextDayButton", "frames 5", "click Yes", "frames 600", "quit");
+        }
+
+        using (GameSession session = new GameSession(dataPath: dataPath))
+        {
+            session.Run("key Space", "frames 50", "click CurrentSlotMenu/BtnPlay", "frames 300");
+            Assert.Equal(2, Game.CurrentDay);
+            int wood = Wood();
+            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
+            Assert.Equal(3, Game.CurrentDay);
+            Assert.True(Wood() > wood);
+            wood = Wood();
+            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
+            Assert.Equal(4, Game.CurrentDay);
+            Assert.True(Wood() > wood);
+        }
+    }
+}
