@@ -358,6 +358,7 @@ public class Game : MonoBehaviour
             eventController.gameObject.AddComponent<ApocalypseController>();
         }
         statisticsHandler = Create<StatisticsHandler>(h);
+        Create<HistoryHelper>(h);
         unlocksHandler = Create<UnlocksHandler>(h);
         GameCutscenesHandler = Create<GameCutscenesHandler>(h);
         tutorialController = Create<TutorialController>(h);
@@ -396,6 +397,8 @@ public class Game : MonoBehaviour
         optionsMessage = Create<OptionsMessage>(ui);
         augurMessage = Create<AugurMessage>(ui);
         highScoreHandler = Create<HighscoreHandler>(ui);
+        // The feedback popup, found by its name by the feedback helpers on it.
+        Create<Stomt.StomtPopup>(ui);
         // The options screen holds its generator (Prefabs/OptionsMessage).
         optionsGenerator = optionsMessage != null ? optionsMessage.GetComponentInChildren<OptionsGenerator>(true) : null;
         if (optionsGenerator == null)
@@ -484,6 +487,13 @@ public class Game : MonoBehaviour
         // The highscores screen starts shown so that Initialise finds its rows (an inactive screen
         // has none); it hides until a story ends.
         highScoreHandler.screen.Hide();
+        MonoSingleton<AnalyticsHelper>.I.SetupAnalytics();
+        // The player's picture from the platform, when it runs.
+        Steamworks.CSteamID steamId = MySteamUtils.PlayerSteamId;
+        if (!steamId.Equals(Steamworks.CSteamID.Nil))
+        {
+            playerGameDetails.playerIcon = MySteamUtils.GetSteamImageAsTexture2D(Steamworks.SteamFriends.GetLargeFriendAvatar(steamId));
+        }
 
         // The options screen is built only when its rows' templates are there (its prefab).
         if (optionsGenerator != null && optionsGenerator.boolPrefab != null)
@@ -711,6 +721,7 @@ public class Game : MonoBehaviour
     private IEnumerator GoToNextDayCO()
     {
         yield return passTurnController.PassTurnCO();
+        HistoryHelper.I.StepHistory(CurrentDay);
 
         if (ShouldEndGame(out bool won))
         {
@@ -761,6 +772,7 @@ public class Game : MonoBehaviour
         saveData.gameEnded = true;
         saveData.gameWon = won;
         eventController.EndGame();
+        HistoryHelper.I.StopHistory();
         if (won)
         {
             PlayerProfileData.AddWonStory();

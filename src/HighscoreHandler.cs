@@ -167,7 +167,7 @@ public class HighscoreHandler : MonoBehaviour
 			{ "totBuildingsCurrent", currentGameScore.totBuildingsCurrent  },
 			{ "totResourcesCollected", currentGameScore.totResourcesCollected  },
 			{ "uniqueVersion", currentGameScore.uniqueVersion }
-		});
+		}, false);
 				
 		if (DEBUG_FAKE_SCORE)
 		{

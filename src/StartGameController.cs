@@ -89,6 +89,7 @@ public class StartGameController : MonoBehaviour
         game.cRandom.Seed = Environment.TickCount & int.MaxValue;
         yield return game.GenerateNewGameCO();
         game.SaveGameData.Initialise(game);
+        HistoryHelper.I.StartHistory(false);
 
         HideLoading();
         yield return game.StartPlayingCO(true);
@@ -107,6 +108,8 @@ public class StartGameController : MonoBehaviour
         }
         game.SaveGameData.Initialise(game);
         yield return game.SaveGameData.Load(game, default);
+        HistoryHelper.I.LoadHistory();
+        HistoryHelper.I.StartHistory(true);
 
         HideLoading();
         yield return game.StartPlayingCO(false);

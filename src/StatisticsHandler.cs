@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Keeps one StatisticInstance per scope, type and parameter (created when first asked for) and
 /// answers their values. Counters (N_ types) are raised by Increment and Decrement in both
-/// scopes, each for its parameter and for the TOTAL_PARAMETER entry; the Game scope's counters
+/// scopes, each for its parameter and, when it has one, for the TOTAL_PARAMETER entry; the Game scope's counters
 /// are written to the stats save (Game.I.saveSystemStats) under GetKey, so they are stored with
 /// the profile and come back when the game is loaded (LoadStatistics). Computed types (C_)
 /// read the live state.
@@ -189,8 +189,9 @@ public class StatisticsHandler : MonoBehaviour, IClearable
     }
 
     /// <summary>
-    /// Adds amount to the counter in both scopes, for the parameter and, unless the parameter is
-    /// the total itself, for the TOTAL_PARAMETER entry too. Nothing is counted while a game loads.
+    /// Adds amount to the counter in both scopes, for the parameter and, when there is one (not
+    /// empty, not the total itself), for the TOTAL_PARAMETER entry too. Nothing is counted while a
+    /// game loads.
     /// </summary>
     public void Increment(StatisticType type, string parameter, int amount)
     {
@@ -219,7 +220,7 @@ public class StatisticsHandler : MonoBehaviour, IClearable
         foreach (StatisticScope scope in new[] { StatisticScope.Current, StatisticScope.Game })
         {
             Add(GetStatisticInstance(scope, type, parameter), amount);
-            if (parameter != StatisticInstance.TOTAL_PARAMETER)
+            if (parameter != StatisticInstance.TOTAL_PARAMETER && parameter != "")
             {
                 Add(GetTotalStatisticInstance(scope, type), amount);
             }

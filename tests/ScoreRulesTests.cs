@@ -21,7 +21,6 @@ public class ScoreRulesTests
             stats = Game.I.statisticsHandler;
             predicted = stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, "");
             Assert.True(predicted > 0);
-            Assert.Equal(predicted, stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, StatisticInstance.TOTAL_PARAMETER));
             Assert.Equal(predicted, stats.GetValue(StatisticScope.Current, StatisticType.N_EVENTS_PREDICTED, ""));
 
             // The data's buildings are all known from the start: one is forgotten, to be researched again.
@@ -37,7 +36,6 @@ public class ScoreRulesTests
             foreach (StatisticScope scope in new[] { StatisticScope.Current, StatisticScope.Game })
             {
                 Assert.Equal(1, stats.GetValue(scope, StatisticType.N_BUILDINGS_RESEARCHED, ""));
-                Assert.Equal(1, stats.GetValue(scope, StatisticType.N_BUILDINGS_RESEARCHED, StatisticInstance.TOTAL_PARAMETER));
             }
 
             HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
@@ -66,23 +64,20 @@ public class ScoreRulesTests
             Assert.Equal(predicted, stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, ""));
             Assert.Equal(0, stats.GetValue(StatisticScope.Current, StatisticType.N_EVENTS_PREDICTED, ""));
             Assert.Equal(1, stats.GetValue(StatisticScope.Game, StatisticType.N_BUILDINGS_RESEARCHED, ""));
-            Assert.Equal(1, stats.GetValue(StatisticScope.Game, StatisticType.N_BUILDINGS_RESEARCHED, StatisticInstance.TOTAL_PARAMETER));
             Assert.Equal(0, stats.GetValue(StatisticScope.Current, StatisticType.N_BUILDINGS_RESEARCHED, ""));
             Assert.Equal(1, Game.I.highScoreHandler.RetrieveCurrentGameScore().nResearchUnlocks);
         }
     }
 
-    // The online leaderboards and the mail of the history cannot be reached: with the online switch off
-    // as the code keeps it the handler has no online keeper, and the clients, when called, end at once
-    // with GetLastWasError set and no scores, a missing attachment left out.
+    // The online leaderboards and the mail of the history cannot be reached: with the online switch on
+    // the handler has its online keeper, and the clients, when called, end at once with
+    // GetLastWasError set and no scores, a missing attachment left out.
     [Fact]
     public void TheOnlineClientsTakeTheirOfflinePath()
     {
         using GameSession session = NewStory.Start();
-        Assert.False(Config.USE_ONLINE_SCORES);
-        Assert.Null(Game.I.highScoreHandler.GetComponent<OnlineScoreKeeper>());
-
-        OnlineScoreKeeper keeper = Game.I.highScoreHandler.gameObject.AddComponent<OnlineScoreKeeper>();
+        Assert.True(Config.USE_ONLINE_SCORES);
+        OnlineScoreKeeper keeper = Game.I.highScoreHandler.GetComponent<OnlineScoreKeeper>();
         HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
         HighscoreResult result = new HighscoreResult { highscores = new System.Collections.Generic.List<HighScore> { score } };
         bool done = false;

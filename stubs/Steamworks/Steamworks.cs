@@ -48,6 +48,15 @@ namespace Steamworks
         }
     }
 
+    public static class SteamFriends
+    {
+        public static int GetLargeFriendAvatar(CSteamID steamIDFriend)
+        {
+            SteamAPI.RequireRunning();
+            return 0;
+        }
+    }
+
     public static class SteamUtils
     {
         public static bool GetImageSize(int iImage, out uint pnWidth, out uint pnHeight)
