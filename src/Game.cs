@@ -373,6 +373,7 @@ public class Game : MonoBehaviour
             eventController.gameObject.AddComponent<ApocalypseController>();
         }
         statisticsHandler = Create<StatisticsHandler>(h);
+        Create<HistoryHelper>(h);
         unlocksHandler = Create<UnlocksHandler>(h);
         GameCutscenesHandler = Create<GameCutscenesHandler>(h);
         tutorialController = Create<TutorialController>(h);
@@ -412,6 +413,8 @@ public class Game : MonoBehaviour
         optionsMessage = Create<OptionsMessage>(ui);
         augurMessage = Create<AugurMessage>(ui);
         highScoreHandler = Create<HighscoreHandler>(ui);
+        // The feedback popup, found by its name by the feedback helpers on it.
+        Create<Stomt.StomtPopup>(ui);
         // The options screen holds its generator (Prefabs/OptionsMessage).
         optionsGenerator = optionsMessage != null ? optionsMessage.GetComponentInChildren<OptionsGenerator>(true) : null;
         if (optionsGenerator == null)
@@ -502,6 +505,13 @@ public class Game : MonoBehaviour
         // has none); it hides until a story ends.
         highScoreHandler.screen.Hide();
         skyScreen.Initialise();
+        MonoSingleton<AnalyticsHelper>.I.SetupAnalytics();
+        // The player's picture from the platform, when it runs.
+        Steamworks.CSteamID steamId = MySteamUtils.PlayerSteamId;
+        if (!steamId.Equals(Steamworks.CSteamID.Nil))
+        {
+            playerGameDetails.playerIcon = MySteamUtils.GetSteamImageAsTexture2D(Steamworks.SteamFriends.GetLargeFriendAvatar(steamId));
+        }
 
         // The options screen is built only when its rows' templates are there (its prefab).
         if (optionsGenerator != null && optionsGenerator.boolPrefab != null)
@@ -738,6 +748,7 @@ public class Game : MonoBehaviour
     private IEnumerator GoToNextDayCO()
     {
         yield return passTurnController.PassTurnCO();
+        HistoryHelper.I.StepHistory(CurrentDay);
 
         if (ShouldEndGame(out bool won))
         {
@@ -747,6 +758,11 @@ public class Game : MonoBehaviour
 
         if (GConfig.I.autoSaveEachTurn && GConfig.I.enableLoading && gameStarted)
         {
+            // The day's work is done once no building is still advancing its construction.
+            while (buildingsHandler.currentBuildings.Exists(b => b.isWipAdvancing))
+            {
+                yield return null;
+            }
             SaveGame();
         }
     }
@@ -785,6 +801,7 @@ public class Game : MonoBehaviour
         // The story is over: the highscores close onto the menus.
         gamePhase = GamePhase.MAIN_MENU;
         eventController.EndGame();
+        HistoryHelper.I.StopHistory();
         if (won)
         {
             PlayerProfileData.AddWonStory();

@@ -21,8 +21,13 @@ public class StartGameController : MonoBehaviour
         StartStory(NewGameCO(true));
     }
 
+    /// <summary>
+    /// The save is read at once, so that a damaged one throws to the caller (the slot menu reports
+    /// it) before the story in play is cleared.
+    /// </summary>
     public void LoadGame_FromIntro()
     {
+        Game.I.saveSystemGame.Load();
         StartStory(LoadGameCO(true));
     }
 
@@ -84,6 +89,7 @@ public class StartGameController : MonoBehaviour
         game.cRandom.Seed = Environment.TickCount & int.MaxValue;
         yield return game.GenerateNewGameCO();
         game.SaveGameData.Initialise(game);
+        HistoryHelper.I.StartHistory(false);
 
         HideLoading();
         yield return game.StartPlayingCO(true);
@@ -96,9 +102,14 @@ public class StartGameController : MonoBehaviour
         yield return game.ClearGame();
         GConfig.I.SetupForNormalGame();
 
-        game.saveSystemGame.Load();
+        if (!fromIntro)
+        {
+            game.saveSystemGame.Load();
+        }
         game.SaveGameData.Initialise(game);
         yield return game.SaveGameData.Load(game, default);
+        HistoryHelper.I.LoadHistory();
+        HistoryHelper.I.StartHistory(true);
 
         HideLoading();
         yield return game.StartPlayingCO(false);

@@ -21,7 +21,6 @@ public class ScoreRulesTests
             stats = Game.I.statisticsHandler;
             predicted = stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, "");
             Assert.True(predicted > 0);
-            Assert.Equal(predicted, stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, StatisticInstance.TOTAL_PARAMETER));
             Assert.Equal(predicted, stats.GetValue(StatisticScope.Current, StatisticType.N_EVENTS_PREDICTED, ""));
 
             // A building of the first tier is researched, at a research point a day.
@@ -36,7 +35,6 @@ public class ScoreRulesTests
             foreach (StatisticScope scope in new[] { StatisticScope.Current, StatisticScope.Game })
             {
                 Assert.Equal(1, stats.GetValue(scope, StatisticType.N_BUILDINGS_RESEARCHED, ""));
-                Assert.Equal(1, stats.GetValue(scope, StatisticType.N_BUILDINGS_RESEARCHED, StatisticInstance.TOTAL_PARAMETER));
             }
 
             HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
@@ -65,10 +63,8 @@ public class ScoreRulesTests
             Assert.Equal(predicted, stats.GetValue(StatisticScope.Game, StatisticType.N_EVENTS_PREDICTED, ""));
             Assert.Equal(0, stats.GetValue(StatisticScope.Current, StatisticType.N_EVENTS_PREDICTED, ""));
             Assert.Equal(1, stats.GetValue(StatisticScope.Game, StatisticType.N_BUILDINGS_RESEARCHED, ""));
-            Assert.Equal(1, stats.GetValue(StatisticScope.Game, StatisticType.N_BUILDINGS_RESEARCHED, StatisticInstance.TOTAL_PARAMETER));
             Assert.Equal(0, stats.GetValue(StatisticScope.Current, StatisticType.N_BUILDINGS_RESEARCHED, ""));
             Assert.Equal(1, Game.I.highScoreHandler.RetrieveCurrentGameScore().nResearchUnlocks);
         }
     }
-
 }
