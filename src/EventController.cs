@@ -4554,7 +4554,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         if (!FasterEventsAfterFirstTime || !todayEvent.IsSeenThisGame())
         {
             if (_arrivedEventDetails.isNull)
-                _arrivedEventDetails.Set(arrivedEventGUI.GetComponentInChildren<UIArrivedEventDetails>());
+                _arrivedEventDetails.Set(arrivedEventGUI.GetComponentInChildren<UIArrivedEventDetails>(true));
             _arrivedEventDetails.reference.SetEventPrediction(justPassedPrediction);
             arrivedEventGUI.SetActive(true);
 

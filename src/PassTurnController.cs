@@ -8,8 +8,8 @@ using UnityEngine;
 ///
 /// The phases, in order:
 /// END_TURN  - the player's day ends (onStartPhaseEndTurn).
-/// NIGHT     - the predictions move on and an event coming tonight arrives (EventController),
-///             the apocalypse may come.
+/// NIGHT     - the predictions move on and an event coming tonight arrives (EventController) and
+///             shows its panel until the player closes it; the apocalypse may come.
 /// NEW_DAY   - the day count moves on, today's resource counters reset (onStartNewDay), buildings
 ///             prepare their production.
 /// MORNING   - the workers work: every building advances its action and production at once,
@@ -85,6 +85,7 @@ public class PassTurnController : MonoBehaviour
         if (game.eventController.HasPreparedEvent())
         {
             yield return game.eventController.StartEventExecutionCO();
+            yield return game.eventController.AnimateArrivedEventUICO();
         }
         yield return WaitWhilePaused();
 

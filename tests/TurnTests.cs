@@ -69,6 +69,9 @@ public class TurnTests
             Game.I.resourcesHandler.Add(fish, Game.I.pipsHandler.VillageSize);
             int day = Game.CurrentDay;
             session.Run("key Space", "frames 5", "click Yes", "frames 300");
+            // The event that arrives shows its panel until it is closed.
+            if (Game.I.arrivedEventUI.IsShown())
+                session.Run("click " + Game.I.arrivedEventUI.name, "frames 300");
             Assert.Equal(day + 1, Game.CurrentDay);
         }
 
