@@ -32,4 +32,48 @@ public class EventsTests
         Assert.DoesNotContain(panel, shown);
         Assert.Equal(day + 1, Game.CurrentDay);
     }
+
+    /// <summary>
+    /// The player builds Doomsday: the next night it falls in ruins and the apocalypse comes, long
+    /// before its day; the village, fed, lives through it and the story is won with its score.
+    /// </summary>
+    [Fact]
+    public void DoomsdayCallsTheApocalypseEarlyAndLivingThroughItWins()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        string menu = session.Run("click BuildButton", "frames 30", "click Next", "frames 10", "show");
+        Assert.Contains("Doomsday [click]: Doomsday (Wood 2)", menu);
+        session.Run("click Doomsday", "click Confirm", "frames 30");
+        BuildingDefinition doomsday = Game.I.buildingsHandler.GetDefinitionByName("Doomsday");
+        Grid grid = Game.I.grid;
+        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().Where(t => t.IsFree() && t.IsDefBuildableOn(doomsday))
+            .OrderBy(t => Game.I.buildingsHandler.AllBuildings().Min(b => grid.Norm1Distance(t.cell, b.terrain.cell))).First();
+        session.Run("click " + terrain.name, "frames 60");
+        Assert.Equal(ApocalypseController.DOOMSDAY_BUILDING_ID, terrain.Building.definition.ID);
+
+        ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
+        int calledOn = Game.CurrentDay;
+        string shown = "";
+        for (int day = 0; day < 40 && !Game.I.highScoreHandler.screen.IsOpen; day++)
+        {
+            Game.I.resourcesHandler.Add(fish, Game.I.pipsHandler.VillageSize);
+            shown = session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes", "frames 600", "show");
+            if (day == 0)
+            {
+                Assert.True(Game.I.eventController.ApocalypseIsOn);
+                Assert.Contains("Message: The Doomsday is in ruins.", shown);
+            }
+            while (Game.I.arrivedEventUI.IsShown())
+                shown = session.Run("click " + Game.I.arrivedEventUI.name, "frames 600", "show");
+        }
+
+        Assert.True(Game.I.eventController.ApocalypseIsFinished());
+        Assert.True(Game.I.IsGameWon());
+        Assert.Equal(calledOn + Game.I.yearController.ApocalypseDuration, Game.CurrentDay);
+        HighScore score = Game.I.highScoreHandler.endScorePanel.LatestScore;
+        Assert.Equal(1, score.win);
+        Assert.True(score.doomsdayCalled);
+        Assert.Contains($"EndScore/Score: {score.score}\n", shown);
+    }
 }
