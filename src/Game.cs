@@ -116,6 +116,7 @@ public class Game : MonoBehaviour
     public GameLoader gameLoader;
     public ExpansionController expansionController;
     public OptionsGenerator optionsGenerator;
+    public ExperimentalHandler experimentalHandler;
 
     public EventController eventController;
     public ResourcesHandler resourcesHandler;
@@ -320,6 +321,7 @@ public class Game : MonoBehaviour
         playTimeHandler = Create<PlayTimeHandler>(h);
         cameraIntroController = Create<CameraIntroController>(h);
         expansionController = Create<ExpansionController>(h);
+        experimentalHandler = Create<ExperimentalHandler>(h);
 
         audioController = Create<AudioController>(h);
         musicController = Create<MusicController>(h);

@@ -191,6 +191,8 @@ public class SaveGameData: AbstractSaveData
 
         randomData.GetValues(gameController.cRandom);
         playerGameDetailsData.GetValues(gameController.playerGameDetails);
+        // The story's balance version decides the buildings' data and the calendar it reads.
+        yield return gameController.experimentalHandler.ReadRuntimeBalance();
         loadedSaveVersion = gameController.playerGameDetails.saveData.saveVersion;
         Debug.LogError($"Loaded save version: {loadedSaveVersion}");
         elderDefinitionHandlerData.GetValues(gameController.elderDefinitionHandler);

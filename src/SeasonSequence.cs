@@ -12,27 +12,6 @@ public class SeasonSequence
     public SeasonPeriod[] Periods = new SeasonPeriod[0];
 
     /// <summary>
-    /// Two years of four seasons of 45 turns (the first season's length that GConfig assumes), then the
-    /// apocalypse.
-    /// </summary>
-    public static SeasonSequence CreateDefault()
-    {
-        SeasonSequence seq = new SeasonSequence();
-        Season[] seasons = { Season.AUTUMN, Season.WINTER, Season.SPRING, Season.SUMMER };
-        int years = 2;
-        seq.Periods = new SeasonPeriod[seasons.Length * years + 1];
-        for (int y = 0; y < years; y++)
-        {
-            for (int s = 0; s < seasons.Length; s++)
-            {
-                seq.Periods[y * seasons.Length + s] = new SeasonPeriod { Season = seasons[s], Year = y, turns = 45 };
-            }
-        }
-        seq.Periods[seq.Periods.Length - 1] = new SeasonPeriod { Season = Season.APOCALYPSE, Year = years - 1, turns = 15 };
-        return seq;
-    }
-
-    /// <summary>
     /// How many days of the first period passed before the game's first day.
     /// </summary>
     public int StartOffset

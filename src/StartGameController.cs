@@ -71,6 +71,8 @@ public class StartGameController : MonoBehaviour
         PlayerGameDetails details = game.playerGameDetails;
         details.saveData = new PlayerGameDetails.SaveData();
         details.saveData.uniqueVersion = VersionChecker.UNIQUE_VERSION;
+        // The balance and the calendar of the story's version.
+        yield return game.experimentalHandler.ReadRuntimeBalance();
         ElderDefinition elderDef = game.elderDefinitionHandler.GetCurrentElderDefinition();
         details.playerElderName = elderDef.GetPrettyName(true);
         // The hardest difficulty challenges the next mastery level of the elder.

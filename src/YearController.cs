@@ -30,14 +30,13 @@ public class YearController : MonoSingleton<YearController>
         get
         {
             if (seasonSequence == null || seasonSequence.Periods == null || seasonSequence.Periods.Length == 0)
-                LoadYearData("");
+                LoadYearData(VersionChecker.BalanceVersion);
             return seasonSequence;
         }
     }
 
     /// <summary>
-    /// Reads the calendar of a balance version (Config/Year, or Config/Year_version when it
-    /// exists); without one the default calendar is used.
+    /// Reads the calendar of a balance version (Config/Year_version when it exists, else Config/Year).
     /// </summary>
     public void LoadYearData(string balanceVersion)
     {
@@ -47,11 +46,7 @@ public class YearController : MonoSingleton<YearController>
         if (asset == null)
             asset = Resources.Load<TextAsset>(YEAR_DATA_PATH);
 
-        SeasonSequence loaded = asset != null ? JsonUtility.FromJson<SeasonSequence>(asset.text) : null;
-        if (loaded == null || loaded.Periods == null || loaded.Periods.Length == 0)
-            loaded = SeasonSequence.CreateDefault();
-
-        seasonSequence = loaded;
+        seasonSequence = JsonUtility.FromJson<SeasonSequence>(asset.text);
     }
 
     #region Days, seasons and years
