@@ -233,14 +233,14 @@ public class EventDefinition : GameElementDefinition
 
     /// <summary>
     /// Events belong to the base game unless they name expansions; an expansion's events count
-    /// only when one of them is the base.
+    /// only when one of its expansions is available (ExpansionChecker), as resources do.
     /// </summary>
     public bool MatchesExpansions
     {
         get
         {
             if (!expansions.HasElements()) return true;
-            return expansions.Any(e => e != null && e.isBase);
+            return expansions.Any(e => e != null && ExpansionChecker.HasExpansion(e.Expansion));
         }
     }
 

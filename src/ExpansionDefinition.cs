@@ -9,4 +9,9 @@ public class ExpansionDefinition : ScriptableObject
     public string expansionKey;
     [Tooltip("Owned by everyone (the base game).")]
     public bool isBase;
+
+    /// <summary>
+    /// The expansion its key names ("BASE", "NOBLES"...).
+    /// </summary>
+    public GameExpansion Expansion => (GameExpansion)System.Enum.Parse(typeof(GameExpansion), expansionKey, true);
 }
