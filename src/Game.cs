@@ -115,6 +115,7 @@ public class Game : MonoBehaviour
     public GameLoader gameLoader;
     public ExpansionController expansionController;
     public OptionsGenerator optionsGenerator;
+    public ExperimentalHandler experimentalHandler;
 
     public EventController eventController;
     public ResourcesHandler resourcesHandler;
@@ -328,6 +329,7 @@ public class Game : MonoBehaviour
         playTimeHandler = Create<PlayTimeHandler>(h);
         cameraIntroController = Create<CameraIntroController>(h);
         expansionController = Create<ExpansionController>(h);
+        experimentalHandler = Create<ExperimentalHandler>(h);
 
         audioController = Create<AudioController>(h);
         musicController = Create<MusicController>(h);

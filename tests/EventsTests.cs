@@ -1,0 +1,79 @@
+using System.Linq;
+using Xunit;
+
+public class EventsTests
+{
+    /// <summary>
+    /// The first vision is brought to tonight: the event arrives, its panel shows its name, details
+    /// and effects until the player closes it, and then the day comes.
+    /// </summary>
+    [Fact]
+    public void AnArrivedEventShowsItsPanelUntilClosed()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        EventController events = Game.I.eventController;
+        EventPrediction first = events.nextPredictionsList.OrderBy(p => p.turnsBeforeArrival).First();
+        first.turnsBeforeArrival = 1;
+        int day = Game.CurrentDay;
+
+        string shown = session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes", "frames 600", "show");
+        EventDefinition arrived = events.GetTodayEvent();
+        Assert.NotNull(arrived);
+        Assert.True(Game.I.arrivedEventUI.IsShown());
+        Assert.Equal(day, Game.CurrentDay);
+        string panel = "ArrivedEvent_" + arrived.name;
+        Assert.Contains($"{panel}/Title: {arrived.GetPrettyName()}\n", shown);
+        Assert.Contains($"{panel}/UIArrivedEventDetails/Name: {arrived.GetPrettyName()}\n", shown);
+        Assert.Contains($"{panel}/Effects_{arrived.name}/List/Row: ", shown);
+
+        shown = session.Run("click " + panel, "frames 600", "show");
+        Assert.False(Game.I.arrivedEventUI.IsShown());
+        Assert.DoesNotContain(panel, shown);
+        Assert.Equal(day + 1, Game.CurrentDay);
+    }
+
+    /// <summary>
+    /// The player builds Doomsday: the next night it falls in ruins and the apocalypse comes, long
+    /// before its day; the village, fed, lives through it and the story is won with its score.
+    /// </summary>
+    [Fact]
+    public void DoomsdayCallsTheApocalypseEarlyAndLivingThroughItWins()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        string menu = session.Run("click BuildButton", "frames 30", "click Next", "frames 10", "show");
+        Assert.Contains("Doomsday [click]: Doomsday (Wood 2)", menu);
+        session.Run("click Doomsday", "click Confirm", "frames 30");
+        BuildingDefinition doomsday = Game.I.buildingsHandler.GetDefinitionByName("Doomsday");
+        Grid grid = Game.I.grid;
+        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().Where(t => t.IsFree() && t.IsDefBuildableOn(doomsday))
+            .OrderBy(t => Game.I.buildingsHandler.AllBuildings().Min(b => grid.Norm1Distance(t.cell, b.terrain.cell))).First();
+        session.Run("click " + terrain.name, "frames 60");
+        Assert.Equal(ApocalypseController.DOOMSDAY_BUILDING_ID, terrain.Building.definition.ID);
+
+        ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
+        int calledOn = Game.CurrentDay;
+        string shown = "";
+        for (int day = 0; day < 40 && !Game.I.highScoreHandler.screen.IsOpen; day++)
+        {
+            Game.I.resourcesHandler.Add(fish, Game.I.pipsHandler.VillageSize);
+            shown = session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes", "frames 600", "show");
+            if (day == 0)
+            {
+                Assert.True(Game.I.eventController.ApocalypseIsOn);
+                Assert.Contains("Message: The Doomsday is in ruins.", shown);
+            }
+            while (Game.I.arrivedEventUI.IsShown())
+                shown = session.Run("click " + Game.I.arrivedEventUI.name, "frames 600", "show");
+        }
+
+        Assert.True(Game.I.eventController.ApocalypseIsFinished());
+        Assert.True(Game.I.IsGameWon());
+        Assert.Equal(calledOn + Game.I.yearController.ApocalypseDuration, Game.CurrentDay);
+        HighScore score = Game.I.highScoreHandler.endScorePanel.LatestScore;
+        Assert.Equal(1, score.win);
+        Assert.True(score.doomsdayCalled);
+        Assert.Contains($"EndScore/Score: {score.score}\n", shown);
+    }
+}
