@@ -5,7 +5,8 @@ using UnityEngine;
 /// The camera of the front end. The menus sit in the sky above the village, one height per
 /// phase (title, save slots, current slot, new game, credits); LEVEL is the village itself, where
 /// the game is played. Moving to a phase moves the camera there, closes the menu of the phase
-/// left and opens the one of the phase reached. At the title, any key goes on to the save slots.
+/// left and opens the one of the phase reached. At the title, any key but the arrows and accept
+/// (the title's buttons) goes on to the save slots.
 /// </summary>
 public class CameraIntroController : MonoBehaviour
 {
@@ -102,6 +103,11 @@ public class CameraIntroController : MonoBehaviour
         {
             titleScreen.SetActive(introPhase == IntroPhase.TITLE);
         }
+        if (introPhase == IntroPhase.TITLE)
+        {
+            // The arrows and accept move over the title's buttons and pick one.
+            StaticInput.ForceInGameStartFocusOn(titleScreen.GetComponent<InputFocusGroupNonGeneric>());
+        }
         if (moveCo != null)
         {
             StopCoroutine(moveCo);
@@ -144,9 +150,11 @@ public class CameraIntroController : MonoBehaviour
 
     private void Update()
     {
-        // Keys pressed in the options screen stay there.
+        // Keys pressed in the options screen stay there, as do the arrows and accept of the title's buttons.
         if (phase == IntroPhase.TITLE && Game.Ready && Game.I.gamePhase == Game.GamePhase.MAIN_MENU && Input.anyKeyDown
-            && !Game.I.optionsMessage.IsOpen)
+            && !Game.I.optionsMessage.IsOpen && !StaticInput.InputDown(GameInput.accept, false)
+            && !StaticInput.InputDown(GameInput.moveUp, false) && !StaticInput.InputDown(GameInput.moveDown, false)
+            && !StaticInput.InputDown(GameInput.moveLeft, false) && !StaticInput.InputDown(GameInput.moveRight, false))
         {
             MoveTo_SaveSlots();
         }

@@ -110,6 +110,7 @@ public class MusicController : MonoBehaviour
     /// </summary>
     public void SetGlobalVolume(int level)
     {
+        OConfig.Instance.musicLevel = level;
         Volume = AudioController.LevelToVolume(level);
         Source.volume = Volume;
     }

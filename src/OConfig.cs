@@ -55,9 +55,13 @@ public class OConfig
     public bool masterOn = true;
     public int masterLevel = 5;
     public bool musicOn = true;
+    public int musicLevel = 5;
     public bool sfxsOn = true;
+    public int sfxLevel = 5;
     public bool uisfxOn = true;
+    public int uisfxLevel = 5;
     public bool voiceOn = true;
+    public int voiceLevel = 5;
     public bool AudioFilterOn = true;
     public bool pauseMusicUnfocused;
 

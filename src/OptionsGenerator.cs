@@ -319,7 +319,7 @@ public class OptionsGenerator : MonoBehaviour
 		{
 			yield return null;
 		}
-		GenerateOption("music_level", this.newPivot_Audio, () => 5, new Action<int>(Game.I.musicController.SetGlobalVolume), 0, GConfig.I.maxMusicLevelShown, true, false);
+		GenerateOption("music_level", this.newPivot_Audio, () => OConfig.Instance.musicLevel, new Action<int>(Game.I.musicController.SetGlobalVolume), 0, GConfig.I.maxMusicLevelShown, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
 			yield return null;
@@ -339,8 +339,9 @@ public class OptionsGenerator : MonoBehaviour
 		{
 			yield return null;
 		}
-		GenerateOption("sfx_level", this.newPivot_Audio, () => 5, delegate (int v)
+		GenerateOption("sfx_level", this.newPivot_Audio, () => OConfig.Instance.sfxLevel, delegate (int v)
 		{
+			OConfig.Instance.sfxLevel = v;
 			Game.I.audioController.SetGlobalVolume(v, SfxType.Sfx);
 		}, 0, GConfig.I.maxMusicLevelShown, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
@@ -361,8 +362,9 @@ public class OptionsGenerator : MonoBehaviour
 		{
 			yield return null;
 		}
-		GenerateOption("uisfx_level", this.newPivot_Audio, () => 5, delegate (int v)
+		GenerateOption("uisfx_level", this.newPivot_Audio, () => OConfig.Instance.uisfxLevel, delegate (int v)
 		{
+			OConfig.Instance.uisfxLevel = v;
 			Game.I.audioController.SetGlobalVolume(v, SfxType.UI);
 		}, 0, GConfig.I.maxMusicLevelShown, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
@@ -384,8 +386,9 @@ public class OptionsGenerator : MonoBehaviour
 		{
 			yield return null;
 		}
-		GenerateOption("voice_level", this.newPivot_Audio, () => 5, delegate (int v)
+		GenerateOption("voice_level", this.newPivot_Audio, () => OConfig.Instance.voiceLevel, delegate (int v)
 		{
+			OConfig.Instance.voiceLevel = v;
 			Game.I.audioController.SetGlobalVolume(v, SfxType.Voice);
 		}, 0, GConfig.I.maxMusicLevelShown, true, false);
 		if (MapController.SCheckFrameElapsed(1f))

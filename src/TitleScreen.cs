@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The title: any key goes on to the menus (CameraIntroController); its buttons open the options
-/// screen and the credits.
+/// The title: any key goes on to the menus (CameraIntroController) but the arrows and accept,
+/// which pick one of its buttons (its focus group); they open the options screen and the credits.
 /// </summary>
 public class TitleScreen : MonoBehaviour
 {

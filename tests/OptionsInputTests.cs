@@ -35,7 +35,8 @@ public class OptionsInputTests
             string list = session.Run("click BtnOptions", "click TabVideo", "click Option_target_framerate", "show");
             Assert.Contains("Option_target_framerate/Dropdown List/Item 3: Uncapped [click]: Uncapped", list);
             string shown = session.Run("click Item 3: Uncapped", "frames 1", "click TabAudio", "click Option_master_level",
-                "key RightArrow", "key RightArrow", "click BtnApply", "show");
+                "key RightArrow", "key RightArrow", "click Option_music_level", "key LeftArrow", "click Option_sfx_level",
+                "key LeftArrow", "click BtnApply", "show");
             Assert.DoesNotContain("Dropdown List", shown);
             Assert.Contains("Option_master_level/Value: 7", shown);
             Assert.Equal(-1, OConfig.Instance.targetFramerate);
@@ -47,6 +48,8 @@ public class OptionsInputTests
             string shown = session.Run("click BtnOptions", "click TabVideo", "show", "click TabAudio", "show");
             Assert.Contains("Option_target_framerate/Value: Uncapped", shown);
             Assert.Contains("Option_master_level/Value: 7", shown);
+            Assert.Contains("Option_music_level/Value: 4", shown);
+            Assert.Contains("Option_sfx_level/Value: 4", shown);
         }
     }
 
@@ -71,13 +74,16 @@ public class OptionsInputTests
     }
 
     /// <summary>
-    /// The slot menu and the new game menu by keys alone: Return plays, the arrows reach a difficulty and the start.
+    /// The title, the slot menu and the new game menu by keys: the arrows and Return pick the title's credits (any other
+    /// key goes on), Return plays, the arrows reach a difficulty and the start.
     /// </summary>
     [Fact]
     public void ArrowsAndReturnPickTheMenusButtons()
     {
         using GameSession session = new GameSession();
-        session.Run("key Space", "frames 100", "key Return", "frames 100");
+        string credits = session.Run("key DownArrow", "key DownArrow", "key Return", "show");
+        Assert.Contains("CreditsMenu/BtnBack", credits);
+        session.Run("click CreditsMenu/BtnBack", "frames 100", "key Space", "frames 100", "key Return", "frames 100");
         string chosen = session.Run("key UpArrow", "key RightArrow", "key Return", "show");
         Assert.Contains("DifficultyTabs/Chosen: Hard", chosen);
 
