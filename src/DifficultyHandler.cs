@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The difficulty of the story, kept in PlayerGameDetails. Each difficulty multiplies the
-/// threat (and the score) by its modifier and registers its group of modifiers (DifficultyModifiers)
+/// threat (and the score) by its modifier, raised by GConfig's EventScoreDifficultyAdaptation per point
+/// of the live score, and registers its group of modifiers (DifficultyModifiers)
 /// while it is played, from Resources/Config/Difficulty.json (one entry per DifficultyChoice, in
 /// the enum's order).
 /// </summary>
@@ -40,7 +41,9 @@ public class DifficultyHandler
         get
         {
             int index = (int)GetCurrentDifficultyChoice();
-            return index >= 0 && index < settings.threatModifiers.Count ? settings.threatModifiers[index] : 1f;
+            float modifier = index >= 0 && index < settings.threatModifiers.Count ? settings.threatModifiers[index] : 1f;
+            // It adapts to the live score, which leaves the difficulty out.
+            return modifier + GConfig.I.EventScoreDifficultyAdaptation * Game.I.highScoreHandler.ComputeCurrentGameScore(true);
         }
     }
 

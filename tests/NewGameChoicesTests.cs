@@ -16,6 +16,8 @@ public class NewGameChoicesTests
                 "click DifficultyHard", "click NewGameMenu/BtnPlay", "frames 200", "quit");
             Assert.Equal(DifficultyChoice.HARD, Game.I.difficultyHandler.GetCurrentDifficultyChoice());
             Assert.Equal(1.25f, GConfig.I.EventNatureWeight_Risk, 3);
+            // The threat adapts to the village's live score.
+            Assert.True(Game.I.difficultyHandler.DifficultyThreatModifier > 1.25f);
         }
 
         using (GameSession session = new GameSession(dataPath: dataPath))
