@@ -15,7 +15,7 @@ public class NewGameChoicesTests
             session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100",
                 "click DifficultyHard", "click NewGameMenu/BtnPlay", "frames 200", "quit");
             Assert.Equal(DifficultyChoice.HARD, Game.I.difficultyHandler.GetCurrentDifficultyChoice());
-            Assert.Equal(1.25f, GConfig.I.EventNatureWeight_Risk, 3);
+            Assert.Equal(0.3f, GConfig.I.EventClassHotnessBonus, 3);
             // The threat adapts to the village's live score.
             Assert.True(Game.I.difficultyHandler.DifficultyThreatModifier > 1.25f);
         }
@@ -25,12 +25,12 @@ public class NewGameChoicesTests
             // The parameters outlive a session here: start from none registered, as a program started afresh.
             Game.I.difficultyHandler.SetDifficultyChoice(DifficultyChoice.NORMAL);
             Game.I.difficultyHandler.RegisterCurrentModifiers();
-            Assert.Equal(1f, GConfig.I.EventNatureWeight_Risk, 3);
+            Assert.Equal(0.2f, GConfig.I.EventClassHotnessBonus, 3);
 
             session.Run("key Space", "frames 50", "click CurrentSlotMenu/BtnPlay", "frames 300");
             Assert.True(Game.I.GameIsStarted());
             Assert.Equal(DifficultyChoice.HARD, Game.I.difficultyHandler.GetCurrentDifficultyChoice());
-            Assert.Equal(1.25f, GConfig.I.EventNatureWeight_Risk, 3);
+            Assert.Equal(0.3f, GConfig.I.EventClassHotnessBonus, 3);
         }
     }
 
