@@ -4,9 +4,4 @@
 public enum AudioID
 {
     NONE,
-    Talk,
-    Happy,
-    Sad,
-    Scared,
-    Work
 }

@@ -8,8 +8,6 @@ public class BSSTraitDefinition : TraitDefinition
 {
     public override TraitType TraitType => TraitType.BSS_Trait;
 
-    public override GameDefinitionType AssignedToType => GameDefinitionType.BSSDefinition;
-
     public virtual void AddDynamicTo(BuildingSpecialStateDefinition def, int dynPar0)
     {
     }
@@ -22,11 +20,5 @@ public class BSSTraitDefinition : TraitDefinition
     {
         BuildingSpecialStateDefinition def = ged as BuildingSpecialStateDefinition;
         if (def != null) AddDynamicTo(def, dynParam0);
-    }
-
-    public override void RemoveDynamicFrom(GameElementDefinition ged, int dynParam0)
-    {
-        BuildingSpecialStateDefinition def = ged as BuildingSpecialStateDefinition;
-        if (def != null) RemoveDynamicFrom(def, dynParam0);
     }
 }

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The background of the sky screen; it keeps the colour it is given.
+/// The background of the sky screen.
 /// </summary>
 public class BackSky : MonoBehaviour
 {
-    public Color color = Color.white;
 }

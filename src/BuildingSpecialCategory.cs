@@ -5,7 +5,6 @@ public enum BuildingSpecialCategory
 {
     None,
     Plant,
-    Animal,
     Hunting,
     Elder
 }

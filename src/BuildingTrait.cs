@@ -21,8 +21,6 @@ public class BuildingTrait : ParameterizableTraitDefinition
 
     public override TraitType TraitType => TraitType.Building_Trait;
 
-    public override GameDefinitionType AssignedToType => GameDefinitionType.BuildingDefinition;
-
     #region Output and input values
 
     /// <summary>

@@ -10,5 +10,4 @@ public enum BuildingType
     Crafting,
     Special,
     Task,
-    Pavement
 }

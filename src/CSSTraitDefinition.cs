@@ -8,8 +8,6 @@ public class CSSTraitDefinition : TraitDefinition
 {
     public override TraitType TraitType => TraitType.CSS_Trait;
 
-    public override GameDefinitionType AssignedToType => GameDefinitionType.CSSDefinition;
-
     public virtual void AddDynamicTo(CreatureSpecialStateDefinition def, int dynParam0)
     {
     }
@@ -22,11 +20,5 @@ public class CSSTraitDefinition : TraitDefinition
     {
         CreatureSpecialStateDefinition def = ged as CreatureSpecialStateDefinition;
         if (def != null) AddDynamicTo(def, dynParam0);
-    }
-
-    public override void RemoveDynamicFrom(GameElementDefinition ged, int dynParam0)
-    {
-        CreatureSpecialStateDefinition def = ged as CreatureSpecialStateDefinition;
-        if (def != null) RemoveDynamicFrom(def, dynParam0);
     }
 }

@@ -10,8 +10,6 @@ public class CreatureTrait : ParameterizableTraitDefinition
 {
     public override TraitType TraitType => TraitType.Creature_Trait;
 
-    public override GameDefinitionType AssignedToType => GameDefinitionType.CreatureDefinition;
-
     /// <summary>
     /// Adds the foods the trait allows to yesFood and the ones it forbids to noFood.
     /// </summary>

@@ -3,5 +3,4 @@
 /// </summary>
 public class DeltaPopUp : GameUIElement
 {
-    public TextUI textUI;
 }

@@ -22,7 +22,5 @@ public enum EffectType
     PipDeath = 16,
     PipExile = 17,
     ScaleChange = 18,
-    BuildingDamage = 19,
-    TerrainChange = 20,
     Trait = 21,
 }

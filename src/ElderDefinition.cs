@@ -25,7 +25,6 @@ public class ElderDefinition : GameElementDefinition
     public class SaveData
     {
         public int reachedMasteryLevel;
-        public int gamesWon;
     }
 
     [Header("Elder")]

@@ -12,7 +12,6 @@ public class EventChoice : MonoBehaviour
     /// A mystery option does not tell its effects before it is chosen.
     /// </summary>
     public bool Mystery;
-    public string textKey;
 
     public string Path => name;
 

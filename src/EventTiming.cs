@@ -3,8 +3,5 @@
 /// </summary>
 public static class EventTiming
 {
-    public const EventTimingType Appearance = EventTimingType.Appearance;
-    public const EventTimingType Continuous = EventTimingType.Continuous;
-    public const EventTimingType Synced = EventTimingType.Synced;
     public const EventTimingType InstantFromChoice = EventTimingType.InstantFromChoice;
 }

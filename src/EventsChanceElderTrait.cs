@@ -7,7 +7,5 @@ public class EventsChanceElderTrait : TraitDefinition
 
     public override TraitType TraitType => TraitType.Elder_Trait;
 
-    public override GameDefinitionType AssignedToType => GameDefinitionType.ElderDefinition;
-
     public override string EffectName => "elder_eventschance";
 }

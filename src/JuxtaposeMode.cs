@@ -4,5 +4,4 @@
 public enum JuxtaposeMode
 {
     Replace,
-    Swap
 }

@@ -8,8 +8,6 @@ public class JuxtaposingElderTrait : TraitDefinition
 
     public override TraitType TraitType => TraitType.Elder_Trait;
 
-    public override GameDefinitionType AssignedToType => GameDefinitionType.ElderDefinition;
-
     public override string EffectName => "elder_juxtaposing";
 
     public override string[] GetCustomLocParameters(int[] pars)

@@ -5,8 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// Mails files of the game (the play history CSV) to the developers through the mail service.
-/// When the service cannot be reached the mail is dropped with a warning and GetLastWasError
-/// is true.
+/// When the service cannot be reached the mail is dropped with a warning.
 /// </summary>
 public class MailHelper : MonoSingleton<MailHelper>
 {
@@ -14,13 +13,6 @@ public class MailHelper : MonoSingleton<MailHelper>
     /// The address the mails go to.
     /// </summary>
     public string recipient = "";
-
-    private bool lastWasError;
-
-    public bool GetLastWasError()
-    {
-        return lastWasError;
-    }
 
     /// <summary>
     /// Sends one mail with the given subject and the files at attachmentPaths attached; a file
@@ -61,8 +53,7 @@ public class MailHelper : MonoSingleton<MailHelper>
             yield return null;
         }
 
-        lastWasError = request.isError;
-        if (lastWasError)
+        if (request.isError)
         {
             Debug.LogWarning($"Mail not sent: {request.error}");
         }

@@ -5,5 +5,4 @@ using UnityEngine;
 /// </summary>
 public class MechanicDefinition : ScriptableObject
 {
-    public int ID;
 }

@@ -6,5 +6,4 @@ using System;
 [Serializable]
 public class ModifiersCollection
 {
-    public Modifier[] modifiers = new Modifier[0];
 }

@@ -4,7 +4,4 @@
 public enum NotificationType
 {
     NONE,
-    Warning,
-    NoWorkers,
-    NoResources
 }

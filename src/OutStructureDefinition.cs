@@ -6,5 +6,4 @@ using UnityEngine;
 public class OutStructureDefinition : ScriptableObject
 {
     public int ID;
-    public Sprite sprite;
 }

@@ -4,7 +4,4 @@
 public enum ParametericLogicID
 {
     None,
-    FoodConsumption,
-    BuildCost,
-    EventChance
 }

@@ -9,7 +9,5 @@ public class ResourceCapElderTrait : TraitDefinition
 
     public override TraitType TraitType => TraitType.Elder_Trait;
 
-    public override GameDefinitionType AssignedToType => GameDefinitionType.ElderDefinition;
-
     public override string EffectName => "elder_resourcecap";
 }

@@ -8,5 +8,4 @@ public enum SpeakBalloonType
     sing,
     yes,
     no,
-    scared
 }

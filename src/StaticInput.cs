@@ -21,8 +21,6 @@ public static class StaticInput
     /// </summary>
     public static class InputSystem
     {
-        public const global::InputSystem MouseAndKeyboard = global::InputSystem.MouseAndKeyboard;
-        public const global::InputSystem Controller = global::InputSystem.Controller;
         public const global::InputSystem Mouse = global::InputSystem.Mouse;
     }
 

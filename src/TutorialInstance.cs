@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class TutorialInstance : MonoBehaviour
 {
-    public TutorialController.TutorialSection section;
-
     public bool IsShown { get; private set; }
 
     public void ForceShow()

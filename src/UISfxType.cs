@@ -4,7 +4,6 @@
 public enum UISfxType
 {
     NONE,
-    Click,
     Back,
     Confirm
 }
