@@ -19,8 +19,6 @@ public class ActionLogic
     public ActionDefinition Definition;
 
     protected MapTerrain targetTerrain;
-    protected Building targetBuilding;
-    protected Creature targetCreature;
 
     private readonly List<Creature> workerAndTargetCreatures = new List<Creature>();
 
@@ -83,8 +81,6 @@ public class ActionLogic
     public void SetTargets(MapTerrain terrain, Building target, Creature creature, Building performer)
     {
         targetTerrain = terrain;
-        targetBuilding = target;
-        targetCreature = creature;
         if (performer != null) building = performer;
     }
 

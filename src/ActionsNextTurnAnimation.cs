@@ -7,11 +7,8 @@ public class ActionsNextTurnAnimation : MonoBehaviour
 {
     public GameObject promptGO;
 
-    public bool IsOn { get; private set; }
-
     public void AnimationOn()
     {
-        IsOn = true;
         if (promptGO != null)
         {
             promptGO.SetActive(true);
@@ -20,7 +17,6 @@ public class ActionsNextTurnAnimation : MonoBehaviour
 
     public void AnimationOff()
     {
-        IsOn = false;
         if (promptGO != null)
         {
             promptGO.SetActive(false);

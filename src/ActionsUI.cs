@@ -3,8 +3,7 @@ using Cat.Localization;
 using UnityEngine;
 
 /// <summary>
-/// The counts of the villagers (total, free, busy, children, affected by special states, the
-/// elder's availability): kept as set and written, on RefreshCounts, in the text under this object.
+/// The counts of the villagers (total, free, busy, children): kept as set and written, on RefreshCounts, in the text under this object.
 /// </summary>
 public class ActionsUI : MonoBehaviour
 {
@@ -13,11 +12,8 @@ public class ActionsUI : MonoBehaviour
     /// </summary>
     public class SpecialStatesEntry
     {
-        public bool DataAvailable { get; private set; }
-
         public void SetDataAvailable()
         {
-            DataAvailable = true;
         }
     }
 
@@ -30,10 +26,7 @@ public class ActionsUI : MonoBehaviour
     public int Available { get; private set; }
     public int Busy { get; private set; }
     public int Workable { get; private set; }
-    public int Unworkable { get; private set; }
     public int Children { get; private set; }
-    public int AllSSAffected { get; private set; }
-    public bool ElderAvailable { get; private set; }
 
     public string ShownText { get; private set; } = string.Empty;
 
@@ -41,10 +34,10 @@ public class ActionsUI : MonoBehaviour
     public void SetAvailable(int n) { Available = n; }
     public void SetBusy(int n) { Busy = n; }
     public void SetWorkable(int n) { Workable = n; }
-    public void SetUnworkable(int n) { Unworkable = n; }
+    public void SetUnworkable(int n) { }
     public void SetChildren(int n) { Children = n; }
-    public void SetAllSSAffected(int n) { AllSSAffected = n; }
-    public void SetElder(bool available) { ElderAvailable = available; }
+    public void SetAllSSAffected(int n) { }
+    public void SetElder(bool available) { }
 
     /// <summary>
     /// Shows the counts (when they changed, or when forced).

@@ -13,11 +13,8 @@ public class ActionsUISingle : InteractableUIElement, IPointerClickHandler
 
     public event Action OnClick;
 
-    public int Total { get; private set; }
-
     public void SetTotal(int total)
     {
-        Total = total;
         if (textUI != null)
         {
             textUI.Text = total.ToString();

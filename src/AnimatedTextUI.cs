@@ -13,8 +13,6 @@ public class AnimatedTextUI : TextUI
 
     public string FullText { get; private set; } = string.Empty;
 
-    public bool IsAnimating { get; private set; }
-
     private Coroutine animation;
 
     public void AnimateText(string text, TextBoxType boxType)
@@ -34,7 +32,6 @@ public class AnimatedTextUI : TextUI
         if (!isActiveAndEnabled || (OConfig.Instance != null && OConfig.Instance.InstantPopups))
         {
             Text = FullText;
-            IsAnimating = false;
             return;
         }
         float speed = lettersPerSecond * Mathf.Max(1, OConfig.Instance != null ? OConfig.Instance.textSpeed : 5);
@@ -47,7 +44,6 @@ public class AnimatedTextUI : TextUI
 
     private IEnumerator AnimateCO(float speed)
     {
-        IsAnimating = true;
         float shown = 0;
         Text = string.Empty;
         while (shown < FullText.Length)
@@ -57,7 +53,6 @@ public class AnimatedTextUI : TextUI
             yield return null;
         }
         Text = FullText;
-        IsAnimating = false;
         animation = null;
     }
 }

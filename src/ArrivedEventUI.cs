@@ -14,13 +14,8 @@ public class ArrivedEventUI : GameUIElement, IPointerClickHandler
     public float easyTime = 0.3f;
     public float strongTime = 0.8f;
 
-    public EventDefinition CurrentEvent { get; private set; }
-    public EventLogic CurrentLogic { get; private set; }
-
     public void SetEvent(EventDefinition ev, EventLogic logic)
     {
-        CurrentEvent = ev;
-        CurrentLogic = logic;
         if (ev == null) return;
 
         name = "ArrivedEvent_" + ev.name;

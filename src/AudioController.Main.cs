@@ -30,13 +30,6 @@ public class AudioController : MonoSingleton<AudioController>
 
     public float MasterVolume { get; private set; } = 1f;
 
-    /// <summary>
-    /// The name of the last sound played.
-    /// </summary>
-    public string LastPlayed { get; private set; }
-
-    public int PlayCount { get; private set; }
-
     private readonly Dictionary<SfxType, AudioConfig> configs = new Dictionary<SfxType, AudioConfig>();
     private readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
 
@@ -103,8 +96,6 @@ public class AudioController : MonoSingleton<AudioController>
             source.Play();
         }
 
-        LastPlayed = key;
-        PlayCount++;
         if (type == SfxType.Voice)
         {
             WorkVoiceCooldown = workVoiceCooldownTime;

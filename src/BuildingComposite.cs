@@ -4,10 +4,7 @@
 /// </summary>
 public class BuildingComposite
 {
-    public float TickSpeed { get; private set; } = 1f;
-
     public void SetTickSpeed(float speed)
     {
-        TickSpeed = speed;
     }
 }

@@ -3,47 +3,17 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// What a building shows: its state (planning, planned, under construction, built, ruins), its
-/// stage, its workers, its production and resource pop-ups, and its warnings. Spending and giving
+/// What a building shows: its stage, its workers, its resource pop-ups and its warnings. Spending and giving
 /// back a resource from the pool also go through here, as the pop-up that carries it would.
 /// </summary>
 public class BuildingFeedback : MonoBehaviour
 {
-    public enum ShownState
-    {
-        None,
-        Planning,
-        Planned,
-        WIP,
-        Built,
-        Dismantling,
-        Ruins,
-        Removed
-    }
-
     public BuildingSpriteFeedback buildingSpriteFeedback = new BuildingSpriteFeedback();
     public Transform resourcesSpawnPivotTR;
 
     public Building building;
 
-    public ShownState State { get; private set; } = ShownState.None;
-    public bool Present { get; private set; } = true;
-    public bool Hidden { get; private set; }
-    public bool Hovered { get; private set; }
-    public bool GuiHidden { get; private set; }
-    public bool ShowsActivation { get; private set; }
-    public bool ShowsProduction { get; private set; }
-    public bool ProductionHeld { get; private set; }
-    public bool OutPopUpsShown { get; private set; }
-    public bool InPopUpsShown { get; private set; }
-    public bool InPopUpsKeptOn { get; private set; }
-    public bool ForcedData { get; private set; }
-    public bool InSpecialAction { get; private set; }
     public int ShownWorkers { get; private set; }
-    public int ShownProductionStage { get; private set; }
-    public int ShownMaxProductionStage { get; private set; }
-    public int DamageHits { get; private set; }
-    public bool Exploded { get; private set; }
     public List<Resource> ShownOutputs { get; } = new List<Resource>();
     public List<Resource> ShownInputs { get; } = new List<Resource>();
     public List<string> Warnings { get; } = new List<string>();
@@ -67,27 +37,24 @@ public class BuildingFeedback : MonoBehaviour
         {
             resourcesSpawnPivotTR = transform;
         }
-        Present = true;
-        Hidden = false;
         RefreshProduction();
     }
 
     #region States
 
-    public void EnterStatePlanning() { State = ShownState.Planning; }
+    public void EnterStatePlanning() { }
     public void ExitStatePlanning() { }
-    public void EnterStatePlanned() { State = ShownState.Planned; buildingSpriteFeedback.SetStage(0); }
+    public void EnterStatePlanned() { buildingSpriteFeedback.SetStage(0); }
     public void ExitStatePlanned() { }
-    public void EnterStateWip() { State = ShownState.WIP; }
+    public void EnterStateWip() { }
     public void ExitStateWip() { }
     public void EnterStateBuilt()
     {
-        State = ShownState.Built;
         if (building != null) buildingSpriteFeedback.SetStage(building.CurrentBuildingStage);
     }
     public void ExitStateBuilt() { }
-    public void EnterStateDismantling() { State = ShownState.Dismantling; }
-    public void EnterStateRuins() { State = ShownState.Ruins; buildingSpriteFeedback.SetStage(0); HideOutResourcePopUps(); }
+    public void EnterStateDismantling() { }
+    public void EnterStateRuins() { buildingSpriteFeedback.SetStage(0); HideOutResourcePopUps(); }
     public void ExitStateRuins() { }
 
     public IEnumerator EnterPlannedCO(bool multiMode, BuildingDefinition definition)
@@ -119,32 +86,28 @@ public class BuildingFeedback : MonoBehaviour
 
     public IEnumerator EnterSpecialActionCO(WorkAction action)
     {
-        InSpecialAction = true;
         yield return buildingSpriteFeedback.AnimateToTargetBuildingStageCO(FlowConfig.I.wipStagePeriod);
     }
 
     public IEnumerator ExitSpecialActionCO()
     {
-        InSpecialAction = false;
         yield return buildingSpriteFeedback.AnimateToTargetBuildingStageCO(FlowConfig.I.wipStagePeriod);
     }
 
     public void ClearStructure()
     {
-        InSpecialAction = false;
-        ForcedData = false;
     }
 
-    public void RemoveBuilding() { State = ShownState.Removed; HideOutResourcePopUps(); }
-    public void DisablePresence() { Present = false; }
-    public void Hide() { Hidden = true; }
-    public void ForceHideGUI() { GuiHidden = true; }
-    public void RefreshPostLoad() { Hidden = false; GuiHidden = false; RefreshProduction(); }
-    public void UnsetForcedData() { ForcedData = false; }
-    public void Enter() { Hovered = true; GuiHidden = false; }
-    public void Exit() { Hovered = false; }
-    public void DamageHit() { DamageHits++; buildingSpriteFeedback.Tremble(0.3f, 0.1f, 1f, 0f); }
-    public void Explosion() { Exploded = true; }
+    public void RemoveBuilding() { HideOutResourcePopUps(); }
+    public void DisablePresence() { }
+    public void Hide() { }
+    public void ForceHideGUI() { }
+    public void RefreshPostLoad() { RefreshProduction(); }
+    public void UnsetForcedData() { }
+    public void Enter() { }
+    public void Exit() { }
+    public void DamageHit() { buildingSpriteFeedback.Tremble(0.3f, 0.1f, 1f, 0f); }
+    public void Explosion() { }
     public void StartPhaseDayTime() { PopUps.Clear(); Warnings.Clear(); }
 
     #endregion
@@ -170,7 +133,6 @@ public class BuildingFeedback : MonoBehaviour
     public void UpdateActivationFeedback()
     {
         if (building == null) return;
-        ShowsActivation = building.Activated;
         ShownWorkers = building.NWorkers;
         RefreshProduction();
     }
@@ -181,17 +143,12 @@ public class BuildingFeedback : MonoBehaviour
 
     public void RegenerateMax()
     {
-        if (building == null) return;
-        ShownMaxProductionStage = building.MaxProdStage();
         RefreshOutResourcePopUps();
         RefreshInResourcePopUps();
     }
 
     public void RefreshProduction()
     {
-        if (building == null) return;
-        ShownProductionStage = building.CurrentProductionStage;
-        ShowsProduction = building.IsBuilt && building.Activated;
     }
 
     public void UpdateProductionOutput()
@@ -210,7 +167,6 @@ public class BuildingFeedback : MonoBehaviour
         ShownOutputs.Clear();
         if (building == null || building.outputResources == null) return;
         ShownOutputs.AddRange(building.outputResources);
-        OutPopUpsShown = ShownOutputs.Count > 0 && building.IsBuilt;
     }
 
     public void RefreshInResourcePopUps()
@@ -218,17 +174,14 @@ public class BuildingFeedback : MonoBehaviour
         ShownInputs.Clear();
         if (building == null || building.inputResources == null) return;
         ShownInputs.AddRange(building.inputResources);
-        InPopUpsShown = ShownInputs.Count > 0 && building.IsBuilt;
     }
 
     public void HideOutResourcePopUps()
     {
-        OutPopUpsShown = false;
     }
 
     public void InResourcePopUps_PopKeepOnABit()
     {
-        InPopUpsKeptOn = true;
     }
 
     public void AnimateProductionStage()
@@ -238,15 +191,10 @@ public class BuildingFeedback : MonoBehaviour
 
     public void ShowProduction(bool show, bool afterWork)
     {
-        ShowsProduction = show;
-        if (!show)
-        {
-            InPopUpsKeptOn = false;
-        }
     }
 
-    public void HoldCurrentProduction() { ProductionHeld = true; }
-    public void ReleaseCurrentProduction() { ProductionHeld = false; }
+    public void HoldCurrentProduction() { }
+    public void ReleaseCurrentProduction() { }
 
     #endregion
 

@@ -6,11 +6,6 @@ using UnityEngine;
 /// </summary>
 public class BuildingInfo : MonoBehaviour
 {
-    /// <summary>
-    /// The resource type of the cost last pulsed.
-    /// </summary>
-    public ResourceType LastPulsedCost { get; private set; }
-
     private void Awake()
     {
         gameObject.SetActive(false);
@@ -23,6 +18,5 @@ public class BuildingInfo : MonoBehaviour
 
     public void PulseCostResource(Resource r)
     {
-        LastPulsedCost = r.type;
     }
 }

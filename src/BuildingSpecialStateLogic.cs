@@ -11,7 +11,6 @@ public class BuildingSpecialStateLogic : MonoBehaviour
     public BuildingSpecialStateDefinition bssDef;
 
     private Building building;
-    private SpecialStateComponent component;
     private int lastingTurns = -1;
 
     public int LastingTurns
@@ -33,7 +32,6 @@ public class BuildingSpecialStateLogic : MonoBehaviour
     public void Initialize(Building building, SpecialStateComponent component)
     {
         this.building = building;
-        this.component = component;
         ResetDuration();
         building.RefreshSSEffects();
     }

@@ -10,8 +10,6 @@ public class BuildingSpriteFeedback
     public BuildingComposite buildingComposite = new BuildingComposite();
 
     public int ShownStage { get; private set; }
-    public string LastMotion { get; private set; } = "";
-    public PulseType LastPulse { get; private set; }
 
     public void SetStage(int stage)
     {
@@ -45,17 +43,13 @@ public class BuildingSpriteFeedback
 
     public void Jumps(float period, float wavePeriod, float xMagnitude, float yMagnitude)
     {
-        LastMotion = "jump";
     }
 
     public void Tremble(float period, float wavePeriod, float xMagnitude, float yMagnitude)
     {
-        LastMotion = "tremble";
     }
 
     public void Pulse(PulseType pulseType)
     {
-        LastMotion = "pulse";
-        LastPulse = pulseType;
     }
 }

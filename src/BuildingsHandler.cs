@@ -20,8 +20,6 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
     public class HandlerSaveData : ISaveData
     {
         public List<BuildingSaveData> buildings = new List<BuildingSaveData>();
-        public bool anExchangeWasSeen;
-        public bool aSpecialStateWasSeen;
     }
 
     public List<Building> currentBuildings = new List<Building>();
@@ -483,12 +481,10 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
 
     public void SetAnExchangeWasSeen()
     {
-        saveData.anExchangeWasSeen = true;
     }
 
     public void SetASpecialStateWasSeen()
     {
-        saveData.aSpecialStateWasSeen = true;
     }
 
     /// <summary>

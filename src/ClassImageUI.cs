@@ -7,11 +7,9 @@ using UnityEngine.UI;
 public class ClassImageUI : GameUIElement
 {
     public Image image;
-    public ScaleDefinition scale;
 
     public void AssignScale(ScaleDefinition scaleDef)
     {
-        scale = scaleDef;
         if (image == null) image = GetComponent<Image>();
         if (image != null && scaleDef != null)
             image.sprite = scaleDef.GetBadScaleForValue(Game.I.scalesHandler.ThreatWithBoss(scaleDef), false);

@@ -6,11 +6,8 @@ using UnityEngine;
 /// </summary>
 public class ColoredPanel : MonoBehaviour
 {
-    public Color color = Color.white;
-
     public void SetColor(Color newColor)
     {
-        color = newColor;
         SpriteRenderer sr = GetComponent<SpriteRenderer>();
         if (sr != null)
         {

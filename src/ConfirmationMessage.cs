@@ -21,8 +21,6 @@ public class ConfirmationMessage : MonoBehaviour
 
     public bool IsOpen { get; private set; }
 
-    public string Question { get; private set; }
-
     private void Awake()
     {
         Build();
@@ -64,7 +62,6 @@ public class ConfirmationMessage : MonoBehaviour
         Build();
         this.onYes = onYes;
         this.onNo = onNo;
-        Question = question;
         IsOpen = true;
 
         titleUI.Text = title ?? string.Empty;

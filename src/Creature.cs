@@ -473,14 +473,8 @@ public class Creature : GameWorldElement, IGameplayElement
     {
     }
 
-    /// <summary>
-    /// The last pulse the creature got (to draw attention to it).
-    /// </summary>
-    public PulseType? LastPulse { get; private set; }
-
     public override void Pulse(PulseType pulseType = PulseType.Neutral)
     {
-        LastPulse = pulseType;
     }
 
     public void PulseFocus()
@@ -962,20 +956,10 @@ public class Creature : GameWorldElement, IGameplayElement
 
     #region Look and animation
 
-    public AnimChoice CurrentAnimation { get; private set; } = AnimChoice.Idle;
-    public bool AnimationLoops { get; private set; } = true;
-    public float AnimSpeed { get; private set; } = 1f;
     public bool FacingRight { get; private set; } = true;
 
     public void SetAnimation(AnimChoice anim, bool loop = true)
     {
-        if (anim == AnimChoice.NONE)
-        {
-            return;
-        }
-        CurrentAnimation = anim;
-        AnimationLoops = loop;
-        AnimSpeed = 1f;
     }
 
     public void SetAnimationAmong(AnimChoice[] anims)
@@ -989,7 +973,6 @@ public class Creature : GameWorldElement, IGameplayElement
 
     public void ChangeAnimSpeed(float speed)
     {
-        AnimSpeed = speed;
     }
 
     public void LookTowards(Vector3 worldPos)
@@ -1011,22 +994,12 @@ public class Creature : GameWorldElement, IGameplayElement
         FacingRight = true;
     }
 
-    public bool IsSpeaking { get; private set; }
-    public SpeakBalloonType CurrentBalloon { get; private set; }
-
     public void StartSpeaking(SpeakBalloonType[] balloons)
     {
-        if (balloons == null || balloons.Length == 0 || !IsAlive)
-        {
-            return;
-        }
-        IsSpeaking = true;
-        CurrentBalloon = balloons.ChooseOne();
     }
 
     public void StopSpeaking()
     {
-        IsSpeaking = false;
     }
 
     /// <summary>
@@ -1041,14 +1014,11 @@ public class Creature : GameWorldElement, IGameplayElement
     }
 
     /// <summary>
-    /// The creature's voice (remembered as the last one it made).
+    /// The creature's voice.
     /// </summary>
     public void TriggerVoiceSFX()
     {
-        LastVoiceTime = Time.time;
     }
-
-    public float LastVoiceTime { get; private set; }
 
     public void ShowIcon(string icon)
     {
@@ -1066,11 +1036,8 @@ public class Creature : GameWorldElement, IGameplayElement
         }
     }
 
-    public bool HoverInfoShown { get; private set; }
-
     public void ShowHoverInfo()
     {
-        HoverInfoShown = true;
     }
 
     #endregion
@@ -1136,8 +1103,6 @@ public class Creature : GameWorldElement, IGameplayElement
         get { return !IsAlive || draggedBy != null || (placedInsideBuilding.isSet && placedInsideBuilding.reference != null); }
     }
 
-    private PipSpeedChoice currentSpeed = PipSpeedChoice.Walk;
-
     /// <summary>
     /// World units per second for a speed (GConfig's creature speeds are in pixels per second),
     /// times the definition's speed.
@@ -1172,7 +1137,6 @@ public class Creature : GameWorldElement, IGameplayElement
     /// </summary>
     public void ApplyMovementSettings(MovementBehaviour movement)
     {
-        currentSpeed = movement.speedChoice;
         if (movement.animChoice != AnimChoice.NONE)
         {
             SetAnimation(movement.animChoice);
@@ -1218,8 +1182,6 @@ public class Creature : GameWorldElement, IGameplayElement
     private Creature ridingOn;
     private Creature drivenBy;
 
-    public RidingType CurrentRidingType { get; private set; }
-
     public void StartDragging(Creature dragged)
     {
         if (dragged == null)
@@ -1258,7 +1220,6 @@ public class Creature : GameWorldElement, IGameplayElement
     public void SetRidingOn(Creature mount, int slot, RidingType ridingType)
     {
         ridingOn = mount;
-        CurrentRidingType = ridingType;
     }
 
     public override void SetPos(Vector3 p, bool moving = false)

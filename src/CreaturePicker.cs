@@ -27,18 +27,12 @@ public class CreaturePicker : MonoSingleton<CreaturePicker>
 
     private readonly List<Pipo> pickable = new List<Pipo>();
     private readonly List<Pipo> picked = new List<Pipo>();
-    private Building building;
-    private WorkAction action;
-    private int param;
     private int nToPick;
 
     public bool IsCreaturePicking { get; private set; }
 
     public void StartPickingPhase(WorkAction action, int param, int nWorkers, List<Pipo> pickablePips, Building building)
     {
-        this.action = action;
-        this.param = param;
-        this.building = building;
         nToPick = nWorkers;
         pickable.Clear();
         if (pickablePips != null)

@@ -6,7 +6,6 @@ public class CreatureSpecialStateLogic
 {
     public CreatureSpecialStateDefinition cssDef;
     public int lastingTurns = -1;
-    public int turnsElapsed;
 
     public CreatureSpecialStateLogic()
     {
@@ -28,7 +27,6 @@ public class CreatureSpecialStateLogic
     /// </summary>
     public bool UpdateTurn()
     {
-        turnsElapsed++;
         if (IsPermanent)
         {
             return true;

@@ -15,16 +15,7 @@ public class CursorGui : GameUIElement
     /// </summary>
     public float popTextDuration = 2f;
 
-    public CursorType CurrentType { get; private set; } = CursorType.DEFAULT;
-
     public InteractableUIElement HoveredElement { get; private set; }
-
-    public string PoppedText { get; private set; }
-
-    /// <summary>
-    /// Where the keys or the stick put the cursor (the position the software mouse starts from).
-    /// </summary>
-    public Vector3 SoftwareMousePosition { get; private set; }
 
     private Vector3 lastMousePosition;
     private int lastMouseFrame = -1;
@@ -83,18 +74,15 @@ public class CursorGui : GameUIElement
     public void FollowPosFromUI(Vector3 worldPos)
     {
         transform.position = worldPos;
-        SoftwareMousePosition = worldPos;
     }
 
     public void UpdateSoftwareAnalogMousePositionWhereCursorIs()
     {
-        SoftwareMousePosition = transform.position;
     }
 
     public void EnterCursor(InteractableUIElement element, CursorType type)
     {
         HoveredElement = element;
-        CurrentType = type;
     }
 
     public void ExitCursor(InteractableUIElement element)
@@ -102,7 +90,6 @@ public class CursorGui : GameUIElement
         if (HoveredElement == element)
         {
             HoveredElement = null;
-            CurrentType = CursorType.DEFAULT;
         }
     }
 
@@ -120,7 +107,6 @@ public class CursorGui : GameUIElement
 
     public void PopRawText(string text)
     {
-        PoppedText = text;
         if (popTextUI == null)
         {
             GameObject go = new GameObject("PopText");
@@ -145,7 +131,6 @@ public class CursorGui : GameUIElement
     {
         yield return new WaitForSecondsRealtime(popTextDuration);
         popTextUI.gameObject.SetActive(false);
-        PoppedText = null;
         popRoutine = null;
     }
 }

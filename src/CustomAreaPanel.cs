@@ -9,17 +9,8 @@ public class CustomAreaPanel : MonoBehaviour
 {
     public TextUI textUI;
 
-    public ElderDefinition Definition { get; private set; }
-
-    /// <summary>
-    /// True when assigned in a game, false in the menus.
-    /// </summary>
-    public bool InGame { get; private set; }
-
     public void AssignTo(Transform pivot, bool inGame, ElderDefinition def)
     {
-        Definition = def;
-        InGame = inGame;
         if (pivot != null)
         {
             transform.SetParent(pivot, false);

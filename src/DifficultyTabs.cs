@@ -8,8 +8,6 @@ public class DifficultyTabs : MonoBehaviour
 {
     public TextUI textUI;
 
-    public DifficultyChoice Shown { get; private set; }
-
     /// <summary>
     /// A difficulty tab selected shows its text.
     /// </summary>
@@ -30,7 +28,6 @@ public class DifficultyTabs : MonoBehaviour
 
     public void RefreshText(DifficultyChoice choice)
     {
-        Shown = choice;
         if (textUI != null)
         {
             textUI.Text = LocalizationEngine.GetText("difficulty_" + choice.ToString().ToLower());

@@ -11,8 +11,6 @@ public class Elder : Worker
 {
     public const float VISION_START_TIME = 0.5f;
 
-    public bool IsHavingVision { get; private set; }
-
     public override bool IsElder
     {
         get { return true; }
@@ -56,7 +54,6 @@ public class Elder : Worker
         PauseAllLogic();
         ExitBuilding();
         SetAnimation(AnimChoice.Think);
-        IsHavingVision = true;
         if (!TConfig.I.SuperFastPassTurn_RemoveWaits)
         {
             yield return new WaitForSeconds(VISION_START_TIME);
@@ -68,7 +65,6 @@ public class Elder : Worker
     /// </summary>
     public IEnumerator StopVision()
     {
-        IsHavingVision = false;
         SetAnimation(AnimChoice.Idle);
         yield return null;
         UnpauseAllLogic();

@@ -50,11 +50,9 @@ public class EventControllerData : AbstractSaveData
     }
 
     private Payload payload = new Payload();
-    private EventController connected;
 
     public void Connect(EventController eventController)
     {
-        connected = eventController;
     }
 
     public void SetValues(EventController ec)

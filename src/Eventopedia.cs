@@ -18,8 +18,6 @@ public class Eventopedia : MonoBehaviour
 
     public bool IsOpen { get; private set; }
 
-    public GameElementDefinition CurrentDefinition { get; private set; }
-
     private void Awake()
     {
         Build();
@@ -60,7 +58,6 @@ public class Eventopedia : MonoBehaviour
             return;
         }
         Build();
-        CurrentDefinition = def;
         IsOpen = true;
         def.SetExamined();
         titleUI.Text = def.GetPrettyName(true);

@@ -6,13 +6,7 @@ using UnityEngine;
 /// </summary>
 public class FXSmoke : SpecialFX
 {
-    public float rate;
-
-    public Gradient gradient;
-
     public void SetSmokeParameters(float smokeRate, Gradient smokeGradient)
     {
-        rate = smokeRate;
-        gradient = smokeGradient;
     }
 }

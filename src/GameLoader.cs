@@ -16,8 +16,6 @@ public class GameLoader : MonoBehaviour
         get { return _instance; }
     }
 
-    public string LastMessage { get; private set; } = "";
-
     private void Awake()
     {
         _instance.Set(this);
@@ -33,7 +31,6 @@ public class GameLoader : MonoBehaviour
 
     public void SetLoadingMessage(string message)
     {
-        LastMessage = message;
         Debug.Log($"[Loading] {message}");
         if (LoadingMessage.I != null)
         {

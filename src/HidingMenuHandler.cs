@@ -34,7 +34,6 @@ public class HidingMenuHandler : GameUIElement
     private bool keepCurrentPhase;
     private bool autoBlocked;
     private bool enabledMenu = true;
-    private bool manualControl = true;
 
     private Vector2 idlePos;
     private Vector3 hiddenDelta;
@@ -44,11 +43,6 @@ public class HidingMenuHandler : GameUIElement
     private float hintedExtraDelta;
 
     private Coroutine moveRoutine;
-
-    /// <summary>
-    /// The position the menu is at, or moving to.
-    /// </summary>
-    public Vector2 TargetPosition { get; private set; }
 
     #region Setup
 
@@ -100,7 +94,6 @@ public class HidingMenuHandler : GameUIElement
     /// </summary>
     public void DisableManualControlForever()
     {
-        manualControl = false;
     }
 
     public void Enable()
@@ -226,7 +219,6 @@ public class HidingMenuHandler : GameUIElement
 
     private void MoveTo(Vector2 target, bool animate)
     {
-        TargetPosition = target;
         if (moveRoutine != null)
         {
             StopCoroutine(moveRoutine);

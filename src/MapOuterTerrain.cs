@@ -7,8 +7,6 @@ using UnityEngine;
 /// </summary>
 public class MapOuterTerrain : MonoBehaviour, ITerrainSelectable
 {
-    public Direction side = Direction.NONE;
-
     public List<OutStructure> outStructures = new List<OutStructure>();
 
     private TerrainDefinition definition;
@@ -18,15 +16,8 @@ public class MapOuterTerrain : MonoBehaviour, ITerrainSelectable
         get { return definition; }
     }
 
-    /// <summary>
-    /// The outer placeholder cell of this side (Grid.GetOuterCellAt).
-    /// </summary>
-    public Cell cell;
-
     public void Initialise(Direction side, Cell cell, TerrainDefinition definition)
     {
-        this.side = side;
-        this.cell = cell;
         this.definition = definition;
         name = $"Outer_{side}_{(definition != null ? definition.name : "none")}";
     }

@@ -8,8 +8,6 @@ public class MasteryLevelUI : MonoBehaviour
     public GameObject[] levelMarks = new GameObject[0];
     public TextUI textUI;
 
-    public int Level { get; private set; } = -1;
-
     public void Initialise()
     {
         Refresh(-1);
@@ -17,7 +15,6 @@ public class MasteryLevelUI : MonoBehaviour
 
     public void Refresh(int level)
     {
-        Level = level;
         for (int i = 0; i < levelMarks.Length; i++)
         {
             if (levelMarks[i] != null)

@@ -8,15 +8,9 @@ public class OutStructure : MonoBehaviour
 {
     public int ID;
 
-    public OutStructureDefinition definition;
-
-    public MapOuterTerrain outerTerrain;
-
     public void Initialise(OutStructureDefinition def, MapOuterTerrain onTerrain)
     {
-        definition = def;
         ID = def != null ? def.ID : ID;
-        outerTerrain = onTerrain;
         name = def != null ? def.name : name;
     }
 }

@@ -10,9 +10,6 @@ public class PipDetailAnimation : MonoBehaviour
 {
     public DetailAnimationDataContainer detailData;
 
-    public bool Mirrored { get; private set; }
-    public DetailPos CurrentDetailPos { get; private set; }
-
     /// <summary>
     /// Pixels added to every frame's vertical offset.
     /// </summary>
@@ -36,8 +33,6 @@ public class PipDetailAnimation : MonoBehaviour
         {
             return;
         }
-        Mirrored = frame.mirror;
-        CurrentDetailPos = frame.pos;
         float depth = frame.pos == DetailPos.Back ? -RELATIVE_DEPTH : RELATIVE_DEPTH;
         transform.localPosition = new Vector3(ViewGrid.PixelToWorld(frame.dX), ViewGrid.PixelToWorld(frame.dY + y_offset), depth);
     }

@@ -15,7 +15,6 @@ public class PlayerProfileData
         public bool hasGameToLoad;
         public int nWonStories;
         public float profilePlayTime;
-        public bool tutorialCompleted;
     }
 
     public SaveData saveData = new SaveData();
@@ -93,7 +92,6 @@ public class PlayerProfileData
     /// </summary>
     public void ClearTutorial()
     {
-        saveData.tutorialCompleted = false;
         Save();
     }
 }

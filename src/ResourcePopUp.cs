@@ -31,10 +31,6 @@ public class ResourcePopUp : InteractableUIElement
 
     public Resource Resource { get; private set; }
 
-    public bool IsAvailable { get; private set; } = true;
-
-    public int ErrorPulses { get; private set; }
-
     public ResourceType ResourceType
     {
         get { return Resource != null ? Resource.type : null; }
@@ -77,7 +73,6 @@ public class ResourcePopUp : InteractableUIElement
 
     public void SetAvailabilityState(bool available)
     {
-        IsAvailable = available;
         if (textUI != null)
         {
             textUI.color = available ? availableColor : unavailableColor;
@@ -89,7 +84,6 @@ public class ResourcePopUp : InteractableUIElement
     /// </summary>
     public void PulseError()
     {
-        ErrorPulses++;
         SetAvailabilityState(false);
     }
 }

@@ -21,13 +21,7 @@ public class ResourcesPoolGui : MonoBehaviour
     /// </summary>
     public HashSet<ResourceType> PendingTypes = new HashSet<ResourceType>();
 
-    public ResourceType LastErrorType { get; private set; }
-
-    public int ErrorPulses { get; private set; }
-
     public string ShownText { get; private set; } = string.Empty;
-
-    public Building LastModifyingBuilding { get; private set; }
 
     private void LateUpdate()
     {
@@ -39,7 +33,6 @@ public class ResourcesPoolGui : MonoBehaviour
 
     public void UpdateModificationsDueToBuilding(Building building, bool show = true, bool checkCameraFocus = true)
     {
-        LastModifyingBuilding = building;
         PendingTypes.Clear();
         if (building != null)
         {
@@ -74,8 +67,6 @@ public class ResourcesPoolGui : MonoBehaviour
 
     public void PulseError(ResourceType type)
     {
-        LastErrorType = type;
-        ErrorPulses++;
     }
 
     /// <summary>

@@ -7,11 +7,6 @@ public class ScaleBalance
     public ScaleDefinition scale;
     public ScaleBalanceSaveData saveData = new ScaleBalanceSaveData();
 
-    /// <summary>
-    /// Value changes waiting to be shown (from an event's appearance until it ends).
-    /// </summary>
-    public int laterModifications;
-
     public ScaleBalance(ScaleDefinition scale)
     {
         this.scale = scale;

@@ -163,7 +163,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         {
             balance.saveData = new ScaleBalanceSaveData();
             balance.saveData.Enabled = balance.scale != null && balance.scale.eventClass != null;
-            balance.laterModifications = 0;
             if (balance.scale != null)
                 ForceValue(balance.scale, ThreatToAttackValue(balance.scale.StartThreat));
         }
@@ -394,7 +393,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         }
 
         GenerateGems(amount, gem, from, false);
-        GetBalance(change.scale).laterModifications += lowering ? -amount : amount;
         SetScaleEffectedByEvent(change.scale, true);
     }
 
@@ -415,10 +413,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     /// </summary>
     public void CommitLaterModifications()
     {
-        foreach (ScaleBalance balance in AllBalances)
-        {
-            balance.laterModifications = 0;
-        }
     }
 
     #endregion

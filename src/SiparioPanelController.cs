@@ -9,8 +9,6 @@ public class SiparioPanelController : MonoBehaviour
 {
     public InputEnabler.InputLayer layer;
 
-    public bool IsShown { get; private set; }
-
     private CanvasGroup canvasGroup;
 
     private CanvasGroup Group
@@ -27,19 +25,16 @@ public class SiparioPanelController : MonoBehaviour
 
     public void Show()
     {
-        IsShown = true;
         SetAlpha(1f);
     }
 
     public void ForceShown()
     {
-        IsShown = true;
         SetAlpha(1f);
     }
 
     public void Hide()
     {
-        IsShown = false;
         SetAlpha(0f);
     }
 

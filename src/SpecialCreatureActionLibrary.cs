@@ -10,10 +10,8 @@ public class SpecialCreatureActionLibrary : MonoBehaviour, IClearable
 {
     public class Assignment
     {
-        public Building building;
         public WorkAction action;
         public List<Creature> creatures = new List<Creature>();
-        public GameElementDefinition target;
         public bool useGenericKey;
 
         public string IconKey
@@ -33,9 +31,7 @@ public class SpecialCreatureActionLibrary : MonoBehaviour, IClearable
         RemoveFromSpecialAction(building);
         Assignment assignment = new Assignment
         {
-            building = building,
             action = action,
-            target = target,
             useGenericKey = useGenericKey
         };
         assignments[building] = assignment;

@@ -8,8 +8,6 @@ public class SpecialStateComponent
 {
     public List<BuildingSpecialStateLogic> SpecialStates = new List<BuildingSpecialStateLogic>();
 
-    private Building building;
-
     public int SpecialStatesNumber
     {
         get { return SpecialStates.Count; }
@@ -26,7 +24,6 @@ public class SpecialStateComponent
 
     public void ResetState(Building building, BuildingDefinition definition)
     {
-        this.building = building;
         for (int i = SpecialStates.Count - 1; i >= 0; i--)
         {
             BuildingSpecialStateLogic ss = SpecialStates[i];

@@ -11,7 +11,6 @@ public class StateBarUI : GameUIElement
 
     public int Value { get; private set; }
     public int MaxValue { get; private set; } = 1;
-    public Color BarColor { get; private set; } = Color.white;
 
     public float Fill
     {
@@ -32,7 +31,6 @@ public class StateBarUI : GameUIElement
 
     public void SetColor(Color color)
     {
-        BarColor = color;
         if (fillImage != null)
         {
             fillImage.color = color;

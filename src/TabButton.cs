@@ -10,11 +10,8 @@ public class TabButton : InteractableUIElement, IPointerClickHandler
 
     public TabButtonsGroup Group { get; set; }
 
-    public bool IsSelected { get; private set; }
-
     public virtual void SetSelected(bool choice)
     {
-        IsSelected = choice;
         // The pressed look needs the Button's image; a tab without one just keeps its state.
         Button b = GetComponent<Button>();
         if (b == null || b.image != null)

@@ -14,8 +14,6 @@ public class TextUI : MonoBehaviour
     [SerializeField]
     private Color textColor = Color.white;
 
-    public FontChoice font;
-
     /// <summary>
     /// The controller's focus is on this text (a highlighted name).
     /// </summary>
@@ -57,7 +55,6 @@ public class TextUI : MonoBehaviour
 
     public void SetFont(FontChoice choice)
     {
-        font = choice;
     }
 
     /// <summary>

@@ -17,8 +17,6 @@ public class ToolTipPopUp : GameUIElement
 
     public string Text2 { get; private set; } = string.Empty;
 
-    public bool IsShowing { get; private set; }
-
     public void StartHover(GameVisualElement element, string text, string text2)
     {
         if (HoveredElement != null && HoveredElement != element)
@@ -42,7 +40,6 @@ public class ToolTipPopUp : GameUIElement
         Part(ref text2UI, "TooltipText2").Text = Text2;
         textUI.gameObject.SetActive(true);
         text2UI.gameObject.SetActive(!string.IsNullOrEmpty(Text2));
-        IsShowing = true;
     }
 
     /// <summary>
@@ -64,7 +61,6 @@ public class ToolTipPopUp : GameUIElement
 
     private void HideTooltip()
     {
-        IsShowing = false;
         Text = string.Empty;
         Text2 = string.Empty;
         if (textUI != null)

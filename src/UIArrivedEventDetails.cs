@@ -8,11 +8,8 @@ public class UIArrivedEventDetails : GameUIElement
     public TextUI titleUI;
     public EventThreatMagnitudoUI magnitudoUI;
 
-    public EventPrediction Prediction { get; private set; }
-
     public void SetEventPrediction(EventPrediction prediction)
     {
-        Prediction = prediction;
         if (prediction == null) return;
 
         if (titleUI != null)

@@ -9,11 +9,8 @@ public class UIElderSelectionItem : MonoBehaviour
     public Image iconUI;
     public TextUI nameUI;
 
-    public ElderDefinition ElderDef { get; private set; }
-
     public void SetElderDef(ElderDefinition def)
     {
-        ElderDef = def;
         if (iconUI != null)
         {
             iconUI.sprite = def != null ? def.SpecificIcon : null;

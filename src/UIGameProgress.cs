@@ -8,11 +8,8 @@ public class UIGameProgress : MonoBehaviour
 {
     public TextUI textUI;
 
-    public HighScore Progress { get; private set; }
-
     public void SetProgress(HighScore progress)
     {
-        Progress = progress;
         if (textUI != null)
         {
             textUI.Text = progress == null ? string.Empty

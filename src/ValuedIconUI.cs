@@ -16,14 +16,10 @@ public class ValuedIconUI : InteractableUIElement
     /// </summary>
     public bool showSign;
 
-    public Sprite Icon { get; private set; }
     public string TextValue { get; private set; } = string.Empty;
-    public int Number { get; private set; }
-    public PulseType LastPulse { get; private set; }
 
     public void SetIcon(Sprite icon)
     {
-        Icon = icon;
         if (iconUI != null)
         {
             iconUI.sprite = icon;
@@ -42,7 +38,6 @@ public class ValuedIconUI : InteractableUIElement
 
     public void SetNumber(int number)
     {
-        Number = number;
         SetText(showSign && number > 0 ? "+" + number : number.ToString());
     }
 
@@ -153,6 +148,5 @@ public class ValuedIconUI : InteractableUIElement
 
     public void Pulse(PulseType pulseType = PulseType.Neutral)
     {
-        LastPulse = pulseType;
     }
 }

@@ -8,11 +8,8 @@ public class Waypoint
 {
     public Vector3 pos;
 
-    public Cell cell;
-
     public Waypoint(Vector3 pos, Cell cell)
     {
         this.pos = pos;
-        this.cell = cell;
     }
 }

@@ -9,10 +9,6 @@ public class WorkGearUI : MonoBehaviour
     public TextUI textUI;
     public Image workerIconUI;
 
-    public int MinWorkers { get; private set; }
-    public int MaxWorkers { get; private set; }
-    public CreatureDefinition WorkerDef { get; private set; }
-
     public void Initialise()
     {
         SetWorkersNeeded(0, 0, null);
@@ -20,9 +16,6 @@ public class WorkGearUI : MonoBehaviour
 
     public void SetWorkersNeeded(int min, int max, CreatureDefinition workerDef)
     {
-        MinWorkers = min;
-        MaxWorkers = max;
-        WorkerDef = workerDef;
         if (textUI != null)
         {
             textUI.Text = min == max ? min.ToString() : min + "-" + max;

@@ -10,7 +10,6 @@ using UnityEngine;
 public class Worker : Creature
 {
     public WorkAction workAction = WorkAction.NONE;
-    public int workParam;
 
     private Building workingBuilding;
 
@@ -50,7 +49,6 @@ public class Worker : Creature
     {
         workingBuilding = building;
         workAction = action;
-        workParam = param;
         SetOccupied(action);
         ShowIcon("work");
     }
@@ -67,7 +65,6 @@ public class Worker : Creature
         }
         workingBuilding = null;
         workAction = WorkAction.NONE;
-        workParam = 0;
         if (!keepTools)
         {
             ClearTransportedResources();

@@ -23,8 +23,6 @@ public class YearController : MonoSingleton<YearController>
     /// </summary>
     private readonly Dictionary<string, SpritesList> seasonSprites = new Dictionary<string, SpritesList>();
 
-    private Season shownSeason;
-
     public SeasonSequence SeasonSequence
     {
         get
@@ -235,7 +233,6 @@ public class YearController : MonoSingleton<YearController>
     /// </summary>
     public void ForceSeasonGraphics(Season season, bool instant)
     {
-        shownSeason = season;
         currentTreeSprites = LoadSeasonSprites(season, "Tree");
 
         foreach (ChangeForest forest in FindObjectsOfType<ChangeForest>())
