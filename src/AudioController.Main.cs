@@ -14,7 +14,6 @@ public class AudioController : MonoSingleton<AudioController>
     [Serializable]
     public class AudioClipList
     {
-        public List<AudioClip> clips = new List<AudioClip>();
     }
 
     public const float MAX_SFX_VOLUME = 1f;

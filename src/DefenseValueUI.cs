@@ -9,18 +9,14 @@ public class DefenseValueUI : GameUIElement
     public Image iconUI;
     public TextUI textUI;
 
-    private int value;
-
     public void Initialise()
     {
         if (iconUI == null) iconUI = GetComponentInChildren<Image>();
         if (textUI == null) textUI = GetComponentInChildren<TextUI>();
-        value = 0;
     }
 
     public void Set(int v)
     {
-        value = v;
         if (textUI != null) textUI.Text = v.ToString();
         this.SetActive(v != 0);
     }

@@ -108,15 +108,6 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
     }
 
     /// <summary>
-    /// Chooses the elder of the next game (new game menu).
-    /// </summary>
-    public void SetCurrentElderDefinition(ElderDefinition def)
-    {
-        currentElderDefinition = def;
-        data.currentElderID = CurrentElderID;
-    }
-
-    /// <summary>
     /// Unknown ids fall back to the default elder.
     /// </summary>
     public void SetCurrentElderByID(int id)

@@ -12,13 +12,8 @@ public class EndScorePanel : MonoBehaviour
     public TextUI scoreText;
     public TextUI detailsText;
 
-    private HighScore latestScore;
-
-    public HighScore LatestScore => latestScore;
-
     public void AssignLatestScore(HighScore hs)
     {
-        latestScore = hs;
         if (hs == null)
         {
             scoreText.Text = "";

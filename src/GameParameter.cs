@@ -13,8 +13,6 @@ public abstract class GameParameter<T> : ScriptableObject
 
     private readonly List<Modifier<T>> modifiers = new List<Modifier<T>>();
 
-    public T BaseValue => value;
-
     public virtual T Value => Get();
 
     public T Get()

@@ -829,12 +829,6 @@ public class MapController : MonoBehaviour, IClearable
         return outerTerrains[cell.i];
     }
 
-    public MapOuterTerrain GetOuterTerrain(Direction side)
-    {
-        int d = (int)side;
-        return d >= 0 && d < outerTerrains.Length ? outerTerrains[d] : null;
-    }
-
     public ITerrainSelectable GetTerrainSelectable(Cell cell)
     {
         if (cell == null)

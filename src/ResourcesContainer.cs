@@ -41,11 +41,6 @@ public class ResourcesContainer
         set { saveData.addedValue = value; }
     }
 
-    public int reservedValue
-    {
-        get { return saveData.reservedValue; }
-    }
-
     public bool discoveredOnce
     {
         get { return saveData.discoveredOnce; }

@@ -129,7 +129,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         List<ScaleDefinition> gameplay = GameplayScales;
         scenarios.Add(new ScaleScenario
         {
-            name = "Default",
             BootstrapClass = gameplay.Count > 0 ? gameplay[0].eventClass : null,
         });
     }

@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class SpecialFX : MonoBehaviour
 {
-    public bool playOnAwake = true;
-
     protected virtual void Awake()
     {
     }

@@ -62,19 +62,18 @@ public class DataRulesTests
         FloatPercentModifier modifier = dad.traits.OfType<FloatPercentModifier>().Single();
         GameParameter<float> parameter = modifier.Parameter;
         Assert.Same(PConfig.I.EventNatureWeight_Weather, parameter);
-        float baseValue = parameter.BaseValue;
+        float baseValue = GConfig.I.EventNatureWeight_Weather;
         try
         {
-            elders.SetCurrentElderDefinition(dad);
+            elders.SetCurrentElderByID(dad.ID);
             session.NewGame();
             Assert.Same(dad, elders.GetCurrentElderDefinition());
             Assert.Equal(baseValue * (1 + modifier.percentIncrease), GConfig.I.EventNatureWeight_Weather, 4);
-            Assert.Equal(baseValue, parameter.BaseValue);
         }
         finally
         {
             // The next story is the default elder's.
-            elders.SetCurrentElderDefinition(elders.GetDefaultElder());
+            elders.SetCurrentElderByID(elders.GetDefaultElder().ID);
             elders.InitialiseNewGameStart();
         }
         Assert.Equal(baseValue, GConfig.I.EventNatureWeight_Weather);

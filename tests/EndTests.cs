@@ -41,7 +41,7 @@ public class EndTests
             // Lost: no villager alive, the score of the days lived shown and first in the table.
             Assert.Empty(Game.I.pipsHandler.GetAllAlivePips_NoAlloc());
             Assert.False(Game.I.IsGameWon());
-            first = Game.I.highScoreHandler.endScorePanel.LatestScore;
+            first = Game.I.highScoreHandler.RetrieveCurrentGameScore();
             Assert.Equal(Game.CurrentDay, first.turn);
             Assert.Equal(0, first.win);
             Assert.Equal(ScoreOf(first), first.score);
@@ -67,7 +67,7 @@ public class EndTests
 
             session.NewGame();
             string shown = PassDaysUntilTheEnd(session);
-            HighScore second = Game.I.highScoreHandler.endScorePanel.LatestScore;
+            HighScore second = Game.I.highScoreHandler.RetrieveCurrentGameScore();
             int[] expected = { first.score, second.score };
             Array.Sort(expected);
             Assert.Contains($"Rows/Row1/Score: {expected[1]}\n", shown);
@@ -97,7 +97,7 @@ public class EndTests
         Assert.True(Game.I.eventController.ApocalypseIsFinished());
         Assert.True(Game.I.highScoreHandler.screen.IsOpen);
         Assert.True(Game.I.IsGameWon());
-        HighScore score = Game.I.highScoreHandler.endScorePanel.LatestScore;
+        HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
         Assert.Equal(1, score.win);
         Assert.Equal(ScoreOf(score), score.score);
         Assert.Contains($"EndScore/Score: {score.score}\n", shown);

@@ -148,8 +148,9 @@ public class MapRulesTests
         MapController map = Game.I.mapController;
         IEnumerable<string> tiles = map.GetAllInnerTerrains().Select(t => t.cell.i + "," + t.cell.j + ":" + t.Definition.name
             + string.Concat(t.additionalDefinitions.Select(d => "+" + d.name)) + "^" + t.Height);
-        IEnumerable<string> sides = new[] { Direction.N, Direction.E, Direction.S, Direction.W }
-            .Select(d => map.GetOuterTerrain(d)?.Definition?.name);
+        IEnumerable<string> sides = new[] { Game.I.grid.GetOuterCellAt(0, -1), Game.I.grid.GetOuterCellAt(-1, 0) }
+            .Concat(new[] { Game.I.grid.GetOuterCellAt(0, Game.I.grid.gridSizeY), Game.I.grid.GetOuterCellAt(Game.I.grid.gridSizeX, 0) })
+            .Select(c => map.GetOuterTerrain(c)?.Definition?.name);
         Assert.Equal(Game.I.grid.gridSizeX * Game.I.grid.gridSizeY, map.GetAllInnerTerrains().Count);
         return string.Join(" ", tiles) + " | " + string.Join(",", sides) + " | " + map.villageCenterCell.i + "," + map.villageCenterCell.j;
     }

@@ -24,7 +24,7 @@ public class SaveLoadTests
         {
             $"day {Game.CurrentDay} turn {Game.CurrentTurn}",
             "resources " + string.Join(", ", g.resourcesHandler.resourceContainers.Values.OrderBy(c => c.ResourceType.ID)
-                .Select(c => $"{c.ResourceType.name} {c.Available} ({c.reservedValue} reserved, {c.addedValue} added)")),
+                .Select(c => $"{c.ResourceType.name} {c.Available} ({c.saveData.reservedValue} reserved, {c.addedValue} added)")),
             "villagers " + string.Join(", ", g.pipsHandler.GetAllPips().OrderBy(p => p.UID)
                 .Select(p => $"{p.UID} {p.name} {p.saveData.occupiedAction} at {(p.WorkingBuilding != null ? p.WorkingBuilding.UID : 0)}")),
             "buildings " + string.Join(", ", g.buildingsHandler.currentBuildings.OrderBy(b => b.UID)
