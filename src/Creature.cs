@@ -19,7 +19,6 @@ public class Creature : GameWorldElement, IGameplayElement
     public enum RidingType
     {
         Sitting,
-        Standing
     }
 
     /// <summary>

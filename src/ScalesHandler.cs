@@ -22,7 +22,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     [Serializable]
     public class ScaleScenario
     {
-        public string name;
         public EventClass BootstrapClass;
         public List<ScaleTargetValueParameters> targets = new List<ScaleTargetValueParameters>();
     }

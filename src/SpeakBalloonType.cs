@@ -7,5 +7,4 @@ public enum SpeakBalloonType
     happy,
     sing,
     yes,
-    no,
 }
