@@ -13,8 +13,6 @@ public abstract class BuildingEventSelector : EventSelector<Building>
 
     public override GameDefinitionType DefinitionType => GameDefinitionType.BuildingDefinition;
 
-    public override string TypeText => Cat.Localization.LocalizationEngine.GetText("ui_building");
-
     protected virtual List<Building> GetInitialConditionTargets()
     {
         return Game.I.buildingsHandler.AllBuildings();
@@ -55,11 +53,6 @@ public abstract class BuildingEventSelector : EventSelector<Building>
             else
                 prior2.Add(b);
         }
-    }
-
-    public override string GetFiltersText(bool plural = false)
-    {
-        return " " + buildingSelectionFilters.GetPrettyName(plural);
     }
 
     private EventDefinition RelatedEventDefinition

@@ -12,8 +12,6 @@ public abstract class CreatureEventSelector : EventSelector<Creature>
 
     public override GameDefinitionType DefinitionType => GameDefinitionType.CreatureDefinition;
 
-    public override string TypeText => Cat.Localization.LocalizationEngine.GetText("ui_creature");
-
     protected abstract List<Creature> GetInitialConditionTargets();
 
     protected abstract List<Creature> SelectInternal(bool checkOnly);
@@ -32,10 +30,5 @@ public abstract class CreatureEventSelector : EventSelector<Creature>
             candidates = logic.FilterTargetsOnEffects(candidates);
 
         return candidates;
-    }
-
-    public override string GetFiltersText(bool plural = false)
-    {
-        return " " + creatureSelectionFilters.GetPrettyName();
     }
 }

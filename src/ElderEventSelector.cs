@@ -7,8 +7,6 @@ public class ElderEventSelector : EventSelector<Elder>
 {
     public override GameDefinitionType DefinitionType => GameDefinitionType.ElderDefinition;
 
-    public override string TypeText => Cat.Localization.LocalizationEngine.GetText("ui_elder");
-
     public override List<Elder> GetPossibleTargets()
     {
         List<Elder> targets = new List<Elder>();
