@@ -14,7 +14,6 @@ public class AudioController : MonoSingleton<AudioController>
     [Serializable]
     public class AudioClipList
     {
-        public List<AudioClip> clips = new List<AudioClip>();
     }
 
     public const float MAX_SFX_VOLUME = 1f;
@@ -29,13 +28,6 @@ public class AudioController : MonoSingleton<AudioController>
     public bool MasterMuted { get; private set; }
 
     public float MasterVolume { get; private set; } = 1f;
-
-    /// <summary>
-    /// The name of the last sound played.
-    /// </summary>
-    public string LastPlayed { get; private set; }
-
-    public int PlayCount { get; private set; }
 
     private readonly Dictionary<SfxType, AudioConfig> configs = new Dictionary<SfxType, AudioConfig>();
     private readonly Dictionary<string, AudioClip> clips = new Dictionary<string, AudioClip>();
@@ -103,8 +95,6 @@ public class AudioController : MonoSingleton<AudioController>
             source.Play();
         }
 
-        LastPlayed = key;
-        PlayCount++;
         if (type == SfxType.Voice)
         {
             WorkVoiceCooldown = workVoiceCooldownTime;

@@ -22,7 +22,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     [Serializable]
     public class ScaleScenario
     {
-        public string name;
         public EventClass BootstrapClass;
         public List<ScaleTargetValueParameters> targets = new List<ScaleTargetValueParameters>();
     }
@@ -129,7 +128,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         List<ScaleDefinition> gameplay = GameplayScales;
         scenarios.Add(new ScaleScenario
         {
-            name = "Default",
             BootstrapClass = gameplay.Count > 0 ? gameplay[0].eventClass : null,
         });
     }
@@ -163,7 +161,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         {
             balance.saveData = new ScaleBalanceSaveData();
             balance.saveData.Enabled = balance.scale != null && balance.scale.eventClass != null;
-            balance.laterModifications = 0;
             if (balance.scale != null)
                 ForceValue(balance.scale, ThreatToAttackValue(balance.scale.StartThreat));
         }
@@ -394,7 +391,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         }
 
         GenerateGems(amount, gem, from, false);
-        GetBalance(change.scale).laterModifications += lowering ? -amount : amount;
         SetScaleEffectedByEvent(change.scale, true);
     }
 
@@ -415,10 +411,6 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     /// </summary>
     public void CommitLaterModifications()
     {
-        foreach (ScaleBalance balance in AllBalances)
-        {
-            balance.laterModifications = 0;
-        }
     }
 
     #endregion

@@ -21,7 +21,7 @@ public class AnalyticsEndTests
                 session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes", "frames 600");
             }
             Assert.True(Game.I.highScoreHandler.screen.IsOpen, "the story did not end");
-            int score = Game.I.highScoreHandler.endScorePanel.LatestScore.score;
+            int score = Game.I.highScoreHandler.RetrieveCurrentGameScore().score;
             Assert.Contains($"Rows/Row1/Score: {score}\n", session.Run("show"));
 
             string online = session.Run("click SourceTabs/BestOfAll", "frames 30", "show");

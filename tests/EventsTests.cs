@@ -71,7 +71,7 @@ public class EventsTests
         Assert.True(Game.I.eventController.ApocalypseIsFinished());
         Assert.True(Game.I.IsGameWon());
         Assert.Equal(calledOn + Game.I.yearController.ApocalypseDuration, Game.CurrentDay);
-        HighScore score = Game.I.highScoreHandler.endScorePanel.LatestScore;
+        HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
         Assert.Equal(1, score.win);
         Assert.True(score.doomsdayCalled);
         Assert.Contains($"EndScore/Score: {score.score}\n", shown);
