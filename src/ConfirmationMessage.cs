@@ -6,9 +6,10 @@ using UnityEngine.UI;
 /// <summary>
 /// A yes/no question to the player. PoseQuestion shows the question (with its title) and the
 /// buttons "Yes" and "No" (only one, "Yes", when okOnly); the answer calls back onYes or onNo and
-/// closes the question. The parts are the children of that name, made when missing.
+/// closes the question. The parts are the children of that name, made when missing. The question
+/// is a panel over the game: while it is open, its layer takes the input.
 /// </summary>
-public class ConfirmationMessage : MonoBehaviour
+public class ConfirmationMessage : MessagePanel
 {
     public TextUI titleUI;
     public TextUI questionUI;
@@ -19,17 +20,12 @@ public class ConfirmationMessage : MonoBehaviour
     private Action onNo;
     private bool built;
 
-    public bool IsOpen { get; private set; }
-
     public string Question { get; private set; }
 
-    private void Awake()
+    public override void Awake()
     {
         Build();
-        if (!IsOpen)
-        {
-            SetPartsActive(false, false);
-        }
+        base.Awake();
     }
 
     private void Build()
@@ -65,15 +61,14 @@ public class ConfirmationMessage : MonoBehaviour
         this.onYes = onYes;
         this.onNo = onNo;
         Question = question;
-        IsOpen = true;
 
         titleUI.Text = title ?? string.Empty;
         questionUI.Text = question ?? string.Empty;
         yesButton.GetOrAddComponent<TextUI>().Text = LocalizationEngine.GetText(okOnly ? "ok" : "yes");
         noButton.GetOrAddComponent<TextUI>().Text = LocalizationEngine.GetText("no");
 
-        gameObject.SetActive(true);
         SetPartsActive(true, !okOnly);
+        OpenMenu();
     }
 
     public void Yes()
@@ -92,10 +87,9 @@ public class ConfirmationMessage : MonoBehaviour
 
     public void Close()
     {
-        IsOpen = false;
         onYes = null;
         onNo = null;
-        SetPartsActive(false, false);
+        CloseMessage();
     }
 
     private void SetPartsActive(bool choice, bool withNo)

@@ -392,7 +392,8 @@ public class Game : MonoBehaviour
         researchTree = Create<ResearchTree>(ui);
         screenFlashGui = Create<ScreenFlashGui>(ui);
         skyScreen = Create<SkyScreen>(ui);
-        confirmationMessage = Create<ConfirmationMessage>(ui);
+        // The question takes the input on the panels' layer while it is open.
+        confirmationMessage = Create<ConfirmationMessage>(ui.Find("Layer_" + InputEnabler.InputLayer.PANELS_MAIN));
         optionsMessage = Create<OptionsMessage>(ui);
         augurMessage = Create<AugurMessage>(ui);
         highScoreHandler = Create<HighscoreHandler>(ui);
