@@ -386,6 +386,8 @@ public class Game : MonoBehaviour
         buildingInfo = Create<BuildingInfo>(ui);
         buildingActionMenu = Create<BuildingActionMenu>(ui);
         buildingViewer = Create<BuildingViewer>(ui);
+        // The log of the day's short messages.
+        Create<GameLogGUI>(ui).Initialise();
         customAreaPanel = Create<CustomAreaPanel>(ui);
         gameElementsInfosController = Create<GameElementsInfosController>(ui);
         eventopedia = Create<Eventopedia>(ui);
