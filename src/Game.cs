@@ -397,6 +397,8 @@ public class Game : MonoBehaviour
         // The question takes the input on the panels' layer while it is open.
         confirmationMessage = Create<ConfirmationMessage>(ui.Find("Layer_" + InputEnabler.InputLayer.PANELS_MAIN));
         optionsMessage = Create<OptionsMessage>(ui);
+        // The hints, each named "Hint-Name" after what unlocks it, over the game on the tutorial's layer.
+        Create<InstructionMessage>(ui.Find("Layer_" + InputEnabler.InputLayer.TUTORIAL));
         augurMessage = Create<AugurMessage>(ui);
         highScoreHandler = Create<HighscoreHandler>(ui);
         // The options screen holds its generator (Prefabs/OptionsMessage).

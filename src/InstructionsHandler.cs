@@ -37,11 +37,31 @@ public class InstructionsHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the next due hint, when none is shown.
+    /// The hints' input during a story: the hint shown goes to the next due one, else the next due
+    /// hint shows.
+    /// </summary>
+    private void Update()
+    {
+        if (!Game.Ready || !Game.I.GameIsStarted() || !StaticInput.InputDown(GameInput.optionHints))
+        {
+            return;
+        }
+        if (Current != null && Current.IsShown())
+        {
+            Current.AdvanceInstruction();
+        }
+        else
+        {
+            TriggerPlayHints();
+        }
+    }
+
+    /// <summary>
+    /// Shows the next due hint, when none is shown (a hint closed by its own button is not).
     /// </summary>
     public void TriggerPlayHints()
     {
-        if (Current != null)
+        if (Current != null && Current.IsShown())
         {
             return;
         }
@@ -87,7 +107,7 @@ public class InstructionsHandler : MonoBehaviour
             {
                 Current = next;
                 next.SetShown(true);
-                next.ShowInstruction(0f, true);
+                next.ShowInstruction(0f, fromLeft: true);
                 return;
             }
         }

@@ -35,11 +35,7 @@ public class HudPanelsTests
     {
         using GameSession session = new GameSession();
         session.NewGame();
-        BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Woodcutter");
-        var village = Game.I.buildingsHandler.AllBuildings().ToList();
-        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
-            && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2);
-        session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30", "click " + terrain.name, "frames 60");
+        Plan(session, "Woodcutter");
         string log = "";
         for (int day = 0; day < 2; day++)
         {
@@ -50,5 +46,34 @@ public class HudPanelsTests
             }
         }
         Assert.Contains("GameLogGUI/Scroll/Entry(Clone)/Text: The Woodcutter is built.", log);
+    }
+
+    /// <summary>
+    /// Planting unlocks the plants' hint: the hints' key shows it over the game, and its close button closes it.
+    /// </summary>
+    [Fact]
+    public void PlantingUnlocksTheHintThatTheHintsKeyShows()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        Assert.DoesNotContain("Hint-", session.Run("key H", "frames 30", "show"));
+
+        Plan(session, "Gatherer");
+        string hint = session.Run("key H", "frames 30", "show");
+        Assert.Contains("Layer_TUTORIAL/InstructionMessage/Hint-Build_plants/Title: Plants", hint);
+        Assert.False(Game.I.CanAct());
+
+        string closed = session.Run("click Hint-Build_plants/Close", "frames 30", "show");
+        Assert.DoesNotContain("Hint-", closed);
+        Assert.True(Game.I.CanAct());
+    }
+
+    private static void Plan(GameSession session, string building)
+    {
+        BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
+        var village = Game.I.buildingsHandler.AllBuildings().ToList();
+        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
+            && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2);
+        session.Run("click BuildButton", "frames 30", "click " + building, "click Confirm", "frames 30", "click " + terrain.name, "frames 60");
     }
 }
