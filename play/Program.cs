@@ -11,6 +11,7 @@ using UnityEngine.UI;
 /// stand in for the player's hands:
 ///   key KEYCODE      press a key (down in one frame, up in the next)
 ///   click NAME|PATH  click an active object, by name or by path from its root ("GuiMain/Menu/Play")
+///   hover [NAME]     put the pointer on an active object (pointer enter/exit), or off every object
 ///   frames N         run N frames
 ///   show             print the active objects that show a text or can be clicked, and the world's pieces
 ///   quit             close the game (as the player would: the game gets OnApplicationQuit) and end the run
@@ -73,6 +74,16 @@ public static class Program
                         break;
                     }
                     EventSystem.SimulateClick(target);
+                    EngineLoop.RunFrame();
+                    break;
+                case "hover":
+                    GameObject hovered = argument.Length > 0 ? FindActive(argument) : null;
+                    if (argument.Length > 0 && hovered == null)
+                    {
+                        Console.WriteLine($"no active object '{argument}'");
+                        break;
+                    }
+                    EventSystem.SimulateHover(hovered);
                     EngineLoop.RunFrame();
                     break;
                 case "frames":

@@ -21,6 +21,11 @@ public class ToolTipPopUp : GameUIElement
 
     public void StartHover(GameVisualElement element, string text, string text2)
     {
+        // An element with nothing to tell leaves the tooltip of another that it holds (entered first).
+        if (string.IsNullOrEmpty(text) && IsShowing && HoveredElement != element)
+        {
+            return;
+        }
         if (HoveredElement != null && HoveredElement != element)
         {
             HoveredElement.hoveringTP = false;

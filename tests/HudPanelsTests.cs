@@ -28,24 +28,31 @@ public class HudPanelsTests
     }
 
     /// <summary>
-    /// A building built by the villagers is told in the game log as the day passes.
+    /// A building built by the villagers is told in the game log as the day passes; hovering its icon there shows
+    /// its tooltip, and the encyclopedia's key over it opens the encyclopedia at it.
     /// </summary>
     [Fact]
-    public void TheLogTellsOfABuildingBuilt()
+    public void TheLogTellsOfABuildingBuiltWithItsTooltipAndEncyclopedia()
     {
         using GameSession session = new GameSession();
         session.NewGame();
         Plan(session, "Woodcutter");
         string log = "";
-        for (int day = 0; day < 2; day++)
+        for (int i = 0; i < 80 && !log.Contains("Entry(Clone)/Text: The Woodcutter is built."); i++)
         {
-            session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes");
-            for (int i = 0; i < 20; i++)
+            if (i % 40 == 0)
             {
-                log += session.Run("frames 30", "show");
+                session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes");
             }
+            log = session.Run("frames 15", "show");
         }
         Assert.Contains("GameLogGUI/Scroll/Entry(Clone)/Text: The Woodcutter is built.", log);
+
+        string tooltip = session.Run("hover GameLogGUI/Scroll/Entry(Clone)/Icon", "frames 2", "show");
+        Assert.Contains("ToolTipPopUp/TooltipText: Woodcutter", tooltip);
+        string opened = session.Run("key Tab", "frames 2", "show");
+        Assert.Contains("Eventopedia/Title: Woodcutter", opened);
+        Assert.DoesNotContain("TooltipText:", session.Run("hover", "click Eventopedia/Close", "show"));
     }
 
     /// <summary>

@@ -222,6 +222,35 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
+        /// Moves the pointer onto target (null: off every object), as the input module does: pointer-exit goes to
+        /// the object the pointer was on and each of its parents that does not hold target, then pointer-enter to
+        /// target and each of its parents that did not hold the previous object.
+        /// </summary>
+        public static void SimulateHover(GameObject target)
+        {
+            PointerEventData data = NewPointerData(target);
+            for (Transform t = hoveredObject != null ? hoveredObject.transform : null; t != null; t = t.parent)
+            {
+                if (target != null && target.transform.IsChildOf(t))
+                {
+                    break;
+                }
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
+            }
+            GameObject previous = hoveredObject;
+            hoveredObject = target;
+            data.pointerEnter = target;
+            for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
+            {
+                if (previous != null && previous.transform.IsChildOf(t))
+                {
+                    break;
+                }
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
+            }
+        }
+
+        /// <summary>
         /// Clicks target with the left button, as the input module does: pointer-down goes to the first object
         /// from target up its parents that handles it, the selection follows, then pointer-up goes to the pressed
         /// object and pointer-click to the first object from target up that handles clicks, when that is the
