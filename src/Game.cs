@@ -397,6 +397,8 @@ public class Game : MonoBehaviour
         // The question takes the input on the panels' layer while it is open.
         confirmationMessage = Create<ConfirmationMessage>(ui.Find("Layer_" + InputEnabler.InputLayer.PANELS_MAIN));
         optionsMessage = Create<OptionsMessage>(ui);
+        // The news of the game's versions, opened from the title.
+        Create<NewsMessage>(ui.Find("Layer_" + InputEnabler.InputLayer.PANELS_MAIN));
         // The hints, each named "Hint-Name" after what unlocks it, over the game on the tutorial's layer.
         Create<InstructionMessage>(ui.Find("Layer_" + InputEnabler.InputLayer.TUTORIAL));
         augurMessage = Create<AugurMessage>(ui);
@@ -408,11 +410,16 @@ public class Game : MonoBehaviour
             optionsGenerator = Create<OptionsGenerator>(ui);
         }
         dateUI = Create<TooltipDate>(ui);
+        // The story's play time shows beside the date.
+        Create<TimeUI>(dateUI.transform);
         cameraZoomer.Initialise();
         actionsHandler.Initialise(ActionsUi_Left, ActionsUi_Left.GetComponentInChildren<ActionsNextTurnAnimation>(true));
         // The choice of a building to build sits on the village's HUD.
         buildingSelectionUI = Create<BuildingSelectionUI>(ActionsUi_Left.transform);
         buildingSelectionUI.InitialiseSelection();
+        // The recap of the villagers opens from its button on the village's HUD.
+        CreaturesRecapMenu recap = Create<CreaturesRecapMenu>(ActionsUi_Left.transform);
+        recap.transform.parent.Find("BtnRecap").GetComponent<ActionButton>().action = () => recap.GetComponent<MessagePanel>().OpenMenu();
 
         // The title: its prefab, or a line of text.
         GameObject titlePrefab = Resources.Load<GameObject>("Prefabs/TitleScreen");

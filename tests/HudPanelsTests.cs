@@ -75,6 +75,40 @@ public class HudPanelsTests
         Assert.True(Game.I.CanAct());
     }
 
+    /// <summary>
+    /// The title's news button opens the news, which close; in play, the HUD's villagers button opens the recap of
+    /// every villager, which closes again.
+    /// </summary>
+    [Fact]
+    public void NewsAndTheVillagersRecapOpenAndClose()
+    {
+        using GameSession session = new GameSession();
+        string news = session.Run("click BtnNews", "frames 30", "show");
+        Assert.Contains("NewsMessage/Text: The village log now tells", news);
+        Assert.DoesNotContain("NewsMessage", session.Run("click NewsMessage/Close", "frames 30", "show"));
+
+        session.NewGame();
+        string recap = session.Run("click BtnRecap", "frames 30", "show");
+        Assert.Equal(4, recap.Split('\n').Count(l => l.EndsWith("Recap/List/Villager(Clone)/State: Alive")));
+        Assert.Contains("Villager(Clone)/Name: Villager", recap);
+        Assert.False(Game.I.CanAct());
+        Assert.DoesNotContain("Recap/", session.Run("click Recap/Close", "frames 30", "show"));
+        Assert.True(Game.I.CanAct());
+    }
+
+    /// <summary>
+    /// Beside the date, the HUD shows the story's play time, which counts the minutes played.
+    /// </summary>
+    [Fact]
+    public void TheHudShowsThePlayTime()
+    {
+        using GameSession session = new GameSession();
+        Assert.DoesNotContain("TimeUI", session.Run("show"));
+        session.NewGame();
+        Assert.Contains("TooltipDate/TimeUI: 0h:00m", session.Run("show"));
+        Assert.Contains("TooltipDate/TimeUI: 0h:01m", session.Run("frames 1800", "show"));
+    }
+
     private static void Plan(GameSession session, string building)
     {
         BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
