@@ -1,11 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// The panel of a building's information, with its costs. It starts hidden; a cost the village
-/// cannot pay is pulsed on it.
+/// The panel of a building's information, with its costs: the building chosen in the build list
+/// shows here. It starts hidden; a cost the village cannot pay is pulsed on it.
 /// </summary>
 public class BuildingInfo : MonoBehaviour
 {
+    public TextUI nameUI;
+    public BuildingCostsUI costsUI;
+
     /// <summary>
     /// The resource type of the cost last pulsed.
     /// </summary>
@@ -13,6 +16,7 @@ public class BuildingInfo : MonoBehaviour
 
     private void Awake()
     {
+        costsUI.Initialise();
         gameObject.SetActive(false);
     }
 
@@ -21,8 +25,21 @@ public class BuildingInfo : MonoBehaviour
         return gameObject.activeInHierarchy;
     }
 
+    public void Show(BuildingDefinition def)
+    {
+        nameUI.Text = def.GetPrettyName(true);
+        costsUI.SetDefinition(def);
+        gameObject.SetActive(true);
+    }
+
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+
     public void PulseCostResource(Resource r)
     {
         LastPulsedCost = r.type;
+        costsUI.PulseCostResource(r);
     }
 }

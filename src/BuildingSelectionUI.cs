@@ -48,6 +48,7 @@ public class BuildingSelectionUI : GenericSelectionUI
             .OrderBy(d => d.ID));
         pager.Set(definitions.Count, OptionsUIs.Length);
         selectedOptionIndex = -1;
+        Game.I.buildingInfo.Hide();
         Open();
     }
 
@@ -75,6 +76,7 @@ public class BuildingSelectionUI : GenericSelectionUI
         else if (iInstance == selectedOptionIndex)
         {
             text = "> " + text;
+            Game.I.buildingInfo.Show(def);
         }
         button.GetComponent<TextUI>().Text = text;
     }
@@ -99,6 +101,7 @@ public class BuildingSelectionUI : GenericSelectionUI
     /// </summary>
     protected override void OnConfirm()
     {
+        Game.I.buildingInfo.Hide();
         if (selectedOptionIndex < 0 || selectedOptionIndex >= definitions.Count)
         {
             return;

@@ -109,6 +109,25 @@ public class HudPanelsTests
         Assert.Contains("TooltipDate/TimeUI: 0h:01m", session.Run("frames 1800", "show"));
     }
 
+    /// <summary>
+    /// The building chosen in the build list shows in the building's panel with its costs (a cost's tooltip names its
+    /// resource); the panel goes once the choice is confirmed.
+    /// </summary>
+    [Fact]
+    public void TheChosenBuildingShowsItsCostsInItsPanel()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        string info = session.Run("click BuildButton", "frames 30", "click Workshop", "frames 2", "show");
+        Assert.Contains("BuildingInfo/Name: Workshop", info);
+        Assert.Contains("BuildingInfo/Costs/Pops/Cost0: 3", info);
+        Assert.Contains("BuildingInfo/Costs/Pops/Cost1: 2", info);
+        Assert.DoesNotContain("Pops/Cost2", info);
+        Assert.Contains("ToolTipPopUp/TooltipText: Stone", session.Run("hover BuildingInfo/Costs/Pops/Cost1", "show"));
+
+        Assert.DoesNotContain("BuildingInfo", session.Run("hover", "click Woodcutter", "click Confirm", "frames 5", "show"));
+    }
+
     private static void Plan(GameSession session, string building)
     {
         BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
