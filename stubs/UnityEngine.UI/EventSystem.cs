@@ -77,7 +77,7 @@ namespace UnityEngine.EventSystems
 
         private bool m_SelectionGuard;
 
-        /// <summary>The object the host last put the pointer on (SimulateClick).</summary>
+        /// <summary>The object the host last put the pointer on (SimulateHover).</summary>
         private static GameObject hoveredObject;
 
         public GameObject currentSelectedGameObject
