@@ -132,8 +132,8 @@ public class HudPanelsTests
     {
         BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
         var village = Game.I.buildingsHandler.AllBuildings().ToList();
-        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
-            && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2);
+        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().Where(t => t.IsFree() && t.IsDefBuildableOn(def))
+            .OrderBy(t => village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell))).First();
         session.Run("click BuildButton", "frames 30", "click " + building, "click Confirm", "frames 30", "click " + terrain.name, "frames 60");
     }
 }
