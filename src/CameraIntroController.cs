@@ -144,9 +144,9 @@ public class CameraIntroController : MonoBehaviour
 
     private void Update()
     {
-        // Keys pressed in the options screen stay there.
+        // Keys pressed in the options screen or the news stay there.
         if (phase == IntroPhase.TITLE && Game.Ready && Game.I.gamePhase == Game.GamePhase.MAIN_MENU && Input.anyKeyDown
-            && !Game.I.optionsMessage.IsOpen)
+            && !Game.I.optionsMessage.IsOpen && !NewsMessage.I.IsShown())
         {
             MoveTo_SaveSlots();
         }

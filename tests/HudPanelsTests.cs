@@ -83,7 +83,8 @@ public class HudPanelsTests
     public void NewsAndTheVillagersRecapOpenAndClose()
     {
         using GameSession session = new GameSession();
-        string news = session.Run("click BtnNews", "frames 30", "show");
+        string news = session.Run("click BtnNews", "frames 30", "key Space", "frames 30", "show");
+        Assert.DoesNotContain("CurrentSlotMenu", news);
         Assert.Contains("NewsMessage/Text: The village log now tells", news);
         Assert.DoesNotContain("NewsMessage", session.Run("click NewsMessage/Close", "frames 30", "show"));
 
