@@ -150,9 +150,10 @@ public class CameraIntroController : MonoBehaviour
 
     private void Update()
     {
-        // Keys pressed in the options screen stay there, as do the arrows and accept of the title's buttons.
+        // Keys pressed in the options screen or the news stay there, as do the arrows and accept of the title's
+        // buttons.
         if (phase == IntroPhase.TITLE && Game.Ready && Game.I.gamePhase == Game.GamePhase.MAIN_MENU && Input.anyKeyDown
-            && !Game.I.optionsMessage.IsOpen && !StaticInput.InputDown(GameInput.accept, false)
+            && !Game.I.optionsMessage.IsOpen && !NewsMessage.I.IsShown() && !StaticInput.InputDown(GameInput.accept, false)
             && !StaticInput.InputDown(GameInput.moveUp, false) && !StaticInput.InputDown(GameInput.moveDown, false)
             && !StaticInput.InputDown(GameInput.moveLeft, false) && !StaticInput.InputDown(GameInput.moveRight, false))
         {

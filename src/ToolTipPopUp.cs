@@ -17,8 +17,15 @@ public class ToolTipPopUp : GameUIElement
 
     public string Text2 { get; private set; } = string.Empty;
 
+    public bool IsShowing { get; private set; }
+
     public void StartHover(GameVisualElement element, string text, string text2)
     {
+        // An element with nothing to tell leaves the tooltip of another that it holds (entered first).
+        if (string.IsNullOrEmpty(text) && IsShowing && HoveredElement != element)
+        {
+            return;
+        }
         if (HoveredElement != null && HoveredElement != element)
         {
             HoveredElement.hoveringTP = false;
@@ -40,6 +47,7 @@ public class ToolTipPopUp : GameUIElement
         Part(ref text2UI, "TooltipText2").Text = Text2;
         textUI.gameObject.SetActive(true);
         text2UI.gameObject.SetActive(!string.IsNullOrEmpty(Text2));
+        IsShowing = true;
     }
 
     /// <summary>
@@ -61,6 +69,7 @@ public class ToolTipPopUp : GameUIElement
 
     private void HideTooltip()
     {
+        IsShowing = false;
         Text = string.Empty;
         Text2 = string.Empty;
         if (textUI != null)

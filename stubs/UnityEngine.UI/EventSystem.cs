@@ -60,7 +60,7 @@ namespace UnityEngine.EventSystems
         /// <summary>The selectable last clicked: the arrow keys move on it.</summary>
         private GameObject m_CurrentSelected;
 
-        /// <summary>The object the host last put the pointer on (SimulateClick).</summary>
+        /// <summary>The object the host last put the pointer on (SimulateHover).</summary>
         private static GameObject hoveredObject;
 
         protected override void OnEnable()
@@ -147,6 +147,35 @@ namespace UnityEngine.EventSystems
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// Moves the pointer onto target (null: off every object), as the input module does: pointer-exit goes to
+        /// the object the pointer was on and each of its parents that does not hold target, then pointer-enter to
+        /// target and each of its parents that did not hold the previous object.
+        /// </summary>
+        public static void SimulateHover(GameObject target)
+        {
+            Vector3 mouse = Input.mousePosition;
+            PointerEventData data = new PointerEventData(current) { position = new Vector2(mouse.x, mouse.y) };
+            for (Transform t = hoveredObject != null ? hoveredObject.transform : null; t != null; t = t.parent)
+            {
+                if (target != null && target.transform.IsChildOf(t))
+                {
+                    break;
+                }
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerExitHandler);
+            }
+            GameObject previous = hoveredObject;
+            hoveredObject = target;
+            for (Transform t = target != null ? target.transform : null; t != null; t = t.parent)
+            {
+                if (previous != null && previous.transform.IsChildOf(t))
+                {
+                    break;
+                }
+                ExecuteEvents.Execute(t.gameObject, data, ExecuteEvents.pointerEnterHandler);
+            }
         }
 
         /// <summary>

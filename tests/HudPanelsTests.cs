@@ -1,0 +1,139 @@
+using System.Linq;
+using Xunit;
+
+public class HudPanelsTests
+{
+    /// <summary>
+    /// The day's question is a panel over the game: Escape answers No without opening the game menu; in the game
+    /// menu's options, Escape closes the options screen.
+    /// </summary>
+    [Fact]
+    public void EscapeAnswersTheQuestionAndClosesTheOptions()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        string asked = session.Run("click NextDayButton", "frames 30", "show");
+        Assert.Contains("Layer_PANELS_MAIN/ConfirmationMessage/No [click]", asked);
+        Assert.False(InputEnabler.Instance.CanInteractInGame);
+
+        string answered = session.Run("key Escape", "frames 30", "show");
+        Assert.DoesNotContain("ConfirmationMessage", answered);
+        Assert.DoesNotContain("GameMenu", answered);
+        Assert.Equal(1, Game.CurrentDay);
+
+        string options = session.Run("key Escape", "frames 20", "click GameMenu/Menu/BtnOptions", "frames 5", "key Escape", "frames 5", "show");
+        Assert.False(Game.I.optionsMessage.IsOpen);
+        Assert.Contains("GameMenu/Menu/BtnResume", options);
+        session.Run("click BtnResume", "frames 30");
+    }
+
+    /// <summary>
+    /// A building built by the villagers is told in the game log as the day passes; hovering its icon there shows
+    /// its tooltip, and the encyclopedia's key over it opens the encyclopedia at it.
+    /// </summary>
+    [Fact]
+    public void TheLogTellsOfABuildingBuiltWithItsTooltipAndEncyclopedia()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        Plan(session, "Woodcutter");
+        string log = "";
+        for (int i = 0; i < 80 && !log.Contains("Entry(Clone)/Text: The Woodcutter is built."); i++)
+        {
+            if (i % 40 == 0)
+            {
+                session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes");
+            }
+            log = session.Run("frames 15", "show");
+        }
+        Assert.Contains("GameLogGUI/Scroll/Entry(Clone)/Text: The Woodcutter is built.", log);
+
+        string tooltip = session.Run("hover GameLogGUI/Scroll/Entry(Clone)/Icon", "frames 2", "show");
+        Assert.Contains("ToolTipPopUp/TooltipText: Woodcutter", tooltip);
+        string opened = session.Run("key Tab", "frames 2", "show");
+        Assert.Contains("Eventopedia/Title: Woodcutter", opened);
+        Assert.DoesNotContain("TooltipText:", session.Run("hover", "click Eventopedia/Close", "show"));
+    }
+
+    /// <summary>
+    /// Planting unlocks the plants' hint: the hints' key shows it over the game, and its close button closes it.
+    /// </summary>
+    [Fact]
+    public void PlantingUnlocksTheHintThatTheHintsKeyShows()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        Assert.DoesNotContain("Hint-", session.Run("key H", "frames 30", "show"));
+
+        Plan(session, "Gatherer");
+        string hint = session.Run("key H", "frames 30", "show");
+        Assert.Contains("Layer_TUTORIAL/InstructionMessage/Hint-Build_plants/Title: Plants", hint);
+        Assert.False(Game.I.CanAct());
+
+        string closed = session.Run("click Hint-Build_plants/Close", "frames 30", "show");
+        Assert.DoesNotContain("Hint-", closed);
+        Assert.True(Game.I.CanAct());
+    }
+
+    /// <summary>
+    /// The title's news button opens the news, which close; in play, the HUD's villagers button opens the recap of
+    /// every villager, which closes again.
+    /// </summary>
+    [Fact]
+    public void NewsAndTheVillagersRecapOpenAndClose()
+    {
+        using GameSession session = new GameSession();
+        string news = session.Run("click BtnNews", "frames 30", "key Space", "frames 30", "show");
+        Assert.DoesNotContain("CurrentSlotMenu", news);
+        Assert.Contains("NewsMessage/Text: The village log now tells", news);
+        Assert.DoesNotContain("NewsMessage", session.Run("click NewsMessage/Close", "frames 30", "show"));
+
+        session.NewGame();
+        string recap = session.Run("click BtnRecap", "frames 30", "show");
+        Assert.Equal(4, recap.Split('\n').Count(l => l.EndsWith("Recap/List/Villager(Clone)/State: Alive")));
+        Assert.Contains("Villager(Clone)/Name: Villager", recap);
+        Assert.False(Game.I.CanAct());
+        Assert.DoesNotContain("Recap/", session.Run("click Recap/Close", "frames 30", "show"));
+        Assert.True(Game.I.CanAct());
+    }
+
+    /// <summary>
+    /// Beside the date, the HUD shows the story's play time, which counts the minutes played.
+    /// </summary>
+    [Fact]
+    public void TheHudShowsThePlayTime()
+    {
+        using GameSession session = new GameSession();
+        Assert.DoesNotContain("TimeUI", session.Run("show"));
+        session.NewGame();
+        Assert.Contains("TooltipDate/TimeUI: 0h:00m", session.Run("show"));
+        Assert.Contains("TooltipDate/TimeUI: 0h:01m", session.Run("frames 1800", "show"));
+    }
+
+    /// <summary>
+    /// The building chosen in the build list shows in the building's panel with its costs (a cost's tooltip names its
+    /// resource); the panel goes once the choice is confirmed.
+    /// </summary>
+    [Fact]
+    public void TheChosenBuildingShowsItsCostsInItsPanel()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        string info = session.Run("click BuildButton", "frames 30", "click Fishery", "frames 2", "show");
+        Assert.Contains("BuildingInfo/Name: Fishery", info);
+        Assert.Contains("BuildingInfo/Costs/Pops/Cost0: 2", info);
+        Assert.DoesNotContain("Pops/Cost1", info);
+        Assert.Contains("ToolTipPopUp/TooltipText: Wood", session.Run("hover BuildingInfo/Costs/Pops/Cost0", "show"));
+
+        Assert.DoesNotContain("BuildingInfo", session.Run("hover", "click Woodcutter", "click Confirm", "frames 5", "show"));
+    }
+
+    private static void Plan(GameSession session, string building)
+    {
+        BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
+        var village = Game.I.buildingsHandler.AllBuildings().ToList();
+        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().Where(t => t.IsFree() && t.IsDefBuildableOn(def))
+            .OrderBy(t => village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell))).First();
+        session.Run("click BuildButton", "frames 30", "click " + building, "click Confirm", "frames 30", "click " + terrain.name, "frames 60");
+    }
+}
