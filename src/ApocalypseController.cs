@@ -159,11 +159,11 @@ public class ApocalypseController : MonoBehaviour
     #region Animations
 
     /// <summary>
-    /// The world takes the apocalypse's look.
+    /// The apocalypse's season event comes: the world takes its look.
     /// </summary>
     public IEnumerator AnimateIncomingCO()
     {
-        Game.I.yearController.ForceSeasonGraphics(Season.APOCALYPSE, false);
+        eventController.ForceSeasonEventWithPrediction(Game.I.yearController.SeasonEvent("apocalypse"), Game.CurrentDay);
         if (!TConfig.I.SuperFastPassTurn_RemoveWaits)
             yield return new WaitForSeconds(animationTime);
     }

@@ -196,8 +196,14 @@ public class YearController : MonoSingleton<YearController>
     {
         int index = SeasonSequence.IndexAt(Game.CurrentDay);
         SeasonPeriod next = index + 1 < SeasonSequence.Periods.Length ? SeasonSequence.Periods[index + 1] : SeasonSequence.PeriodAt(Game.CurrentDay);
-        string seasonName = next != null ? next.Season.ToString().ToLower() : "";
+        return SeasonEvent(next != null ? next.Season.ToString().ToLower() : "");
+    }
 
+    /// <summary>
+    /// The season event named after a season ("Season_Apocalypse"...), or any season event.
+    /// </summary>
+    public EventDefinition SeasonEvent(string seasonName)
+    {
         EventDefinition fallback = null;
         foreach (EventDefinition ev in DataLoader.LoadAll<EventDefinition>())
         {

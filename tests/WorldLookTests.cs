@@ -1,23 +1,60 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 public class WorldLookTests
 {
-    [Fact]
-    public void PlayStartsInTheLookOfTheSeasonOfItsDay()
+    private static void AssertTheLookOf(Season season)
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
-
-        string season = YearController.SeasonFromAbsDay(Game.CurrentDay).ToString();
         SpriteRenderer[] trees = Object.FindObjectsOfType<ChangeForest>().SelectMany(f => f.GetComponentsInChildren<SpriteRenderer>()).ToArray();
         Assert.NotEmpty(trees);
         Assert.All(trees, sr => Assert.Equal((sr.name.Contains("Bottom") ? "TreeBottom_" : "Tree_") + season, sr.sprite.name));
         SeasonProp prop = Object.FindObjectOfType<SeasonProp>();
-        Assert.Equal(season, prop.ssAnimator.Current.animationName);
+        Assert.Equal(season.ToString(), prop.ssAnimator.Current.animationName);
         Assert.Equal("Bush_" + season, prop.GetComponent<SpriteRenderer>().sprite.name);
+    }
+
+    /// <summary>
+    /// The story starts two days before the next season (TConfig's StartDay): play shows the season of its
+    /// day, then the next season's event comes, and with it the next season's look and the next track.
+    /// </summary>
+    [Fact]
+    public void PlayShowsTheLookOfTheSeasonOfItsDayUntilTheNextSeasonComes()
+    {
+        using GameSession session = new GameSession();
+        int startDay = TConfig.I.StartDay;
+        TConfig.I.StartDay = YearController.DaysToNextSeasonFromAbsDay(1) - 2;
+        try
+        {
+            session.NewGame();
+        }
+        finally
+        {
+            TConfig.I.StartDay = startDay;
+        }
+        Season season = YearController.SeasonFromAbsDay(Game.CurrentDay);
+        AssertTheLookOf(season);
+        string track = Game.I.musicController.CurrentTrack;
+
+        Match arrived = Match.Empty;
+        for (int day = 0; day < 4 && !arrived.Value.Contains("Season"); day++)
+        {
+            arrived = Regex.Match(session.PassDay(), @"GuiMain/(ArrivedEvent_\w+) \[click\]");
+            if (arrived.Success && !arrived.Value.Contains("Season"))
+                session.Run("click " + arrived.Groups[1].Value, "frames 600");
+        }
+        // The season's event, shown until closed, with its mini animations (the flash comes through its substitutor).
+        InitialSeason seasonEvent = Assert.IsType<InitialSeason>(Game.I.eventController.currentSeasonEventLogic);
+        Assert.NotNull(seasonEvent.GetComponentInChildren<FlashColorMiniAnimation>());
+        session.Run("click " + arrived.Groups[1].Value, "frames 600");
+
+        Season next = YearController.SeasonFromAbsDay(Game.CurrentDay);
+        Assert.NotEqual(season, next);
+        Assert.Equal(next, seasonEvent.season);
+        AssertTheLookOf(next);
+        Assert.NotEqual(track, Game.I.musicController.CurrentTrack);
     }
 
     [Fact]
