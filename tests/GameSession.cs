@@ -39,6 +39,8 @@ public sealed class GameSession : IDisposable
         dataFolders.Add(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         EngineLoop.Reset();
+        // As a program started afresh: the mouse is the input system until a key is pressed.
+        StaticInput.SwitchInputSystem(InputSystem.Mouse);
         Assert.True(Program.Boot(), "the game did not get ready");
     }
 
