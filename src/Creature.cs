@@ -1508,10 +1508,16 @@ public class Creature : GameWorldElement, IGameplayElement
             course.Remove(m);
             DestroyMovement(m);
         }
+        if (free)
+        {
+            // The next free step is drawn on the next frame.
+            yield return null;
+        }
         courseRoutine = null;
         playingFreeCourse = false;
-        // After a course the creature goes about on its own, unless an event or a pause holds it.
-        if (!free && IsAlive && !movementsPaused && !eventControlled)
+        // After a course (or a free step) the creature goes about on its own, unless an event or
+        // a pause holds it.
+        if (IsAlive && !movementsPaused && !eventControlled)
         {
             PerformNewFreeCourse();
         }
@@ -1824,6 +1830,14 @@ public class Creature : GameWorldElement, IGameplayElement
         }
         saveData.age++;
         saveData.daysInVillage++;
+        Transform blueprintsRoot = tr.Find("FreeMovements");
+        if (blueprintsRoot != null)
+        {
+            foreach (MovementBehaviour bp in blueprintsRoot.GetComponentsInChildren<MovementBehaviour>(true))
+            {
+                bp.ResetTurn();
+            }
+        }
         TagLink[] links = CurrentTagLinks;
         for (int i = 0; i < links.Length; i++)
         {

@@ -603,6 +603,7 @@ public class Game : MonoBehaviour
         researchHandler.InitialiseNewGameStart();
         buildingsHandler.InitialiseNewGameStart();
         yield return creaturesHandler.InitialiseNewGameStartCO();
+        buildingsHandler.CheckForHomelessCreaturesFindingHomes();
 
         resourcesHandler.InitialiseNewGameStart();
         resourcesHandler.InitCurrentGame();
@@ -649,6 +650,7 @@ public class Game : MonoBehaviour
             b.LoadGainingReserves();
             b.RefreshPostLoad();
         }
+        buildingsHandler.CheckForHomelessCreaturesFindingHomes();
 
         yield return eventController.InitialisePostLoad();
         WorldTransform.position = WorldPosForSaving;
