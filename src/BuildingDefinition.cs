@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -45,7 +46,7 @@ public class BuildingDefinition : GameElementDefinition
                     {
                         for (int i = 0; i < owner.resourceExchanges.Length; i++)
                         {
-                            if (IsAvailable(owner.resourceExchanges[i])) item.Add(owner.resourceExchanges[i]);
+                            if (IsAvailable(owner.resourceExchanges[i])) item.AddRange(Expanded(owner.resourceExchanges[i]));
                         }
                     }
                 }
@@ -56,6 +57,37 @@ public class BuildingDefinition : GameElementDefinition
         public void Clear()
         {
             item = null;
+        }
+
+        /// <summary>
+        /// An exchange taking a trait or class resource stands for one exchange per resource type
+        /// that carries it (a house fed with FoodBasic eats Fish or Berries).
+        /// </summary>
+        private static List<ResourceExchange> Expanded(ResourceExchange exchange)
+        {
+            List<ResourceExchange> result = new List<ResourceExchange> { exchange };
+            for (int i = 0; i < exchange.inputResources.Length; i++)
+            {
+                ResourceType type = exchange.inputResources[i].type;
+                if (!type.IsTraitOrClass) continue;
+                List<ResourceExchange> expanded = new List<ResourceExchange>();
+                foreach (ResourceExchange ex in result)
+                {
+                    foreach (ResourceType expType in ResourceType.ExpandTypeIntoCache(type).LWhere(t => t.MatchesExpansions))
+                    {
+                        ResourceExchange copy = new ResourceExchange
+                        {
+                            inputResources = ex.inputResources.Select(Resource.Copy).ToArray(),
+                            outputResources = ex.outputResources,
+                            nProductionStages = ex.nProductionStages
+                        };
+                        copy.inputResources[i].type = expType;
+                        expanded.Add(copy);
+                    }
+                }
+                result = expanded;
+            }
+            return result;
         }
 
         private static bool IsAvailable(ResourceExchange exchange)

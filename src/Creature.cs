@@ -1549,10 +1549,10 @@ public class Creature : GameWorldElement, IGameplayElement
             if (candidates.Count > 0)
             {
                 MovementBehaviour chosen = candidates.WeightedSelect(weights);
-                chosen.PrepareFor(this);
                 GameObject copy = Instantiate(chosen.gameObject, MovementsRoot);
                 MovementBehaviour movement = copy.GetComponent(chosen.GetType()) as MovementBehaviour;
                 movement.Bind(this, chosen.maxDuration);
+                movement.PrepareFor(this);
                 return movement;
             }
         }
@@ -1708,7 +1708,8 @@ public class Creature : GameWorldElement, IGameplayElement
         }
         else
         {
-            Do_Idle();
+            // Without a home it goes on about its own business.
+            PerformNewFreeCourse();
         }
     }
 

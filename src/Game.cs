@@ -610,6 +610,12 @@ public class Game : MonoBehaviour
         // The first day starts: the starting resources are the village's stock, not gains of the
         // day (a load takes those off, to book them again from the buildings).
         resourcesHandler.ResetResourcesDaily(false);
+        // The starting buildings were built before the village had its stock: each chooses the
+        // exchange it can pay for now.
+        foreach (Building b in buildingsHandler.currentBuildings)
+        {
+            b.InitialiseCorrectProductionExchange();
+        }
 
         eventController.NewGameReinit();
         eventController.InitialiseNewGameStart();

@@ -20,11 +20,23 @@ public class VillagersLifeTests
         // Each villager's free course is drawn from the blueprints under its "FreeMovements".
         List<Pipo> pips = Game.I.pipsHandler.GetAllPips();
         HashSet<Pipo> fromBlueprints = new HashSet<Pipo>();
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < 200; i++)
         {
-            session.Run("frames 3");
+            session.Run("frames 1");
             fromBlueprints.UnionWith(pips.Where(p => p.transform.Find("Movements").Cast<Transform>().Any(m => m.name.EndsWith("(Clone)"))));
         }
         Assert.Equal(pips.Count, fromBlueprints.Count);
+    }
+
+    [Fact]
+    public void AHouseFedWithFoodBasicTakesTheFishOfThePool()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
+        string shown = session.Run("click " + house.name, "frames 30");
+        Assert.DoesNotContain("Not enough", shown);
+        Assert.True(house.Activated);
+        Assert.Equal("Fish", house.inputResources.Single().type.name);
     }
 }
