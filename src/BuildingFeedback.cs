@@ -235,6 +235,15 @@ public class BuildingFeedback : MonoBehaviour
     public void AnimateProductionStage()
     {
         RefreshProduction();
+        // A dwelling reserves nothing in the pool: what it produces comes out as its stage
+        // advances.
+        if (building.definition.IsDwelling() && building.CanAdvanceProduction())
+        {
+            for (int i = 0; i < building.outputResources.Length; i++)
+            {
+                ProduceResource(building.outputResources[i], i);
+            }
+        }
     }
 
     public void ShowProduction(bool show, bool afterWork)
@@ -282,6 +291,14 @@ public class BuildingFeedback : MonoBehaviour
         if (res == null || res.type == null) return;
         Game.I.statisticsHandler.Increment(StatisticType.N_RESOURCES_PRODUCED, res.type.UNIQUE_ENTITY_ID, res.max);
         PopUps.Add($"+{res.max} {res.name}");
+        // A creature produced is born: the pool counts it once it lives.
+        if (res.IsCreature())
+        {
+            for (int i = 0; i < res.max; i++)
+            {
+                Game.I.creaturesHandler.SpawnChildAt(res.GetRelatedCreatureDefinition(), building);
+            }
+        }
     }
 
     /// <summary>

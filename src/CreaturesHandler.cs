@@ -327,6 +327,24 @@ public class CreaturesHandler : MonoBehaviour, IClearable, ISaveable
     }
 
     /// <summary>
+    /// A creature born in a building: it starts in front of it, a child for its definition's
+    /// childhood turns, and lives there when the dwelling has room.
+    /// </summary>
+    public Creature SpawnChildAt(CreatureDefinition def, Building building)
+    {
+        Creature c = SpawnCreature(def, SpawnPosition.LEFT, SpawnLevel.INSIDE, false);
+        c.saveData.childTurnsLeft = def.childhoodTurns;
+        c.TeleportPos(building.GetWaitFrontPosition(0));
+        BuildingDwelling dwelling = building as BuildingDwelling;
+        if (dwelling != null && dwelling.HasSpaceForDwellers)
+        {
+            dwelling.AddToHome(c);
+        }
+        c.PerformNewFreeCourse();
+        return c;
+    }
+
+    /// <summary>
     /// A new villager's parts: the first race, its adult morph, the first class.
     /// </summary>
     private void SetupNewPip(Pipo pip)

@@ -39,4 +39,30 @@ public class VillagersLifeTests
         Assert.True(house.Activated);
         Assert.Equal("Fish", house.inputResources.Single().type.name);
     }
+
+    [Fact]
+    public void AFedHouseBringsChildrenWhoGrowIntoWorkers()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        // A fed village: the pool's fish is topped up before each day.
+        ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
+        Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
+        List<Pipo> first = Game.I.pipsHandler.GetAllPips();
+        session.Run("click " + house.name, "frames 30", "click NextDayButton", "frames 5", "click Yes", "frames 400");
+        List<Pipo> born = Game.I.pipsHandler.GetAllPips().Except(first).ToList();
+        Assert.NotEmpty(born);
+        Assert.All(born, p => Assert.True(p.IsChild));
+        string shown = session.Run("click " + house.name, "frames 30", "show");
+        Assert.Contains($"children {born.Count} | villagers {first.Count + born.Count}", shown);
+
+        for (int day = 0; day < born[0].definition.childhoodTurns; day++)
+        {
+            Game.I.resourcesHandler.ForceTo(fish, 10);
+            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 400");
+        }
+        Assert.All(born, p => Assert.False(p.IsChild));
+        Assert.Contains("children 0", session.Run("show"));
+        Assert.True(Game.I.pipsHandler.IsWorkablePip(born[0], Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter"), WorkAction.Use, 0));
+    }
 }
