@@ -11,6 +11,7 @@ using UnityEngine.UI;
 /// stand in for the player's hands:
 ///   key KEYCODE      press a key (down in one frame, up in the next)
 ///   click NAME|PATH  click an active object, by name or by path from its root ("GuiMain/Menu/Play")
+///   rclick NAME|PATH the side (right) click on an active object
 ///   frames N         run N frames
 ///   show             print the active objects that show a text or can be clicked, and the world's pieces
 ///   quit             close the game (as the player would: the game gets OnApplicationQuit) and end the run
@@ -75,6 +76,16 @@ public static class Program
                     EventSystem.SimulateClick(target);
                     EngineLoop.RunFrame();
                     break;
+                case "rclick":
+                    GameObject sideTarget = FindActive(argument);
+                    if (sideTarget == null)
+                    {
+                        Console.WriteLine($"no active object '{argument}'");
+                        break;
+                    }
+                    EventSystem.SimulateClick(sideTarget, PointerEventData.InputButton.Right);
+                    EngineLoop.RunFrame();
+                    break;
                 case "frames":
                     EngineLoop.RunFrames(int.Parse(argument));
                     break;
@@ -88,7 +99,7 @@ public static class Program
                     Application.Quit();
                     return false;
                 default:
-                    Console.WriteLine("commands: key KEYCODE | click NAME | frames N | show | quit");
+                    Console.WriteLine("commands: key KEYCODE | click NAME | rclick NAME | frames N | show | quit");
                     break;
             }
         }

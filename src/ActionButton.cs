@@ -10,6 +10,11 @@ public class ActionButton : InteractableUIElement, IPointerClickHandler
 {
     public Action action;
 
+    /// <summary>
+    /// Called back by the side action (the right click) on the button.
+    /// </summary>
+    public Action sideAction;
+
     private bool interactable = true;
 
     /// <summary>
@@ -35,10 +40,23 @@ public class ActionButton : InteractableUIElement, IPointerClickHandler
         action?.Invoke();
     }
 
+    public override void ActivateSide()
+    {
+        if (!CanInteract())
+        {
+            return;
+        }
+        sideAction?.Invoke();
+    }
+
     public void OnPointerClick(PointerEventData eventData)
     {
+        if (eventData.button == PointerEventData.InputButton.Right)
+        {
+            ActivateSide();
+        }
         // With a Button the click comes through its onClick.
-        if (GetComponent<Button>() == null)
+        else if (GetComponent<Button>() == null)
         {
             Activate();
         }

@@ -65,4 +65,56 @@ public class VillagersLifeTests
         Assert.Contains("children 0", session.Run("show"));
         Assert.True(Game.I.pipsHandler.IsWorkablePip(born[0], Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter"), WorkAction.Use, 0));
     }
+
+    /// <summary>
+    /// Next day in a fed village: the pool's fish is topped up first, the question about idle
+    /// villagers is answered yes.
+    /// </summary>
+    private static string FedNextDay(GameSession session)
+    {
+        Game.I.resourcesHandler.ForceTo(Game.I.resourcesHandler.GetResourceTypeByName("Fish"), 10);
+        return session.Run("click NextDayButton", "frames 5", "click Yes", "frames 400", "show");
+    }
+
+    /// <summary>
+    /// A free tile near the village where the building can stand and produce.
+    /// </summary>
+    private static MapTerrain FreeTerrainFor(BuildingDefinition def)
+    {
+        List<Building> village = Game.I.buildingsHandler.AllBuildings().ToList();
+        return Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
+            && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2
+            && def.GetOutputResourcesValue(t, out bool canProduce, 0, 0, false, false, true) >= 0 && canProduce);
+    }
+
+    [Fact]
+    public void AVillagerTrainedFromTheActionMenuWorksAtTheGatherer()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Gatherer");
+        MapTerrain tile = FreeTerrainFor(def);
+        session.Run("click BuildButton", "frames 30", "click Gatherer", "click Confirm", "frames 30", "click " + tile.name, "frames 30");
+        for (int day = 0; day < def.buildTurns + 1; day++)
+        {
+            FedNextDay(session);
+        }
+        Building gatherer = tile.ActualBuilding;
+        Assert.True(gatherer.IsBuilt);
+        Assert.Contains("No villager is free for this work.", session.Run("click " + gatherer.name, "frames 30"));
+
+        string menu = session.Run("rclick " + gatherer.name, "frames 5", "show");
+        Assert.Contains("BuildingActionMenu/List/Action_TrainProfession/Label: Train a profession", menu);
+        session.Run("click Action_TrainProfession", "frames 30");
+        Pipo trainee = Assert.IsType<Pipo>(Assert.Single(gatherer.GetWorkers()));
+        for (int day = 0; day < ActionDefinition.For(WorkAction.TrainProfession).defaultTurns; day++)
+        {
+            FedNextDay(session);
+        }
+        Assert.Same(def.jobDefinition, trainee.jobDefinition);
+        // Trained, the villager is taken for the Gatherer's work.
+        Assert.DoesNotContain("No villager is free", session.Run("click " + gatherer.name, "frames 30"));
+        Assert.Same(trainee, Assert.Single(gatherer.GetWorkers()));
+        Assert.True(gatherer.Activated);
+    }
 }
