@@ -33,19 +33,20 @@ public class Action_CureCSS : ActionLogic
     }
 
     /// <summary>
-    /// The first patient is taken as the target of the cure.
+    /// The first patient is taken as the target of the cure, once the action is taken up (an
+    /// occupied patient no longer counts as one).
     /// </summary>
     public override bool TryPerform(bool pop = false)
     {
         CreatureSpecialStateDefinition css = CSSDef;
         if (css == null || !CouldPerform(pop)) return false;
-        List<Pipo> patients = building.GetPatientsForCuring(css);
-        if (patients.Count == 0) return false;
-        Pipo patient = patients[0];
+        Pipo patient = building.GetPatientsForCuring(css)[0];
+        Building b = building;
+        if (!base.TryPerform(pop)) return false;
         patient.SetOccupied(Action);
-        building.targetCreatures.Add(patient);
-        if (VERBOSE) UnityEngine.Debug.Log($"[CureCSS] {building.name} cures {patient.name} of {css.name}");
-        return base.TryPerform(pop);
+        b.targetCreatures.Add(patient);
+        if (VERBOSE) UnityEngine.Debug.Log($"[CureCSS] {b.name} cures {patient.name} of {css.name}");
+        return true;
     }
 
     protected override void ApplyEffect(Building b)

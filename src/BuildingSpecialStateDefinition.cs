@@ -22,6 +22,8 @@ public class BuildingSpecialStateDefinition : GameElementDefinition
     public bool dwellingBlocked;
     public bool growthBlocked;
     public bool allPipsBlocked;
+    [Tooltip("The state gives this creature state to the building's workers.")]
+    public CreatureSpecialStateDefinition workersCSS;
     public bool skipNotification;
     public bool showBlockingTraitOnError;
     [Tooltip("Set by the game itself (abandoned, unreachable...), not by events.")]

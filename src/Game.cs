@@ -383,6 +383,8 @@ public class Game : MonoBehaviour
         uiPredictionList = Create<UIPredictionsList>(ui);
         arrivedEventUI = Create<ArrivedEventUI>(ui);
         ActionsUi_Left = Create<ActionsUI>(ui);
+        // The village-wide actions sit on the actions UI, shown with it.
+        Create<GlobalSpecialActions>(ActionsUi_Left.transform);
         buildingInfo = Create<BuildingInfo>(ui);
         buildingActionMenu = Create<BuildingActionMenu>(ui);
         buildingViewer = Create<BuildingViewer>(ui);

@@ -112,6 +112,14 @@ public class PassTurnController : MonoBehaviour
         {
             yield return work;
         }
+        // The workers of a building in a state that passes on to them get it.
+        foreach (Building b in Buildings())
+        {
+            if (b.IsMarkedForCSSAddition)
+            {
+                yield return b.AnimateMarkedCSSAdditionCO();
+            }
+        }
         yield return WaitWhilePaused();
 
         // GATHERING

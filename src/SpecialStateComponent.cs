@@ -16,12 +16,22 @@ public class SpecialStateComponent
     }
 
     /// <summary>
-    /// A creature special state that the building's states give to its workers; none of the
-    /// building states defines one.
+    /// The creature special state that the building's states give to its workers: the first
+    /// state's that has one.
     /// </summary>
     public CreatureSpecialStateDefinition CSSDefForAddition
     {
-        get { return null; }
+        get
+        {
+            for (int i = 0; i < SpecialStates.Count; i++)
+            {
+                if (SpecialStates[i].bssDef.workersCSS != null)
+                {
+                    return SpecialStates[i].bssDef.workersCSS;
+                }
+            }
+            return null;
+        }
     }
 
     public void ResetState(Building building, BuildingDefinition definition)

@@ -117,4 +117,42 @@ public class VillagersLifeTests
         Assert.Same(trainee, Assert.Single(gatherer.GetWorkers()));
         Assert.True(gatherer.Activated);
     }
+
+    [Fact]
+    public void TheHouseCuresASickVillagerAndTheVillageWideActionsRepairAndPutOutAFire()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
+        Building woodcutter = Game.I.buildingsHandler.currentBuildings.Single(b => b.definition.name == "Woodcutter");
+        CreatureSpecialStateDefinition sick = DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>().Single(d => d.name == "css_sick");
+        Pipo patient = Game.I.pipsHandler.GetAllPips()[0];
+        patient.AddSpecialState(sick);
+        woodcutter.Damage(1, DamageType.Generic);
+
+        Assert.Contains("/BuildingActionMenu/List/Action_CureCSS_css_sick [click]", session.Run("rclick " + house.name, "frames 5", "show"));
+        session.Run("click Action_CureCSS_css_sick", "frames 5", "click GlobalSpecialActions/RepairAll", "frames 5");
+        Assert.Equal(WorkAction.CureCSS, house.ActionChoice.action);
+        Assert.Equal(WorkAction.Repair, woodcutter.ActionChoice.action);
+        // Sickness spreads each night to a villager picked at random: here it stays with the patient.
+        bool spreads = sick.expandsToOthers;
+        sick.expandsToOthers = false;
+        try
+        {
+            FedNextDay(session);
+        }
+        finally
+        {
+            sick.expandsToOthers = spreads;
+        }
+        Assert.False(patient.HasSpecialState(sick));
+        Assert.False(woodcutter.IsDamaged);
+
+        BuildingSpecialStateDefinition fire = Game.I.specialStatesHandler.GetBSSByName("bss_fire");
+        Assert.True(woodcutter.AddSpecialState(fire));
+        session.Run("click GlobalSpecialActions/CureBSSAll", "frames 5");
+        Assert.Equal(WorkAction.CureBSS, woodcutter.ActionChoice.action);
+        FedNextDay(session);
+        Assert.False(woodcutter.HasSpecialState(fire));
+    }
 }
