@@ -451,6 +451,11 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
                     }
                 }
             }
+            // The player's choices may change what is left to eat tonight.
+            if (Game.I.CanAct())
+            {
+                ReserveFood();
+            }
         }
         finally
         {
@@ -526,6 +531,37 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
     {
         reservedFood.TryGetValue(type, out int value);
         return value;
+    }
+
+    /// <summary>
+    /// The creatures that will find nothing to eat tonight (counted by ReserveFood).
+    /// </summary>
+    public int NUnfedTonight { get; private set; }
+
+    /// <summary>
+    /// The food the creatures will eat tonight is reserved, so that the pool shows what is left
+    /// for the buildings (it is given back before they eat); the creatures that find none are
+    /// counted.
+    /// </summary>
+    public void ReserveFood()
+    {
+        CleanReservedFood();
+        NUnfedTonight = 0;
+        List<Creature> creatures = Game.I.creaturesHandler.GetAllAliveCreatures();
+        for (int i = 0; i < creatures.Count; i++)
+        {
+            Creature c = creatures[i];
+            List<ResourceType> edible = c.GetEdibleFood();
+            if (!c.NeedsFood || edible.Count == 0) continue;
+            ResourceType food = edible.FirstOrDefault(f => Game.I.resourcesHandler.CanPayFor(f, c.FoodPortions));
+            if (food == null)
+            {
+                NUnfedTonight++;
+                continue;
+            }
+            Game.I.resourcesHandler.Reserve(food, c.FoodPortions);
+            reservedFood[food] = FoodCostFor(food) + c.FoodPortions;
+        }
     }
 
     /// <summary>

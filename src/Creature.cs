@@ -727,9 +727,25 @@ public class Creature : GameWorldElement, IGameplayElement
     }
 
     /// <summary>
-    /// The creature eats one food it may eat: it is taken from the stock (reserved and spent at
-    /// once, through the type's substitute if it has one). Without any it goes hungry: hungry for
-    /// a second turn, it dies. Returns whether it ate.
+    /// The food eaten a day: one, two for a creature that eats more.
+    /// </summary>
+    public int FoodPortions
+    {
+        get { return GetAllTraits().Any(t => t.trait is EatsMore_CreatureTrait) ? 2 : 1; }
+    }
+
+    /// <summary>
+    /// The turns of hunger that kill: two, twice as many when hunger's malus is halved.
+    /// </summary>
+    public int DeadlyHungryTurns
+    {
+        get { return GetAllTraits().Any(t => t.trait is HalvedHungerMalus_CreatureTrait) ? 4 : 2; }
+    }
+
+    /// <summary>
+    /// The creature eats its portions of one food it may eat: they are taken from the stock
+    /// (reserved and spent at once, through the type's substitute if it has one). Without any it
+    /// goes hungry: hungry for its deadly turns, it dies. Returns whether it ate.
     /// </summary>
     public bool Eat()
     {
@@ -741,10 +757,10 @@ public class Creature : GameWorldElement, IGameplayElement
         for (int i = 0; i < edible.Count; i++)
         {
             ResourceType food = edible[i];
-            if (Game.I.resourcesHandler.CanPayFor(food, 1))
+            if (Game.I.resourcesHandler.CanPayFor(food, FoodPortions))
             {
-                Game.I.resourcesHandler.Reserve(food, 1);
-                Game.I.resourcesHandler.HandleCommitReserved(food, 1);
+                Game.I.resourcesHandler.Reserve(food, FoodPortions);
+                Game.I.resourcesHandler.HandleCommitReserved(food, FoodPortions);
                 RemoveSpecialState(Game.I.specialStatesHandler.HungryCSS);
                 saveData.turnsHungry = 0;
                 return true;
@@ -755,7 +771,7 @@ public class Creature : GameWorldElement, IGameplayElement
             return true;
         }
         saveData.turnsHungry++;
-        if (saveData.turnsHungry >= 2)
+        if (saveData.turnsHungry >= DeadlyHungryTurns)
         {
             Kill();
         }

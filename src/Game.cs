@@ -618,6 +618,7 @@ public class Game : MonoBehaviour
         {
             b.InitialiseCorrectProductionExchange();
         }
+        buildingsHandler.ReserveFood();
 
         eventController.NewGameReinit();
         eventController.InitialiseNewGameStart();
@@ -659,6 +660,8 @@ public class Game : MonoBehaviour
             b.RefreshPostLoad();
         }
         buildingsHandler.CheckForHomelessCreaturesFindingHomes();
+        // The food for tonight is reserved again, as it was when the day started.
+        buildingsHandler.ReserveFood();
 
         yield return eventController.InitialisePostLoad();
         WorldTransform.position = WorldPosForSaving;
@@ -698,12 +701,23 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// Next day. Unless confirmed, idle workers are pointed out first when the options ask for it.
+    /// Next day. Unless confirmed, hunger tonight, else idle workers, are pointed out first when the
+    /// options ask for it.
     /// </summary>
     public void ActionGoToNextDay(bool confirmed)
     {
         if (!CanAct())
         {
+            return;
+        }
+
+        // Hunger first: the creatures that will find nothing to eat tonight.
+        buildingsHandler.ReserveFood();
+        if (!confirmed && GConfig.I.hungerPassTurnConfirmation && OConfig.Instance.confirmPassTurnOnHunger
+            && buildingsHandler.NUnfedTonight > 0)
+        {
+            confirmationMessage.PoseQuestion(LocalizationEngine.GetText("question_passturn_hunger", buildingsHandler.NUnfedTonight.ToString()),
+                () => ActionGoToNextDay(true), null, false);
             return;
         }
 

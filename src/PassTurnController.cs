@@ -92,6 +92,8 @@ public class PassTurnController : MonoBehaviour
         Phase = TurnPhase.NEW_DAY;
         Game.CurrentDay++;
         Game.CurrentTurn++;
+        // The food reserved for the night goes back to the stock: the creatures eat from it.
+        game.buildingsHandler.CleanReservedFood();
         game.resourcesHandler.ResetResourcesDaily(false);
         game.onStartNewDay?.Invoke();
         foreach (Building b in Buildings())
@@ -125,6 +127,11 @@ public class PassTurnController : MonoBehaviour
         // GATHERING
         Phase = TurnPhase.GATHERING;
         game.onStartPhaseGathering?.Invoke();
+        // What the day's work left over the village's cap floats away.
+        if (game.resourcesHandler.WillGoOverCap().Count > 0)
+        {
+            yield return game.resourcesHandler.DissipateOverCapCO();
+        }
         yield return game.eventController.AnimateContinuousEventsCO();
         yield return game.eventController.HandleApocalypseEndingCO();
         yield return WaitWhilePaused();
@@ -138,6 +145,7 @@ public class PassTurnController : MonoBehaviour
         {
             b.HandleNewDay();
         }
+        game.buildingsHandler.ReserveFood();
         yield return game.eventController.ShowPendingVisionsCO();
         Phase = TurnPhase.PLAY;
     }

@@ -155,4 +155,21 @@ public class VillagersLifeTests
         FedNextDay(session);
         Assert.False(woodcutter.HasSpecialState(fire));
     }
+
+    [Fact]
+    public void WhenFoodIsShortTheDaysQuestionNamesHunger()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
+        int villagers = Game.I.pipsHandler.GetAllPips().Count;
+        Game.I.resourcesHandler.ForceTo(fish, villagers - 2);
+
+        string shown = session.Run("click NextDayButton", "frames 5", "show");
+        Assert.Contains("ConfirmationMessage/Question: Food is short: 2 will go hungry tonight. Pass the day anyway?", shown);
+        // The villagers' food for tonight is reserved: it counts in the day's cost.
+        Assert.Equal(-(villagers - 2), Game.I.resourcesHandler.GetThisTurnCost(fish));
+        session.Run("click No", "frames 5");
+        Assert.Equal(1, Game.CurrentDay);
+    }
 }
