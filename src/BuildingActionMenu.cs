@@ -5,9 +5,9 @@ using UnityEngine;
 /// The side menu of a building's actions: a button for each action the building offers now (train
 /// a profession, cure a villager's or the building's state, repair, clear, dismantle...), opened by
 /// the player's side action on the building. A button on the action under way rolls it back. It
-/// starts hidden.
+/// starts hidden, and hides as the day ends or the story is left.
 /// </summary>
-public class BuildingActionMenu : MonoBehaviour
+public class BuildingActionMenu : MonoBehaviour, IClearable
 {
     public ActionButton buttonTemplate;
     public ActionButton closeButton;
@@ -18,7 +18,13 @@ public class BuildingActionMenu : MonoBehaviour
     private void Awake()
     {
         closeButton.action = Hide;
+        Game.I.onStartPhaseEndTurn += Hide;
         gameObject.SetActive(false);
+    }
+
+    public void Clear()
+    {
+        Hide();
     }
 
     public void ShowFor(Building b)
