@@ -45,8 +45,6 @@ public class VillagersLifeTests
     {
         using GameSession session = new GameSession();
         session.NewGame();
-        // A fed village: the pool's fish is topped up before each day.
-        ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
         Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
         List<Pipo> first = Game.I.pipsHandler.GetAllPips();
         session.Run("click " + house.name, "frames 30", "click NextDayButton", "frames 5", "click Yes", "frames 400");
@@ -58,8 +56,7 @@ public class VillagersLifeTests
 
         for (int day = 0; day < born[0].definition.childhoodTurns; day++)
         {
-            Game.I.resourcesHandler.ForceTo(fish, 10);
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 400");
+            FedNextDay(session);
         }
         Assert.All(born, p => Assert.False(p.IsChild));
         Assert.Contains("children 0", session.Run("show"));
