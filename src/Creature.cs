@@ -719,9 +719,25 @@ public class Creature : GameWorldElement, IGameplayElement
     }
 
     /// <summary>
-    /// The creature eats one food it may eat: it is taken from the stock (reserved and spent at
-    /// once, through the type's substitute if it has one). Without any it goes hungry: hungry for
-    /// a second turn, it dies. Returns whether it ate.
+    /// The food eaten a day: one, two for a creature that eats more.
+    /// </summary>
+    public int FoodPortions
+    {
+        get { return GetAllTraits().Any(t => t.trait is EatsMore_CreatureTrait) ? 2 : 1; }
+    }
+
+    /// <summary>
+    /// The turns of hunger that kill: two, twice as many when hunger's malus is halved.
+    /// </summary>
+    public int DeadlyHungryTurns
+    {
+        get { return GetAllTraits().Any(t => t.trait is HalvedHungerMalus_CreatureTrait) ? 4 : 2; }
+    }
+
+    /// <summary>
+    /// The creature eats its portions of one food it may eat: they are taken from the stock
+    /// (reserved and spent at once, through the type's substitute if it has one). Without any it
+    /// goes hungry: hungry for its deadly turns, it dies. Returns whether it ate.
     /// </summary>
     public bool Eat()
     {
@@ -733,10 +749,10 @@ public class Creature : GameWorldElement, IGameplayElement
         for (int i = 0; i < edible.Count; i++)
         {
             ResourceType food = edible[i];
-            if (Game.I.resourcesHandler.CanPayFor(food, 1))
+            if (Game.I.resourcesHandler.CanPayFor(food, FoodPortions))
             {
-                Game.I.resourcesHandler.Reserve(food, 1);
-                Game.I.resourcesHandler.HandleCommitReserved(food, 1);
+                Game.I.resourcesHandler.Reserve(food, FoodPortions);
+                Game.I.resourcesHandler.HandleCommitReserved(food, FoodPortions);
                 RemoveSpecialState(Game.I.specialStatesHandler.HungryCSS);
                 saveData.turnsHungry = 0;
                 return true;
@@ -747,7 +763,7 @@ public class Creature : GameWorldElement, IGameplayElement
             return true;
         }
         saveData.turnsHungry++;
-        if (saveData.turnsHungry >= 2)
+        if (saveData.turnsHungry >= DeadlyHungryTurns)
         {
             Kill();
         }
@@ -1467,11 +1483,17 @@ public class Creature : GameWorldElement, IGameplayElement
             course.Remove(m);
             DestroyMovement(m);
         }
+        if (free)
+        {
+            // The next free step is drawn on the next frame.
+            yield return null;
+        }
         courseRoutine = null;
         playingFreeCourse = false;
         IsReachingTarget = false;
-        // After a course the creature goes about on its own, unless an event or a pause holds it.
-        if (!free && IsAlive && !movementsPaused && !eventControlled)
+        // After a course (or a free step) the creature goes about on its own, unless an event or
+        // a pause holds it.
+        if (IsAlive && !movementsPaused && !eventControlled)
         {
             PerformNewFreeCourse();
         }
@@ -1503,10 +1525,10 @@ public class Creature : GameWorldElement, IGameplayElement
             if (candidates.Count > 0)
             {
                 MovementBehaviour chosen = candidates.WeightedSelect(weights);
-                chosen.PrepareFor(this);
                 GameObject copy = Instantiate(chosen.gameObject, MovementsRoot);
                 MovementBehaviour movement = copy.GetComponent(chosen.GetType()) as MovementBehaviour;
                 movement.Bind(this, chosen.maxDuration);
+                movement.PrepareFor(this);
                 return movement;
             }
         }
@@ -1662,7 +1684,8 @@ public class Creature : GameWorldElement, IGameplayElement
         }
         else
         {
-            Do_Idle();
+            // Without a home it goes on about its own business.
+            PerformNewFreeCourse();
         }
     }
 
@@ -1784,6 +1807,14 @@ public class Creature : GameWorldElement, IGameplayElement
         }
         saveData.age++;
         saveData.daysInVillage++;
+        Transform blueprintsRoot = tr.Find("FreeMovements");
+        if (blueprintsRoot != null)
+        {
+            foreach (MovementBehaviour bp in blueprintsRoot.GetComponentsInChildren<MovementBehaviour>(true))
+            {
+                bp.ResetTurn();
+            }
+        }
         TagLink[] links = CurrentTagLinks;
         for (int i = 0; i < links.Length; i++)
         {

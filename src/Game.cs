@@ -401,6 +401,8 @@ public class Game : MonoBehaviour
         uiPredictionList = Create<UIPredictionsList>(ui);
         arrivedEventUI = Create<ArrivedEventUI>(ui);
         ActionsUi_Left = Create<ActionsUI>(ui);
+        // The village-wide actions sit on the actions UI, shown with it.
+        Create<GlobalSpecialActions>(ActionsUi_Left.transform);
         buildingInfo = Create<BuildingInfo>(ui);
         buildingActionMenu = Create<BuildingActionMenu>(ui);
         buildingViewer = Create<BuildingViewer>(ui);
@@ -652,12 +654,20 @@ public class Game : MonoBehaviour
         researchHandler.InitialiseNewGameStart();
         buildingsHandler.InitialiseNewGameStart();
         yield return creaturesHandler.InitialiseNewGameStartCO();
+        buildingsHandler.CheckForHomelessCreaturesFindingHomes();
 
         resourcesHandler.InitialiseNewGameStart();
         resourcesHandler.InitCurrentGame();
         // The first day starts: the starting resources are the village's stock, not gains of the
         // day (a load takes those off, to book them again from the buildings).
         resourcesHandler.ResetResourcesDaily(false);
+        // The starting buildings were built before the village had its stock: each chooses the
+        // exchange it can pay for now.
+        foreach (Building b in buildingsHandler.currentBuildings)
+        {
+            b.InitialiseCorrectProductionExchange();
+        }
+        buildingsHandler.ReserveFood();
 
         eventController.NewGameReinit();
         eventController.InitialiseNewGameStart();
@@ -698,6 +708,9 @@ public class Game : MonoBehaviour
             b.LoadGainingReserves();
             b.RefreshPostLoad();
         }
+        buildingsHandler.CheckForHomelessCreaturesFindingHomes();
+        // The food for tonight is reserved again, as it was when the day started.
+        buildingsHandler.ReserveFood();
 
         yield return eventController.InitialisePostLoad();
         WorldTransform.position = WorldPosForSaving;
@@ -739,12 +752,23 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// Next day. Unless confirmed, idle workers are pointed out first when the options ask for it.
+    /// Next day. Unless confirmed, hunger tonight, else idle workers, are pointed out first when the
+    /// options ask for it.
     /// </summary>
     public void ActionGoToNextDay(bool confirmed)
     {
         if (!CanAct())
         {
+            return;
+        }
+
+        // Hunger first: the creatures that will find nothing to eat tonight.
+        buildingsHandler.ReserveFood();
+        if (!confirmed && GConfig.I.hungerPassTurnConfirmation && OConfig.Instance.confirmPassTurnOnHunger
+            && buildingsHandler.NUnfedTonight > 0)
+        {
+            confirmationMessage.PoseQuestion(LocalizationEngine.GetText("question_passturn_hunger", buildingsHandler.NUnfedTonight.ToString()),
+                () => ActionGoToNextDay(true), null, false);
             return;
         }
 

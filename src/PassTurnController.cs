@@ -93,6 +93,8 @@ public class PassTurnController : MonoBehaviour
         Phase = TurnPhase.NEW_DAY;
         Game.CurrentDay++;
         Game.CurrentTurn++;
+        // The food reserved for the night goes back to the stock: the creatures eat from it.
+        game.buildingsHandler.CleanReservedFood();
         game.resourcesHandler.ResetResourcesDaily(false);
         game.onStartNewDay?.Invoke();
         foreach (Building b in Buildings())
@@ -113,11 +115,24 @@ public class PassTurnController : MonoBehaviour
         {
             yield return work;
         }
+        // The workers of a building in a state that passes on to them get it.
+        foreach (Building b in Buildings())
+        {
+            if (b.IsMarkedForCSSAddition)
+            {
+                yield return b.AnimateMarkedCSSAdditionCO();
+            }
+        }
         yield return WaitWhilePaused();
 
         // GATHERING
         Phase = TurnPhase.GATHERING;
         game.onStartPhaseGathering?.Invoke();
+        // What the day's work left over the village's cap floats away.
+        if (game.resourcesHandler.WillGoOverCap().Count > 0)
+        {
+            yield return game.resourcesHandler.DissipateOverCapCO();
+        }
         yield return game.eventController.AnimateContinuousEventsCO();
         yield return game.eventController.HandleApocalypseEndingCO();
         yield return WaitWhilePaused();
@@ -131,6 +146,7 @@ public class PassTurnController : MonoBehaviour
         {
             b.HandleNewDay();
         }
+        game.buildingsHandler.ReserveFood();
         yield return game.eventController.ShowPendingVisionsCO();
         Phase = TurnPhase.PLAY;
     }

@@ -179,14 +179,14 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
-        /// Clicks target with the left button, as the input module does: pointer-down goes to the first object
+        /// Clicks target with the button (the left one unless told), as the input module does: pointer-down goes to the first object
         /// from target up its parents that handles it, the selection follows, then pointer-up goes to the pressed
         /// object and pointer-click to the first object from target up that handles clicks, when that is the
         /// pressed one (Button.onClick runs through Button's own click handler, only when it is active, enabled
         /// and interactable). An object the pointer cannot land on (IsSimulatedHitAllowed) takes no click.
         /// Returns whether a click handler ran.
         /// </summary>
-        public static bool SimulateClick(GameObject target)
+        public static bool SimulateClick(GameObject target, PointerEventData.InputButton button = PointerEventData.InputButton.Left)
         {
             if (!IsSimulatedHitAllowed(target))
             {
@@ -197,7 +197,7 @@ namespace UnityEngine.EventSystems
                 current.m_CurrentSelected = ExecuteEvents.GetEventHandler<IMoveHandler>(target);
             }
             Vector3 mouse = Input.mousePosition;
-            PointerEventData data = new PointerEventData(current) { position = new Vector2(mouse.x, mouse.y) };
+            PointerEventData data = new PointerEventData(current) { position = new Vector2(mouse.x, mouse.y), button = button };
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
             if (pressed == null)
             {
