@@ -10,13 +10,16 @@ public class UIPredictionsList : HidingMenuHandler
 {
     /// <summary>
     /// One prediction of the list: its text says the class (or the event, once revealed) and the
-    /// turns left.
+    /// turns left; made from the list's item prefab, whose parts show a foretold event.
     /// </summary>
     public class Item : GameUIElement, IUIPrediction
     {
         public EventPrediction prediction;
         public bool revealed;
         public bool passed;
+        public EventThreatMagnitudoUI magnitudoUI;
+        public EventSelectorUI selectorUI;
+        public EventThreatValuesUI threatValuesUI;
 
         public EventPrediction EventPrediction => prediction;
 
@@ -32,10 +35,21 @@ public class UIPredictionsList : HidingMenuHandler
             string what = revealed && prediction.Event != null ? prediction.Event.GetPrettyName(true) : prediction.GetAvailableName();
             name = "Prediction_" + what + "_" + prediction.turnsBeforeArrival;
             gameObject.GetOrAddComponent<TextUI>().Text = passed ? what : what + ": " + prediction.turnsBeforeArrival;
+
+            // A foretold event shows its threat, its targets and the threat of its scales.
+            bool foretold = prediction.PredictedAlsoTheEvent();
+            magnitudoUI.gameObject.SetActiveFast(foretold);
+            selectorUI.gameObject.SetActiveFast(foretold);
+            threatValuesUI.gameObject.SetActiveFast(foretold);
+            if (!foretold) return;
+            magnitudoUI.SetPrediction(prediction);
+            selectorUI.SetSelectors(prediction.Event);
+            threatValuesUI.SetDefinition(prediction.Event);
         }
     }
 
     public float insertionTime = 0.3f;
+    public GameObject itemPrefab;
 
     private readonly List<IUIPrediction> uiPredictions = new List<IUIPrediction>();
     private Item activeMinor;
@@ -61,9 +75,12 @@ public class UIPredictionsList : HidingMenuHandler
 
     private Item CreateItem(EventPrediction prediction)
     {
-        GameObject go = new GameObject("Prediction");
-        go.transform.SetParent(transform, false);
+        GameObject go = itemPrefab.Clone(transform);
+        go.SetActive(true);
         Item item = go.AddComponent<Item>();
+        item.magnitudoUI = go.GetComponentInChildren<EventThreatMagnitudoUI>(true);
+        item.selectorUI = go.GetComponentInChildren<EventSelectorUI>(true);
+        item.threatValuesUI = go.GetComponentInChildren<EventThreatValuesUI>(true);
         item.prediction = prediction;
         // Listed once, it stays listed: the mark is saved with the prediction.
         prediction.saveData.shown = true;

@@ -128,6 +128,35 @@ public class HudPanelsTests
         Assert.DoesNotContain("BuildingInfo", session.Run("hover", "click Woodcutter", "click Confirm", "frames 5", "show"));
     }
 
+    /// <summary>
+    /// A vision that foretells its event lists it on the HUD with its threat, its targets and the threat values of
+    /// its scale (the first vision, brought to the first day of visions, foretells a wildfire).
+    /// </summary>
+    [Fact]
+    public void AForetoldEventShowsItsThreatAndTargetsInTheList()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        EventController events = Game.I.eventController;
+        EventPrediction first = events.nextPredictionsList.OrderBy(p => p.turnsBeforeArrival).First();
+        first.Event = events.GetEventByName("Nature_Wildfire");
+        first.turnsBeforeArrival = GConfig.I.turnsBeforeVisionsStart + 1;
+        ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
+        string shown = "";
+        for (int day = 0; day < 12 && !Game.I.uiPredictionList.HasPrediction(first); day++)
+        {
+            Game.I.resourcesHandler.Add(fish, Game.I.pipsHandler.VillageSize);
+            shown = session.Run("key Space", "frames 5", "click Yes", "frames 300", "show");
+        }
+
+        string item = "UIPredictionsList/Prediction_Nature_Wildfire_" + first.turnsBeforeArrival;
+        ScaleCondition cond = first.Event.scaleConditions[0];
+        string targets = EventController.LoadEventLogicPrefab(first.Event).GetComponent<EventSelector>().NumberText;
+        Assert.Contains($"{item}/Threat/Level: Level {first.ShownLevel}\n", shown);
+        Assert.Contains($"{item}/Targets/List/Row: Buildings: {targets}\n", shown);
+        Assert.Contains($"{item}/ThreatValues/List/Row: {System.Math.Abs(cond.ActualMinValue)} to {System.Math.Abs(cond.ActualMaxValue)}\n", shown);
+    }
+
     private static void Plan(GameSession session, string building)
     {
         BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
