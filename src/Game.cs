@@ -129,7 +129,7 @@ public class Game : MonoBehaviour
     public Grid grid;
     public WalkableGrid walkableGrid;
     public CreaturesHandler creaturesHandler;
-    public CreaturesResourcesHandler CreaturesResourcesHandler;
+    public CreaturesResourcesUI CreaturesResourcesHandler;
     public PipsHandler pipsHandler;
     public Elder elder;
     public ElderDefinitionHandler elderDefinitionHandler;
@@ -363,7 +363,6 @@ public class Game : MonoBehaviour
         buildingsHandler = Create<BuildingsHandler>(h);
         BuildingPlacementHandler = Create<BuildingPlacementHandler>(h);
         creaturesHandler = Create<CreaturesHandler>(h);
-        CreaturesResourcesHandler = Create<CreaturesResourcesHandler>(h);
         pipsHandler = Create<PipsHandler>(h);
         specialCreatureActionLibrary = Create<SpecialCreatureActionLibrary>(h);
         specialFXHandler = Create<SpecialFXHandler>(h);
@@ -401,6 +400,9 @@ public class Game : MonoBehaviour
         uiPredictionList = Create<UIPredictionsList>(ui);
         arrivedEventUI = Create<ArrivedEventUI>(ui);
         ActionsUi_Left = Create<ActionsUI>(ui);
+        // The counts of the village's farm animals, beside the villagers' counts.
+        CreaturesResourcesHandler = Create<CreaturesResourcesUI>(ActionsUi_Left.transform);
+        CreaturesResourcesHandler.Initialise();
         buildingInfo = Create<BuildingInfo>(ui);
         buildingActionMenu = Create<BuildingActionMenu>(ui);
         buildingViewer = Create<BuildingViewer>(ui);

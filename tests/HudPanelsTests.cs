@@ -157,6 +157,26 @@ public class HudPanelsTests
         Assert.Contains($"{item}/ThreatValues/List/Row: {System.Math.Abs(cond.ActualMinValue)} to {System.Math.Abs(cond.ActualMaxValue)}\n", shown);
     }
 
+    /// <summary>
+    /// Beside the villagers' counts, the farm animals' counts show once the village has one (a sheep joins it); the
+    /// stock counts it too.
+    /// </summary>
+    [Fact]
+    public void AFarmAnimalShowsItsCountsBesideTheVillagers()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        Assert.DoesNotContain("CreaturesResourcesUI", session.Run("show"));
+
+        CreatureDefinition sheep = Game.I.creaturesHandler.GetDefinitionByName("Sheep");
+        Game.I.creaturesHandler.SpawnCreature(sheep);
+        string counts = session.Run("frames 5", "show");
+        Assert.Contains($"ActionsUI/Counts: free 4/4 | busy 0 | children 0 | villagers {Game.I.pipsHandler.VillageSize}\n", counts);
+        Assert.Contains("ActionsUI/CreaturesResourcesUI/Pivot/Creature(Clone)/Total [click]: 1\n", counts);
+        Assert.Contains("ActionsUI/CreaturesResourcesUI/Pivot/Creature(Clone)/Free [click]: 1\n", counts);
+        Assert.Equal(1, Game.I.resourcesHandler.GetCurrentResourceValueForType(sheep.resourceDef));
+    }
+
     private static void Plan(GameSession session, string building)
     {
         BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
