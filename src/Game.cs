@@ -129,7 +129,7 @@ public class Game : MonoBehaviour
     public Grid grid;
     public WalkableGrid walkableGrid;
     public CreaturesHandler creaturesHandler;
-    public CreaturesResourcesHandler CreaturesResourcesHandler;
+    public CreaturesResourcesUI CreaturesResourcesHandler;
     public PipsHandler pipsHandler;
     public Elder elder;
     public ElderDefinitionHandler elderDefinitionHandler;
@@ -363,7 +363,6 @@ public class Game : MonoBehaviour
         buildingsHandler = Create<BuildingsHandler>(h);
         BuildingPlacementHandler = Create<BuildingPlacementHandler>(h);
         creaturesHandler = Create<CreaturesHandler>(h);
-        CreaturesResourcesHandler = Create<CreaturesResourcesHandler>(h);
         pipsHandler = Create<PipsHandler>(h);
         specialCreatureActionLibrary = Create<SpecialCreatureActionLibrary>(h);
         specialFXHandler = Create<SpecialFXHandler>(h);
@@ -403,6 +402,9 @@ public class Game : MonoBehaviour
         ActionsUi_Left = Create<ActionsUI>(ui);
         // The village-wide actions sit on the actions UI, shown with it.
         Create<GlobalSpecialActions>(ActionsUi_Left.transform);
+        // The counts of the village's farm animals, beside the villagers' counts.
+        CreaturesResourcesHandler = Create<CreaturesResourcesUI>(ActionsUi_Left.transform);
+        CreaturesResourcesHandler.Initialise();
         buildingInfo = Create<BuildingInfo>(ui);
         buildingActionMenu = Create<BuildingActionMenu>(ui);
         buildingViewer = Create<BuildingViewer>(ui);
