@@ -782,6 +782,7 @@ public class Game : MonoBehaviour
             return;
         }
 
+        BuildingPlacementHandler.CancelPlacement();
         StartCoroutine(GoToNextDayCO());
     }
 
@@ -831,8 +832,8 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// The end of the story: its score is computed and stored in the highscores, which are shown
-    /// until the player closes them; the story is then over (its save goes) and the title shows.
+    /// The end of the story: its save goes, its score is computed and stored in the highscores,
+    /// which are shown until the player closes them; the title then shows.
     /// </summary>
     public IEnumerator EndGameCO(bool won)
     {
@@ -846,13 +847,13 @@ public class Game : MonoBehaviour
         {
             PlayerProfileData.AddWonStory();
         }
+        yield return SaveGameData.Delete();
 
         if (GConfig.I.EnableHighscores)
         {
             yield return highScoreHandler.EndGameAndWaitForCloseCO();
         }
 
-        yield return SaveGameData.Delete();
         yield return ClearGame();
         ShowTitle();
     }

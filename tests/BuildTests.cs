@@ -100,5 +100,11 @@ public class BuildTests
         Game.I.BuildingPlacementHandler.Focus(target);
         session.Run("key Return", "frames 60");
         Assert.Equal(BuildingState.Planned, target.Building.state);
+
+        // A placement left open ends with the day.
+        session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30");
+        Assert.True(Game.I.BuildingPlacementHandler.IsChoosingPosition());
+        Assert.DoesNotContain("PlacementHint", session.PassDay());
+        Assert.False(Game.I.BuildingPlacementHandler.IsChoosingPosition());
     }
 }

@@ -48,6 +48,8 @@ public class EndTests
             Assert.Contains($"EndScore/Score: {first.score}\n", shown);
             Assert.Contains($"Rows/Row1/Score: {first.score}\n", shown);
             Assert.Contains("Rows/Row2/Score: \n", shown);
+            // Ended, the story has nothing to continue even while its highscores are open.
+            Assert.False(Game.I.SaveGameData.HasGameToLoad());
 
             // Closed, the story is over: the title, and nothing left to continue.
             string title = session.Run("click HighscoreHandler/Screen/Close", "frames 100", "show");
