@@ -14,7 +14,7 @@ using UnityEngine.UI;
 ///   hover [NAME]     put the pointer on an active object (pointer enter/exit), or off every object
 ///   rclick NAME|PATH the side (right) click on an active object
 ///   frames N         run N frames
-///   show             print the active objects that show a text or can be clicked, and the world's pieces
+///   show             print the active objects that show a text or can be clicked, and the world's pieces and sprites
 ///   quit             close the game (as the player would: the game gets OnApplicationQuit) and end the run
 /// </summary>
 public static class Program
@@ -180,6 +180,10 @@ public static class Program
                 .Select(t => t.GetComponents<Component>().FirstOrDefault(c => !(c is Transform) && !(c is PixelTransform)))
                 .Where(c => c != null).GroupBy(c => c.GetType().Name).Select(g => $"{g.Count()} {g.Key}");
             Console.WriteLine($"{PathOf(world)}: {string.Join(", ", kinds)}");
+            // Its look: the sprites its pieces show, by name.
+            var sprites = ActiveTree(world).Select(t => t.GetComponent<SpriteRenderer>()).Where(r => r != null && r.sprite != null)
+                .GroupBy(r => r.sprite.name).Select(g => $"{g.Count()} {g.Key}");
+            Console.WriteLine($"{PathOf(world)} shows: {string.Join(", ", sprites)}");
         }
         // The view: what the camera frames (its size) and where the world is moved to.
         if (Game.I != null && Game.I.MainCamera != null)

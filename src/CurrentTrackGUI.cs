@@ -37,6 +37,7 @@ public class CurrentTrackGUI : HidingMenuHandler
 		// Track changes outside play time, e.g. on the title screen, show nothing.
 		if (!Game.I.IsPlayTime())
 		{
+			gameObject.SetActive(false);
 			return;
 		}
 		

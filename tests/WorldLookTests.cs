@@ -6,8 +6,10 @@ using Xunit;
 
 public class WorldLookTests
 {
-    private static void AssertTheLookOf(Season season)
+    private static void AssertTheLookOf(GameSession session, Season season)
     {
+        // What play shows of the world: the season's trees and bush.
+        Assert.Matches($"Game/World shows: .*Tree_{season}.*TreeBottom_{season}.*Bush_{season}", session.Run("show"));
         SpriteRenderer[] trees = Object.FindObjectsOfType<ChangeForest>().SelectMany(f => f.GetComponentsInChildren<SpriteRenderer>()).ToArray();
         Assert.NotEmpty(trees);
         Assert.All(trees, sr => Assert.Equal((sr.name.Contains("Bottom") ? "TreeBottom_" : "Tree_") + season, sr.sprite.name));
@@ -35,7 +37,7 @@ public class WorldLookTests
             TConfig.I.StartDay = startDay;
         }
         Season season = YearController.SeasonFromAbsDay(Game.CurrentDay);
-        AssertTheLookOf(season);
+        AssertTheLookOf(session, season);
         string track = Game.I.musicController.CurrentTrack;
 
         Match arrived = Match.Empty;
@@ -53,8 +55,10 @@ public class WorldLookTests
         Season next = YearController.SeasonFromAbsDay(Game.CurrentDay);
         Assert.NotEqual(season, next);
         Assert.Equal(next, seasonEvent.season);
-        AssertTheLookOf(next);
+        AssertTheLookOf(session, next);
         Assert.NotEqual(track, Game.I.musicController.CurrentTrack);
+        // The track changed at night: the old track's name is no longer shown.
+        Assert.DoesNotContain("CurrentTrackGUI/Text: " + track, session.Run("show"));
     }
 
     [Fact]
