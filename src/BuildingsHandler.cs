@@ -248,10 +248,12 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
         building.SetDefinition(def);
         terrain.SetBuilding(building);
         // The player acts on the building by clicking it (Building.ActOn: a built one gets its
-        // workers and is activated, or they are taken off again); the side click opens its actions.
+        // workers and is activated, or they are taken off again); the side click opens its actions;
+        // hovering it shows its name and description.
         ActionButton button = go.AddComponent<ActionButton>();
         button.action = building.ActOn;
         button.sideAction = () => Game.I.buildingActionMenu.ShowFor(building);
+        button.ConnectToAgepedia(def, InfoType.Name);
         return building;
     }
 

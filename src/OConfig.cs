@@ -91,6 +91,8 @@ public class OConfig
 
     [Header("Accessibility")]
     public int textSpeed = 5;
+    public int panSpeed = 3;
+    public int tooltipDelay = 1;
     public bool disableFlashes;
     public bool disableTrembles;
     public bool disableBlood;

@@ -482,16 +482,18 @@ public class OptionsGenerator : MonoBehaviour
 		{
 			yield return null;
 		}
-		GenerateOption("pan_speed", this.newPivot_Accessibility, () => 3, delegate (int x)
+		GenerateOption("pan_speed", this.newPivot_Accessibility, () => OConfig.Instance.panSpeed, delegate (int x)
 		{
+			OConfig.Instance.panSpeed = x;
 			Game.I.cameraZoomer.PanOption.SetOption(x);
 		}, 1, 9, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
 			yield return null;
 		}
-		GenerateOption("tooltip_delay", this.newPivot_Accessibility, () => 1, delegate (int x)
+		GenerateOption("tooltip_delay", this.newPivot_Accessibility, () => OConfig.Instance.tooltipDelay, delegate (int x)
 		{
+			OConfig.Instance.tooltipDelay = x;
 			Game.I.toolTipPopUp.DelayOption.SetOption(x);
 		}, 0, 9, true, false);
 		if (MapController.SCheckFrameElapsed(1f))

@@ -225,12 +225,12 @@ public static class StaticInput
     }
 
     /// <summary>
-    /// The input was pressed in this frame. Unless told otherwise, nothing is taken in the frame of
-    /// an input system switch.
+    /// The input was pressed in this frame. Unless told otherwise, nothing but back (which closes
+    /// what is open at once) is taken in the frame of an input system switch.
     /// </summary>
     public static bool InputDown(GameInput input, bool blockedPostSwitch = true)
     {
-        if (blockedPostSwitch && BlockPostSwitch)
+        if (blockedPostSwitch && BlockPostSwitch && input != GameInput.back)
         {
             return false;
         }

@@ -29,7 +29,7 @@ public class HudPanelsTests
 
     /// <summary>
     /// A building built by the villagers is told in the game log as the day passes; hovering its icon there shows
-    /// its tooltip, and the encyclopedia's key over it opens the encyclopedia at it.
+    /// its tooltip, and the encyclopedia's key over it opens the encyclopedia at it; hovering the building shows it too.
     /// </summary>
     [Fact]
     public void TheLogTellsOfABuildingBuiltWithItsTooltipAndEncyclopedia()
@@ -53,6 +53,8 @@ public class HudPanelsTests
         string opened = session.Run("key Tab", "frames 2", "show");
         Assert.Contains("Eventopedia/Title: Woodcutter", opened);
         Assert.DoesNotContain("TooltipText:", session.Run("hover", "click Eventopedia/Close", "show"));
+        string building = Game.I.buildingsHandler.AllBuildings().First(b => b.definition.name == "Woodcutter").name;
+        Assert.Contains("ToolTipPopUp/TooltipText: Woodcutter", session.Run("hover " + building, "frames 2", "show"));
     }
 
     /// <summary>

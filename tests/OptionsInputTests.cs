@@ -23,7 +23,8 @@ public class OptionsInputTests
     }
 
     /// <summary>
-    /// A drop-down's item clicked and a slider stepped by the arrows, applied: both are shown again after a restart.
+    /// A drop-down's item clicked and sliders stepped by the arrows, applied: all are shown again after a restart, every
+    /// row's tooltip has its string, and the first Escape closes the screen.
     /// </summary>
     [Fact]
     public void ADropDownItemAndASliderStepAreKept()
@@ -40,6 +41,7 @@ public class OptionsInputTests
             Assert.DoesNotContain("Dropdown List", shown);
             Assert.Contains("Option_master_level/Value: 7", shown);
             Assert.Equal(-1, OConfig.Instance.targetFramerate);
+            session.Run("click TabAccessibility", "click Option_pan_speed", "key RightArrow", "click BtnApply");
         }
 
         OConfig.Instance = OConfig.CreateDefault();
@@ -50,6 +52,11 @@ public class OptionsInputTests
             Assert.Contains("Option_master_level/Value: 7", shown);
             Assert.Contains("Option_music_level/Value: 4", shown);
             Assert.Contains("Option_sfx_level/Value: 4", shown);
+            Assert.Contains("Option_pan_speed/Value: 4", session.Run("click TabAccessibility", "show"));
+            Assert.All(Game.I.optionsMessage.GetComponentsInChildren<OptionUI>(true), o =>
+                Assert.True(string.IsNullOrEmpty(o.autoTooltipKey) || Cat.Localization.LocalizationEngine.HasKey(o.autoTooltipKey), o.autoTooltipKey));
+            session.Run("key Escape");
+            Assert.False(Game.I.optionsMessage.IsOpen);
         }
     }
 
@@ -83,7 +90,7 @@ public class OptionsInputTests
         using GameSession session = new GameSession();
         string credits = session.Run("key DownArrow", "key DownArrow", "key Return", "show");
         Assert.Contains("CreditsMenu/BtnBack", credits);
-        session.Run("click CreditsMenu/BtnBack", "frames 100", "key Space", "frames 100", "key Return", "frames 100");
+        session.Run("key Escape", "frames 100", "key Space", "frames 100", "key Return", "frames 100");
         string chosen = session.Run("key UpArrow", "key RightArrow", "key Return", "show");
         Assert.Contains("DifficultyTabs/Chosen: Hard", chosen);
 
