@@ -29,8 +29,9 @@ public class CustomAreaPanel : MonoBehaviour
     private static string TraitsText(ElderDefinition def)
     {
         StringBuilder sb = new StringBuilder();
-        foreach (TraitDefinition trait in def.traits)
+        foreach (ParameterizedTrait ptr in def.AllTraits.r)
         {
+            TraitDefinition trait = ptr.trait;
             if (trait == null)
             {
                 continue;

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The difficulty of the story, kept in PlayerGameDetails. Each difficulty multiplies the
-/// threat (and the score) by its modifier, raised by GConfig's EventScoreDifficultyAdaptation per point
-/// of the live score, and registers its group of modifiers (DifficultyModifiers)
+/// The difficulty of the story, kept in PlayerGameDetails. Each difficulty multiplies the score
+/// by its threat modifier, raised by GConfig's EventScoreDifficultyAdaptation per point of the
+/// live score (below 1 it also slows the events' growth with the village's size, see
+/// EventSelector.PercentFromFormula), and registers its group of modifiers (DifficultyModifiers)
 /// while it is played, from Resources/Config/Difficulty.json (one entry per DifficultyChoice, in
 /// the enum's order).
 /// </summary>

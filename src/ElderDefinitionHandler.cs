@@ -168,18 +168,18 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
     {
         if (registeredElder != null)
         {
-            foreach (TraitDefinition t in registeredElder.traits)
+            foreach (ParameterizedTrait ptr in registeredElder.AllTraits.r)
             {
-                if (t != null) t.Unregister();
+                GameElementDefinition.GlobalTraits.Remove(ptr);
             }
             registeredElder.modifiers.Unregister();
         }
         registeredElder = GetCurrentElderDefinition();
         if (registeredElder != null)
         {
-            foreach (TraitDefinition t in registeredElder.traits)
+            foreach (ParameterizedTrait ptr in registeredElder.AllTraits.r)
             {
-                if (t != null) t.Register();
+                if (!GameElementDefinition.GlobalTraits.Contains(ptr)) GameElementDefinition.GlobalTraits.Add(ptr);
             }
             registeredElder.modifiers.Register();
         }

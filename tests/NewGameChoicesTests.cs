@@ -48,10 +48,42 @@ public class NewGameChoicesTests
             Assert.True(Game.I.GameIsStarted());
             Assert.Equal("Elder_Dad", Game.I.elderDefinitionHandler.GetCurrentElderDefinition().name);
             Assert.Equal(0.75f, GConfig.I.EventNatureWeight_Weather, 3);
+
+            // The Father's village does not catch fire.
+            BuildingSpecialStateDefinition fire = Game.I.specialStatesHandler.GetBSSByName("bss_fire");
+            Building house = Game.I.buildingsHandler.currentBuildings[0];
+            for (int i = 0; i < 10; i++)
+            {
+                Assert.False(house.AddSpecialState(fire));
+            }
         }
         finally
         {
             // The next story is the default elder's.
+            ElderDefinitionHandler elders = Game.I.elderDefinitionHandler;
+            elders.SetCurrentElderDefinition(elders.GetDefaultElder());
+            elders.InitialiseNewGameStart();
+        }
+    }
+
+    [Fact]
+    public void TheGiftGiversStoreOverItsCapTakesNothingMoreAndNeverGoesBelow()
+    {
+        using GameSession session = new GameSession();
+        try
+        {
+            session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100",
+                "click NewGameMenu/Elder", "click NewGameMenu/BtnPlay", "frames 200");
+            Assert.Equal("Elder_Santa", Game.I.elderDefinitionHandler.GetCurrentElderDefinition().name);
+            ResourcesHandler resources = Game.I.resourcesHandler;
+            Assert.Equal(15, resources.CurrentResourceCap);
+            // The village starts with more than her store holds.
+            Assert.True(resources.ThisTurnTotalResources > resources.CurrentResourceCap);
+            ResourceType wood = resources.GetResourceTypeByName("Wood");
+            Assert.Equal(4, resources.CheckAgainstCap(4, 2, wood));
+        }
+        finally
+        {
             ElderDefinitionHandler elders = Game.I.elderDefinitionHandler;
             elders.SetCurrentElderDefinition(elders.GetDefaultElder());
             elders.InitialiseNewGameStart();
