@@ -292,7 +292,6 @@ public class ActionLogic
         {
             b.RestoreResources(Action, resources);
         }
-        b.EndAction(false);
     }
 
     private void CommitReserves(Building b)

@@ -775,7 +775,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         SetState(BuildingState.Built, true);
 
         // Planted buildings are never flagged for activation, even when the builder could stay.
-        if (previousWorker != null && CanWorkHere(previousWorker as Pipo, (WorkAction.Use)) && GConfig.I.keepBuildersOnTheJob && !isInstantBonus && definition.neededWorkersMin <= 1)
+        if (previousWorker is Pipo && CanWorkHere(previousWorker as Pipo, (WorkAction.Use)) && GConfig.I.keepBuildersOnTheJob && !isInstantBonus && definition.neededWorkersMin <= 1)
         {
             if (definition.IsPlanted)
             { // Planted buildings never get activated

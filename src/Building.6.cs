@@ -292,6 +292,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		{
 			Debug.LogError(string.Format("[Action] AnimateAction RollbackCurrentAction {0} {1}", CurrentActionLogic.Action, name));
 		}
+		EndActionAndClearIfFake();
 		if (ALWAYS_SKIP_ACTION_ANIMATIONS)
 		{
 			FinalActionPostAnimation(delegate
