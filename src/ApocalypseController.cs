@@ -159,11 +159,20 @@ public class ApocalypseController : MonoBehaviour
     #region Animations
 
     /// <summary>
-    /// The apocalypse's season event comes: the world takes its look.
+    /// The apocalypse's season event comes: its panel shows, as an arrived event's, until the
+    /// player closes it, and the world takes its look.
     /// </summary>
     public IEnumerator AnimateIncomingCO()
     {
-        eventController.ForceSeasonEventWithPrediction(Game.I.yearController.SeasonEvent("apocalypse"), Game.CurrentDay);
+        EventDefinition season = Game.I.yearController.SeasonEvent("apocalypse");
+        eventController.ForceSeasonEventWithPrediction(season, Game.CurrentDay);
+        ArrivedEventUI panel = Game.I.arrivedEventUI;
+        panel.GetComponentInChildren<UIArrivedEventDetails>(true).SetEventPrediction(eventController.activePredictionsList[eventController.activePredictionsList.Count - 1]);
+        panel.SetEvent(season, eventController.currentSeasonEventLogic);
+        panel.SetActive(true);
+        yield return panel.AnimateRoutineStrong();
+        while (panel.IsShown())
+            yield return null;
         if (!TConfig.I.SuperFastPassTurn_RemoveWaits)
             yield return new WaitForSeconds(animationTime);
     }

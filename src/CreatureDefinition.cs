@@ -22,7 +22,6 @@ public class CreatureDefinition : GameElementDefinition
     public float maxWanderInTile = 1f;
     [Tooltip("Turns before a newborn becomes an adult.")]
     public int childhoodTurns = 4;
-    public int lifeTurns = 40;
 
     [Header("Icons")]
     public Sprite availableIcon;

@@ -1686,6 +1686,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         
         Game.I.statisticsHandler.Increment(StatisticType.N_APOCALYPSE_REACHED);
 
+        yield return PredictApocalypseEventsCO();
         yield return apocalypseController.AnimateIncomingCO();
 
         // Mini apocalypses exist only from game version 103 on.

@@ -325,11 +325,6 @@ public class Pipo : Worker
                 SetMorph(raceDefinition.morph);
             }
         }
-        if (definition != null && definition.lifeTurns > 0 && saveData.age >= definition.lifeTurns
-            && (raceDefinition == null || !raceDefinition.NoDeath))
-        {
-            Kill();
-        }
     }
 
     public override void ReadSaveData(List<MapTerrain> terrains)

@@ -74,12 +74,12 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 
 		// With a shared cap the addition is cut to the space left across all pool resources this
 		// turn. If the pool is already over the cap, left is negative and the result drops below
-		// prevValue. Example: cap 30, total 28, prev 4, added 5 gives 4 + 2 = 6.
+		// prevValue, by no more than is available. Example: cap 30, total 28, prev 4, added 5 gives 4 + 2 = 6.
 		if (ResourcesPoolGui.CAP_SHARED_AMONG_RESOURCES)
 		{
 			var totalResources = Game.I.resourcesHandler.ThisTurnTotalResources;
 			var left = Game.I.resourcesHandler.CurrentResourceCap - totalResources;
-			addedValue = Mathf.Min(addedValue, left);
+			addedValue = Mathf.Max(Mathf.Min(addedValue, left), -resourceContainers[resType].Available);
 		}
 
 		return prevValue + addedValue;

@@ -324,7 +324,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     /// </summary>
     public int GetDangerOrProtectionValue(ScaleDefinition scale, EventPrediction prediction, bool lucky)
     {
-        return GetTotGemValue(scale, lucky);
+        return GetHeldGems(scale, lucky);
     }
 
     /// <summary>

@@ -88,7 +88,8 @@ public class EndTests
         int wonBefore = Game.I.PlayerProfileData.saveData.nWonStories;
 
         Game.CurrentDay = GConfig.I.TurnApocalypseForcefullyStarts;
-        session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes", "frames 600");
+        session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes", "frames 600",
+            "click ArrivedEvent_Season_Apocalypse", "frames 600");
         Assert.True(Game.I.eventController.ApocalypseIsOn);
         Assert.False(Game.I.highScoreHandler.screen.IsOpen);
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -25,6 +26,10 @@ public class EventsTests
         string panel = "ArrivedEvent_" + arrived.name;
         Assert.Contains($"{panel}/Title: {arrived.GetPrettyName()}\n", shown);
         Assert.Contains($"{panel}/UIArrivedEventDetails/Name: {arrived.GetPrettyName()}\n", shown);
+        // Its strength is the danger the village holds: the gems of the event's scale.
+        int held = Game.I.scalesHandler.GetHeldGems(first.ScaleDef, arrived.IsLucky());
+        Assert.True(held > 0);
+        Assert.Contains($"{panel}/UIArrivedEventDetails/Threat/Strength: {held}\n", shown);
         Assert.Contains($"{panel}/Effects_{arrived.name}/List/Row: ", shown);
 
         shown = session.Run("click " + panel, "frames 600", "show");
@@ -55,6 +60,7 @@ public class EventsTests
         ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
         int calledOn = Game.CurrentDay;
         string shown = "";
+        List<string> panels = new List<string>();
         for (int day = 0; day < 40 && !Game.I.highScoreHandler.screen.IsOpen; day++)
         {
             Game.I.resourcesHandler.Add(fish, Game.I.pipsHandler.VillageSize);
@@ -65,15 +71,41 @@ public class EventsTests
                 Assert.Contains("Message: The Doomsday is in ruins.", shown);
             }
             while (Game.I.arrivedEventUI.IsShown())
+            {
+                panels.Add(Game.I.arrivedEventUI.name);
                 shown = session.Run("click " + Game.I.arrivedEventUI.name, "frames 600", "show");
+            }
         }
 
+        // The apocalypse brings its season event, and no other season comes during it.
+        Assert.Equal("ArrivedEvent_Season_Apocalypse", panels.First());
+        Assert.DoesNotContain(panels.Skip(1), p => p.StartsWith("ArrivedEvent_Season_"));
         Assert.True(Game.I.eventController.ApocalypseIsFinished());
         Assert.True(Game.I.IsGameWon());
         Assert.Equal(calledOn + Game.I.yearController.ApocalypseDuration, Game.CurrentDay);
         HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
         Assert.Equal(1, score.win);
         Assert.True(score.doomsdayCalled);
+        Assert.Equal(Game.I.yearController.DayApocalypseStarts - calledOn, score.apocalypseCalledBeforeTurns);
         Assert.Contains($"EndScore/Score: {score.score}\n", shown);
+    }
+
+    /// <summary>
+    /// The village's pool is over its shared cap: what the day's work brings takes the excess
+    /// away from its resource, never more than there is.
+    /// </summary>
+    [Fact]
+    public void OverTheCapTheDaysWorkTakesNoMoreThanThereIs()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        ResourcesHandler resources = Game.I.resourcesHandler;
+        ResourceType fish = resources.GetResourceTypeByName("Fish");
+        ResourceType wood = resources.GetResourceTypeByName("Wood");
+        resources.Add(wood, 1);
+        resources.resourceContainers[fish].ForceCurrentValue(resources.CurrentResourceCap + 20);
+
+        resources.Add(wood, 3);
+        Assert.Equal(0, resources.GetCurrentResourceValueForType(wood));
     }
 }
