@@ -86,7 +86,7 @@ public class EventsTests
         HighScore score = Game.I.highScoreHandler.RetrieveCurrentGameScore();
         Assert.Equal(1, score.win);
         Assert.True(score.doomsdayCalled);
-        Assert.Equal(Game.I.yearController.DayApocalypseStarts - calledOn, score.apocalypseCalledBeforeTurns);
+        Assert.Contains($"Days the apocalypse was called early: {Game.I.yearController.DayApocalypseStarts - calledOn} (", shown);
         Assert.Contains($"EndScore/Score: {score.score}\n", shown);
     }
 
