@@ -69,6 +69,7 @@ public class EventsTests
             {
                 Assert.True(Game.I.eventController.ApocalypseIsOn);
                 Assert.Contains("Message: The Doomsday is in ruins.", shown);
+                Assert.DoesNotContain(Game.I.eventController.nextPredictionsList, p => p.IncomingNature == EventNature.Season);
             }
             while (Game.I.arrivedEventUI.IsShown())
             {
