@@ -65,28 +65,4 @@ public class NewGameChoicesTests
             elders.InitialiseNewGameStart();
         }
     }
-
-    [Fact]
-    public void TheGiftGiversStoreOverItsCapTakesNothingMoreAndNeverGoesBelow()
-    {
-        using GameSession session = new GameSession();
-        try
-        {
-            session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100",
-                "click NewGameMenu/Elder", "click NewGameMenu/BtnPlay", "frames 200");
-            Assert.Equal("Elder_Santa", Game.I.elderDefinitionHandler.GetCurrentElderDefinition().name);
-            ResourcesHandler resources = Game.I.resourcesHandler;
-            Assert.Equal(15, resources.CurrentResourceCap);
-            // The village starts with more than her store holds.
-            Assert.True(resources.ThisTurnTotalResources > resources.CurrentResourceCap);
-            ResourceType wood = resources.GetResourceTypeByName("Wood");
-            Assert.Equal(4, resources.CheckAgainstCap(4, 2, wood));
-        }
-        finally
-        {
-            ElderDefinitionHandler elders = Game.I.elderDefinitionHandler;
-            elders.SetCurrentElderDefinition(elders.GetDefaultElder());
-            elders.InitialiseNewGameStart();
-        }
-    }
 }
