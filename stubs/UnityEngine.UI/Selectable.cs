@@ -189,8 +189,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
-        public RectTransform fillRect;
-        public RectTransform handleRect;
         public Direction direction = Direction.LeftToRight;
 
         [SerializeField]
@@ -333,9 +331,6 @@ namespace UnityEngine.UI
         public RectTransform template;
         public Text captionText;
         public Image captionImage;
-        public Text itemText;
-        public Image itemImage;
-        public float alphaFadeSpeed = 0.15f;
 
         [SerializeField]
         private int m_Value;
