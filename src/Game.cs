@@ -748,6 +748,7 @@ public class Game : MonoBehaviour
     public void SaveGame()
     {
         SaveGameData.Save(this);
+        HistoryHelper.I.SaveHistory();
         saveSystemGame.Save();
         highScoreHandler.SaveGameProgress();
         PlayerProfileData.Save();
@@ -789,6 +790,11 @@ public class Game : MonoBehaviour
     private IEnumerator GoToNextDayCO()
     {
         yield return passTurnController.PassTurnCO();
+        // The day's work is done once no building is still advancing its construction.
+        while (buildingsHandler.currentBuildings.Exists(b => b.isWipAdvancing))
+        {
+            yield return null;
+        }
         HistoryHelper.I.StepHistory(CurrentDay);
 
         if (ShouldEndGame(out bool won))
@@ -799,11 +805,6 @@ public class Game : MonoBehaviour
 
         if (GConfig.I.autoSaveEachTurn && GConfig.I.enableLoading && gameStarted)
         {
-            // The day's work is done once no building is still advancing its construction.
-            while (buildingsHandler.currentBuildings.Exists(b => b.isWipAdvancing))
-            {
-                yield return null;
-            }
             SaveGame();
         }
     }

@@ -219,12 +219,13 @@ public class HistoryHelper : MonoSingleton<HistoryHelper>
     }
 
     /// <summary>
-    /// The list is indexed by day: gaps are padded with empty entries so history[day] exists, and
-    /// several items on the same day are joined with " - ".
+    /// The list is indexed by step, as the statistics are: an item goes with the next step's values.
+    /// Gaps are padded with empty entries so history[day] exists, and several items on the same
+    /// day are joined with " - ".
     /// </summary>
     private void AddToHistory(List<GameEventHistoryPiece> history, string s)
     {
-        int day = Game.CurrentDay;
+        int day = eventsHistory.Count;
 
         // A negative day cannot be used as an index, so such items are dropped.
         if (day < 0)
@@ -232,7 +233,7 @@ public class HistoryHelper : MonoSingleton<HistoryHelper>
 
         while (day >= history.Count)
         {
-            history.Add(new GameEventHistoryPiece(day, ""));
+            history.Add(new GameEventHistoryPiece(StartHistoryDay + history.Count, ""));
         }
 
         history[day].str += s + " - ";

@@ -28,14 +28,43 @@ public class HistoryTests
             Assert.True(days >= 3);
 
             string dir = Path.Combine(session.DataPath, "Logs", "History");
-            string csv = Directory.GetFiles(dir, "history_*.csv").Single();
+            // Each save of the story writes its history: the last, at the end, holds every day.
+            string csv = Directory.GetFiles(dir, "history_*.csv").Max();
             string[] rows = File.ReadAllLines(csv);
             Assert.StartsWith("Day,Events,BuiltBuildings,MeaningfulChoices,MeaningfulEvents,", rows[0]);
             // A row per day passed, the fish in store among its values.
             Assert.Equal(days + 1, rows.Length);
             Assert.Contains("stat:Current:C_RESOURCES_CURRENT:", rows[0]);
             Assert.StartsWith("3,", rows[3]);
-            Assert.Single(Directory.GetFiles(dir, "history_*.json"));
+            Assert.Contains(Path.ChangeExtension(csv, ".json"), Directory.GetFiles(dir, "history_*.json"));
+        }
+    }
+
+    [Fact]
+    public void ABuildingIsOnTheRowOfTheDayWhoseNightBuiltItAndQuitWritesTheHistory()
+    {
+        using (GameSession session = GameSession.StartNewGame())
+        {
+            BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Woodcutter");
+            var village = Game.I.buildingsHandler.AllBuildings().ToList();
+            MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
+                && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2);
+            session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30", "click " + terrain.name, "frames 60");
+            int day = 0;
+            while (day < 5 && terrain.Building.state != BuildingState.Built)
+            {
+                session.PassDay();
+                day++;
+            }
+            session.PassDay();
+            session.Run("quit");
+
+            string csv = Directory.GetFiles(Path.Combine(session.DataPath, "Logs", "History"), "history_*.csv").Max();
+            string[] rows = File.ReadAllLines(csv);
+            Assert.Equal(day + 2, rows.Length);
+            Assert.Equal(day.ToString(), rows[day].Split(',')[0]);
+            Assert.Equal("Woodcutter - ", rows[day].Split(',')[2]);
+            Assert.DoesNotContain("Woodcutter", rows[day + 1]);
         }
     }
 }
