@@ -3,7 +3,7 @@ using System.Linq;
 
 /// <summary>
 /// Curing a creature special state in a building that has a curing trait for it: the parameter is
-/// the state's ID; the patients are free pips that have the state.
+/// the state's ID (none: the first state the building can cure); the patients are free pips that have the state.
 /// </summary>
 public class Action_CureCSS : ActionLogic
 {
@@ -19,6 +19,8 @@ public class Action_CureCSS : ActionLogic
         {
             CreatureSpecialStateDefinition css = building != null ? building.ActionChoice.ged as CreatureSpecialStateDefinition : null;
             if (css == null && Param != 0) css = DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>().FirstOrDefault(x => x.ID == Param);
+            // Without a parameter (the village-wide cure), the first state the building can cure a patient of.
+            if (css == null && building != null) css = DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>().FirstOrDefault(x => building.HasSomeFreePipNeedingCure(x));
             return css;
         }
     }
@@ -41,6 +43,7 @@ public class Action_CureCSS : ActionLogic
         CreatureSpecialStateDefinition css = CSSDef;
         if (css == null || !CouldPerform(pop)) return false;
         Pipo patient = building.GetPatientsForCuring(css)[0];
+        Param = css.ID;
         Building b = building;
         if (!base.TryPerform(pop)) return false;
         patient.SetOccupied(Action);

@@ -149,9 +149,13 @@ public class Worker : Creature
         return false;
     }
 
+    /// <summary>
+    /// A worker on a building's action stays on it: the building's spending phase clears the
+    /// action once the day's work is done (Building.StartPhaseAutomaticSpending).
+    /// </summary>
     protected override void OnCannotWorkAnymore()
     {
-        if (workingBuilding != null)
+        if (workingBuilding != null && !workingBuilding.ActionChoice.HasParametricAction())
         {
             CleanRemoveFromCurrentAction(false);
         }

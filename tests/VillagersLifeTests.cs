@@ -154,6 +154,31 @@ public class VillagersLifeTests
     }
 
     [Fact]
+    public void TheVillageWideCureTakesTheSickToTheHouseAndEndsEvenWhenTheHealerCatchesTheSickness()
+    {
+        using GameSession session = new GameSession();
+        session.NewGame();
+        Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
+        CreatureSpecialStateDefinition sick = DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>().Single(d => d.name == "css_sick");
+        Pipo patient = Game.I.pipsHandler.GetAllPips()[0];
+        patient.AddSpecialState(sick);
+
+        Assert.DoesNotContain("No building can do this now", session.Run("click GlobalSpecialActions/CureCSSAll", "frames 200"));
+        Assert.Equal(WorkAction.CureCSS, house.ActionChoice.action);
+        Assert.Same(patient, Assert.Single(house.targetCreatures));
+        // The night's spread reaches the healer at its work: it stays on the cure until the day's work is done.
+        Worker healer = Assert.Single(house.GetWorkers());
+        Assert.Same(house, healer.WorkingBuilding);
+        healer.AddSpecialState(sick);
+        Assert.Same(healer, Assert.Single(house.GetWorkers()));
+
+        FedNextDay(session);
+        Assert.False(patient.HasSpecialState(sick));
+        Assert.True(patient.Free);
+        Assert.Equal(WorkAction.NONE, house.ActionChoice.action);
+    }
+
+    [Fact]
     public void WhenFoodIsShortTheDaysQuestionNamesHunger()
     {
         using GameSession session = new GameSession();
