@@ -21,7 +21,9 @@ public class ContinuedStoryTests
             dataPath = session.DataPath;
             session.NewGame();
             Building woodcutter = Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter");
-            session.Run("click " + woodcutter.name, "frames 100", "click NextDayButton", "frames 5", "click Yes", "frames 600", "quit");
+            session.Run("click " + woodcutter.name, "frames 100");
+            session.PassDay();
+            session.Run("quit");
         }
 
         using (GameSession session = new GameSession(dataPath: dataPath))
@@ -29,11 +31,11 @@ public class ContinuedStoryTests
             session.Run("key Space", "frames 50", "click CurrentSlotMenu/BtnPlay", "frames 300");
             Assert.Equal(2, Game.CurrentDay);
             int wood = Wood();
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
+            session.PassDay();
             Assert.Equal(3, Game.CurrentDay);
             Assert.True(Wood() > wood);
             wood = Wood();
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
+            session.PassDay();
             Assert.Equal(4, Game.CurrentDay);
             Assert.True(Wood() > wood);
         }

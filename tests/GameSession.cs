@@ -96,7 +96,13 @@ public sealed class GameSession : IDisposable
         {
             Run("click ConfirmationMessage/Yes");
         }
-        return Run("frames 600", "show");
+        Run("frames 600");
+        // A morning whose workers walk far takes longer.
+        for (int i = 0; i < 30 && Game.I.passTurnController.Phase == PassTurnController.TurnPhase.MORNING; i++)
+        {
+            Run("frames 100");
+        }
+        return Run("show");
     }
 
     public void Dispose()

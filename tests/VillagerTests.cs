@@ -23,20 +23,6 @@ public class VillagerTests
         return resources.GetCurrentResourceValueForType(resources.GetResourceTypeByName("Wood"));
     }
 
-    /// <summary>
-    /// The morning lasts as long as the workers take to reach their work (from homes near or far
-    /// on the map): the day is over once the player can act again.
-    /// </summary>
-    private static void PassDayToItsEnd(GameSession session)
-    {
-        session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-        for (int i = 0; i < 30 && !Game.I.CanAct(); i++)
-        {
-            session.Run("frames 100");
-        }
-        Assert.True(Game.I.CanAct());
-    }
-
     [Fact]
     public void AClickOnABuildingSendsAVillagerToWorkThereAndEachDayItsWorkFillsThePool()
     {
@@ -54,8 +40,8 @@ public class VillagerTests
         Assert.True(woodcutter.Activated);
 
         // Two days: the worker stays on the job and each day's work is booked into the pool as the day starts.
-        PassDayToItsEnd(session);
-        PassDayToItsEnd(session);
+        session.PassDay();
+        session.PassDay();
         Assert.Equal(3, Game.CurrentDay);
         Assert.Same(worker, Assert.Single(woodcutter.GetWorkers()));
         Assert.Equal(wood + 3 * output, Wood());
