@@ -84,7 +84,8 @@ public class ApocalypseController : MonoBehaviour
         List<Building> buildings = Game.I.buildingsHandler.currentBuildings;
         for (int i = 0; i < buildings.Count; i++)
         {
-            if (buildings[i] != null && buildings[i].definition != null && buildings[i].definition.ID == DOOMSDAY_BUILDING_ID)
+            if (buildings[i] != null && buildings[i].definition != null && buildings[i].definition.ID == DOOMSDAY_BUILDING_ID
+                && buildings[i].state == BuildingState.Built)
                 return true;
         }
         return false;

@@ -58,7 +58,8 @@ public class EventsTests
         Assert.Equal(ApocalypseController.DOOMSDAY_BUILDING_ID, terrain.Building.definition.ID);
 
         ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
-        int calledOn = Game.CurrentDay;
+        // Doomsday is built in the first night and called in the next: the apocalypse starts on the third day.
+        int calledOn = Game.CurrentDay + 1;
         string shown = "";
         List<string> panels = new List<string>();
         for (int day = 0; day < 40 && !Game.I.highScoreHandler.screen.IsOpen; day++)
@@ -66,6 +67,11 @@ public class EventsTests
             Game.I.resourcesHandler.Add(fish, Game.I.pipsHandler.VillageSize);
             shown = session.Run("click NextDayButton", "frames 5", "click ConfirmationMessage/Yes", "frames 600", "show");
             if (day == 0)
+            {
+                Assert.False(Game.I.eventController.ApocalypseIsOn);
+                Assert.Equal(BuildingState.Built, terrain.Building.state);
+            }
+            if (day == 1)
             {
                 Assert.True(Game.I.eventController.ApocalypseIsOn);
                 Assert.Contains("Message: The Doomsday is in ruins.", shown);
