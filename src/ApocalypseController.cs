@@ -64,11 +64,15 @@ public class ApocalypseController : MonoBehaviour
         Clear();
     }
 
+    /// <summary>
+    /// A story starts without the apocalypse of the one before, saved flag included.
+    /// </summary>
     public void Clear()
     {
         arrived = false;
         finished = false;
         dayOfArrival = 0;
+        SavedData.apocalypseArrived = false;
     }
 
     #region Arrival and end
