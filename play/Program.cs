@@ -14,7 +14,8 @@ using UnityEngine.UI;
 ///   hover [NAME]     put the pointer on an active object (pointer enter/exit), or off every object
 ///   rclick NAME|PATH the side (right) click on an active object
 ///   frames N         run N frames
-///   show             print the active objects that show a text or can be clicked, and the world's pieces and sprites
+///   show             print the active objects that show a text or can be clicked, the world's pieces and sprites,
+///                    the camera, and the music that plays
 ///   quit             close the game (as the player would: the game gets OnApplicationQuit) and end the run
 /// </summary>
 public static class Program
@@ -189,6 +190,11 @@ public static class Program
         if (Game.I != null && Game.I.MainCamera != null)
         {
             Console.WriteLine($"{PathOf(Game.I.MainCamera.transform)}: size {Game.I.MainCamera.orthographicSize:0.##}, world at {(Vector2)Game.I.WorldPos}");
+        }
+        // What is heard: the looping sources (the music) that play, and whether they are muted.
+        foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.loop))
+        {
+            Console.WriteLine($"{PathOf(source.transform)} plays: {source.clip.name}{(source.mute ? " (muted)" : "")}");
         }
     }
 }

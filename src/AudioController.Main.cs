@@ -203,6 +203,7 @@ public class AudioController : MonoSingleton<AudioController>
                 }
             }
         }
+        Game.I.musicController.RefreshMute();
     }
 
     #endregion Volumes

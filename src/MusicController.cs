@@ -54,7 +54,7 @@ public class MusicController : MonoBehaviour
         }
         Source.clip = clip;
         Source.volume = Volume;
-        Source.mute = Muted;
+        RefreshMute();
         Source.Play();
         CurrentTrack = trackName;
         musicChangeHandler?.Invoke(this, trackName);
@@ -96,13 +96,21 @@ public class MusicController : MonoBehaviour
     public void Mute()
     {
         Muted = true;
-        Source.mute = true;
+        RefreshMute();
     }
 
     public void Unmute()
     {
         Muted = false;
-        Source.mute = false;
+        RefreshMute();
+    }
+
+    /// <summary>
+    /// The music is silent while it is muted or the master sound is off.
+    /// </summary>
+    public void RefreshMute()
+    {
+        Source.mute = Muted || Game.I.audioController.MasterMuted;
     }
 
     /// <summary>

@@ -19,6 +19,8 @@ public class OptionsInputTests
         using (GameSession session = new GameSession(dataPath: dataPath))
         {
             Assert.True(Game.I.audioController.MasterMuted);
+            // What is heard: the title's music is silent.
+            Assert.Contains("MusicController plays: " + Game.I.musicController.loungeTrack + " (muted)", session.Run("show"));
         }
     }
 

@@ -66,11 +66,13 @@ public class WorldLookTests
     {
         using GameSession session = new GameSession();
         MusicController music = Game.I.musicController;
-        Assert.Equal(music.loungeTrack, music.CurrentTrack);
+        Assert.Contains("MusicController plays: " + music.loungeTrack + "\n", session.Run("show"));
 
         session.NewGame();
         Assert.Contains(music.CurrentTrack, music.gameTracks);
-        Assert.Contains("CurrentTrackGUI/Text: " + music.CurrentTrack, session.Run("show"));
+        string shown = session.Run("show");
+        Assert.Contains("CurrentTrackGUI/Text: " + music.CurrentTrack, shown);
+        Assert.Contains("MusicController plays: " + music.CurrentTrack + "\n", shown);
     }
 
     [Fact]

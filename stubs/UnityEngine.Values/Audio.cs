@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.AudioClip, AudioSource and UnityEngine.Audio.AudioMixer/AudioMixerGroup (Unity engine):
-// nothing sounds; a source holds its clip and settings.
+// nothing sounds; a source holds its clip and settings, and whether it was told to play.
 
 namespace UnityEngine
 {
@@ -28,16 +28,22 @@ namespace UnityEngine
         public bool ignoreListenerPause { get; set; }
         public float spatialBlend { get; set; }
 
+        /// Whether it was told to play and not to stop since.
+        public bool isPlaying { get; private set; }
+
         public void Play()
         {
+            isPlaying = clip != null;
         }
 
         public void PlayDelayed(float delay)
         {
+            Play();
         }
 
         public void Stop()
         {
+            isPlaying = false;
         }
     }
 }
