@@ -17,8 +17,7 @@ public class DataRulesTests
     [Fact]
     public void TerrainTraitsReachTheOutputAndHitpointsOfTheBuildingOnTheirTile()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         MapTerrain grass = Game.I.mapController.GetTerrain(2, 2);
         MapTerrain forest = Game.I.mapController.GetTerrain(7, 5);
         grass.SetTerrainDefinition(DataLoader.Find<TerrainDefinition>("Grass"));

@@ -85,8 +85,7 @@ public class EndTests
     [Fact]
     public void LivingThroughTheApocalypseWinsTheStory()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         int wonBefore = Game.I.PlayerProfileData.saveData.nWonStories;
 
         Game.CurrentDay = GConfig.I.TurnApocalypseForcefullyStarts;

@@ -11,8 +11,7 @@ public class EventsTests
     [Fact]
     public void AnArrivedEventShowsItsPanelUntilClosed()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         EventController events = Game.I.eventController;
         EventPrediction first = events.nextPredictionsList.OrderBy(p => p.turnsBeforeArrival).First();
         first.turnsBeforeArrival = 1;
@@ -45,8 +44,7 @@ public class EventsTests
     [Fact]
     public void DoomsdayCallsTheApocalypseEarlyAndLivingThroughItWins()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         string menu = session.Run("click BuildButton", "frames 30", "click Next", "frames 10", "show");
         Assert.Contains("Doomsday [click]: Doomsday (Wood 2)", menu);
         session.Run("click Doomsday", "click Confirm", "frames 30");
@@ -104,8 +102,7 @@ public class EventsTests
     [Fact]
     public void OverTheCapTheDaysWorkTakesNoMoreThanThereIs()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         ResourcesHandler resources = Game.I.resourcesHandler;
         ResourceType fish = resources.GetResourceTypeByName("Fish");
         ResourceType wood = resources.GetResourceTypeByName("Wood");

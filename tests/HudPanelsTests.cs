@@ -10,8 +10,7 @@ public class HudPanelsTests
     [Fact]
     public void EscapeAnswersTheQuestionAndClosesTheOptions()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         string asked = session.Run("click NextDayButton", "frames 30", "show");
         Assert.Contains("Layer_PANELS_MAIN/ConfirmationMessage/No [click]", asked);
         Assert.False(InputEnabler.Instance.CanInteractInGame);
@@ -34,8 +33,7 @@ public class HudPanelsTests
     [Fact]
     public void TheLogTellsOfABuildingBuiltWithItsTooltipAndEncyclopedia()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Plan(session, "Woodcutter");
         string log = "";
         for (int i = 0; i < 80 && !log.Contains("Entry(Clone)/Text: The Woodcutter is built."); i++)
@@ -63,8 +61,7 @@ public class HudPanelsTests
     [Fact]
     public void PlantingUnlocksTheHintThatTheHintsKeyShows()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Assert.DoesNotContain("Hint-", session.Run("key H", "frames 30", "show"));
 
         Plan(session, "Gatherer");
@@ -119,8 +116,7 @@ public class HudPanelsTests
     [Fact]
     public void TheChosenBuildingShowsItsCostsInItsPanel()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         string info = session.Run("click BuildButton", "frames 30", "click Fishery", "frames 2", "show");
         Assert.Contains("BuildingInfo/Name: Fishery", info);
         Assert.Contains("BuildingInfo/Costs/Pops/Cost0: 2", info);
@@ -137,8 +133,7 @@ public class HudPanelsTests
     [Fact]
     public void AForetoldEventShowsItsThreatAndTargetsInTheList()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         EventController events = Game.I.eventController;
         EventPrediction first = events.nextPredictionsList.OrderBy(p => p.turnsBeforeArrival).First();
         first.Event = events.GetEventByName("Nature_Wildfire");
@@ -166,8 +161,7 @@ public class HudPanelsTests
     [Fact]
     public void AFarmAnimalShowsItsCountsBesideTheVillagers()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Assert.DoesNotContain("CreaturesResourcesUI", session.Run("show"));
 
         CreatureDefinition sheep = Game.I.creaturesHandler.GetDefinitionByName("Sheep");

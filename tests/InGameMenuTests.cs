@@ -9,8 +9,7 @@ public class InGameMenuTests
     [Fact]
     public void EscapeOpensTheGameMenuWithTheOptionsAndTheTitleKeepsTheStory()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         try
         {
             string menu = session.Run("key Escape", "frames 30", "show");

@@ -11,8 +11,7 @@ public class MapRulesTests
     [Fact]
     public void TheSameSeedGivesTheSameMapAndAnotherSeedAnother()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         MapController map = Game.I.mapController;
         int seed = map.saveData.seed;
         Assert.Equal(Game.I.cRandom.Seed, seed);
@@ -29,8 +28,7 @@ public class MapRulesTests
     [Fact]
     public void PathsGoTheShortestWayAroundWaterAndNoneWhenItBlocks()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Grid grid = Game.I.grid;
         TerrainDefinition grassDef = DataLoader.Find<TerrainDefinition>("Grass");
         TerrainDefinition waterDef = DataLoader.Find<TerrainDefinition>("Water");
@@ -80,8 +78,7 @@ public class MapRulesTests
     [Fact]
     public void AValuedTerrainDepletesWithWorkAndRegrowsEachDayUpToItsCap()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         MapController map = Game.I.mapController;
         MapTerrain forest = map.GetTerrain(1, 1);
         MapTerrain rocks = map.GetTerrain(8, 6);

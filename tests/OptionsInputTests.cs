@@ -68,8 +68,7 @@ public class OptionsInputTests
     [Fact]
     public void ZoomAndPanKeysChangeTheView()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         float unzoomed = Game.I.MainCamera.orthographicSize;
         Assert.True(unzoomed > 0);
 
@@ -106,8 +105,7 @@ public class OptionsInputTests
     [Fact]
     public void PlacementByKeysGoesThroughTheGridFocusGroup()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30");
         GridInputFocusGroup group = Assert.IsType<GridInputFocusGroup>(FocusGroupStatics.CurrentlyFocused);
 

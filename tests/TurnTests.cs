@@ -12,8 +12,7 @@ public class TurnTests
     [Fact]
     public void TheKeyAndTheButtonPassTheDayAndTheVillagersEat()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         int villagers = Game.I.pipsHandler.VillageSize;
         int food = Food();
         Assert.Equal(4, villagers);
@@ -40,8 +39,7 @@ public class TurnTests
     [Fact]
     public void AVisionIsListedOnceInRangeAndItsEventArrivesOnItsDayOnItsTargets()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         EventController ec = Game.I.eventController;
         EventPrediction prediction = ec.nextPredictionsList.OrderBy(p => p.PredictedArrivalTurn).First();
         int arrival = prediction.PredictedArrivalTurn;

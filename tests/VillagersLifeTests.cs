@@ -12,8 +12,7 @@ public class VillagersLifeTests
     [Fact]
     public void AtTheStartTheHouseTakesItsDwellersAndTheVillagersGoAboutByTheirPrefabsMovements()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         BuildingDwelling house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
         Assert.Equal(house.definition.dwellingCapacity, Game.I.pipsHandler.GetAllPips().Count(p => p.homeBuilding == house));
 
@@ -31,8 +30,7 @@ public class VillagersLifeTests
     [Fact]
     public void AHouseFedWithFoodBasicTakesTheFishOfThePool()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
         string shown = session.Run("click " + house.name, "frames 30");
         Assert.DoesNotContain("Not enough", shown);
@@ -43,8 +41,7 @@ public class VillagersLifeTests
     [Fact]
     public void AFedHouseBringsChildrenWhoGrowIntoWorkers()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
         List<Pipo> first = Game.I.pipsHandler.GetAllPips();
         session.Run("click " + house.name, "frames 30", "click NextDayButton", "frames 5", "click Yes", "frames 400");
@@ -87,8 +84,7 @@ public class VillagersLifeTests
     [Fact]
     public void AVillagerTrainedFromTheActionMenuWorksAtTheGatherer()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Gatherer");
         MapTerrain tile = FreeTerrainFor(def);
         session.Run("click BuildButton", "frames 30", "click Gatherer", "click Confirm", "frames 30", "click " + tile.name, "frames 30");
@@ -118,8 +114,7 @@ public class VillagersLifeTests
     [Fact]
     public void TheHouseCuresASickVillagerAndTheVillageWideActionsRepairAndPutOutAFire()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
         Building woodcutter = Game.I.buildingsHandler.currentBuildings.Single(b => b.definition.name == "Woodcutter");
         CreatureSpecialStateDefinition sick = DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>().Single(d => d.name == "css_sick");
@@ -156,8 +151,7 @@ public class VillagersLifeTests
     [Fact]
     public void TheVillageWideCureTakesTheSickToTheHouseAndEndsEvenWhenTheHealerCatchesTheSickness()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         Building house = Game.I.buildingsHandler.GetPipDwellings(true).Single();
         CreatureSpecialStateDefinition sick = DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>().Single(d => d.name == "css_sick");
         Pipo patient = Game.I.pipsHandler.GetAllPips()[0];
@@ -181,8 +175,7 @@ public class VillagersLifeTests
     [Fact]
     public void WhenFoodIsShortTheDaysQuestionNamesHunger()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
         ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
         int villagers = Game.I.pipsHandler.GetAllPips().Count;
         Game.I.resourcesHandler.ForceTo(fish, villagers - 2);

@@ -78,8 +78,7 @@ public class WorldLookTests
     [Fact]
     public void TheScreenshotKeyWritesAnImageUnderTheDataFolder()
     {
-        using GameSession session = new GameSession();
-        session.NewGame();
+        using GameSession session = GameSession.StartNewGame();
 
         string shown = session.Run("key F12", "frames 2");
         string[] images = Directory.GetFiles(Path.Combine(session.DataPath, "Screenshots"), "*.png");
