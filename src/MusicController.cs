@@ -47,12 +47,7 @@ public class MusicController : MonoBehaviour
         {
             return;
         }
-        AudioClip clip = Resources.Load<AudioClip>("Audio/" + trackName);
-        if (clip == null)
-        {
-            clip = AudioClip.Create(trackName, 1, 1, 44100, false);
-        }
-        Source.clip = clip;
+        Source.clip = Resources.Load<AudioClip>("Audio/" + trackName);
         Source.volume = Volume;
         RefreshMute();
         Source.Play();
