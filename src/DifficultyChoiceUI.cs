@@ -16,10 +16,15 @@ public class DifficultyChoiceUI : TabButton
     }
 
     /// <summary>
-    /// Can be chosen unless it is the hardest and the current elder has no mastery yet.
+    /// Can be chosen unless it is the hardest and the current elder has no mastery yet. The tutorial's tab
+    /// shows while the tutorial is on.
     /// </summary>
     public void RefreshEnabling()
     {
+        if (difficulty == DifficultyChoice.TUTORIAL)
+        {
+            gameObject.SetActiveFast(GConfig.I.enableTutorial);
+        }
         bool enabledChoice = true;
         if (difficulty == DifficultyChoice.VERYHARD && Game.Ready)
         {

@@ -649,16 +649,19 @@ public class GConfig : MonoBehaviour
     public void SetupForTutorialGame()
     {
         _isTutorialGame = true;
+        Config.IN_TUTORIAL_ANY = true;
     }
 
     public void SetupForNormalGame()
     {
         _isTutorialGame = false;
+        Config.IN_TUTORIAL_ANY = false;
     }
 
     public void StopTutorial()
     {
         _isTutorialGame = false;
+        Config.IN_TUTORIAL_ANY = false;
     }
     #endregion
 

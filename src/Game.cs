@@ -743,6 +743,7 @@ public class Game : MonoBehaviour
         {
             SaveGame();
         }
+        tutorialController.Refresh();
     }
 
     public void SaveGame()
@@ -807,6 +808,7 @@ public class Game : MonoBehaviour
         {
             SaveGame();
         }
+        tutorialController.Refresh();
     }
 
     #endregion

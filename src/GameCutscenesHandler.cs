@@ -13,7 +13,7 @@ public class GameCutscenesHandler : MonoBehaviour
     public static bool SEPARATE_FIRST_EVENT_FROM_PROPHECY = true;
 
     public EventDefinition bootstrapEventDef;
-    public string bootstrapEventName = "Bootstrap";
+    public string bootstrapEventName = "Nature_Wildfire";
     public float cutsceneTime = 1f;
 
     private bool sawVisionCutscene;
@@ -23,8 +23,8 @@ public class GameCutscenesHandler : MonoBehaviour
     public bool SawApocalypseCutscene => sawApocalypseCutscene;
 
     /// <summary>
-    /// The event the tutorial's protection section brings: the one given, or the event named
-    /// after the bootstrap.
+    /// The only event that comes in the tutorial until its protection section: the one given, or the
+    /// event of that name.
     /// </summary>
     public EventDefinition BootstrapEventDef
     {

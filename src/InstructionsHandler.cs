@@ -3,9 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The hints: which were unlocked (by name), warned and shown (by UUID), and the flow that shows
-/// the unlocked ones one after the other.
+/// the unlocked ones one after the other. A new story starts with none of them.
 /// </summary>
-public class InstructionsHandler : MonoBehaviour
+public class InstructionsHandler : MonoBehaviour, IClearable
 {
     private readonly HashSet<string> unlocked = new HashSet<string>();
     private readonly HashSet<int> shown = new HashSet<int>();
@@ -111,6 +111,15 @@ public class InstructionsHandler : MonoBehaviour
                 return;
             }
         }
+    }
+
+    public void Clear()
+    {
+        CloseCurrent();
+        unlocked.Clear();
+        shown.Clear();
+        warned.Clear();
+        queue.Clear();
     }
 
     public bool GetInstructionShown(int uuid)

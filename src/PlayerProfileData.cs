@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// The profile of a save slot, kept in the slot's stats save (key "profile"): whether a story is
@@ -15,6 +16,7 @@ public class PlayerProfileData
         public bool hasGameToLoad;
         public int nWonStories;
         public float profilePlayTime;
+        public List<TutorialController.TutorialSection> completedTutorialSections = new List<TutorialController.TutorialSection>();
     }
 
     public SaveData saveData = new SaveData();
@@ -92,6 +94,7 @@ public class PlayerProfileData
     /// </summary>
     public void ClearTutorial()
     {
+        saveData.completedTutorialSections.Clear();
         Save();
     }
 }

@@ -1,20 +1,25 @@
-using UnityEngine;
+using Cat.Localization;
 
 /// <summary>
 /// A step of the tutorial: shown when its hint hands on to it (or forced), it completes its section
-/// when closed.
+/// when closed. Its text says what the section is about; the story goes on under it.
 /// </summary>
-public class TutorialInstance : MonoBehaviour
+public class TutorialInstance : MessagePanel
 {
-    public bool IsShown { get; private set; }
+    public TutorialController.TutorialSection section;
+    public TextUI textUI;
 
     public void ForceShow()
     {
-        IsShown = true;
-        gameObject.SetActive(true);
-        if (Game.I != null && Game.I.tutorialController != null)
-        {
-            Game.I.tutorialController.SetCurrent(this);
-        }
+        textUI.Text = LocalizationEngine.GetText("tutorial_" + section);
+        Game.I.tutorialController.SetCurrent(this);
+        Show();
+        PlaceInTheMiddle();
+    }
+
+    public override void CloseMessage(bool forceClear = false)
+    {
+        Hide();
+        Game.I.tutorialController.CompleteSection(section);
     }
 }
