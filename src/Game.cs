@@ -634,6 +634,9 @@ public class Game : MonoBehaviour
         {
             SaveGameData.Clear();
         }
+        // Each story writes its history on a helper of its own, which alone its StartHistory subscribes.
+        DestroyImmediate(HistoryHelper.I.gameObject);
+        Create<HistoryHelper>(handlersRoot);
 
         saveData = new GameControllerSaveData();
         CurrentDay = TConfig.I.StartDay + 1;

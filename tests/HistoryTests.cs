@@ -67,4 +67,19 @@ public class HistoryTests
             Assert.DoesNotContain("Woodcutter", rows[day + 1]);
         }
     }
+
+    [Fact]
+    public void AStoryContinuedFromTheTitleInTheSameRunWritesEachEntryOnce()
+    {
+        using (GameSession session = GameSession.StartNewGame())
+        {
+            session.Run("key Escape", "frames 10", "click GameMenu/Menu/BtnTitle", "frames 100",
+                "key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 300", "click ResearchButton", "click Quarry", "click Back");
+            session.PassDay();
+            session.Run("quit");
+
+            string csv = Directory.GetFiles(Path.Combine(session.DataPath, "Logs", "History"), "history_*.csv").Max();
+            Assert.Equal("Quarry started - ", File.ReadAllLines(csv)[1].Split(',')[3]);
+        }
+    }
 }
