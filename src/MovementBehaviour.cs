@@ -92,7 +92,7 @@ public abstract class MovementBehaviour : MonoBehaviour
 
     public bool IsSelectableFor(Creature c)
     {
-        return PrepareTargets(c, true) && Internal_IsSelectableFor(c);
+        return PrepareTargets(c, false) && Internal_IsSelectableFor(c);
     }
 
     public bool PrepareFor(Creature c)

@@ -28,6 +28,20 @@ public class VillagersLifeTests
     }
 
     [Fact]
+    public void AVillagerWalksToAnotherCreatureByItsPrefabsFreeMovement()
+    {
+        using GameSession session = GameSession.StartNewGame();
+        List<Pipo> pips = Game.I.pipsHandler.GetAllPips();
+        bool walking = false;
+        for (int i = 0; i < 3000 && !walking; i++)
+        {
+            session.Run("frames 1");
+            walking = pips.Any(p => p.transform.Find("Movements").GetComponentInChildren<TravelToCreatureMovement>() != null);
+        }
+        Assert.True(walking);
+    }
+
+    [Fact]
     public void AHouseFedWithFoodBasicTakesTheFishOfThePool()
     {
         using GameSession session = GameSession.StartNewGame();
