@@ -634,7 +634,7 @@ public class Game : MonoBehaviour
         {
             SaveGameData.Clear();
         }
-        // Each story writes its history on a helper of its own, which alone its StartHistory subscribes.
+        // Each story writes its history on a helper of its own: StartHistory subscribes it once.
         DestroyImmediate(HistoryHelper.I.gameObject);
         Create<HistoryHelper>(handlersRoot);
 
