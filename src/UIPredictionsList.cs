@@ -32,7 +32,7 @@ public class UIPredictionsList : HidingMenuHandler
         public void Refresh()
         {
             if (prediction == null) return;
-            string what = revealed && prediction.Event != null ? prediction.Event.GetPrettyName(true) : prediction.GetAvailableName();
+            string what = revealed && prediction.Event != null ? prediction.Event.GetPrettyName(true) : prediction.GetAvailablePrettyName();
             name = "Prediction_" + what + "_" + prediction.turnsBeforeArrival;
             gameObject.GetOrAddComponent<TextUI>().Text = passed ? what : what + ": " + prediction.turnsBeforeArrival;
 

@@ -146,12 +146,37 @@ public class HudPanelsTests
             shown = session.Run("key Space", "frames 5", "click Yes", "frames 300", "show");
         }
 
-        string item = "UIPredictionsList/Prediction_Nature_Wildfire_" + first.turnsBeforeArrival;
+        string item = "UIPredictionsList/Prediction_Wildfire_" + first.turnsBeforeArrival;
         ScaleCondition cond = first.Event.scaleConditions[0];
         string targets = EventController.LoadEventLogicPrefab(first.Event).GetComponent<EventSelector>().NumberText;
         Assert.Contains($"{item}/Threat/Level: Level {first.ShownLevel}\n", shown);
         Assert.Contains($"{item}/Targets/List/Row: Buildings: {targets}\n", shown);
         Assert.Contains($"{item}/ThreatValues/List/Row: {System.Math.Abs(cond.ActualMinValue)} to {System.Math.Abs(cond.ActualMaxValue)}\n", shown);
+    }
+
+    /// <summary>
+    /// A vision's row names what it foresees in words, not by its string keys: its class while it comes, its event on
+    /// the night it arrives (the first vision, brought to the first day of visions).
+    /// </summary>
+    [Fact]
+    public void AVisionsRowNamesItsClassAndThenItsEventInWords()
+    {
+        using GameSession session = GameSession.StartNewGame();
+        EventPrediction first = Game.I.eventController.nextPredictionsList.OrderBy(p => p.turnsBeforeArrival).First();
+        first.turnsBeforeArrival = GConfig.I.turnsBeforeVisionsStart;
+        ResourceType fish = Game.I.resourcesHandler.GetResourceTypeByName("Fish");
+        string shown = "";
+        for (int day = 0; day < 20 && !Game.I.arrivedEventUI.IsShown(); day++)
+        {
+            Game.I.resourcesHandler.Add(fish, Game.I.pipsHandler.VillageSize);
+            shown += session.Run("key Space", "frames 5", "click Yes", "frames 300", "show");
+        }
+
+        string kind = first.eventClass.PrettyName, name = first.Event.GetPrettyName();
+        // A string key missing from the language shows as [key].
+        Assert.DoesNotContain("[", kind);
+        Assert.Contains($"UIPredictionsList/Prediction_{kind}_1: {kind}: 1\n", shown);
+        Assert.Contains($"UIPredictionsList/Prediction_{name}_0: {name}: 0\n", shown);
     }
 
     /// <summary>
