@@ -4,8 +4,10 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// The key of a GameInput on one input system: shows it, and after a click takes the next key
-/// pressed as the new one (Escape cancels).
+/// pressed as the new one (Escape cancels). It reads the keys before the other scripts, and the key
+/// it takes is its alone: the Escape that cancels does not also go back on the options screen.
 /// </summary>
+[DefaultExecutionOrder(-1)]
 public class BindingOptionUI : OptionUI, IPointerClickHandler
 {
     public InputSystem InputSystem;
@@ -64,6 +66,7 @@ public class BindingOptionUI : OptionUI, IPointerClickHandler
                 continue;
             }
             IsWaitingForKey = false;
+            Input.ResetInputAxes();
             if (key != KeyCode.Escape)
             {
                 Key = (SharedKey)(int)key;

@@ -63,6 +63,23 @@ public class OptionsInputTests
     }
 
     /// <summary>
+    /// A key row that waits takes Escape as its cancel alone: the key stays and the options stay open; the next Escape
+    /// leaves them.
+    /// </summary>
+    [Fact]
+    public void EscapeCancelsAWaitingKeyRowAloneThenLeavesTheOptions()
+    {
+        using GameSession session = new GameSession();
+        string rows = session.Run("click BtnOptions", "click TabControls", "click BtnKeyboardBindings", "click Option_bind_pause",
+            "key Escape", "show");
+        Assert.Contains("Option_bind_pause/Key: P\n", rows);
+        Assert.True(Game.I.optionsMessage.IsOpen);
+
+        session.Run("key Escape");
+        Assert.False(Game.I.optionsMessage.IsOpen);
+    }
+
+    /// <summary>
     /// In play, E zooms in, D pans the view, Q zooms back out.
     /// </summary>
     [Fact]
