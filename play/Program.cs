@@ -185,6 +185,14 @@ public static class Program
             var sprites = ActiveTree(world).Select(t => t.GetComponent<SpriteRenderer>()).Where(r => r != null && r.sprite != null)
                 .GroupBy(r => r.sprite.name).Select(g => $"{g.Count()} {g.Key}");
             Console.WriteLine($"{PathOf(world)} shows: {string.Join(", ", sprites)}");
+            // Its villagers' moves: the step each one plays (its movement, by name).
+            var moves = ActiveTree(world).Select(t => t.GetComponent<Creature>()).Where(c => c != null)
+                .Select(c => c.transform.Find("Movements")).Where(m => m != null && m.childCount > 0)
+                .Select(m => $"{m.parent.name} {m.GetChild(0).name.Replace("(Clone)", "")}");
+            if (moves.Any())
+            {
+                Console.WriteLine($"{PathOf(world)} moves: {string.Join(", ", moves)}");
+            }
         }
         // The view: what the camera frames (its size) and where the world is moved to.
         if (Game.I != null && Game.I.MainCamera != null)
