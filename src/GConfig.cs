@@ -633,9 +633,9 @@ public class GConfig : MonoBehaviour
 
     public static void Define()
     {
-        // Only the first lookup searches the scene, or a later one once the stored instance is
-        // destroyed. Later calls keep a living stored instance even when another GConfig is present.
-        if (_Instance.isNull || _Instance.reference == null)
+        // Only the first lookup searches the scene. Later calls keep the stored instance even when
+        // another GConfig is present.
+        if (_Instance.isNull)
         {
             _Instance.Set(FindObjectOfType<GConfig>());
         }

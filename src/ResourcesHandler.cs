@@ -287,12 +287,12 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 	/// <summary>
 	/// Must finish before Initialise, which builds one container per loaded definition. Trait names
 	/// are stored in lower case so GetTraitByName is case-insensitive. Adding names to resTypeCache
-	/// throws if two definitions share a name; a second run starts from an empty cache.
+	/// throws if two definitions share a name, or if this runs twice, since the cache is never
+	/// cleared here.
 	/// </summary>
 	public static IEnumerator LoadDataCO()
 	{
 		allResourceTraits = new Dictionary<string, ResourceTrait>();
-		resTypeCache.Clear();
 		var tempTraits = new Pointer<List<ResourceTrait>>();
 		yield return DataLoader.LoadAllResourceTraitsCO(tempTraits);
 		for (int i = 0; i < tempTraits.reference.Count; i++)

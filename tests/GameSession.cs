@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +40,10 @@ public sealed class GameSession : IDisposable
         dataFolders.Add(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         EngineLoop.Reset();
+        // The program boots once a run: a boot after another finds the new scene's GConfig and loads the resources
+        // into an empty cache.
+        typeof(GConfig).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(Ref<GConfig>));
+        ((Dictionary<string, ResourceType>)typeof(ResourcesHandler).GetField("resTypeCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         // As a program started afresh: the mouse is the input system until a key is pressed.
         StaticInput.SwitchInputSystem(InputSystem.Mouse);
         Assert.True(Program.Boot(), "the game did not get ready");
