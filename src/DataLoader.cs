@@ -39,7 +39,7 @@ public static class DataLoader
                 byName[so.name] = list;
             }
             list.Add(so);
-            FillUnityDefaults(so, 0);
+            FillAbsentFields(so, 0);
         }
 
         // Definitions whose own traits set their properties (special states, villager parts).
@@ -53,10 +53,10 @@ public static class DataLoader
     }
 
     /// <summary>
-    /// Unity never leaves a serialized array, list or plain serializable object null: absent ones
-    /// are empty. Done here for what the JSON did not give.
+    /// Gives each serialized array, list or plain serializable object that the JSON left out an
+    /// empty one, so none is null.
     /// </summary>
-    private static void FillUnityDefaults(object target, int depth)
+    private static void FillAbsentFields(object target, int depth)
     {
         if (target == null || depth > 6) return;
         foreach (FieldInfo field in SerializedFields(target.GetType()))
@@ -77,12 +77,12 @@ public static class DataLoader
                 {
                     object created = Activator.CreateInstance(ft);
                     field.SetValue(target, created);
-                    FillUnityDefaults(created, depth + 1);
+                    FillAbsentFields(created, depth + 1);
                 }
             }
             else if (IsPlainSerializable(ft))
             {
-                FillUnityDefaults(value, depth + 1);
+                FillAbsentFields(value, depth + 1);
             }
         }
     }

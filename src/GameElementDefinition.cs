@@ -4,8 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base of every game definition (resources, buildings, creatures, terrains, events, traits...).
-/// In the original these were assets; here DataLoader creates them from the JSON files in
-/// Resources/Data and resolves the references between them by name.
+/// DataLoader creates them from the JSON files in Resources/Data and resolves the references between them by name.
 /// </summary>
 public class GameElementDefinition : ScriptableObject, IGEDFeedback
 {

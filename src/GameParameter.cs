@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A tunable value of the game (an asset in the original). Get returns the base value with the
+/// A tunable value of the game. Get returns the base value with the
 /// registered modifiers applied in order; modifiers register themselves when their collection is
 /// registered (a difficulty or an elder).
 /// </summary>

@@ -40,7 +40,7 @@ public abstract class MovementBehaviour : MonoBehaviour
 
     /// <summary>
     /// Sets the step's own interrupt flags, speed and animation: when it is created for a course
-    /// (the creator may change them afterwards), and as the inspector's defaults.
+    /// (the creator may change them afterwards), and on Reset.
     /// </summary>
     public virtual void LoadDefaults()
     {

@@ -330,7 +330,7 @@ public static class StaticInput
     }
 
     /// <summary>
-    /// No controller rumbles here.
+    /// Does nothing.
     /// </summary>
     public static void TriggerVibrationExtended(float leftMotor, float rightMotor, float leftTrigger, float rightTrigger)
     {

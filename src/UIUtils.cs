@@ -51,7 +51,7 @@ public static class UIUtils
     }
 
     /// <summary>
-    /// Puts the text in the text widget (nothing measures text here, so it is not shrunk).
+    /// Puts the text in the text widget as it is (not shrunk to fit).
     /// </summary>
     public static void FitText(TextUI textUI, string text)
     {
