@@ -14,7 +14,7 @@ using UnityEngine;
 public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
 {
     /// <summary>
-    /// What is saved: each building's save data and the "seen once" flags.
+    /// What is saved: each building's save data.
     /// </summary>
     [Serializable]
     public class HandlerSaveData : ISaveData

@@ -406,8 +406,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     }
 
     /// <summary>
-    /// The changes made during an event's appearance are settled: the scales show their new
-    /// values.
+    /// Does nothing: the changes made during an event's appearance are applied as they are made.
     /// </summary>
     public void CommitLaterModifications()
     {

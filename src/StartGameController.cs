@@ -32,8 +32,8 @@ public class StartGameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Loads the current save key at once, wherever the game is. Save files are plain JSON, so a
-    /// file asked for as plain loads the same way.
+    /// Loads the current save key at once, wherever the game is. The file is read as every save is
+    /// (decrypted when GConfig.useEncryption is on); plainFile changes nothing.
     /// </summary>
     public void LoadGame_Immediate(bool plainFile = false)
     {
