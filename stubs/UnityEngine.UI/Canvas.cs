@@ -8,11 +8,6 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
-        public Camera worldCamera;
-        public bool pixelPerfect;
-        public int sortingOrder;
-        public int sortingLayerID;
-        public string sortingLayerName = "Default";
     }
 
     /// <summary>Alpha, interactable and blocksRaycasts for a subtree; Selectable reads interactable up the parents.</summary>

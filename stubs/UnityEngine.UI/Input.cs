@@ -7,14 +7,13 @@ namespace UnityEngine
     /// <summary>
     /// No device is read. The host sets the state between frames; what it sets lasts until the end of the next
     /// frame (frames counted by Time.frameCount): SimulateKeyDown is a one-frame press (GetKeyDown and GetKey in
-    /// the next frame, GetKeyUp in the one after). EngineLoop.Reset clears it all.
+    /// the next frame). EngineLoop.Reset clears it all.
     /// </summary>
     public static class Input
     {
         private sealed class KeyState
         {
             public int downFrame = -1;
-            public int upFrame = -1;
             public int heldFrom = int.MaxValue;
             public int heldUntil = -1;
         }
@@ -73,12 +72,6 @@ namespace UnityEngine
         {
             KeyState s;
             return keys.TryGetValue(key, out s) && s.downFrame == Frame;
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            KeyState s;
-            return keys.TryGetValue(key, out s) && s.upFrame == Frame;
         }
 
         public static Vector3 mousePosition
@@ -144,7 +137,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A press lasting one frame: the key is down (GetKeyDown) and held (GetKey) in the next frame and is
-        /// released by itself after it (GetKeyUp in the frame after).
+        /// released by itself after it.
         /// </summary>
         public static void SimulateKeyDown(KeyCode key)
         {
@@ -154,16 +147,11 @@ namespace UnityEngine
             {
                 // Already held: it stays held through the next frame, with no second key-down.
                 s.heldUntil = Math.Max(s.heldUntil, t);
-                if (s.heldUntil == t)
-                {
-                    s.upFrame = t + 1;
-                }
                 return;
             }
             s.downFrame = t;
             s.heldFrom = t;
             s.heldUntil = t;
-            s.upFrame = t + 1;
         }
 
         /// <summary>Same as SimulateKeyDown: a one-frame tap.</summary>

@@ -9,10 +9,6 @@ namespace UnityEngine
         private Material m_SharedMaterial;
         private bool m_OwnsMaterial;
 
-        public int sortingOrder;
-        public int sortingLayerID;
-        public string sortingLayerName = "Default";
-
         /// <summary>Nothing is culled: an enabled renderer on an active object counts as seen.</summary>
         public bool isVisible
         {

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Application (Unity engine): paths, run flags and Quit for a
 // standalone run. persistentDataPath is $GAME_DATA_PATH when set, else ~/.local/share/village-game (created on use);
-// dataPath is its "Data" sub-folder. Quit sends OnApplicationQuit to the active behaviours, raises `quitting`, then
+// dataPath is its "Data" sub-folder. Quit sends OnApplicationQuit to the active behaviours, then
 // calls `Application.QuitHook` if the host or a test set one, else ends the process.
 using System;
 using System.IO;
@@ -10,14 +10,6 @@ namespace UnityEngine
     public static class Application
     {
         public const string DataPathVariable = "GAME_DATA_PATH";
-
-        /// Raised by Quit before the run ends.
-        public static event Action quitting;
-
-        /// Raised for every Debug message: (message, stack trace, type).
-        public static event LogCallback logMessageReceived;
-
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         /// Not Unity API: when set, Quit calls this (with the exit code) instead of ending the process.
         public static Action<int> QuitHook;
@@ -69,7 +61,6 @@ namespace UnityEngine
                     }
                 }
             }
-            quitting?.Invoke();
             if (QuitHook != null)
             {
                 QuitHook(exitCode);
@@ -77,11 +68,6 @@ namespace UnityEngine
             }
             Console.Out.Flush();
             Environment.Exit(exitCode);
-        }
-
-        internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
-        {
-            logMessageReceived?.Invoke(condition, stackTrace, type);
         }
     }
 }

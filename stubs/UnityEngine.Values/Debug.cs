@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Debug, LogType and the logger (Unity engine): messages go to standard output (Log) and
-// standard error (warnings, errors, exceptions, failed asserts), and to Application.logMessageReceived.
-// Debug.unityLogger.logEnabled = false silences them; filterLogType keeps only that level and more severe ones.
+// standard error (warnings, errors, exceptions, failed asserts).
 using System;
 
 namespace UnityEngine
@@ -16,26 +15,8 @@ namespace UnityEngine
 
     public class Logger
     {
-        public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
-
-        private static int Severity(LogType type)
-        {
-            switch (type)
-            {
-                case LogType.Exception: return 0;
-                case LogType.Error: return 1;
-                case LogType.Assert: return 1;
-                case LogType.Warning: return 2;
-                default: return 3;
-            }
-        }
-
-        public bool IsLogTypeAllowed(LogType logType) => logEnabled && Severity(logType) <= Severity(filterLogType);
-
         public void Log(LogType logType, object message)
         {
-            if (!IsLogTypeAllowed(logType)) return;
             string text = message == null ? "Null" : message.ToString();
             if (logType == LogType.Log)
             {
@@ -45,7 +26,6 @@ namespace UnityEngine
             {
                 Console.Error.WriteLine(Prefix(logType) + text);
             }
-            Application.RaiseLogMessage(text, string.Empty, logType);
         }
 
         private static string Prefix(LogType type)
