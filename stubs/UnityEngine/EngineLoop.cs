@@ -537,17 +537,7 @@ namespace UnityEngine
                 live.Remove(g);
                 foreach (Component c in g.components)
                 {
-                    if (c is MonoBehaviour mb)
-                    {
-                        StopAllCoroutinesOf(mb);
-                        CancelInvoke(mb, null);
-                        mb.enabledState = false;
-                        if (mb.inUpdateList)
-                        {
-                            updateList.Remove(mb);
-                            mb.inUpdateList = false;
-                        }
-                    }
+                    CleanupComponent(c, false);
                 }
             }
         }
@@ -730,7 +720,7 @@ namespace UnityEngine
             c.go.components.Remove(c);
         }
 
-        private static void CleanupComponent(Component c)
+        private static void CleanupComponent(Component c, bool destroy = true)
         {
             if (c is MonoBehaviour mb)
             {
@@ -743,7 +733,7 @@ namespace UnityEngine
                     mb.inUpdateList = false;
                 }
             }
-            c.isDestroyed = true;
+            c.isDestroyed |= destroy;
         }
 
         // ================= invoke =================
