@@ -12,14 +12,7 @@ public class RaiseScaleGameElementEventEffect : GameElementEventEffect, IRiseSca
     public override EffectType EffectType => EffectType.ScaleChange;
     public override bool IsScaleEffect => true;
 
-    public void AddScale(ScaleDefinition scale, int value, bool lucky)
-    {
-        scaleChanges.Add(new ScaleChange { scale = scale, value = value, lucky = lucky });
-    }
-
-    public ScaleDefinition ScaleDef => scaleChanges.FirstScale();
-
-    public ResourceType AffectedScaleGem => scaleChanges.FirstGem();
+    List<ScaleChange> IRiseScaleEffect.ScaleChanges => scaleChanges;
 
     public override int GetEffectValueUI(bool showResult)
     {

@@ -17,14 +17,7 @@ public class RaiseScaleVoidEventEffect : VoidEventEffect, IRiseScaleEffect
     public override bool IsScaleEffect => true;
     public override GameDefinitionType SelectionType => GameDefinitionType.ScaleDefinition;
 
-    public void AddScale(ScaleDefinition scale, int value, bool lucky)
-    {
-        scaleChanges.Add(new ScaleChange { scale = scale, value = value, lucky = lucky });
-    }
-
-    public ScaleDefinition ScaleDef => scaleChanges.FirstScale();
-
-    public ResourceType AffectedScaleGem => scaleChanges.FirstGem();
+    List<ScaleChange> IRiseScaleEffect.ScaleChanges => scaleChanges;
 
     public override int GetEffectValueUI(bool showResult)
     {
