@@ -11,26 +11,18 @@ public class BuildTests
     {
         BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
         Grid grid = Game.I.grid;
-        var village = Game.I.buildingsHandler.AllBuildings().ToList();
         var terrains = Game.I.mapController.GetAllInnerTerrains();
-        return terrains.Where(t => t.IsFree() && t.IsDefBuildableOn(def)
-                && village.Min(b => grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2)
+        return GameSession.FreeTerrains(building, 2)
             .OrderBy(t => def.worksOnTerrainWithTrait == null
                 || terrains.Any(n => grid.Norm1Distance(t.cell, n.cell) == 1 && n.HasTrait(def.worksOnTerrainWithTrait)) ? 0 : 1)
             .First();
-    }
-
-    private static int Wood()
-    {
-        ResourcesHandler resources = Game.I.resourcesHandler;
-        return resources.GetCurrentResourceValueForType(resources.GetResourceTypeByName("Wood"));
     }
 
     [Fact]
     public void ChosenBuildingIsPlacedPaidAndBuiltByVillagersOverItsTurns()
     {
         using GameSession session = GameSession.StartNewGame();
-        int wood = Wood();
+        int wood = GameSession.Wood();
 
         string menu = session.Run("click BuildButton", "frames 30", "show");
         Assert.Contains("Menu/List/Option3/Woodcutter [click]: Woodcutter (Wood 2)", menu);
@@ -57,7 +49,7 @@ public class BuildTests
         // Its cost was spent; the pool may already hold the first day's wood it books once at work.
         ResourceType woodType = Game.I.resourcesHandler.GetResourceTypeByName("Wood");
         Assert.Equal(2, Game.I.statisticsHandler.GetValue(StatisticScope.Game, StatisticType.N_RESOURCES_SPENT, woodType.UNIQUE_ENTITY_ID));
-        Assert.Equal(wood - 2 + (building.Activated ? building.outputResources.Sum(r => r.max) : 0), Wood());
+        Assert.Equal(wood - 2 + (building.Activated ? building.outputResources.Sum(r => r.max) : 0), GameSession.Wood());
         // The builder stays on the job: the woodcutter works from the next day.
         session.PassDay();
         Assert.True(building.Activated);

@@ -18,10 +18,7 @@ public class BuildingFaultsTests
         {
             session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100",
                 "click NewGameMenu/Elder", "click NewGameMenu/Elder", "frames 5", "click NewGameMenu/BtnPlay", "frames 200");
-            BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Gatherer");
-            var village = Game.I.buildingsHandler.AllBuildings().ToList();
-            MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
-                && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2);
+            MapTerrain terrain = GameSession.FreeTerrains("Gatherer").First();
             session.Run("click BuildButton", "frames 5", "click Gatherer", "frames 5", "click Confirm", "frames 5", "click " + terrain.name, "frames 30");
             Building building = terrain.Building;
             Assert.Same(Game.I.elder, building.workerPips.Single());

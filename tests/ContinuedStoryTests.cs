@@ -7,11 +7,6 @@ using Xunit;
 /// </summary>
 public class ContinuedStoryTests
 {
-    private static int Wood()
-    {
-        return Game.I.resourcesHandler.resourceContainers.Values.First(c => c.ResourceType.name == "Wood").Available;
-    }
-
     [Fact]
     public void AContinuedStoryWithAVillagerAtWorkPassesItsDaysAndProduces()
     {
@@ -30,14 +25,14 @@ public class ContinuedStoryTests
         {
             session.Run("key Space", "frames 50", "click CurrentSlotMenu/BtnPlay", "frames 300");
             Assert.Equal(2, Game.CurrentDay);
-            int wood = Wood();
+            int wood = GameSession.Wood();
             session.PassDay();
             Assert.Equal(3, Game.CurrentDay);
-            Assert.True(Wood() > wood);
-            wood = Wood();
+            Assert.True(GameSession.Wood() > wood);
+            wood = GameSession.Wood();
             session.PassDay();
             Assert.Equal(4, Game.CurrentDay);
-            Assert.True(Wood() > wood);
+            Assert.True(GameSession.Wood() > wood);
         }
     }
 }

@@ -48,10 +48,7 @@ public class EventsTests
         string menu = session.Run("click BuildButton", "frames 30", "click Next", "frames 10", "show");
         Assert.Contains("Doomsday [click]: Doomsday (Wood 2)", menu);
         session.Run("click Doomsday", "click Confirm", "frames 30");
-        BuildingDefinition doomsday = Game.I.buildingsHandler.GetDefinitionByName("Doomsday");
-        Grid grid = Game.I.grid;
-        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().Where(t => t.IsFree() && t.IsDefBuildableOn(doomsday))
-            .OrderBy(t => Game.I.buildingsHandler.AllBuildings().Min(b => grid.Norm1Distance(t.cell, b.terrain.cell))).First();
+        MapTerrain terrain = GameSession.FreeTerrains("Doomsday").First();
         session.Run("click " + terrain.name, "frames 60");
         Assert.Equal(ApocalypseController.DOOMSDAY_BUILDING_ID, terrain.Building.definition.ID);
 

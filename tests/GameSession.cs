@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -108,6 +109,25 @@ public sealed class GameSession : IDisposable
             Run("frames 100");
         }
         return Run("show");
+    }
+
+    /// <summary>
+    /// The free tiles where the building can stand, within reach (steps from the nearest building of the village), the
+    /// nearest first.
+    /// </summary>
+    public static IEnumerable<MapTerrain> FreeTerrains(string building, int reach = int.MaxValue)
+    {
+        BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
+        List<Building> village = Game.I.buildingsHandler.AllBuildings().ToList();
+        Func<MapTerrain, int> distance = t => village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell));
+        return Game.I.mapController.GetAllInnerTerrains().Where(t => t.IsFree() && t.IsDefBuildableOn(def) && distance(t) <= reach).OrderBy(distance);
+    }
+
+    /// <summary>The wood the village has.</summary>
+    public static int Wood()
+    {
+        ResourcesHandler resources = Game.I.resourcesHandler;
+        return resources.GetCurrentResourceValueForType(resources.GetResourceTypeByName("Wood"));
     }
 
     public void Dispose()

@@ -45,10 +45,7 @@ public class HistoryTests
     {
         using (GameSession session = GameSession.StartNewGame())
         {
-            BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Woodcutter");
-            var village = Game.I.buildingsHandler.AllBuildings().ToList();
-            MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
-                && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2);
+            MapTerrain terrain = GameSession.FreeTerrains("Woodcutter").First();
             session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30", "click " + terrain.name, "frames 60");
             int day = 0;
             while (day < 5 && terrain.Building.state != BuildingState.Built)

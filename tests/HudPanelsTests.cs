@@ -175,10 +175,7 @@ public class HudPanelsTests
 
     private static void Plan(GameSession session, string building)
     {
-        BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName(building);
-        var village = Game.I.buildingsHandler.AllBuildings().ToList();
-        MapTerrain terrain = Game.I.mapController.GetAllInnerTerrains().Where(t => t.IsFree() && t.IsDefBuildableOn(def))
-            .OrderBy(t => village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell))).First();
+        MapTerrain terrain = GameSession.FreeTerrains(building).First();
         session.Run("click BuildButton", "frames 30", "click " + building, "click Confirm", "frames 30", "click " + terrain.name, "frames 60");
     }
 }

@@ -67,8 +67,7 @@ public class SaveLoadTests
             Building woodcutter = Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter");
             session.Run("click " + woodcutter.terrain.name, "frames 100");
             session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30");
-            BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Woodcutter");
-            MapTerrain free = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def));
+            MapTerrain free = GameSession.FreeTerrains("Woodcutter").First();
             string shown = session.Run("click " + free.name, "frames 60", "show");
             Assert.Contains("busy 2", shown);
             Assert.Equal(BuildingState.Planned, free.Building.state);

@@ -17,12 +17,6 @@ public class VillagerTests
         return woodcutter;
     }
 
-    private static int Wood()
-    {
-        ResourcesHandler resources = Game.I.resourcesHandler;
-        return resources.GetCurrentResourceValueForType(resources.GetResourceTypeByName("Wood"));
-    }
-
     [Fact]
     public void AClickOnABuildingSendsAVillagerToWorkThereAndEachDayItsWorkFillsThePool()
     {
@@ -30,7 +24,7 @@ public class VillagerTests
         Building woodcutter = StartWithWoodcutter(session);
         string building = woodcutter.name;
         int output = woodcutter.outputResources.Sum(r => r.max);
-        int wood = Wood();
+        int wood = GameSession.Wood();
         Assert.Contains("/" + building + " [click]", session.Run("show"));
 
         string shown = session.Run("click " + building, "frames 100", "show");
@@ -44,7 +38,7 @@ public class VillagerTests
         session.PassDay();
         Assert.Equal(3, Game.CurrentDay);
         Assert.Same(worker, Assert.Single(woodcutter.GetWorkers()));
-        Assert.Equal(wood + 3 * output, Wood());
+        Assert.Equal(wood + 3 * output, GameSession.Wood());
         // What the work produced counts for the score.
         Assert.True(Game.I.statisticsHandler.GetValue(StatisticScope.Game, StatisticType.N_RESOURCES_PRODUCED, "total") >= output);
 
@@ -53,7 +47,7 @@ public class VillagerTests
         Assert.Empty(woodcutter.GetWorkers());
         Assert.Null(worker.WorkingBuilding);
         Assert.False(woodcutter.Activated);
-        Assert.Equal(wood + 2 * output, Wood());
+        Assert.Equal(wood + 2 * output, GameSession.Wood());
     }
 
     [Fact]
@@ -62,20 +56,20 @@ public class VillagerTests
         using GameSession session = new GameSession();
         Building woodcutter = StartWithWoodcutter(session);
         string building = woodcutter.name;
-        int wood = Wood();
+        int wood = GameSession.Wood();
 
         // The day's gain is booked into the pool as the work is taken up...
         session.Run("click " + building, "frames 100");
-        Assert.Equal(wood + woodcutter.outputResources.Sum(r => r.max), Wood());
+        Assert.Equal(wood + woodcutter.outputResources.Sum(r => r.max), GameSession.Wood());
 
         // ...and leaves it when the worker is taken off before the day passes.
         string shown = session.Run("click " + building, "frames 100", "show");
         Assert.Contains("free 4/4 | busy 0", shown);
-        Assert.Equal(wood, Wood());
+        Assert.Equal(wood, GameSession.Wood());
 
         session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
         Assert.Equal(2, Game.CurrentDay);
         Assert.Empty(woodcutter.GetWorkers());
-        Assert.Equal(wood, Wood());
+        Assert.Equal(wood, GameSession.Wood());
     }
 }

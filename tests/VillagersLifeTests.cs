@@ -75,10 +75,7 @@ public class VillagersLifeTests
     /// </summary>
     private static MapTerrain FreeTerrainFor(BuildingDefinition def)
     {
-        List<Building> village = Game.I.buildingsHandler.AllBuildings().ToList();
-        return Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def)
-            && village.Min(b => Game.I.grid.Norm1Distance(t.cell, b.terrain.cell)) <= 2
-            && def.GetOutputResourcesValue(t, out bool canProduce, 0, 0, false, false, true) >= 0 && canProduce);
+        return GameSession.FreeTerrains(def.name, 2).First(t => def.GetOutputResourcesValue(t, out bool canProduce, 0, 0, false, false, true) >= 0 && canProduce);
     }
 
     [Fact]
