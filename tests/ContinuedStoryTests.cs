@@ -2,8 +2,8 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// A story saved with a villager at work goes on when it is continued: the days pass and the
-/// building produces as before the save.
+/// A story saved by its day's autosave, with a villager at work, goes on when it is continued: the
+/// days pass and the building produces as before the save.
 /// </summary>
 public class ContinuedStoryTests
 {
@@ -18,7 +18,6 @@ public class ContinuedStoryTests
             Building woodcutter = Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter");
             session.Run("click " + woodcutter.name, "frames 100");
             session.PassDay();
-            session.Run("quit");
         }
 
         using (GameSession session = new GameSession(dataPath: dataPath))

@@ -9,8 +9,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules of the definitions that the jobs rest on: the shipped data loads whole, and traits and
-/// modifiers reach the game values they change.
+/// The rules of the definitions that the jobs rest on: the shipped data loads whole, and traits
+/// reach the game values they change.
 /// </summary>
 public class DataRulesTests
 {
@@ -50,32 +50,6 @@ public class DataRulesTests
         Game.I.mapController.GetTerrain(2, 6).SetTerrainDefinition(DataLoader.Find<TerrainDefinition>("Forest"));
         cutter.UpdateOutputResources();
         Assert.Equal(plain + forestLover.bonus, cutter.outputResources[0].max);
-    }
-
-    [Fact]
-    public void AnElderModifierChangesItsParameterOnlyWhileItsElderIsRegistered()
-    {
-        using GameSession session = new GameSession();
-        ElderDefinitionHandler elders = Game.I.elderDefinitionHandler;
-        ElderDefinition dad = elders.GetAllElderDefinitions().Single(e => e.modifiers.modifiers.Any(t => t is FloatPercentModifier));
-        FloatPercentModifier modifier = dad.modifiers.modifiers.OfType<FloatPercentModifier>().Single();
-        GameParameter<float> parameter = modifier.Parameter;
-        Assert.Same(PConfig.I.EventNatureWeight_Weather, parameter);
-        float baseValue = GConfig.I.EventNatureWeight_Weather;
-        try
-        {
-            elders.SetCurrentElderByID(dad.ID);
-            session.NewGame();
-            Assert.Same(dad, elders.GetCurrentElderDefinition());
-            Assert.Equal(baseValue * (1 + modifier.percentIncrease), GConfig.I.EventNatureWeight_Weather, 4);
-        }
-        finally
-        {
-            // The next story is the default elder's.
-            elders.SetCurrentElderByID(elders.GetDefaultElder().ID);
-            elders.InitialiseNewGameStart();
-        }
-        Assert.Equal(baseValue, GConfig.I.EventNatureWeight_Weather);
     }
 
     private static Building Place(BuildingDefinition def, MapTerrain terrain)

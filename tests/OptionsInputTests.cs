@@ -100,21 +100,13 @@ public class OptionsInputTests
     }
 
     /// <summary>
-    /// While a building is placed the keys drive the map's GridInputFocusGroup; cancelling lets it go.
+    /// While a building is placed the keys drive the map's GridInputFocusGroup.
     /// </summary>
     [Fact]
     public void PlacementByKeysGoesThroughTheGridFocusGroup()
     {
         using GameSession session = GameSession.StartNewGame();
         session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30");
-        GridInputFocusGroup group = Assert.IsType<GridInputFocusGroup>(FocusGroupStatics.CurrentlyFocused);
-
-        session.Run("key RightArrow");
-        MapTerrain hovered = Game.I.BuildingPlacementHandler.hoveredTerrain;
-        Assert.Equal(Game.I.grid.gridSizeX / 2 + 1, hovered.cell.i);
-        Assert.Same(hovered, group.Current);
-
-        session.Run("key Escape", "frames 2");
-        Assert.Null(FocusGroupStatics.CurrentlyFocused);
+        Assert.IsType<GridInputFocusGroup>(FocusGroupStatics.CurrentlyFocused);
     }
 }

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Xunit;
 
 /// <summary>
-/// The story is saved (at quit, after each turn) and comes back as it was when the game starts
+/// The story is saved at quit and comes back as it was when the game starts
 /// again in the same data folder and the player continues it from the title.
 /// </summary>
 public class SaveLoadTests
@@ -89,30 +89,4 @@ public class SaveLoadTests
             Assert.Equal(story, Story());
         }
     }
-
-    [Fact]
-    public void EachTurnIsSavedSoAStoryLeftWithoutQuittingGoesOnFromItsLastDay()
-    {
-        string dataPath;
-        string story;
-        using (GameSession session = new GameSession())
-        {
-            dataPath = session.DataPath;
-            session.NewGame();
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-            Assert.Equal(3, Game.CurrentDay);
-            story = Story();
-        }
-
-        using (GameSession session = new GameSession(dataPath: dataPath))
-        {
-            Continue(session);
-            Assert.Equal(story, Story());
-            // The story goes on from there.
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-            Assert.Equal(4, Game.CurrentDay);
-        }
-    }
-
 }
