@@ -15,7 +15,7 @@ public class ActionCost : SubTurnCost
     {
         if (resources != null)
         {
-            foreach (Resource r in resources)
+            foreach (var r in resources)
             {
                 if (r == null) continue;
                 Resource copy = Resource.Copy(r);

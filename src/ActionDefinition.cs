@@ -27,8 +27,7 @@ public class ActionDefinition
     public static ActionDefinition For(WorkAction action)
     {
         if (all == null) Initialise();
-        all.TryGetValue(action, out ActionDefinition def);
-        return def;
+        return all.SafeGet(action);
     }
 
     public static IEnumerable<ActionDefinition> All

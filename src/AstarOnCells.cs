@@ -56,7 +56,7 @@ public class AstarOnCells : MonoBehaviour
 
     public void DisconnectAll()
     {
-        foreach (Node node in nodes.Values)
+        foreach (var node in nodes.Values)
         {
             node.links.Clear();
             node.linkSet.Clear();
@@ -203,10 +203,8 @@ public class AstarOnCells : MonoBehaviour
                 {
                     continue;
                 }
-                Node side1;
-                Node side2;
-                nodes.TryGetValue(Key(current.cell.i + di, current.cell.j), out side1);
-                nodes.TryGetValue(Key(current.cell.i, current.cell.j + dj), out side2);
+                Node side1 = nodes.SafeGet(Key(current.cell.i + di, current.cell.j));
+                Node side2 = nodes.SafeGet(Key(current.cell.i, current.cell.j + dj));
                 if (side1 == null || side2 == null || !current.linkSet.Contains(side1) || !current.linkSet.Contains(side2)
                     || !side1.linkSet.Contains(diagonal) || !side2.linkSet.Contains(diagonal))
                 {
@@ -286,9 +284,7 @@ public class AstarOnCells : MonoBehaviour
         {
             return null;
         }
-        Node node;
-        nodes.TryGetValue(Key(cell.i, cell.j), out node);
-        return node;
+        return nodes.SafeGet(Key(cell.i, cell.j));
     }
 
     private static long Key(int i, int j)

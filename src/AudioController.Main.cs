@@ -195,7 +195,7 @@ public class AudioController : MonoSingleton<AudioController>
     {
         foreach (var pair in configs)
         {
-            foreach (AudioSource source in pair.Value.sourcesDict.Values)
+            foreach (var source in pair.Value.sourcesDict.Values)
             {
                 if (source != null)
                 {

@@ -35,7 +35,7 @@ public class BuildingActionMenu : MonoBehaviour, IClearable
             Destroy(buttons[i].gameObject);
         }
         buttons.Clear();
-        foreach (ActionDefinition def in ActionDefinition.All)
+        foreach (var def in ActionDefinition.All)
         {
             // Building, planting and tasks come from a click on the building itself.
             if (ActionUtils.IsBuildAction(def.action) || def.action == WorkAction.Task)
@@ -44,7 +44,7 @@ public class BuildingActionMenu : MonoBehaviour, IClearable
             }
             if (def.action == WorkAction.CureCSS)
             {
-                foreach (CreatureSpecialStateDefinition css in DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>())
+                foreach (var css in DefinitionsHelper.GetAllDefinitions<CreatureSpecialStateDefinition>())
                 {
                     if (b.HasSomeFreePipNeedingCure(css))
                     {

@@ -71,9 +71,9 @@ public class BuildingDefinition : GameElementDefinition
                 ResourceType type = exchange.inputResources[i].type;
                 if (!type.IsTraitOrClass) continue;
                 List<ResourceExchange> expanded = new List<ResourceExchange>();
-                foreach (ResourceExchange ex in result)
+                foreach (var ex in result)
                 {
-                    foreach (ResourceType expType in ResourceType.ExpandTypeIntoCache(type).LWhere(t => t.MatchesExpansions))
+                    foreach (var expType in ResourceType.ExpandTypeIntoCache(type).LWhere(t => t.MatchesExpansions))
                     {
                         ResourceExchange copy = new ResourceExchange
                         {

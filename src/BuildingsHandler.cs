@@ -88,7 +88,7 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
     private void InitialiseActionLogics()
     {
         ActionLogicsDict.Clear();
-        foreach (ActionDefinition def in ActionDefinition.All)
+        foreach (var def in ActionDefinition.All)
         {
             ActionLogic logic;
             switch (def.action)
@@ -527,8 +527,7 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
 
     public int FoodCostFor(ResourceType type)
     {
-        reservedFood.TryGetValue(type, out int value);
-        return value;
+        return reservedFood.SafeGet(type);
     }
 
     /// <summary>
@@ -567,7 +566,7 @@ public class BuildingsHandler : MonoBehaviour, IClearable, ISaveable
     /// </summary>
     public void CleanReservedFood()
     {
-        foreach (KeyValuePair<ResourceType, int> pair in reservedFood)
+        foreach (var pair in reservedFood)
         {
             Game.I.resourcesHandler.UnreserveOrAdd(pair.Key, pair.Value);
         }

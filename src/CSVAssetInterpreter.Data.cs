@@ -60,7 +60,7 @@ public partial class CSVAssetInterpreter
     private static void Fill<T>(Dictionary<string, T> dict) where T : ScriptableObject
     {
         dict.Clear();
-        foreach (T def in DataLoader.LoadAll<T>())
+        foreach (var def in DataLoader.LoadAll<T>())
         {
             dict[def.name] = def;
         }

@@ -20,10 +20,10 @@ public class CopiedPars : MonoBehaviour
     public void Apply(StartSequenceGeneralAnimation ssga)
     {
         AbstractMiniAnimation[] minis = GetComponentsInChildren<AbstractMiniAnimation>(true);
-        foreach (AbstractMiniAnimation mini in minis)
+        foreach (var mini in minis)
         {
             mini.ssga = ssga;
-            foreach (Par par in pars)
+            foreach (var par in pars)
             {
                 FieldInfo field = mini.GetType().GetField(par.fieldName, BindingFlags.Public | BindingFlags.Instance);
                 if (field == null)

@@ -308,7 +308,7 @@ public class Creature : GameWorldElement, IGameplayElement
         tags.Clear();
         if (saveData.dynamicTraits != null)
         {
-            foreach (SavedTrait st in saveData.dynamicTraits)
+            foreach (var st in saveData.dynamicTraits)
             {
                 TraitDefinition trait = allTraits.FirstOrDefault(x => x.UNIQUE_ENTITY_ID == st.traitName);
                 if (trait == null)
@@ -1514,7 +1514,7 @@ public class Creature : GameWorldElement, IGameplayElement
         {
             List<MovementBehaviour> candidates = new List<MovementBehaviour>();
             List<float> weights = new List<float>();
-            foreach (MovementBehaviour bp in blueprintsRoot.GetComponentsInChildren<MovementBehaviour>(true))
+            foreach (var bp in blueprintsRoot.GetComponentsInChildren<MovementBehaviour>(true))
             {
                 if (bp.IsSelectableFor(this))
                 {
@@ -1810,7 +1810,7 @@ public class Creature : GameWorldElement, IGameplayElement
         Transform blueprintsRoot = tr.Find("FreeMovements");
         if (blueprintsRoot != null)
         {
-            foreach (MovementBehaviour bp in blueprintsRoot.GetComponentsInChildren<MovementBehaviour>(true))
+            foreach (var bp in blueprintsRoot.GetComponentsInChildren<MovementBehaviour>(true))
             {
                 bp.ResetTurn();
             }

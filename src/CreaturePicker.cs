@@ -41,7 +41,7 @@ public class CreaturePicker : MonoSingleton<CreaturePicker>
         }
         picked.Clear();
         IsCreaturePicking = nToPick > 0 && pickable.Count > 0;
-        foreach (Pipo pip in pickable)
+        foreach (var pip in pickable)
         {
             pip.ShowIcon("pickable");
         }

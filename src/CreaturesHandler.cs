@@ -520,7 +520,7 @@ public class CreaturesHandler : MonoBehaviour, IClearable, ISaveable
 
     public void WholeVillage_Scared()
     {
-        foreach (Creature c in GetAllAliveCreatures())
+        foreach (var c in GetAllAliveCreatures())
         {
             if (c.Free && c.CanWalk && !c.AreMovementsBlocked())
             {
@@ -531,7 +531,7 @@ public class CreaturesHandler : MonoBehaviour, IClearable, ISaveable
 
     public void WholeVillage_Dance()
     {
-        foreach (Creature c in GetAllAliveCreatures())
+        foreach (var c in GetAllAliveCreatures())
         {
             if (c.Free && c.CanWalk && !c.AreMovementsBlocked())
             {
@@ -552,7 +552,7 @@ public class CreaturesHandler : MonoBehaviour, IClearable, ISaveable
             {
                 saveData.creatures.Clear();
                 List<MapTerrain> terrains = Game.I.mapController.GetAllInnerTerrains();
-                foreach (Creature c in GetAllCreatures())
+                foreach (var c in GetAllCreatures())
                 {
                     c.WriteSaveData(terrains);
                     saveData.creatures.Add(c.saveData);
@@ -608,7 +608,7 @@ public class CreaturesHandler : MonoBehaviour, IClearable, ISaveable
         saveData.creatures = loaded;
         saveData.nextUID = nextUID;
 
-        foreach (Creature c in creatures)
+        foreach (var c in creatures)
         {
             if (c.IsAlive && c._isFree)
             {

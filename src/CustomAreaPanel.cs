@@ -29,7 +29,7 @@ public class CustomAreaPanel : MonoBehaviour
     private static string TraitsText(ElderDefinition def)
     {
         StringBuilder sb = new StringBuilder();
-        foreach (ParameterizedTrait ptr in def.AllTraits.r)
+        foreach (var ptr in def.AllTraits.r)
         {
             TraitDefinition trait = ptr.trait;
             if (trait == null)

@@ -31,7 +31,7 @@ public static class DataLoader
         byName = new Dictionary<string, List<ScriptableObject>>(StringComparer.OrdinalIgnoreCase);
         fixedEvents = new HashSet<ScriptableObject>(Resources.LoadAll<ScriptableObject>(FIXED_EVENTS_FOLDER));
 
-        foreach (ScriptableObject so in allObjects)
+        foreach (var so in allObjects)
         {
             if (!byName.TryGetValue(so.name, out List<ScriptableObject> list))
             {
@@ -43,7 +43,7 @@ public static class DataLoader
         }
 
         // Definitions whose own traits set their properties (special states, villager parts).
-        foreach (ScriptableObject so in allObjects)
+        foreach (var so in allObjects)
         {
             if (so is CreatureSpecialStateDefinition || so is BuildingSpecialStateDefinition || so is SubPipDefinition)
             {
@@ -59,7 +59,7 @@ public static class DataLoader
     private static void FillAbsentFields(object target, int depth)
     {
         if (target == null || depth > 6) return;
-        foreach (FieldInfo field in SerializedFields(target.GetType()))
+        foreach (var field in SerializedFields(target.GetType()))
         {
             Type ft = field.FieldType;
             object value = field.GetValue(target);
@@ -91,7 +91,7 @@ public static class DataLoader
     {
         for (Type t = type; t != null && t != typeof(object) && t != typeof(ScriptableObject) && t != typeof(UnityEngine.Object); t = t.BaseType)
         {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                 if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
@@ -161,7 +161,7 @@ public static class DataLoader
     private static List<EventDefinition> EventDefinitions(bool fixedOnes, bool allExpansions)
     {
         List<EventDefinition> list = new List<EventDefinition>();
-        foreach (EventDefinition e in LoadAll<EventDefinition>())
+        foreach (var e in LoadAll<EventDefinition>())
         {
             if (IsFixedEvent(e) != fixedOnes) continue;
             if (!allExpansions && !e.MatchesExpansions) continue;

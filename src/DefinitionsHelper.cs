@@ -29,7 +29,7 @@ public static class DefinitionsHelper
     public static IEnumerable<GameElementDefinition> GetAllGameDefinitions(GameDefinitionType type, bool onlyUnlocked, bool onlyMatchingExpansions)
     {
         if (type == GameDefinitionType.NONE) yield break;
-        foreach (GameElementDefinition ged in DataLoader.LoadAll<GameElementDefinition>())
+        foreach (var ged in DataLoader.LoadAll<GameElementDefinition>())
         {
             if (ged is TraitDefinition || ged.DefType != type) continue;
             if (onlyUnlocked && !ged.IsUnlocked()) continue;
@@ -70,7 +70,7 @@ public static class DefinitionsHelper
         {
             return DataLoader.LoadAll<LabelDefinition>().Find(x => x.ID == id);
         }
-        foreach (GameElementDefinition ged in GetAllGameDefinitions(type, false, false))
+        foreach (var ged in GetAllGameDefinitions(type, false, false))
         {
             if (ged.ID == id) return ged;
         }

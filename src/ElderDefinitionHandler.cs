@@ -151,7 +151,7 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
 
     public bool TryGetTrait<T>(out T trait) where T : TraitDefinition
     {
-        foreach (TraitDefinition t in GetTraitsFast<T>())
+        foreach (var t in GetTraitsFast<T>())
         {
             trait = (T)t;
             return true;
@@ -168,7 +168,7 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
     {
         if (registeredElder != null)
         {
-            foreach (ParameterizedTrait ptr in registeredElder.AllTraits.r)
+            foreach (var ptr in registeredElder.AllTraits.r)
             {
                 GameElementDefinition.GlobalTraits.Remove(ptr);
             }
@@ -177,7 +177,7 @@ public class ElderDefinitionHandler : MonoBehaviour, ISaveable
         registeredElder = GetCurrentElderDefinition();
         if (registeredElder != null)
         {
-            foreach (ParameterizedTrait ptr in registeredElder.AllTraits.r)
+            foreach (var ptr in registeredElder.AllTraits.r)
             {
                 if (!GameElementDefinition.GlobalTraits.Contains(ptr)) GameElementDefinition.GlobalTraits.Add(ptr);
             }

@@ -61,7 +61,7 @@ public class EventControllerData : AbstractSaveData
         payload.saveData = ec.saveData;
         if (ec.additionalEventDefData != null)
         {
-            foreach (KeyValuePair<int, EventDefinition.SaveData> pair in ec.additionalEventDefData)
+            foreach (var pair in ec.additionalEventDefData)
             {
                 payload.eventDefsData.Add(new EventDefRecord { eventID = pair.Key, data = pair.Value });
             }
@@ -88,7 +88,7 @@ public class EventControllerData : AbstractSaveData
         {
             return records;
         }
-        foreach (EventPrediction p in predictions)
+        foreach (var p in predictions)
         {
             // An active event keeps counting down in its logic: its remaining turns are taken now.
             if (p.EventLogic != null)
@@ -127,7 +127,7 @@ public class EventControllerData : AbstractSaveData
         {
             ec.additionalEventDefData = new Dictionary<int, EventDefinition.SaveData>();
         }
-        foreach (EventDefRecord record in payload.eventDefsData)
+        foreach (var record in payload.eventDefsData)
         {
             ec.additionalEventDefData[record.eventID] = record.data ?? new EventDefinition.SaveData();
         }
@@ -138,7 +138,7 @@ public class EventControllerData : AbstractSaveData
         ec.pastEventsList = payload.pastEvents.Select(ec.GetEventByID).Where(e => e != null).ToList();
 
         List<EventPrediction> all = ec.nextPredictionsList.Concat(ec.activePredictionsList).Concat(ec.pastPredictionsList).ToList();
-        foreach (EventPrediction p in all)
+        foreach (var p in all)
         {
             p.InitPostLoad();
         }
@@ -154,7 +154,7 @@ public class EventControllerData : AbstractSaveData
         ec._eventOfSeverityWitnessed = payload.eventOfSeverityWitnessed ?? new List<int>();
         if (ec.eventClassChooser != null && payload.classHotness != null)
         {
-            foreach (KeyValuePair<int, int> pair in payload.classHotness)
+            foreach (var pair in payload.classHotness)
             {
                 ec.eventClassChooser.classHotness[pair.Key] = pair.Value;
             }
@@ -165,7 +165,7 @@ public class EventControllerData : AbstractSaveData
         ec.nMissedEventPredictions = payload.nMissedEventPredictions;
 
         // The events still running come back as logics, with their remaining turns and choices.
-        foreach (EventPrediction p in ec.activePredictionsList)
+        foreach (var p in ec.activePredictionsList)
         {
             if (p.Event == null)
             {
@@ -187,7 +187,7 @@ public class EventControllerData : AbstractSaveData
         {
             return predictions;
         }
-        foreach (PredictionRecord record in records)
+        foreach (var record in records)
         {
             EventPrediction p = new EventPrediction();
             p.saveData = record.data ?? new PredictionSaveData();

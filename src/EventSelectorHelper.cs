@@ -64,7 +64,7 @@ public static class EventSelectorHelper
         List<T> selected = new List<T>();
 
         List<T>[] groups = { p1, p2, p3 };
-        foreach (List<T> group in groups)
+        foreach (var group in groups)
         {
             if (group == null || selected.Count >= n) continue;
             List<T> inGroup = rest.FindAll(group.Contains);

@@ -96,7 +96,7 @@ public class FloatingManager : MonoBehaviour
         {
             return;
         }
-        foreach (Resource res in resources)
+        foreach (var res in resources)
         {
             if (!IsPoolResource(res))
             {

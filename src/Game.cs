@@ -536,7 +536,7 @@ public class Game : MonoBehaviour
         {
             yield return optionsGenerator.InitialiseCO();
             // The stored options take effect once, as their rows apply them.
-            foreach (OptionsValueHolder holder in optionsMessage.GetComponentsInChildren<OptionsValueHolder>(true))
+            foreach (var holder in optionsMessage.GetComponentsInChildren<OptionsValueHolder>(true))
             {
                 holder.ApplyStored();
             }
@@ -616,14 +616,14 @@ public class Game : MonoBehaviour
         gamePhase = GamePhase.MAIN_MENU;
         isPerformingFirstPlacement = false;
 
-        foreach (MonoBehaviour behaviour in handlersRoot.GetComponentsInChildren<MonoBehaviour>(true))
+        foreach (var behaviour in handlersRoot.GetComponentsInChildren<MonoBehaviour>(true))
         {
             if (behaviour is IClearable clearable)
             {
                 clearable.Clear();
             }
         }
-        foreach (MonoBehaviour behaviour in guiMain.GetComponentsInChildren<MonoBehaviour>(true))
+        foreach (var behaviour in guiMain.GetComponentsInChildren<MonoBehaviour>(true))
         {
             if (behaviour is IClearable clearable)
             {
@@ -665,7 +665,7 @@ public class Game : MonoBehaviour
         resourcesHandler.ResetResourcesDaily(false);
         // The starting buildings were built before the village had its stock: each chooses the
         // exchange it can pay for now.
-        foreach (Building b in buildingsHandler.currentBuildings)
+        foreach (var b in buildingsHandler.currentBuildings)
         {
             b.InitialiseCorrectProductionExchange();
         }
@@ -691,7 +691,7 @@ public class Game : MonoBehaviour
             resourcesHandler.ResetResourcesDaily(true);
         }
 
-        foreach (Building b in new List<Building>(buildingsHandler.currentBuildings))
+        foreach (var b in new List<Building>(buildingsHandler.currentBuildings))
         {
             // A turn's work ends with the building's action cleared (StopWorkAnimation) while its
             // workers stay: they come back for its use or its construction, and the action is
@@ -948,7 +948,7 @@ public class Game : MonoBehaviour
     /// </summary>
     public void HideFrontMenus(bool forceHidden, bool performAnimation)
     {
-        foreach (HidingMenuHandler menu in guiMain.GetComponentsInChildren<HidingMenuHandler>(true))
+        foreach (var menu in guiMain.GetComponentsInChildren<HidingMenuHandler>(true))
         {
             menu.SetPhaseHidden(forceHidden, performAnimation);
         }
@@ -956,7 +956,7 @@ public class Game : MonoBehaviour
 
     public void ShowFrontMenus()
     {
-        foreach (HidingMenuHandler menu in guiMain.GetComponentsInChildren<HidingMenuHandler>(true))
+        foreach (var menu in guiMain.GetComponentsInChildren<HidingMenuHandler>(true))
         {
             menu.SetPhaseShown();
         }

@@ -23,7 +23,7 @@ public class InstructionsHandler : MonoBehaviour
         {
             return;
         }
-        foreach (InstructionMessage hint in FindObjectsOfType<InstructionMessage>(true))
+        foreach (var hint in FindObjectsOfType<InstructionMessage>(true))
         {
             if (hint.name.Contains("-") && hint.GetInstructionName() == hintName)
             {

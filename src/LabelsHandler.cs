@@ -10,7 +10,7 @@ public class LabelsHandler : MonoSingleton<LabelsHandler>
         {
             return;
         }
-        foreach (TagLink link in pip.CurrentTagLinks)
+        foreach (var link in pip.CurrentTagLinks)
         {
             if (link.labelId != labelDef.ID)
             {

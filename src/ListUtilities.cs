@@ -67,7 +67,7 @@ public static class ListUtilities
     {
         List<T> result = new List<T>();
         float min = float.MaxValue;
-        foreach (T item in items)
+        foreach (var item in items)
         {
             float v = value(item);
             if (v < min)
@@ -129,7 +129,7 @@ public static class ListUtilities
         }
         StringBuilder sb = new StringBuilder();
         bool first = true;
-        foreach (T item in items)
+        foreach (var item in items)
         {
             if (!first)
             {

@@ -30,7 +30,7 @@ public class MailHelper : MonoSingleton<MailHelper>
 
         if (attachmentPaths != null)
         {
-            foreach (string path in attachmentPaths)
+            foreach (var path in attachmentPaths)
             {
                 try
                 {

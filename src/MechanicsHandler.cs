@@ -19,7 +19,7 @@ public class MechanicsHandler : MonoSingleton<MechanicsHandler>
             {
                 unlocked = new HashSet<string>();
                 string saved = PlayerPrefs.GetString(PREFS_KEY, "");
-                foreach (string key in saved.Split(','))
+                foreach (var key in saved.Split(','))
                 {
                     if (!string.IsNullOrEmpty(key)) unlocked.Add(key);
                 }

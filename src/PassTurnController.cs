@@ -97,7 +97,7 @@ public class PassTurnController : MonoBehaviour
         game.buildingsHandler.CleanReservedFood();
         game.resourcesHandler.ResetResourcesDaily(false);
         game.onStartNewDay?.Invoke();
-        foreach (Building b in Buildings())
+        foreach (var b in Buildings())
         {
             b.StartPhasePreDay();
         }
@@ -107,16 +107,16 @@ public class PassTurnController : MonoBehaviour
         Phase = TurnPhase.MORNING;
         game.onStartPhaseMorning?.Invoke();
         List<Coroutine> works = new List<Coroutine>();
-        foreach (Building b in Buildings())
+        foreach (var b in Buildings())
         {
             works.Add(b.StartCoroutine(b.StartPhaseMorning()));
         }
-        foreach (Coroutine work in works)
+        foreach (var work in works)
         {
             yield return work;
         }
         // The workers of a building in a state that passes on to them get it.
-        foreach (Building b in Buildings())
+        foreach (var b in Buildings())
         {
             if (b.IsMarkedForCSSAddition)
             {
@@ -138,11 +138,11 @@ public class PassTurnController : MonoBehaviour
         yield return WaitWhilePaused();
 
         // PLAY
-        foreach (Building b in Buildings())
+        foreach (var b in Buildings())
         {
             b.StartPhaseAutomaticSpending();
         }
-        foreach (Building b in Buildings())
+        foreach (var b in Buildings())
         {
             b.HandleNewDay();
         }

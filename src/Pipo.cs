@@ -182,7 +182,7 @@ public class Pipo : Worker
     public int SkillLevel(Building building)
     {
         int level = 1;
-        foreach (SubPipDefinition def in SubDefinitions)
+        foreach (var def in SubDefinitions)
         {
             if (def.IsSkilledIn(building))
             {

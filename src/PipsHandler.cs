@@ -24,7 +24,7 @@ public class PipsHandler : MonoSingleton<PipsHandler>
     public List<Pipo> GetAllPips()
     {
         List<Pipo> list = new List<Pipo>();
-        foreach (Creature c in Creatures.GetAllCreatures())
+        foreach (var c in Creatures.GetAllCreatures())
         {
             if (c is Pipo p)
             {
@@ -40,7 +40,7 @@ public class PipsHandler : MonoSingleton<PipsHandler>
     public List<Pipo> GetAllAlivePips_NoAlloc()
     {
         aliveCache.Clear();
-        foreach (Creature c in Creatures.GetAllCreatures())
+        foreach (var c in Creatures.GetAllCreatures())
         {
             if (c is Pipo p && p.IsAlive)
             {

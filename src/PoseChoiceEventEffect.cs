@@ -65,7 +65,7 @@ public class PoseChoiceEventEffect : VoidEventEffect
         EventLogic el = GetComponentInParent<EventLogic>();
         if (el == null) return false;
 
-        foreach (ExecEffectMiniAnimation mini in el.GetComponentsInChildren<ExecEffectMiniAnimation>(true))
+        foreach (var mini in el.GetComponentsInChildren<ExecEffectMiniAnimation>(true))
         {
             if (mini.areChoiceEffects) return true;
         }

@@ -63,7 +63,7 @@ public class ResearchTree : MessagePanel
         ResearchHandler research = Game.I.researchHandler;
         if (entries.Count == 0)
         {
-            foreach (BuildingDefinition def in research.GetResearchableBuildings())
+            foreach (var def in research.GetResearchableBuildings())
             {
                 ResearchTreeInfoHover entry = Instantiate(entryTemplate, entriesPivot);
                 entry.name = def.name;

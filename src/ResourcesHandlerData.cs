@@ -20,11 +20,11 @@ public class ResourcesHandlerData : AbstractSaveData
         {
             return;
         }
-        foreach (KeyValuePair<ResourceType, ResourcesContainer> pair in resourcesHandler.resourceContainers)
+        foreach (var pair in resourcesHandler.resourceContainers)
         {
             SS.PopulateSerialized($"res_{pair.Key.ID}", pair.Value.saveData);
         }
-        foreach (ResourceType type in resourcesHandler.GetAllResourceTypes())
+        foreach (var type in resourcesHandler.GetAllResourceTypes())
         {
             SS.PopulateSerialized($"resdef_{type.ID}", resourcesHandler.AData(type));
         }
@@ -32,11 +32,11 @@ public class ResourcesHandlerData : AbstractSaveData
 
     public void Save()
     {
-        foreach (KeyValuePair<ResourceType, ResourcesContainer> pair in handler.resourceContainers)
+        foreach (var pair in handler.resourceContainers)
         {
             SS.SetSerialized($"res_{pair.Key.ID}", pair.Value.saveData);
         }
-        foreach (ResourceType type in handler.GetAllResourceTypes())
+        foreach (var type in handler.GetAllResourceTypes())
         {
             SS.SetSerialized($"resdef_{type.ID}", handler.AData(type));
         }

@@ -41,7 +41,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
             if (allBalances == null)
             {
                 allBalances = new List<ScaleBalance>();
-                foreach (ScaleDefinition def in DataLoader.LoadAllScaleDefinitions())
+                foreach (var def in DataLoader.LoadAllScaleDefinitions())
                 {
                     allBalances.Add(new ScaleBalance(def));
                 }
@@ -157,7 +157,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         chosenScenarioIndex = scenarios.Count > 1 ? CRandom.I.IntControlled(0, scenarios.Count) : 0;
         affectedByEvent.Clear();
 
-        foreach (ScaleBalance balance in AllBalances)
+        foreach (var balance in AllBalances)
         {
             balance.saveData = new ScaleBalanceSaveData();
             balance.saveData.Enabled = balance.scale != null && balance.scale.eventClass != null;
@@ -171,7 +171,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     /// </summary>
     public void ForceScalesAtThreatTarget(int day)
     {
-        foreach (ScaleDefinition scale in GameplayScales)
+        foreach (var scale in GameplayScales)
         {
             ForceValue(scale, GetScaleTargetValue(scale, day));
         }
@@ -310,7 +310,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         EventController ec = Game.I != null ? Game.I.eventController : null;
         if (ec == null || ec.nextPredictionsList == null) return false;
 
-        foreach (EventPrediction p in ec.nextPredictionsList)
+        foreach (var p in ec.nextPredictionsList)
         {
             if (p != null && p.Boss && p.turnsBeforeArrival <= GConfig.BossPredictionTurns && p.ScaleDef == scale)
                 return true;
@@ -351,7 +351,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
     {
         Dictionary<ScaleDefinition, List<int>> ticks = new Dictionary<ScaleDefinition, List<int>>();
         int total = YearController.TotalTurns;
-        foreach (ScaleDefinition scale in GameplayScales)
+        foreach (var scale in GameplayScales)
         {
             List<int> days = new List<int>();
             int previous = ThreatFromValue(GetScaleTargetValue(scale, 0));

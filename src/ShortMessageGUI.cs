@@ -85,7 +85,7 @@ public static class ShortMessageGUI
         }
         Debug.Log("Message: " + message.text);
 
-        foreach (GameLogGUI log in Object.FindObjectsOfType<GameLogGUI>(true))
+        foreach (var log in Object.FindObjectsOfType<GameLogGUI>(true))
         {
             log.AddMessage(message);
         }

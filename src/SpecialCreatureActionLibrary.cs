@@ -67,7 +67,7 @@ public class SpecialCreatureActionLibrary : MonoBehaviour, IClearable
         {
             return;
         }
-        foreach (Creature c in creatures)
+        foreach (var c in creatures)
         {
             if (c != null)
             {
@@ -79,7 +79,7 @@ public class SpecialCreatureActionLibrary : MonoBehaviour, IClearable
 
     private static void HideIcons(Assignment assignment)
     {
-        foreach (Creature c in assignment.creatures)
+        foreach (var c in assignment.creatures)
         {
             if (c != null)
             {

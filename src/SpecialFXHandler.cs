@@ -86,7 +86,7 @@ public class SpecialFXHandler : MonoBehaviour
         {
             return;
         }
-        foreach (SpecialFX special in fx.GetComponentsInChildren<SpecialFX>(true))
+        foreach (var special in fx.GetComponentsInChildren<SpecialFX>(true))
         {
             special.Stop();
         }

@@ -234,7 +234,7 @@ public static class StaticInput
         {
             return false;
         }
-        foreach (KeyCode key in KeysOf(input))
+        foreach (var key in KeysOf(input))
         {
             if (Input.GetKeyDown(key))
             {
@@ -249,7 +249,7 @@ public static class StaticInput
     /// </summary>
     public static bool InputKeep(GameInput input)
     {
-        foreach (KeyCode key in KeysOf(input))
+        foreach (var key in KeysOf(input))
         {
             if (Input.GetKey(key))
             {
@@ -367,7 +367,7 @@ public static class StaticInput
         }
 
         registeredUIs.RemoveAll(ui => ui == null || (ui is Object o && o == null));
-        foreach (IControllerUI ui in registeredUIs.ToArray())
+        foreach (var ui in registeredUIs.ToArray())
         {
             ui.OnChangeInputSystem();
         }

@@ -217,7 +217,7 @@ public class StatisticsHandler : MonoBehaviour, IClearable
             parameter = "";
         }
 
-        foreach (StatisticScope scope in new[] { StatisticScope.Current, StatisticScope.Game })
+        foreach (var scope in new[] { StatisticScope.Current, StatisticScope.Game })
         {
             Add(GetStatisticInstance(scope, type, parameter), amount);
             if (parameter != StatisticInstance.TOTAL_PARAMETER && parameter != "")
@@ -267,7 +267,7 @@ public class StatisticsHandler : MonoBehaviour, IClearable
             storyPending = false;
         }
 
-        foreach (StatisticInstance instance in instancesByKey.Values)
+        foreach (var instance in instancesByKey.Values)
         {
             if (instance.scope == scope && IsStored(instance))
             {
@@ -285,12 +285,12 @@ public class StatisticsHandler : MonoBehaviour, IClearable
 
         ISaveSystem saveSystem = Game.I.saveSystemStats;
         SavedKeys savedKeys = saveSystem.GetSerializedOrNew<SavedKeys>(SAVED_KEYS_KEY);
-        foreach (string key in savedKeys.keys)
+        foreach (var key in savedKeys.keys)
         {
             saveSystem.SetInt(key, 0);
         }
 
-        foreach (StatisticInstance instance in instancesByKey.Values)
+        foreach (var instance in instancesByKey.Values)
         {
             if (instance.isSaveLoaded)
             {
@@ -319,7 +319,7 @@ public class StatisticsHandler : MonoBehaviour, IClearable
         storyPending = true;
         playedSeconds = 0;
 
-        foreach (StatisticInstance instance in instancesByKey.Values)
+        foreach (var instance in instancesByKey.Values)
         {
             if (instance.isSaveLoaded)
             {

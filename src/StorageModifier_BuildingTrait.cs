@@ -16,7 +16,7 @@ public class StorageModifier_BuildingTrait : BuildingTrait
     {
         if (terrain == null || terrain.Building == null) return;
         Building b = terrain.Building;
-        b.modifiersDict.TryGetValue(ModifierType.Storage_Mod, out int current);
+        int current = b.modifiersDict.SafeGet(ModifierType.Storage_Mod);
         b.modifiersDict[ModifierType.Storage_Mod] = current + value;
     }
 }

@@ -65,7 +65,7 @@ public class SyncAnimationsHandler : MonoSingleton<SyncAnimationsHandler>
     {
         // A copy: ticking may register animations of a new speed.
         List<SpriteSwapAnimation.AnimSpeed> speeds = new List<SpriteSwapAnimation.AnimSpeed>(groups.Keys);
-        foreach (SpriteSwapAnimation.AnimSpeed speed in speeds)
+        foreach (var speed in speeds)
         {
             SpeedGroup group = groups[speed];
             float fps = FramesPerSecond(speed);

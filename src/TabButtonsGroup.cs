@@ -49,7 +49,7 @@ public class TabButtonsGroup : MonoBehaviour
             return;
         }
         Selected = tab;
-        foreach (TabButton b in buttons)
+        foreach (var b in buttons)
         {
             if (b != null && b != tab)
             {

@@ -14,7 +14,7 @@ public class TraitsAreaUI : GameUIElement
 
     public void AssignTraits(IEnumerable<ParameterizedTrait> newTraits)
     {
-        foreach (ParameterizedTrait tr in new List<ParameterizedTrait>(traits))
+        foreach (var tr in new List<ParameterizedTrait>(traits))
         {
             RemoveTrait(tr);
         }
@@ -22,7 +22,7 @@ public class TraitsAreaUI : GameUIElement
         {
             return;
         }
-        foreach (ParameterizedTrait tr in newTraits)
+        foreach (var tr in newTraits)
         {
             AddTrait(tr);
         }

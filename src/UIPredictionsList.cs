@@ -225,9 +225,9 @@ public class UIPredictionsList : HidingMenuHandler
         if (ec != null)
         {
             if (ec.activePredictionsList != null)
-                foreach (EventPrediction p in ec.activePredictionsList) InsertPassedPrediction(p, Game.CurrentDay);
+                foreach (var p in ec.activePredictionsList) InsertPassedPrediction(p, Game.CurrentDay);
             if (ec.nextPredictionsList != null)
-                foreach (EventPrediction p in ec.nextPredictionsList)
+                foreach (var p in ec.nextPredictionsList)
                     if (p.saveData.shown) InsertNewEventPrediction(p);
         }
         yield return null;

@@ -60,12 +60,12 @@ public class UIScalesHandler : HidingMenuHandler
     {
         ScalesHandler handler = Game.I.scalesHandler;
         EventController ec = Game.I.eventController;
-        foreach (ScaleDefinition scale in handler.GameplayScales)
+        foreach (var scale in handler.GameplayScales)
         {
             bool awaited = false;
             if (ec != null && ec.nextPredictionsList != null)
             {
-                foreach (EventPrediction p in ec.nextPredictionsList)
+                foreach (var p in ec.nextPredictionsList)
                 {
                     if (p != null && p.ScaleDef == scale) { awaited = true; break; }
                 }

@@ -14,7 +14,7 @@ public static class UIUtils
     {
         get
         {
-            foreach (Camera camera in Object.FindObjectsOfType<Camera>())
+            foreach (var camera in Object.FindObjectsOfType<Camera>())
             {
                 if (camera.name == "UICamera")
                 {

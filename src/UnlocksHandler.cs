@@ -14,7 +14,7 @@ public class UnlocksHandler : MonoBehaviour
     {
         int total = 0;
         int encountered = 0;
-        foreach (GameElementDefinition def in AllDefinitions())
+        foreach (var def in AllDefinitions())
         {
             total++;
             if (def.IsEncountered())
@@ -32,7 +32,7 @@ public class UnlocksHandler : MonoBehaviour
     {
         int total = 0;
         int unlocked = 0;
-        foreach (GameElementDefinition def in AllDefinitions())
+        foreach (var def in AllDefinitions())
         {
             if (def.unlockTrigger == null || !def.unlockTrigger.HasTrigger())
             {
@@ -54,7 +54,7 @@ public class UnlocksHandler : MonoBehaviour
     {
         foreach (GameDefinitionType type in System.Enum.GetValues(typeof(GameDefinitionType)))
         {
-            foreach (GameElementDefinition def in DefinitionsHelper.GetAllGameDefinitions(type, false, true))
+            foreach (var def in DefinitionsHelper.GetAllGameDefinitions(type, false, true))
             {
                 yield return def;
             }

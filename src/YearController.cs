@@ -85,7 +85,7 @@ public class YearController : MonoSingleton<YearController>
     {
         int year = YearFromAbsDay(day);
         int length = 0;
-        foreach (SeasonPeriod p in Sequence.Periods)
+        foreach (var p in Sequence.Periods)
         {
             if (p.Year == year && p.Season != Season.APOCALYPSE) length += p.ActualTurns;
         }
@@ -203,7 +203,7 @@ public class YearController : MonoSingleton<YearController>
     public EventDefinition SeasonEvent(string seasonName)
     {
         EventDefinition fallback = null;
-        foreach (EventDefinition ev in DataLoader.LoadAll<EventDefinition>())
+        foreach (var ev in DataLoader.LoadAll<EventDefinition>())
         {
             if (!ev.IsSeason()) continue;
             if (fallback == null) fallback = ev;
@@ -236,11 +236,11 @@ public class YearController : MonoSingleton<YearController>
     {
         currentTreeSprites = LoadSeasonSprites(season, "Tree");
 
-        foreach (ChangeForest forest in FindObjectsOfType<ChangeForest>())
+        foreach (var forest in FindObjectsOfType<ChangeForest>())
         {
             forest.ForceSeasonSprites(season);
         }
-        foreach (SeasonProp prop in FindObjectsOfType<SeasonProp>())
+        foreach (var prop in FindObjectsOfType<SeasonProp>())
         {
             if (prop.ssAnimator != null)
                 prop.SetAnimationFor(season);
