@@ -31,7 +31,7 @@ public static class DataLoader
         byName = new Dictionary<string, List<ScriptableObject>>(StringComparer.OrdinalIgnoreCase);
         fixedEvents = new HashSet<ScriptableObject>(Resources.LoadAll<ScriptableObject>(FIXED_EVENTS_FOLDER));
 
-        foreach (ScriptableObject so in allObjects)
+        foreach (var so in allObjects)
         {
             if (!byName.TryGetValue(so.name, out List<ScriptableObject> list))
             {
@@ -39,11 +39,11 @@ public static class DataLoader
                 byName[so.name] = list;
             }
             list.Add(so);
-            FillUnityDefaults(so, 0);
+            FillAbsentFields(so, 0);
         }
 
         // Definitions whose own traits set their properties (special states, villager parts).
-        foreach (ScriptableObject so in allObjects)
+        foreach (var so in allObjects)
         {
             if (so is CreatureSpecialStateDefinition || so is BuildingSpecialStateDefinition || so is SubPipDefinition)
             {
@@ -53,13 +53,13 @@ public static class DataLoader
     }
 
     /// <summary>
-    /// Unity never leaves a serialized array, list or plain serializable object null: absent ones
-    /// are empty. Done here for what the JSON did not give.
+    /// Gives each serialized array, list or plain serializable object that the JSON left out an
+    /// empty one, so none is null.
     /// </summary>
-    private static void FillUnityDefaults(object target, int depth)
+    private static void FillAbsentFields(object target, int depth)
     {
         if (target == null || depth > 6) return;
-        foreach (FieldInfo field in SerializedFields(target.GetType()))
+        foreach (var field in SerializedFields(target.GetType()))
         {
             Type ft = field.FieldType;
             object value = field.GetValue(target);
@@ -77,12 +77,12 @@ public static class DataLoader
                 {
                     object created = Activator.CreateInstance(ft);
                     field.SetValue(target, created);
-                    FillUnityDefaults(created, depth + 1);
+                    FillAbsentFields(created, depth + 1);
                 }
             }
             else if (IsPlainSerializable(ft))
             {
-                FillUnityDefaults(value, depth + 1);
+                FillAbsentFields(value, depth + 1);
             }
         }
     }
@@ -91,7 +91,7 @@ public static class DataLoader
     {
         for (Type t = type; t != null && t != typeof(object) && t != typeof(ScriptableObject) && t != typeof(UnityEngine.Object); t = t.BaseType)
         {
-            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                 if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
@@ -161,7 +161,7 @@ public static class DataLoader
     private static List<EventDefinition> EventDefinitions(bool fixedOnes, bool allExpansions)
     {
         List<EventDefinition> list = new List<EventDefinition>();
-        foreach (EventDefinition e in LoadAll<EventDefinition>())
+        foreach (var e in LoadAll<EventDefinition>())
         {
             if (IsFixedEvent(e) != fixedOnes) continue;
             if (!allExpansions && !e.MatchesExpansions) continue;

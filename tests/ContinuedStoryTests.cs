@@ -2,16 +2,11 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// A story saved with a villager at work goes on when it is continued: the days pass and the
-/// building produces as before the save.
+/// A story saved by its day's autosave, with a villager at work, goes on when it is continued: the
+/// days pass and the building produces as before the save.
 /// </summary>
 public class ContinuedStoryTests
 {
-    private static int Wood()
-    {
-        return Game.I.resourcesHandler.resourceContainers.Values.First(c => c.ResourceType.name == "Wood").Available;
-    }
-
     [Fact]
     public void AContinuedStoryWithAVillagerAtWorkPassesItsDaysAndProduces()
     {
@@ -23,21 +18,20 @@ public class ContinuedStoryTests
             Building woodcutter = Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter");
             session.Run("click " + woodcutter.name, "frames 100");
             session.PassDay();
-            session.Run("quit");
         }
 
         using (GameSession session = new GameSession(dataPath: dataPath))
         {
             session.Run("key Space", "frames 50", "click CurrentSlotMenu/BtnPlay", "frames 300");
             Assert.Equal(2, Game.CurrentDay);
-            int wood = Wood();
+            int wood = GameSession.Wood();
             session.PassDay();
             Assert.Equal(3, Game.CurrentDay);
-            Assert.True(Wood() > wood);
-            wood = Wood();
+            Assert.True(GameSession.Wood() > wood);
+            wood = GameSession.Wood();
             session.PassDay();
             Assert.Equal(4, Game.CurrentDay);
-            Assert.True(Wood() > wood);
+            Assert.True(GameSession.Wood() > wood);
         }
     }
 }

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Xunit;
 
 /// <summary>
-/// The story is saved (at quit, after each turn) and comes back as it was when the game starts
+/// The story is saved at quit and comes back as it was when the game starts
 /// again in the same data folder and the player continues it from the title.
 /// </summary>
 public class SaveLoadTests
@@ -67,8 +67,7 @@ public class SaveLoadTests
             Building woodcutter = Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter");
             session.Run("click " + woodcutter.terrain.name, "frames 100");
             session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30");
-            BuildingDefinition def = Game.I.buildingsHandler.GetDefinitionByName("Woodcutter");
-            MapTerrain free = Game.I.mapController.GetAllInnerTerrains().First(t => t.IsFree() && t.IsDefBuildableOn(def));
+            MapTerrain free = GameSession.FreeTerrains("Woodcutter").First();
             string shown = session.Run("click " + free.name, "frames 60", "show");
             Assert.Contains("busy 2", shown);
             Assert.Equal(BuildingState.Planned, free.Building.state);
@@ -90,30 +89,4 @@ public class SaveLoadTests
             Assert.Equal(story, Story());
         }
     }
-
-    [Fact]
-    public void EachTurnIsSavedSoAStoryLeftWithoutQuittingGoesOnFromItsLastDay()
-    {
-        string dataPath;
-        string story;
-        using (GameSession session = new GameSession())
-        {
-            dataPath = session.DataPath;
-            session.NewGame();
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-            Assert.Equal(3, Game.CurrentDay);
-            story = Story();
-        }
-
-        using (GameSession session = new GameSession(dataPath: dataPath))
-        {
-            Continue(session);
-            Assert.Equal(story, Story());
-            // The story goes on from there.
-            session.Run("click NextDayButton", "frames 5", "click Yes", "frames 600");
-            Assert.Equal(4, Game.CurrentDay);
-        }
-    }
-
 }
