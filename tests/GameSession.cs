@@ -41,10 +41,11 @@ public sealed class GameSession : IDisposable
         dataFolders.Add(DataPath);
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
         EngineLoop.Reset();
-        // The program boots once a run: a boot after another finds the new scene's GConfig and loads the resources
-        // into an empty cache.
+        // The program boots once a run: a boot after another finds the new scene's GConfig, loads the resources
+        // into an empty cache and has no tutorial story on.
         typeof(GConfig).GetField("_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, default(Ref<GConfig>));
         ((Dictionary<string, ResourceType>)typeof(ResourcesHandler).GetField("resTypeCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        Config.IN_TUTORIAL_ANY = false;
         // As a program started afresh: the mouse is the input system until a key is pressed.
         StaticInput.SwitchInputSystem(InputSystem.Mouse);
         Assert.True(Program.Boot(), "the game did not get ready");
