@@ -13,8 +13,8 @@ public class TutorialTests
     public void TheFirstStepKeepsTheBuildingsBackUntilItIsClosed()
     {
         using GameSession session = new GameSession();
-        string shown = session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100");
-        shown = session.Run(NewTutorialStory.Append("key H").Append("frames 30").Append("show").ToArray());
+        session.Run("key Space", "frames 100", "click CurrentSlotMenu/BtnPlay", "frames 100");
+        string shown = session.Run(NewTutorialStory.Append("key H").Append("frames 30").Append("show").ToArray());
         Assert.Contains("Tutorial_Start1/Text: This is your village.", shown);
 
         Building woodcutter = Game.I.buildingsHandler.currentBuildings.First(b => b.definition.name == "Woodcutter");
