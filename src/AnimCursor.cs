@@ -35,7 +35,7 @@ public class AnimCursor : IAnimation {
 		lastFrameIndex = -1;
 	}
 	public void Initialise(Image image, SpriteSwapAnimator animator) {
-		StopPlayAnimation();
+		DisableAnimation();
 
 		this.Animator = animator;
 		animator.Initialise();
