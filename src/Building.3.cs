@@ -537,6 +537,11 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
             {
                 int uid = saveData.TargetCreatureUIDs[i];
                 Pipo pip = Game.I.pipsHandler.GetPipByUID(uid);
+                if (pip == null)
+                {
+                    Debug.LogError($"Could not load any creature with UID {uid}. Skipping it.");
+                    continue;
+                }
                 Debug.LogError($"Loaded TargetCreatureUIDs {pip.name} into {name} {saveData.actionChoice.action}", gameObject);
                 if (hasToClearLoadedAction)
                 {
