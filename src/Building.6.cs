@@ -859,7 +859,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
 	public bool IsAbandonedOrOffSeason => HasSpecialState(Game.I.specialStatesHandler.AbandonedBSS) || HasSpecialState(Game.I.specialStatesHandler.OffSeasonBSS);
 
-	public bool IsAbandonedNotOffSeason => HasSpecialState(Game.I.specialStatesHandler.AbandonedBSS) || HasSpecialState(Game.I.specialStatesHandler.OffSeasonBSS);
+	public bool IsAbandonedNotOffSeason => HasSpecialState(Game.I.specialStatesHandler.AbandonedBSS) && !HasSpecialState(Game.I.specialStatesHandler.OffSeasonBSS);
 
 	public bool IsUnreachable => HasSpecialState(Game.I.specialStatesHandler.UnreachableBSS);
 
