@@ -36,7 +36,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 	}
 	public bool CountsForGameplayPurposes
 	{
-		get { return Present || Game.I.BuildingPlacementHandler.IsChoosingPosition(); }
+		get { return Present || (Game.I.BuildingPlacementHandler.IsChoosingPosition() && Game.I.BuildingPlacementHandler.CurrentBuilding == this); }
 	}
 	public void ClearBuilding()
 	{
