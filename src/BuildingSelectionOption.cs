@@ -335,14 +335,14 @@ using System.Linq;
                 case Direction.N:
                     if (selectForEachGroup)
                     {
-                        // From the north the scan starts at row gridSizeX - 1 and steps down.
+                        // From the north the scan starts at row gridSizeY - 1 and steps down.
                         for (int i = 0; i < grid.gridSizeX; i++)
                         {
                             int selCounter = selectFirstN;
                             for (int j = 0; j < stopAfterNRows && selCounter > 0; j++)
                             {
                                 int inc = fromDirection == Direction.S ? 1 : -1;
-                                int start = fromDirection == Direction.S ? 0 : grid.gridSizeX - 1;
+                                int start = fromDirection == Direction.S ? 0 : grid.gridSizeY - 1;
 
                                 int n = j * inc + start;
 
