@@ -247,9 +247,8 @@ public partial class CSVAssetInterpreter
                 filters.onlyWithAnySS = EnumUtils.Parse<Alignment>(subType);
                 return;
             }
-            // The lookup key is built from the shared eventSelectType field, not from the type
-            // parameter.
-            filters.withCSS = creature_ss_dict.SafeGet("css_" + eventSelectType);
+            // The lookup key is built from the type parameter.
+            filters.withCSS = creature_ss_dict.SafeGet("css_" + type);
         }
     }
 
