@@ -129,29 +129,30 @@ public class EffectRecapUI : GameUIElement
                      || ListUtilities.HasElements(eDef.ConnectionAssignments)))
                     continue;
 
-            // This rewrites showResult for every later effect too: once an effect that is neither
-            // Nothing nor ResourceRemove sets it false, no following effect shows a result.
+            // Within a choice, only Nothing and ResourceRemove effects show a result; this applies
+            // to the current effect alone.
+            bool effectShowResult = showResult;
             if (showResult && showResultInChoice)
-                showResult = ef.EffectType == EffectType.Nothing || ef.EffectType == EffectType.ResourceRemove;
+                effectShowResult = ef.EffectType == EffectType.Nothing || ef.EffectType == EffectType.ResourceRemove;
 
             // On results, instant choice effects that asked to appear only when they hit something
             // are skipped when they hit no targets.
-            if (showResult && !showResultInChoice && ef.NTargetsHit == 0 && !TEST_RESULT_EVENT_TEXT)
+            if (effectShowResult && !showResultInChoice && ef.NTargetsHit == 0 && !TEST_RESULT_EVENT_TEXT)
                 if(ef.ShowOnlyIfHitTargets && ef.Timing == EventTiming.InstantFromChoice)
                     continue;
 
-            if (Game.I.eventController.ApocalypseIsOn && showResult && ef.IsScaleEffect)
+            if (Game.I.eventController.ApocalypseIsOn && effectShowResult && ef.IsScaleEffect)
                 continue;
 
             // Prototype selection outside results, the choice's selection for results within a
             // choice, otherwise the actual selection.
             var res = selectionResult;
-            if (showResult && showResultInChoice)
+            if (effectShowResult && showResultInChoice)
                 res = ef.ChoiceSelectionResult;
-            else if (showResult)
+            else if (effectShowResult)
                 res = ef.ActualSelectionResult;
 
-            AddEffect(infoUI, ef, res, showResult);
+            AddEffect(infoUI, ef, res, effectShowResult);
         }
 
         if (ObjectUtils.NotNull(eDef))
