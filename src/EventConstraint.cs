@@ -90,26 +90,25 @@ public class HasPastEventEventConstraint : EventConstraint
         errorStr = "";
         List<EventDefinition> pastEvents = Game.I.eventController.GetPastEvents();
 
-        // This passes only when none of the listed events has happened yet. A match on any one
-        // name fails the whole check, and an empty list always passes.
+        // This passes as soon as any one of the listed events has happened. With no match, or an
+        // empty list, the check fails.
         foreach (string eventName in anyPastEventNames)
         {
             foreach (EventDefinition pastEvent in pastEvents)
             {
                 if (pastEvent.name == eventName)
                 {
-                    errorStr = "Has past event " + eventName;
-                    return false;
+                    return true;
                 }
             }
         }
 
-        return true;
+        errorStr = "No past event";
+        return false;
     }
     public override Sprite Sprite { get { return SpritesHandler.Instance.GetGeneralIcon("event_past"); } }
     /// <summary>
-    /// Only the first listed name is shown, so this label throws on an empty array even though the
-    /// check itself accepts one.
+    /// Only the first listed name is shown, so this label throws on an empty array.
     /// </summary>
     public override string Text { get { return LocalizationEngine.GetText("constraint_event_past", anyPastEventNames[0]); } }
     public override string TooltipText { get { return LocalizationEngine.GetText("tp_constraint_event_past", anyPastEventNames[0]); } }
