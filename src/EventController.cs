@@ -3007,6 +3007,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
 
     public bool CanChooseNext(EventDefinition eDef, bool ignoreConstraints)
     {
+        lastPapableEvents.Clear();
         List<EventDefinition> outcome = ChooseNewEvents(eDef.GetMainClass(), eDef.Nature,
             ignoreConstraints: ignoreConstraints, ignoreDelta: false, ignoreExcluded: false,
             previousEvent: null, mustFindIt: true, nEvents: 1,
@@ -3964,6 +3965,8 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
 
         // Finally remove those validEvents that have zero weight and print the final statistics
         validEvents.RemoveAll(x => x.weight == 0);
+        lastPapableEvents.Clear();
+        lastPapableEvents.AddRange(validEvents);
 
         bool eventIsIllegal = true;
         bool secondGo = false;
