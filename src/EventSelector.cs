@@ -249,7 +249,7 @@ public abstract class EventSelector : MonoBehaviour
             if (useThreatForMin && threatBased)
             {
                 var max =
-                    Mathf.Max(_relatedEventLogic.eventDefinition.CurrentThreatForParametric, minTargets);
+                    Mathf.Max(RelatedEventLogic.eventDefinition.CurrentThreatForParametric, minTargets);
                 max = Mathf.Max(requiredMinTargets, max);
 
                 return max;
