@@ -143,7 +143,7 @@ public class GameLogGUI : HidingMenuHandler
         else if (onDuringPassTurn)
         {
             KeepCurrentPhase(false);
-            SetPhaseHidden(forceHidden: false, performAnimation: true);
+            SetPhaseShown(testing: false);
         }
     }
 
