@@ -132,6 +132,7 @@ public abstract class GenericListUI<U, D> : InteractableUIElement where U : Game
             Add(data, false);
         }
         Refresh();
+        RefreshPage();
     }
 
     void ExternalAssign(D data, U ui, bool refresh)
@@ -260,6 +261,7 @@ public abstract class GenericListUI<U, D> : InteractableUIElement where U : Game
         }
 
         assignments.RemoveAll(constraint);
+        RefreshAfterRemoval();
     }
 
     /// <summary>
@@ -283,7 +285,24 @@ public abstract class GenericListUI<U, D> : InteractableUIElement where U : Game
             pair.ui.Hide();
             assignments.Remove(pair);
             uiStates[pair.ui] = false;
+            RefreshAfterRemoval();
         }
+    }
+
+    /// <summary>
+    /// Keeps the page within the pages left and shows the empty message once nothing is left.
+    /// </summary>
+    private void RefreshAfterRemoval()
+    {
+        if (page >= NPages)
+        {
+            page = NPages - 1;
+        }
+        if (ShowMessageIfEmpty && assignments.Count == 0)
+        {
+            EmptyMessageUI.SetActiveFast(true);
+        }
+        RefreshPage();
     }
 
     public IEnumerable<U> EnumerateAssignedUIs()
