@@ -536,7 +536,7 @@ public class Grid : MonoSingleton<Grid>
 		while (list3.Count < maxNumber || maxNumber == 0)
 		{
 			list2.Clear();
-			for (int num2 = list.Count - 1; num2 >= 0; num2--)
+			for (int num2 = list.Count - 1; num2 >= 0 && list3.Count != maxNumber; num2--)
 			{
 				int max_range = jumpRange;
 				List<Cell> neighboursNewList = GetNeighboursNewList(list[num2], max_range, 0, allowOuterCells: false, selfToo: false);
