@@ -34,23 +34,29 @@ public class HiResScreenShots : MonoBehaviour
         // in Update.
         if(grabScreen) 
         {
+            grabScreen = false;
             // According to manual:
             // ReadPixels looks at the active RenderTexture.
             Texture2D image = new Texture2D((int)Screen.width, (int)Screen.height, TextureFormat.RGB24, false);
-            image.ReadPixels( new Rect(0, 0, Screen.width, Screen.height), 0, 0);
-            byte[] bytes = image.EncodeToPNG(); 
+            try
+            {
+                image.ReadPixels( new Rect(0, 0, Screen.width, Screen.height), 0, 0);
+                byte[] bytes = image.EncodeToPNG(); 
             
-            Directory.CreateDirectory(SaveFolder);
-            // SaveFolder is joined by plain concatenation, so it needs a trailing separator; the
-            // counter keeps names distinct within the same second.
-            File.WriteAllBytes(SaveFolder + "screenshot_" + System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") +" " + currentImageNumber.ToString() + ".png", bytes);
-            currentImageNumber++;
-            // The texture is destroyed right away so repeated captures do not hold onto native
-            // memory.
-            DestroyImmediate(image);
+                Directory.CreateDirectory(SaveFolder);
+                // SaveFolder is joined by plain concatenation, so it needs a trailing separator; the
+                // counter keeps names distinct within the same second.
+                File.WriteAllBytes(SaveFolder + "screenshot_" + System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss") +" " + currentImageNumber.ToString() + ".png", bytes);
+                currentImageNumber++;
+            }
+            finally
+            {
+                // The texture is destroyed right away so repeated captures do not hold onto native
+                // memory.
+                DestroyImmediate(image);
+            }
             Debug.Log("Saving screenshot for "+Screen.width.ToString()+"x"+Screen.height.ToString());
             Debug.Log("Saved screenshot at... " + SaveFolder);
-            grabScreen = false;
             // The message and statistic are skipped when no game instance exists.
             if (Game.I != null)
             {

@@ -84,5 +84,14 @@ public class WorldLookTests
         string[] images = Directory.GetFiles(Path.Combine(session.DataPath, "Screenshots"), "*.png");
         Assert.Single(images);
         Assert.Contains("Screen captured.", shown);
+
+        // A capture that could not be written is not taken later, once it could be.
+        string folder = Path.GetDirectoryName(images[0]);
+        Directory.Delete(folder, true);
+        File.WriteAllText(folder, "");
+        session.Run("key F12", "frames 2");
+        File.Delete(folder);
+        session.Run("frames 2");
+        Assert.False(Directory.Exists(folder));
     }
 }
