@@ -100,6 +100,10 @@ public class HistoryHelper : MonoSingleton<HistoryHelper>
         if (!isLoading) {
             StartHistoryDay = Game.CurrentDay;
             valuedHistoriesDict.Clear();
+            eventsHistory.Clear();
+            buildingsHistory.Clear();
+            meaningfulChoicesHistory.Clear();
+            meaningfulEventsHistory.Clear();
         }
 
         foreach (ResourceType type in DefinitionsHelper.GetAllDefinitions<ResourceType>())
@@ -353,7 +357,7 @@ public class HistoryHelper : MonoSingleton<HistoryHelper>
                 // A shorter list leaves that cell out, which shifts later columns in this row; the
                 // warning marks where that happens.
                 if (statisticHistory.values.Length > index)
-                    weekRows.Add(statisticHistory.values[index].ToString("0,00"));
+                    weekRows.Add(statisticHistory.values[index].ToString("0.00"));
                 else {
                     Debug.LogWarning($"Cannot get statistic {statisticHistory.key} value at index {index}");
                 }

@@ -36,6 +36,8 @@ public class HistoryTests
             Assert.Equal(days + 1, rows.Length);
             Assert.Contains("stat:Current:C_RESOURCES_CURRENT:", rows[0]);
             Assert.StartsWith("3,", rows[3]);
+            // Each statistic's value with two decimals.
+            Assert.All(rows[1].Split(',').Skip(5), value => Assert.Matches(@"^-?\d+\.\d\d$", value));
             Assert.Contains(Path.ChangeExtension(csv, ".json"), Directory.GetFiles(dir, "history_*.json"));
         }
     }
