@@ -631,9 +631,12 @@ public class InputFocusGroup<T> : InputFocusGroupNonGeneric where T : MonoBehavi
 
 		if (currentBtn == null)
 		{
-			// If the list is empty this stays null, and the currentBtn.transform access below then
-			// throws.
+			// If the list is empty this stays null, and navigation is skipped for this frame.
 			currentBtn = btns.FirstOrDefault(x => x != null);
+			if (currentBtn == null)
+			{
+				return;
+			}
 		}
 
 		T right2 = default(T);
