@@ -31,6 +31,7 @@ public class InputFocusGroupUI<T> : InputFocusGroup<T> where T : MonoBehaviour
 		else
 		{
 			SetCursorPos(target);
+			isLerping = false;
 		}
 	}
 
