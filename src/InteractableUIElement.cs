@@ -371,7 +371,7 @@ public class InteractableUIElement : GameUIElement, IPointerEnterHandler, IPoint
     public void OnPointerExit (PointerEventData eventData)
     {
 
-        if (StaticInput.CurrentInputSystem == InputSystem.Controller && !InputFocusGroupNonGeneric.IsEventDataController(eventData))
+        if (eventData != null && StaticInput.CurrentInputSystem == InputSystem.Controller && !InputFocusGroupNonGeneric.IsEventDataController(eventData))
         {
             return;
         }

@@ -126,4 +126,20 @@ public class OptionsInputTests
         session.Run("click BuildButton", "frames 30", "click Woodcutter", "click Confirm", "frames 30");
         Assert.IsType<GridInputFocusGroup>(FocusGroupStatics.CurrentlyFocused);
     }
+
+    /// <summary>
+    /// With a controller, the options opened from the title and closed again leave no tooltip of their rows behind.
+    /// </summary>
+    [Fact]
+    public void OptionsClosedWithAControllerLeaveNoTooltipBehind()
+    {
+        using (GameSession session = new GameSession())
+        {
+            string first = session.Run("key JoystickButton0", "frames 10", "key JoystickButton0", "frames 100", "show");
+            Assert.Contains("ToolTipPopUp/TooltipText", first);
+            string shown = session.Run("key JoystickButton1", "frames 100", "show");
+            Assert.DoesNotContain("OptionsMessage/Title", shown);
+            Assert.DoesNotContain("ToolTipPopUp/TooltipText", shown);
+        }
+    }
 }
