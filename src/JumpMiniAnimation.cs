@@ -18,7 +18,8 @@ public class JumpMiniAnimation : AbstractMiniAnimation
 		{
 			
 			bool useHorizHoverSpan = true;
-			if(toSharedTarget)
+			// With no shared target found, the creature makes its plain jump.
+			if(toSharedTarget && data.sharedTargetGO != null)
 			{
 				// Overwrites the public span fields for each creature, so after a shared-target
 				// run they hold the last creature's pixel offsets.

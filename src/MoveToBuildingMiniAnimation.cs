@@ -116,7 +116,7 @@ public class MoveToBuildingMiniAnimation : AbstractMiniAnimation
 		if (keepAsSharedTarget)
 		{
 			// Stored for later GO_INSIDE_SHARED and GO_OUTSIDE_SHARED steps.
-			data.sharedTargetGO = targetBuilding.gameObject;
+			data.sharedTargetGO = targetBuilding != null ? targetBuilding.gameObject : null;
 		}
 
 		for (int i = 0; i < creatures.Count; i++)
