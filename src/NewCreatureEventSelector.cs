@@ -43,16 +43,17 @@ public class NewCreatureEventSelector : CreatureEventSelector
 
             for (int i = 0; i < ActualSelectionN(SelectionThreat); i++)
             {
+                CreatureDefinition definition = creatureDefinition;
                 if (randomAnimalWithSpace)
                 {
                     var availableDwellings = Game.I.buildingsHandler.GetAnimalDwellings(true);
-                    // The randomly chosen definition is written back into creatureDefinition, so
-                    // randomAnimalWithSpace is false from then on and later spawns reuse that
+                    // The randomly chosen definition is kept for this spawn only, so
+                    // randomAnimalWithSpace stays true and later spawns draw a new
                     // species.
-                    creatureDefinition = RandomUtilities.ChooseOne(availableDwellings).definition.spawnedCreatureDefinition;
+                    definition = RandomUtilities.ChooseOne(availableDwellings).definition.spawnedCreatureDefinition;
                 }
 
-                Creature c = Game.I.creaturesHandler.SpawnCreature(creatureDefinition, spawnPosition, spawnLevel, false);
+                Creature c = Game.I.creaturesHandler.SpawnCreature(definition, spawnPosition, spawnLevel, false);
                 targets.Add(c);
             }
 
