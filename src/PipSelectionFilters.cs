@@ -213,9 +213,12 @@ public class PipSelectionFilters
                 if (MatchesFilter(pip, targetEverybody: targetEverybody))
                 {
                     finalList.Add(pip);
-                    // FirstOrDefault matches by labelId only, without the turn or participation
-                    // checks done in FilterByTagLink.
-                    var tagLink = pip.saveData.tagLinks.FirstOrDefault(x => x.labelId == onlyWithTagLink.ID);
+                    // FirstOrDefault uses the same label, side, turn and participation checks as
+                    // FilterByTagLink.
+                    var tagLink = pip.saveData.tagLinks.FirstOrDefault(x => x.labelId == onlyWithTagLink.ID
+                        && x.isTarget == true
+                        && x.CanOtherParticipateInEvents
+                        && x.turnsElapsed >= onlyWithTagLinkTurns);
                     finalList.Add(tagLink.Other);
                     break;
                 }
