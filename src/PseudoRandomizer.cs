@@ -23,11 +23,12 @@ public class PseudoRandomizer
     }
 
     /// <summary>
-    /// Only totalRolls is reset; successRolls keeps counting.
+    /// Resets both totalRolls and successRolls.
     /// </summary>
     public void Clear()
     {
         totalRolls = 0;
+        successRolls = 0;
     }
 
     public bool Roll()
