@@ -164,9 +164,12 @@ public class ScaleBalanceGuiInstance : InteractableUIElement
         tickTr.transform.position = tickTrPivot.position;
         // Only the magnitude is shown, so -7 and 7 both read "7".
         popUpTextUI.Text = string.Format("{0}", Mathf.Abs(v));
-        float positive_value = (float)(v)/max_denominator;
+        float positive_value = Mathf.Max(0f, (float)(v)/max_denominator);
+        float negative_value = Mathf.Max(0f, (float)(-v)/max_denominator);
 
         rightGaugeSR.color = scale.plusColor;
         MaterialPropUtils.SetMaterialFloat(rightGaugeSR, "_Cutoff", 1f - positive_value);
+        if(leftGaugeSR)
+            MaterialPropUtils.SetMaterialFloat(leftGaugeSR, "_Cutoff", 1f - negative_value);
     }
 }
