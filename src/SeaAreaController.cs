@@ -141,14 +141,15 @@ public class SeaAreaController : GameVisualElement {
             yield return new WaitForSeconds(CRandom.I.Float(minSpawnPeriod, maxSpawnPeriod));
 
             // The newest prop is skipped so it is not freed on the frame it appears; freed props
-            // remain in spawnedObjects.
-            for (int i = 0; i < spawnedObjects.Count - 1; i++) {
+            // are removed from spawnedObjects.
+            for (int i = spawnedObjects.Count - 2; i >= 0; i--) {
                 var prop = spawnedObjects[i];
                 if (direction == -1 && prop.transform.position.y < cam.transform.position.y + spawnBot.y) {
                     prop.Free();
-                }
-                if (direction == 1 && prop.transform.position.y > cam.transform.position.y + spawnTop.y) {
+                    spawnedObjects.RemoveAt(i);
+                } else if (direction == 1 && prop.transform.position.y > cam.transform.position.y + spawnTop.y) {
                     prop.Free();
+                    spawnedObjects.RemoveAt(i);
                 }
             }
         }
@@ -158,6 +159,7 @@ public class SeaAreaController : GameVisualElement {
         for (int i = 0; i < spawnedObjects.Count; i++) {
             spawnedObjects[i].Free();
         }
+        spawnedObjects.Clear();
     }
     
 }
