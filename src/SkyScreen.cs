@@ -122,6 +122,9 @@ public class SkyScreen : MonoSingleton<SkyScreen>
         {
             obj.gameObject.SetActive(false);
         }
+
+        if (godGo)
+            godGo.SetActive(false);
         
         HideClouds();
     }
