@@ -11,7 +11,7 @@ public class SkySunMove : Move
     {
         currentDirection = Vector3.RotateTowards(currentDirection, rotationDir, rotationSpeed * Time.deltaTime,
             0);
-        // FloorToInt returns 1 only when speedReduction * deltaTime is 0, and 0 or less otherwise.
-        currentPixelSpeed *= Mathf.FloorToInt(1f - speedReduction * Time.deltaTime);
+        // The factor stays just below 1 each frame, so the speed decays gradually.
+        currentPixelSpeed *= 1f - speedReduction * Time.deltaTime;
     }
 }
