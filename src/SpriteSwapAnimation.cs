@@ -200,7 +200,7 @@ public class SpriteSwapAnimation : MonoBehaviour, IAnimation {
         if (stopWhenInvisible && spriteRenderer != null && !spriteRenderer.isVisible) {
             StopPlayAnimation();
         }
-        else if (!stopWhenInvisible || imageUI != null) {
+        else if (!stopWhenInvisible || imageUI != null || spriteRenderer != null) {
             StartPlayAnimation();
         }
         else {
