@@ -180,7 +180,7 @@ public class SpriteSwapAnimator : MonoBehaviour {
             Debug.Log("Will work only for Pips or Elders");
             return;
         }
-        var oldAnimations = GetComponentsInChildren<SpriteSwapAnimation>();
+        var oldAnimations = GetComponents<SpriteSwapAnimation>();
         foreach(var animation in oldAnimations){
             // With true, DestroyImmediate may also remove components from assets. This is meant
             // for editor use via the context menu.
