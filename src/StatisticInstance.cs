@@ -187,7 +187,7 @@ public class StatisticInstance
 
                     foreach (GameDefinitionType e in Enum.GetValues(typeof(GameDefinitionType)))
                     {
-                        c += DefinitionsHelper.GetAllGameDefinitions(e, false, true).Count(x => x.IsToBeExamined());
+                        c += DefinitionsHelper.GetAllGameDefinitions(e, false, true).Count(x => x.IsEncountered() && !x.IsToBeExamined());
                     }
 
                     value = c;
@@ -196,7 +196,7 @@ public class StatisticInstance
                 {
                     EnumUtils.TryParse(parameter, out GameDefinitionType gamType);
 
-                    value = DefinitionsHelper.GetAllGameDefinitions(gamType, false, true).Count(x => x.IsToBeExamined());
+                    value = DefinitionsHelper.GetAllGameDefinitions(gamType, false, true).Count(x => x.IsEncountered() && !x.IsToBeExamined());
                 }
                 break;
             case StatisticType.C_PEDIA_ENCOUNTERED_EVENT_BY_TAG:
