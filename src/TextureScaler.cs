@@ -19,6 +19,9 @@ public class TextureScaler
         // on result, so its pixels stay CPU side.
         result.Reinitialize(width, height);
         result.ReadPixels(texR, 0, 0, true);
+        RenderTexture rtt = RenderTexture.active;
+        RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(rtt);
         return result;
     }
      
@@ -36,6 +39,9 @@ public class TextureScaler
         // Update new texture
         tex.Reinitialize(width, height);
         tex.ReadPixels(texR, 0, 0, true);
+        RenderTexture rtt = RenderTexture.active;
+        RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(rtt);
         // Apply with mipmaps uploads the rescaled pixels to the GPU.
         tex.Apply(true);
     }
@@ -48,7 +54,7 @@ public class TextureScaler
         src.Apply(true);
      
         //Using RTT for best quality and performance
-        RenderTexture rtt = new RenderTexture(width, height, 32);
+        RenderTexture rtt = RenderTexture.GetTemporary(width, height, 32);
      
         //Set the RTT in order to render to it
         Graphics.SetRenderTarget(rtt);

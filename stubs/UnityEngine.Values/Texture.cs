@@ -159,6 +159,13 @@ namespace UnityEngine
             this.format = format;
             Allocate(width, height);
         }
+
+        /// A fresh target each call: there is no pool, and a released one is left to the garbage collector.
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) => new RenderTexture(width, height, depthBuffer);
+
+        public static void ReleaseTemporary(RenderTexture temp)
+        {
+        }
     }
 
     /// Minimal PNG writer (zlib-compressed scanlines with filter 0) for Texture2D.EncodeToPNG.
