@@ -107,6 +107,9 @@ public class HudPanelsTests
         session.NewGame();
         Assert.Contains("TooltipDate/TimeUI: 0h:00m", session.Run("show"));
         Assert.Contains("TooltipDate/TimeUI: 0h:01m", session.Run("frames 1800", "show"));
+        // A story played for more than a day counts its hours on.
+        Game.I.playerGameDetails.saveData.storyPlayTime = 25 * 3600 + 120;
+        Assert.Contains("TooltipDate/TimeUI: 25h:02m", session.Run("frames 1", "show"));
     }
 
     /// <summary>
