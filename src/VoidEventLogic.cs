@@ -19,15 +19,15 @@ public class VoidGameElement : GameWorldElement, IGameplayElement
 	}
 
 	/// <summary>
-	/// DynamicTraits is never set here, so it has to be set elsewhere before this is called.
+	/// DynamicTraits is never set here, so adding or removing does nothing while it is unset.
 	/// </summary>
 	public void AddDynamicTrait(ParameterizedTrait ptr, int duration = 0)
     {
-        DynamicTraits.Add(ptr, duration);
+        DynamicTraits?.Add(ptr, duration);
     }
 	public void RemoveDynamicTrait(ParameterizedTrait ptr)
 	{
-		DynamicTraits.Remove(ptr);
+		DynamicTraits?.Remove(ptr);
 	}
 
 	public void RefreshTraitsUI()
