@@ -317,10 +317,10 @@ public class WorkAtBuildingMovement : MovementBehaviour {
                 break;
             }
 
-            // With more than one offset, rerolls until the pick differs from the last one so the
+            // With another offset to go to, rerolls until the pick differs from the last one so the
             // worker visibly moves; a single offset would make this loop endless.
             var rowf = workOffsets.ChooseOne();
-            if(workOffsets.Length > 1) {
+            if(workOffsets.Length > 1 && workOffsets.Any(o => o != latestWorkOffset)) {
                 while(latestWorkOffset == rowf) {
                     rowf = workOffsets.ChooseOne();
                 }
@@ -401,7 +401,7 @@ public class WorkAtBuildingMovement : MovementBehaviour {
         SetPhase(WorkAtBuildingPhase.Continue);
         while(Phase == WorkAtBuildingPhase.Continue) {
             var row = workOffsets.ChooseOne();
-            if(workOffsets.Length > 1) {
+            if(workOffsets.Length > 1 && workOffsets.Any(o => o != latestWorkOffset)) {
                 while(latestWorkOffset == row) {
                     row = workOffsets.ChooseOne();
                 }
