@@ -74,8 +74,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
 	public bool AddSpecialState(string bssName)
 	{
-		BuildingSpecialStateDefinition bSSByName = Game.I.specialStatesHandler.GetBSSByName(bssName);
-		return AddSpecialState(bSSByName);
+		BuildingSpecialStateDefinition bssDef = Game.I.specialStatesHandler.GetBSSByName(bssName);
+		return AddSpecialState(bssDef);
 	}
 
 	public bool AddSpecialState(BuildingSpecialStateDefinition bssDef, bool loading = false)
@@ -106,20 +106,20 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		// this state sets the chance.
 		if (!loading && BlocksSS(bssDef))
 		{
-			ParameterizedTrait parameterizedTrait = null;
-			List<ParameterizedTrait> list = GatherAllAffectingBuildingTraits();
-			for (int i = 0; i < list.Count; i++)
+			ParameterizedTrait blockingTrait = null;
+			List<ParameterizedTrait> affectingTraits = GatherAllAffectingBuildingTraits();
+			for (int i = 0; i < affectingTraits.Count; i++)
 			{
-				ParameterizedTrait parameterizedTrait2 = list[i];
-				if (parameterizedTrait2.BlocksSpecialState(bssDef))
+				ParameterizedTrait trait = affectingTraits[i];
+				if (trait.BlocksSpecialState(bssDef))
 				{
-					parameterizedTrait = parameterizedTrait2;
+					blockingTrait = trait;
 					break;
 				}
 			}
 			// Chance is the trait level times 10 percent. Example: level 3 gives 30 / 100 = 0.3.
-			float num = (float)(parameterizedTrait.Level * 10) / 100f;
-			if (CRandom.I.RollControlled(num))
+			float immunityChance = blockingTrait.Level * 10 / 100f;
+			if (CRandom.I.RollControlled(immunityChance))
 			{
 				if (!bssDef.skipNotification)
 				{
@@ -140,7 +140,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 			Debug.Log("BSS " + bssDef.name + " CANNOT AFFECT THIS");
 			return false;
 		}
-		BuildingSpecialStateLogic buildingSpecialStateLogic = null;
+		BuildingSpecialStateLogic overriddenState = null;
 		// An existing state whose override tag equals the new state's trait tag is removed. An
 		// empty tag never matches, and only the first match is cleared.
 		for (int j = 0; j < SSComponent.SpecialStates.Count; j++)
@@ -148,13 +148,13 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 			BuildingSpecialStateLogic buildingSpecialStateLogic2 = SSComponent.SpecialStates[j];
 			if (buildingSpecialStateLogic2.bssDef.overridenByTag != "" && string.Equals(buildingSpecialStateLogic2.bssDef.overridenByTag, bssDef.traitTag))
 			{
-				buildingSpecialStateLogic = buildingSpecialStateLogic2;
+				overriddenState = buildingSpecialStateLogic2;
 				break;
 			}
 		}
-		if (buildingSpecialStateLogic != null)
+		if (overriddenState != null)
 		{
-			ClearSpecialState(buildingSpecialStateLogic.bssDef);
+			ClearSpecialState(overriddenState.bssDef);
 		}
 		if (!bssDef.skipNotification)
 		{
@@ -201,7 +201,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 				});
 			}
 		}
-		BuildingSpecialStateLogic buildingSpecialStateLogic3 = null;
+		BuildingSpecialStateLogic newState = null;
 		if (this == null)
 		{
 			Debug.LogError("Trying to add a BSS to a NULL building! SKIP!");
@@ -209,10 +209,10 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		}
 		// Each state is its own component on this game object. It is registered with SSComponent
 		// before Initialize runs.
-		buildingSpecialStateLogic3 = base.gameObject.AddComponent<BuildingSpecialStateLogic>();
-		buildingSpecialStateLogic3.bssDef = bssDef;
-		SSComponent.AddSS(buildingSpecialStateLogic3);
-		buildingSpecialStateLogic3.Initialize(this, SSComponent);
+		newState = base.gameObject.AddComponent<BuildingSpecialStateLogic>();
+		newState.bssDef = bssDef;
+		SSComponent.AddSS(newState);
+		newState.Initialize(this, SSComponent);
 		if (!bssDef.skipNotification && Game.I.GameIsStarted() && !Game.I.BuildingPlacementHandler.IsCurrentlyBuilding())
 		{
 			infoUI.PopupTempPivot(new GameElementFeedback(bssDef.Icon, LocKey.RAW(bssDef.GetPrettyName()), LocKey.EMPTY(), 0));
@@ -264,10 +264,9 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		if (ActionChoice.remainingTurns <= 0)
 		{
 			ActionLogic action = ActionLogicFor(ActionChoice.action, ActionChoice.param);
-			Building building = this;
 			// Completion logic runs as the animation callback, and the action ends only after the
 			// animation finishes.
-			yield return action.AnimateActionCompletionCO(building, CompleteCurrentAction);
+			yield return action.AnimateActionCompletionCO(this, CompleteCurrentAction);
 			EndAction(completed: true);
 		}
 	}
@@ -623,7 +622,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		int total = 0;
 		void Action(ParameterizedTrait ptr)
 		{
-			BuildingTrait buildingTrait = (BuildingTrait)(object)ptr.trait;
+			BuildingTrait buildingTrait = (BuildingTrait)ptr.trait;
 			if (buildingTrait.ScaleGem == null)
 			{
 				return;
@@ -725,18 +724,18 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 	/// </summary>
 	public int GetTotGemsForScale_ForElder(ScaleDefinition scale, bool forLowering, GemSourceType gemSourceType = GemSourceType.ALL, GameElementDefinition parameterDef = null)
 	{
-		int num = 0;
+		int total = 0;
 		for (int i = 0; i < SpecialElderGeneratedResources.Count; i++)
 		{
 			foreach (Resource resource in SpecialElderGeneratedResources[i].Resources)
 			{
 				if (resource.MatchesScale(scale, forLowering))
 				{
-					num += resource.max;
+					total += resource.max;
 				}
 			}
 		}
-		return num;
+		return total;
 	}
 
 	public CreatureSpecialStateDefinition CSSDefForAddition
@@ -882,24 +881,24 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 				return;
 			}
 		}
-		bool flag = false;
+		bool skipAbandoned = false;
 		CheckSeasonalState(out var hasBadSeason, out var hasGoodSeason, out var hasOffSeason);
 		// Off-season applies only when both the bad-season and off-season conditions hold, and it
 		// suppresses the abandoned check.
-		bool flag2 = hasBadSeason && hasOffSeason;
-		CheckAddSpecialState(flag2, Game.I.specialStatesHandler.OffSeasonBSS);
-		if (flag2)
+		bool isOffSeason = hasBadSeason && hasOffSeason;
+		CheckAddSpecialState(isOffSeason, Game.I.specialStatesHandler.OffSeasonBSS);
+		if (isOffSeason)
 		{
-			flag = true;
+			skipAbandoned = true;
 		}
-		bool flag3 = !flag && TestAbandoned();
+		bool flag3 = !skipAbandoned && TestAbandoned();
 		CheckAddSpecialState(flag3, Game.I.specialStatesHandler.AbandonedBSS);
 		if (ALLOW_CHECK_FUTURE_ABANDONED)
 		{
 			// The static flag is raised only around this second test so that it checks the future
 			// outcome. The icon is set only when the building is not already abandoned.
 			CHECK_FOR_FUTURE_ABANDONED = true;
-			flag3 = !flag && !flag3 && TestAbandoned();
+			flag3 = !skipAbandoned && !flag3 && TestAbandoned();
 			CHECK_FOR_FUTURE_ABANDONED = false;
 			if (flag3)
 			{
@@ -909,16 +908,16 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		}
 		// The old reachability is captured before the state is updated, so a change in either
 		// direction can be detected.
-		bool num = HasSpecialState(Game.I.specialStatesHandler.UnreachableBSS);
-		bool flag4 = TestUnreachable();
-		CheckAddSpecialState(flag4, Game.I.specialStatesHandler.UnreachableBSS);
-		if (num && !flag4)
+		bool wasUnreachable = HasSpecialState(Game.I.specialStatesHandler.UnreachableBSS);
+		bool isUnreachable = TestUnreachable();
+		CheckAddSpecialState(isUnreachable, Game.I.specialStatesHandler.UnreachableBSS);
+		if (wasUnreachable && !isUnreachable)
 		{
 			// On becoming reachable a road is built. On becoming unreachable any existing road is
 			// deleted.
 			currentRoad = Game.I.mapController.BuildNewRoadTo(transform.position, this);
 		}
-		else if (!num & flag4 && currentRoad != null)
+		else if (!wasUnreachable & isUnreachable && currentRoad != null)
 		{
 			Game.I.mapController.DeleteRoad(currentRoad);
 			currentRoad = null;
@@ -1067,13 +1066,13 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 			List<ParameterizedTrait> list = building.GatherAllBuildingTraits();
 			for (int i = 0; i < list.Count; i++)
 			{
-				ParameterizedTrait parameterizedTrait = list[i];
-				List<Cell> neighboursForTraits = Game.I.grid.GetNeighboursForTraits(building.terrain.cell, ((BuildingTrait)(object)parameterizedTrait.trait).conditionGridType);
+				ParameterizedTrait trait = list[i];
+				List<Cell> neighboursForTraits = Game.I.grid.GetNeighboursForTraits(building.terrain.cell, ((BuildingTrait)trait.trait).conditionGridType);
 				for (int j = 0; j < neighboursForTraits.Count; j++)
 				{
 					if (neighboursForTraits[j].Match(terrain.cell))
 					{
-						paramTraitsCache.Add(parameterizedTrait);
+						paramTraitsCache.Add(trait);
 						break;
 					}
 				}
