@@ -109,8 +109,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		}
 		else if (CurrentBuildingStage == 0)
 		{
-			List<Resource> buildCost = BuildCost;
-			ReserveSpending(action, buildCost);
+			ReserveSpending(action, BuildCost);
 		}
 		InitialiseInOutResources();
 		UpdateOutputResources();
@@ -122,17 +121,17 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 	/// </summary>
 	public bool IsSusceptibleToSS(BuildingSpecialStateDefinition bssDef)
 	{
-		bool flag = false;
-		List<ParameterizedTrait> list = GatherAllAffectingBuildingTraits();
-		for (int i = 0; i < list.Count; i++)
+		bool susceptible = false;
+		List<ParameterizedTrait> traits = GatherAllAffectingBuildingTraits();
+		for (int i = 0; i < traits.Count; i++)
 		{
-			if (list[i].IsSusceptibleToSS(bssDef))
+			if (traits[i].IsSusceptibleToSS(bssDef))
 			{
-				flag = true;
+				susceptible = true;
 				break;
 			}
 		}
-		return flag;
+		return susceptible;
 	}
 	public bool BlocksSS(BuildingSpecialStateDefinition bssDef)
 	{
@@ -141,26 +140,26 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		{
 			return false;
 		}
-		bool flag = false;
-		List<ParameterizedTrait> list = GatherAllAffectingBuildingTraits();
-		for (int i = 0; i < list.Count; i++)
+		bool blocks = false;
+		List<ParameterizedTrait> traits = GatherAllAffectingBuildingTraits();
+		for (int i = 0; i < traits.Count; i++)
 		{
-			if (list[i].BlocksSpecialState(bssDef))
+			if (traits[i].BlocksSpecialState(bssDef))
 			{
-				flag = true;
+				blocks = true;
 				break;
 			}
 		}
-		return flag;
+		return blocks;
 	}
 	public void ApplyWind(float currentWindForce)
 	{
 		// Sprite tick speed uses the magnitude, so wind from either side animates equally; the
 		// effects receive the signed force.
-		float num = Mathf.Abs(currentWindForce);
+		float windSpeed = Mathf.Abs(currentWindForce);
 		if (definition.AffectedByWind)
 		{
-			feedback.buildingSpriteFeedback.buildingComposite.SetTickSpeed(num);
+			feedback.buildingSpriteFeedback.buildingComposite.SetTickSpeed(windSpeed);
 		}
 		if (activeFXGo != null)
 		{
@@ -330,13 +329,11 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 	{
 		for (int i = 0; i < SpendingResLists.Count; i++)
 		{
-			WorkResList workResList = SpendingResLists[i];
-			RegisterPendingModifications(workResList, typesToRefresh);
+			RegisterPendingModifications(SpendingResLists[i], typesToRefresh);
 		}
 		for (int j = 0; j < GainingResLists.Count; j++)
 		{
-			WorkResList workResList2 = GainingResLists[j];
-			RegisterPendingModifications(workResList2, typesToRefresh);
+			RegisterPendingModifications(GainingResLists[j], typesToRefresh);
 		}
 	}
 	private void RegisterPendingModifications(WorkResList resList, HashSet<ResourceType> typesToRefresh)
