@@ -152,10 +152,10 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         dragger.AddNewMovementToCourse<CustomActionMovement>(course, 0.5f).customAction = () => {
             dragger.StartDragging(dragged);
         };
-        var res = dragger.AddNewMovementToCourse<TravelToPointMovement>(course, 0);
-		res.animChoice = AnimChoice.Transport;
+        var dropMovement = dragger.AddNewMovementToCourse<TravelToPointMovement>(course, 0);
+		dropMovement.animChoice = AnimChoice.Transport;
 
-        res.worldPos = GetWaitFrontPosition(0);
+        dropMovement.worldPos = GetWaitFrontPosition(0);
 
         // Burying or imprisoning drops the creature at an inner graphics pivot taken from an
         // occupied inner slot, not at the wait position in front.
@@ -168,7 +168,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 				// The pivot is in pixels, relative to the building's position.
 				Vector3 worldPos = transform.position + (Vector3)ViewGrid.PixelToWorld(definition.InnerGraphicsPivots[slot]);
 
-				res.worldPos = worldPos;
+				dropMovement.worldPos = worldPos;
 			}
         }
 
@@ -230,12 +230,12 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
             if (depletionTrait != null)
             {
-                AffinityTerrain_BuildingTrait affinityTerrain_BuildingTrait = depletionTrait.trait as AffinityTerrain_BuildingTrait;
+                AffinityTerrain_BuildingTrait depletionAffinity = depletionTrait.trait as AffinityTerrain_BuildingTrait;
                 // Hunting buildings only take creatures whose home cell is within the depletion
                 // trait's Range by walk distance, with water allowed for work-on-water traits.
                 // Without such a trait the list stays unfiltered and an error is logged.
                 nonOccupiedCreatures = nonOccupiedCreatures.LWhere(c =>
-                    Game.I.grid.WalkDistanceIn(terrain.cell, c.CurrentHomeTerrain.cell, affinityTerrain_BuildingTrait.Range,
+                    Game.I.grid.WalkDistanceIn(terrain.cell, c.CurrentHomeTerrain.cell, depletionAffinity.Range,
                         norm1optimization: true, Grid.TRAITS_WORK_ON_WATER));
             }
             else
@@ -272,7 +272,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         }
 
         // This uses Unity's object truth test, so a destroyed creature counts as not found.
-        return (bool)foundCreature;
+        return foundCreature;
     }
 
     public void RefreshOccupiedCreature()
@@ -310,7 +310,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         {
             if (!CanOccupyCreature(cDef, inRange, out Creature _foundCreature))
             {
-                if((bool)cDef)
+                if (cDef)
                     UnityEngine.Debug.LogError("Could not find Input creature with cDef "+(cDef != null ? cDef.name : "NULL"));
                 return null;
             }
@@ -630,19 +630,19 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         // with no race never qualifies.
         if (definition.IsDwelling())
         {
-            BuildingDwelling _this = this as BuildingDwelling;
+            BuildingDwelling dwelling = this as BuildingDwelling;
 
-            bool foundDieResource = false;
+            bool foundEdibleInput = false;
             foreach (var resExchange in definition.InputResources(exchangeId, false))
             {
-                if (_this.DwellingRace != null && _this.DwellingRace.CanEat(resExchange.type))
+                if (dwelling.DwellingRace != null && dwelling.DwellingRace.CanEat(resExchange.type))
                 {
-                    foundDieResource = true;
+                    foundEdibleInput = true;
                     break;
                 }
             }
 
-            if (!foundDieResource)
+            if (!foundEdibleInput)
                 return false;
         }
 
