@@ -250,27 +250,27 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
     /// </summary>
     public int RecomputeMaxHipoints(bool refreshMaxOnly = false)
     {
-        int MaxHitpoints = definition.Hitpoints;
-        MaxHitpoints += definition.ValueFromTraits<HitpointsBonus_BuildingTrait>();
-        terrain.FilterMaxHitpoints(ref MaxHitpoints);
+        int maxHitpoints = definition.Hitpoints;
+        maxHitpoints += definition.ValueFromTraits<HitpointsBonus_BuildingTrait>();
+        terrain.FilterMaxHitpoints(ref maxHitpoints);
 
         // On the very first call prevMaxHitpoints is 0, so delta equals the whole max. Reading
         // MaxHitpoints therefore has a side effect: every read updates prevMaxHitpoints and may
         // change CurrentHitpoints.
-        int delta = MaxHitpoints - prevMaxHitpoints;
+        int delta = maxHitpoints - prevMaxHitpoints;
         // While loading, current hit points come from save data and are left alone;
         // prevMaxHitpoints is still updated so the next delta starts from the loaded max.
         if (!refreshMaxOnly && !Game.I.IsCurrentlyLoading)
         {
-            int A = CurrentHitpoints;
-            CurrentHitpoints = Mathf.Clamp(CurrentHitpoints + delta, 0, MaxHitpoints);
-            if (CurrentHitpoints != A) { Print($"CHANGED CURRENT from {A} to {CurrentHitpoints} prevMax: {prevMaxHitpoints} Max: {MaxHitpoints} current: {CurrentHitpoints} delta: {delta}"); }
+            int previousHitpoints = CurrentHitpoints;
+            CurrentHitpoints = Mathf.Clamp(CurrentHitpoints + delta, 0, maxHitpoints);
+            if (CurrentHitpoints != previousHitpoints) { Print($"CHANGED CURRENT from {previousHitpoints} to {CurrentHitpoints} prevMax: {prevMaxHitpoints} Max: {maxHitpoints} current: {CurrentHitpoints} delta: {delta}"); }
         }
         // Must be stored after the clamp so the next call measures only the new change; storing it
         // earlier would make delta always 0.
-        prevMaxHitpoints = MaxHitpoints;
+        prevMaxHitpoints = maxHitpoints;
 
-        return MaxHitpoints;
+        return maxHitpoints;
 
     }
     public bool IsDamaged { get { return IsBuilt && CurrentHitpoints < MaxHitpoints; } }
@@ -602,9 +602,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                 smokeFX = Game.I.specialFXHandler.SpawnFX(Game.I.specialFXHandler.smokeEffectFX).GetComponent<FXSmoke>();
                 smokeFX.transform.SetParent(this.transform);
             }
-            // 0.015625 is 1/64, which converts the pixel position to world units at 64 pixels per
-            // unit.
-            smokeFX.transform.localPosition = definition.smokePosition * 0.015625f;
+            // The pixel size converts the pixel position to world units.
+            smokeFX.transform.localPosition = definition.smokePosition * ViewGrid.PIXEL_SIZE;
             
             smokeFX.SetSmokeParameters(definition.smokeRate, definition.smokeGradient);
         }
@@ -624,7 +623,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
     {
         if (smokeFX != null)
         {
-            smokeFX.transform.localPosition = definition.smokePosition * 0.015625f;
+            smokeFX.transform.localPosition = definition.smokePosition * ViewGrid.PIXEL_SIZE;
         }
     }
     bool builtAlready = false;
@@ -1029,14 +1028,14 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
     /// </summary>
     private void RefreshReservedValues(List<int> prevResOutputs)
     {
-        foreach(var workJobTypes in GainingResLists)
+        foreach(var resList in GainingResLists)
         {
-            if(workJobTypes.WorkAction == WorkAction.Use)
+            if(resList.WorkAction == WorkAction.Use)
             {
                 bool respChanged = false;
-                for(int i = 0; i < workJobTypes.Resources.Count; ++i)
+                for(int i = 0; i < resList.Resources.Count; ++i)
                 {
-                    if(workJobTypes.Resources[i].max != prevResOutputs[i])
+                    if(resList.Resources[i].max != prevResOutputs[i])
                     {
                         respChanged = true;
                     }
@@ -1044,9 +1043,9 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                 if (respChanged)
                 {
                     Debug.LogError("RESOURCES CHANGED FOR " + name, gameObject);
-                    for(int i = 0; i < workJobTypes.Resources.Count; ++i)
+                    for(int i = 0; i < resList.Resources.Count; ++i)
                     {
-                        var res = workJobTypes.Resources[i];
+                        var res = resList.Resources[i];
                         Game.I.resourcesHandler.Remove(res.type, prevResOutputs[i]);
                         Game.I.resourcesHandler.Add(res, false);
                     }
@@ -1077,8 +1076,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
             }
 
             float val = 0;
-            var flag = FilterByAllDynamicTraits(outputResources[i], ref val, updateValue: false);
-            if (!flag)
+            var fulfilsDynamicTraits = FilterByAllDynamicTraits(outputResources[i], ref val, updateValue: false);
+            if (!fulfilsDynamicTraits)
             {
 
                 if (verbose)
