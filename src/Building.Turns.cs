@@ -26,9 +26,9 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                 Resource resource = outputResources[i];
 
                 ParameterizedTrait trait = null;
-                foreach (ParameterizedTrait buildingPrasableTrait in definition.AllTraits.r) {
-                    if (buildingPrasableTrait.trait is ProducesX_BuildingTrait) {
-                        trait = buildingPrasableTrait;
+                foreach (ParameterizedTrait parTrait in definition.AllTraits.r) {
+                    if (parTrait.trait is ProducesX_BuildingTrait) {
+                        trait = parTrait;
                         break;
                     }
                 }
@@ -96,7 +96,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         // DynamicTraits.Pairs changes the result.
         foreach (DynamicTraits.TraitPair traitPair in dTraits.Pairs) {
             bool resourceWasInOutput;
-            float delta = newVal;
+            float previousValue = newVal;
             newVal = traitPair.ptr.GetOutputResourcesValue(res.type, newVal, definition, terrain, out resourceWasInOutput);
 
             // A trait that is required for any output stops the chain here: later traits are not
@@ -107,8 +107,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                 return false;
             }
             #pragma warning disable CS0162
-            if (updateValue && BuildingDefinition.DEBUG_OUT_RESOURCE_COMPOSITION && delta != newVal) {
-                Cat.Debug.Log($"{name} out from {delta} to {newVal} due to trait " +
+            if (updateValue && BuildingDefinition.DEBUG_OUT_RESOURCE_COMPOSITION && previousValue != newVal) {
+                Cat.Debug.Log($"{name} out from {previousValue} to {newVal} due to trait " +
                            $"{traitPair.ptr.trait.name} lvl {traitPair.ptr.Level}");
             }
             #pragma warning restore CS0162
@@ -168,9 +168,9 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         if (infoUI == null) {
             infoUI = Game.I.buildingsHandler.GetBuildingInfoUIForTerrain(terrain);
         }
-        // 0.015625 is 1/64, so an offset setting of 64 places the info UI one unit above the
+        // The offset is in pixels, so a setting of 64 places the info UI one unit above the
         // building.
-        infoUI.SetFollowing(transform, Vector3.up * (0.015625f * GConfig.I.buildingInfoUIOffset));
+        infoUI.SetFollowing(transform, Vector3.up * (ViewGrid.PIXEL_SIZE * GConfig.I.buildingInfoUIOffset));
         infoUI.Hide();
         RefreshTraitsUI();
         infoUI.SetName(definition.GetPrettyName());
@@ -317,7 +317,6 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         }
         
         // PREVIOUS ACTIVATION STATE
-         bool _wasActivatedLastTurn = this._wasActivatedLastTurn;
          if (DEBUG_CONSTRUCTION) Print($"Was this activated before? {_wasActivatedLastTurn}");
 
          if (DEBUG_CONSTRUCTION) Print($"Do we want this to be active? {_weWantThisActivated}");
