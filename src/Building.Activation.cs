@@ -270,8 +270,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         int param = pipo.WorkingBuilding.ActionChoice.param;
         Building building = pipo.WorkingBuilding;
 
-        // A zero workAction is treated as Use.
-        if (workAction == 0) workAction = WorkAction.Use;
+        // NONE is treated as Use.
+        if (workAction == WorkAction.NONE) workAction = WorkAction.Use;
 
         var workablePipsList = Game.I.pipsHandler.GetWorkableFreePips(building, workAction, param).ToList();
 
