@@ -335,8 +335,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         if (success)
         {
             // Only a picked worker gets the action's turn cost passed on, and Use never does.
-            int speedTs = fromPicking && action.Action != WorkAction.Use ? actLogic.Cost(true).Turns : 0;
-            ActionChoice.AssignAction(action.Action, action.Param, ged, speedTs);
+            int nTurns = fromPicking && action.Action != WorkAction.Use ? actLogic.Cost(true).Turns : 0;
+            ActionChoice.AssignAction(action.Action, action.Param, ged, nTurns);
 
             Game.I.resourcesPoolGui.UpdateModificationsDueToBuilding(this);
 
@@ -704,7 +704,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
     #region BUILDING PHASE
 
-    // NActionSteps are just relative to the last commit
+    // nSteps are just relative to the last commit
     // Example: two workers, one with decoration
     // use time = 3.
     // Each use will advance 3/2 of a stage
@@ -712,9 +712,9 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
     // FPart + Nworkers >= 1   --> +1
     // FPart -= 1
     // RTOTS --> full worker hitpoint invest
-    public void AdvanceTargetBuildingStage(int NActionSteps)
+    public void AdvanceTargetBuildingStage(int nSteps)
     {
-        AdvanceTargetBuildingStageBy(NActionSteps);
+        AdvanceTargetBuildingStageBy(nSteps);
     }
 
     // Also sets the new building stage correctly,
@@ -764,7 +764,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
             msgKey = "msg_building_repaired";
         }
 
-        ShortMessageGUI.AddMessage(LocalizationEngine.GetText(msgKey, definition.GetPrettyName()), (GameElementDefinition) definition, this);
+        ShortMessageGUI.AddMessage(LocalizationEngine.GetText(msgKey, definition.GetPrettyName()), definition, this);
 
         if (!Game.I.SaveGameData.CurrentlyLoading)
             Game.I.statisticsHandler.Increment(StatisticType.N_BUILDINGS_BUILT, definition.UNIQUE_ENTITY_ID, 1);
@@ -988,8 +988,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
         for (int i = 0; i < from.Length; i++)
         {
-            Resource frI = from[i];
-            copy[i] = new Resource(frI.type, frI.current);
+            Resource resource = from[i];
+            copy[i] = new Resource(resource.type, resource.current);
         }
 
         return copy;
@@ -1001,8 +1001,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
         for (int i = 0; i < from.Count; i++)
         {
-            Resource frI = from[i];
-            copy.Add(new Resource(frI.type, frI.current));
+            Resource resource = from[i];
+            copy.Add(new Resource(resource.type, resource.current));
         }
 
         return copy;
@@ -1098,23 +1098,23 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         }
         for (int i = 0; i < SpendingResLists.Count; i++)
         {
-            WorkResList cons_sList = SpendingResLists[i];
-            for (int j = 0; j < cons_sList.Resources.Count; j++)
+            WorkResList spendingList = SpendingResLists[i];
+            for (int j = 0; j < spendingList.Resources.Count; j++)
             {
-                cons_sList.Resources[j].SetToMaximum();
-                feedback.SpendResource(j, cons_sList.Resources[j]);
+                spendingList.Resources[j].SetToMaximum();
+                feedback.SpendResource(j, spendingList.Resources[j]);
             }
-            RegisterPendingModifications(cons_sList, Game.I.resourcesPoolGui.PendingTypes);
+            RegisterPendingModifications(spendingList, Game.I.resourcesPoolGui.PendingTypes);
         }
         SpendingResLists.Clear();
         for (int i = 0; i < GainingResLists.Count; i++)
         {
-            WorkResList cons_pList = GainingResLists[i];
-            for (int j = 0; j < cons_pList.Resources.Count; j++)
+            WorkResList gainingList = GainingResLists[i];
+            for (int j = 0; j < gainingList.Resources.Count; j++)
             {
-                feedback.ProduceResource(cons_pList.Resources[j], j);
+                feedback.ProduceResource(gainingList.Resources[j], j);
             }
-            RegisterPendingModifications(cons_pList, Game.I.resourcesPoolGui.PendingTypes);
+            RegisterPendingModifications(gainingList, Game.I.resourcesPoolGui.PendingTypes);
         }
         GainingResLists.Clear();
 
