@@ -76,38 +76,38 @@ public class BuildingCostsUI : MonoBehaviour
 	{
 		// An empty or null list counts as no cost: with noCostTr set, the placeholder shows and
 		// the pop-up container stays active; without it, the container is hidden.
-		bool flag = resources.HasElements();
+		bool hasCost = resources.HasElements();
 		if (noCostTr != null)
 		{
-			noCostTr.SetActive(!flag);
+			noCostTr.SetActive(!hasCost);
 			costPopUpsDummyTr.SetActive(true);
 		}
 		else
 		{
-			costPopUpsDummyTr.SetActive(flag);
+			costPopUpsDummyTr.SetActive(hasCost);
 		}
-		int num = 0;
-		if (flag)
+		int shownCount = 0;
+		if (hasCost)
 		{
 			for (int i = 0; i < resources.Count; i++)
 			{
 				Resource r = resources[i];
 				// Costs beyond the number of child pop-ups are dropped with a warning rather than
 				// throwing; the remaining pop-ups are hidden below.
-				if (num >= this.costPopUps.Length)
+				if (shownCount >= this.costPopUps.Length)
 				{
 					Cat.Debug.LogWarning(string.Format("WARNING: we have buildings that need more than {0} resources as a cost but not enough UIs", this.costPopUps.Length));
 					break;
 				}
 				ResourcePopUp resourcePopUp;
-				if (num < this.costPopUps.Length)
+				if (shownCount < this.costPopUps.Length)
 				{
-					resourcePopUp = this.costPopUps[num];
+					resourcePopUp = this.costPopUps[shownCount];
 					resourcePopUp.Show();
 				}
 				else
 				{
-					resourcePopUp = this.costPopUps[num];
+					resourcePopUp = this.costPopUps[shownCount];
 				}
 				resourcePopUp.showMax = true;
 				resourcePopUp.prependSign = withSign;
@@ -121,19 +121,19 @@ public class BuildingCostsUI : MonoBehaviour
 				// Positive-sign lists are gains, so they are never marked as unaffordable.
 				if (this.checkResourcesAvailable && !positiveSign)
 				{
-					bool flag2 = !Game.I.resourcesHandler.CanPayFor(r);
-					resourcePopUp.SetAvailabilityState(!flag2);
+					bool cannotPay = !Game.I.resourcesHandler.CanPayFor(r);
+					resourcePopUp.SetAvailabilityState(!cannotPay);
 				}
 				else
 				{
 					resourcePopUp.SetAvailabilityState(true);
 				}
-				num++;
+				shownCount++;
 			}
 		}
 		// Pop-ups left over from a longer previous list are hidden, and their sign icons are
 		// cleared so a later reuse does not inherit them.
-		for (int j = num; j < costPopUps.Length; j++)
+		for (int j = shownCount; j < costPopUps.Length; j++)
 		{
 			costPopUps[j].Hide();
 			if (ObjectUtils.NotNull(costPopUps[j].signIcon))
@@ -240,16 +240,16 @@ public class BuildingCostsUI : MonoBehaviour
 				actionNumber = b.StagesLeftToBuild;
 			}
 			// True once the action has advanced, e.g. 2 turns remaining of 5 total.
-			bool flag = actionNumber < actionCost.Turns;
+			bool actionStarted = actionNumber < actionCost.Turns;
 			actionIsGain = actionLogic.IsGainAction;
 			// When showing progress on a started action, its resources are treated as already paid
 			// and left out.
-			if (!showCurrent || !flag)
+			if (!showCurrent || !actionStarted)
 			{
 				list.AddRange(actionCost.Resources);
 			}
 			// Workers needed only to start are not shown once the action is under way.
-			if (showCurrent && actionLogic.Definition.NeededWorkersOnlyToStart && flag)
+			if (showCurrent && actionLogic.Definition.NeededWorkersOnlyToStart && actionStarted)
 			{
 				nWorkers = 0;
 			}
