@@ -66,14 +66,14 @@ public class AnimCursor : IAnimation {
 	}
 
 	public void Play(AnimChoice anim, bool stopFrame = false, int stopFrameIndex = 0, bool instantChange = false) {
-		SpriteSwapAnimation anim2;
-		if (!Animator.animchoiceDict.TryGetValue(anim, out anim2)) {
+		SpriteSwapAnimation swapAnim;
+		if (!Animator.animchoiceDict.TryGetValue(anim, out swapAnim)) {
 			if (VERBOSE) {
 				Debug.LogWarning(string.Format("NO ANIMNAME OF ENUM {0} FOR {1}", anim, Animator.name));
 			}
 			return;
 		}
-		this.Play(anim2, stopFrame, stopFrameIndex, instantChange);
+		this.Play(swapAnim, stopFrame, stopFrameIndex, instantChange);
 	}
 
 	public void Play(SpriteSwapAnimation anim, bool stopFrame = false, int stopFrameIndex = 0, bool instantChange = false) {

@@ -109,13 +109,13 @@ public class CreaturesRecapMenu : MonoBehaviour
 			return; 
 		}
 
-		CreatureRecapInfoUI casted = current.GetComponent<CreatureRecapInfoUI>();
+		CreatureRecapInfoUI focusedEntry = current.GetComponent<CreatureRecapInfoUI>();
 		
 		// While drilled into one entry its select icon stays hidden; otherwise the focused entry
 		// shows it.
 		if (!focusingOnPip)
 		{
-			casted.selectControllerIconUI.SetActive(true);
+			focusedEntry.selectControllerIconUI.SetActive(true);
 		}
 
 		if (StaticInput.ButtonMainDown && !focusingOnPip)
@@ -125,11 +125,11 @@ public class CreaturesRecapMenu : MonoBehaviour
 			// entry.
 			CloseMessageMenuButton.enabled = false;
 
-			StaticInput.ForceInGameStartFocusOn(casted.FocusGroup);
-			casted.nameTextUI.focusedByController = true;
+			StaticInput.ForceInGameStartFocusOn(focusedEntry.FocusGroup);
+			focusedEntry.nameTextUI.focusedByController = true;
 			
-			casted.nameControllerIconUI.SetActive(true);
-			casted.selectControllerIconUI.SetActive(false);
+			focusedEntry.nameControllerIconUI.SetActive(true);
+			focusedEntry.selectControllerIconUI.SetActive(false);
 		}
 		
 		if (StaticInput.InputDown(GameInput.back) && focusingOnPip)
@@ -138,9 +138,9 @@ public class CreaturesRecapMenu : MonoBehaviour
 			CloseMessageMenuButton.enabled = true;
 
 			StaticInput.ForceInGameStartFocusOn(ListFocusGroup);
-			casted.nameTextUI.focusedByController = false;
+			focusedEntry.nameTextUI.focusedByController = false;
 			
-			casted.nameControllerIconUI.SetActive(false);
+			focusedEntry.nameControllerIconUI.SetActive(false);
 		}
 	}
 
