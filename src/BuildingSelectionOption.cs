@@ -23,12 +23,12 @@ using System.Linq;
         public override List<Building> Select(bool checkOnly)
         {
             List<Building> actualTargets = new List<Building>();
-            List<Building> focusTags = GetFocusBuildings();
+            List<Building> focusBuildings = GetFocusBuildings();
             // Without a focus building there is no centre, so nothing is selected.
-            if (focusTags.Count == 0)
+            if (focusBuildings.Count == 0)
                 return actualTargets;
 
-            Building selected = RandomUtilities.ChooseOne(focusTags);
+            Building selected = RandomUtilities.ChooseOne(focusBuildings);
             List<Cell> possibleTargets = EventSelectorHelper.SelectAroundCell(selected.Terrain.cell, localRadius);
             if (possibleTargets.Count == 0)
                 return actualTargets;
@@ -67,11 +67,11 @@ using System.Linq;
         public override List<Building> Select(bool checkOnly)
         {
             List<Building> actualTargets = new List<Building>();
-            List<MapTerrain> focusTags = GetFocusTargets();
-            if (focusTags.Count == 0)
+            List<MapTerrain> focusTerrains = GetFocusTargets();
+            if (focusTerrains.Count == 0)
                 return actualTargets;
 
-            MapTerrain selected = RandomUtilities.ChooseOne(focusTags);
+            MapTerrain selected = RandomUtilities.ChooseOne(focusTerrains);
             List<Cell> possibleTargets = EventSelectorHelper.SelectAroundCell(EventSelectorHelper.TerrainToCell(selected), localRadius);
             if (possibleTargets.Count == 0)
                 return actualTargets;
@@ -102,9 +102,8 @@ using System.Linq;
 
         public List<Building> ChooseByCondition(List<Building> availableBuildings)
         {
-            List<Building> selected = new List<Building>();
             // MinByAll keeps every tie, so several equally close buildings can all be candidates.
-            return availableBuildings.MinByAll(b => (float)EventSelectorHelper.GetMinimumDistanceFromBuilding(b, closestBuildingFilters)).ToList();
+            return availableBuildings.MinByAll(b => EventSelectorHelper.GetMinimumDistanceFromBuilding(b, closestBuildingFilters)).ToList();
         }
 
         public override List<Building> Select(bool checkOnly)
@@ -117,9 +116,7 @@ using System.Linq;
             // plain closest list.
             FilterWithAttraction(availableTargets, prior, out prior3, out prior2);
 
-            List<Building> actualTargets = EventSelectorHelper.SelectNumber(ChooseByCondition(availableTargets), this, prior, prior2, prior3);
-
-            return actualTargets;
+            return EventSelectorHelper.SelectNumber(ChooseByCondition(availableTargets), this, prior, prior2, prior3);
         }
     }
 #endregion
@@ -145,7 +142,7 @@ using System.Linq;
         {
             List<Building> selected = new List<Building>();
 
-            selected = availableBuildings.MinByAll(b => (float)EventSelectorHelper.GetMinimumDistanceFromTerrains(b, closestTerrainFilters)).ToList();
+            selected = availableBuildings.MinByAll(b => EventSelectorHelper.GetMinimumDistanceFromTerrains(b, closestTerrainFilters)).ToList();
             // A MaxDistance of 0 or less means no cap; otherwise ties farther than the cap are
             // dropped, which may leave the list empty.
             if (MaxDistance > 0)
@@ -160,9 +157,7 @@ using System.Linq;
             List<Building> prior3, prior2;
             FilterWithAttraction(availableTargets, prior, out prior3, out prior2);
 
-            List<Building> actualTargets = EventSelectorHelper.SelectNumber(ChooseByCondition(availableTargets), this, prior, prior2, prior3);
-
-            return actualTargets;
+            return EventSelectorHelper.SelectNumber(ChooseByCondition(availableTargets), this, prior, prior2, prior3);
         }
     }
 #endregion
@@ -392,9 +387,7 @@ using System.Linq;
 
         public override List<Building> Select(bool checkOnly)
         {
-            List<Building> actualTargets = EventSelectorHelper.SelectNumber(GetPossibleTargets(), this);
-
-            return actualTargets;
+            return EventSelectorHelper.SelectNumber(GetPossibleTargets(), this);
         }
     }
 #endregion
