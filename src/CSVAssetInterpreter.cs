@@ -568,13 +568,13 @@ public partial class CSVAssetInterpreter
                     case "tagactinv":
                         var tagstrinv_actor = tag_value.Split(',');
                         var invlabelAssignments = new List<LabelDefinition>();
-                        foreach (var tagstrActorl in tagstrinv_actor)
+                        foreach (var tagstrActor in tagstrinv_actor)
                         {
-                            var labelDef = labels_dict.SafeGet("label_" + tagstrActorl);
+                            var labelDef = labels_dict.SafeGet("label_" + tagstrActor);
 
                             if (labelDef == null)
                             {
-                                UnityEngine.Debug.LogError("Could not find label named " + tagstrActorl);
+                                UnityEngine.Debug.LogError("Could not find label named " + tagstrActor);
                                 continue;
                             }
 
@@ -707,7 +707,7 @@ public partial class CSVAssetInterpreter
         {
             Cat.Debug.LogWarning($"Could not find {typeof(T)} in {eventLogicPrefab.name}");
         }
-        foundEffect = effect as EventEffect;
+        foundEffect = effect;
         return effect;
     }
 
@@ -722,7 +722,7 @@ public partial class CSVAssetInterpreter
         {
             effect = go.AddComponent<T>();
         }
-        foundEffect = effect as EventEffect;
+        foundEffect = effect;
         return effect;
     }
 
