@@ -70,8 +70,7 @@ public class AdjacentToTerrainTerrainEventSelector : TerrainEventSelector
         private bool CheckAdjacentFilter(MapTerrain t)
         {
             bool res = false;
-            Cell tempCell = t.cell;
-            List<Cell> neigh = Game.I.grid.GetNeighbours(tmpNeighs, tempCell, 1, 0, allowOuterCells, false);
+            List<Cell> neigh = Game.I.grid.GetNeighbours(tmpNeighs, t.cell, 1, 0, allowOuterCells, false);
             foreach (var ngCell in neigh)
             {
                 var ngTerr = Game.I.mapController.GetTerrainSelectable(ngCell);

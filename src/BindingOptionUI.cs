@@ -32,7 +32,7 @@ public class BindingOptionUI : OptionUI, IPointerClickHandler
     {
         if (keyUI != null)
         {
-            keyUI.Text = IsWaitingForKey ? "..." : ((KeyCode)(int)Key).ToString();
+            keyUI.Text = IsWaitingForKey ? "..." : ((KeyCode)Key).ToString();
         }
     }
 
@@ -69,7 +69,7 @@ public class BindingOptionUI : OptionUI, IPointerClickHandler
             Input.ResetInputAxes();
             if (key != KeyCode.Escape)
             {
-                Key = (SharedKey)(int)key;
+                Key = (SharedKey)key;
                 onValueChanged?.Invoke((int)key);
             }
             ShowKey();

@@ -241,7 +241,6 @@ public class CameraZoomer : GameVisualElement
                 //Panning by dragging with mouse
                 if (EnablePanningButton)
                 {
-                    int button = 18;
                     if (StaticInput.InputDown(GameInput.cameraPan))
                     {
                         // The drag works from the press point and the camera position at that
@@ -251,7 +250,7 @@ public class CameraZoomer : GameVisualElement
                         startDragCameraPos = CameraPos;
                     }
 
-                    if (StaticInput.InputKeep((GameInput)button))
+                    if (StaticInput.InputKeep(GameInput.cameraPan))
                     {
                         currentDragPos = Input.mousePosition;
 
