@@ -19,7 +19,7 @@ public class EffectRecapUI : GameUIElement
     /// </summary>
     public bool isAgepedia = false;
 
-    //#20988 SHOW OUTCOMES IN EVENTS
+    // Test switch: also show result texts for story events.
     public static bool TEST_RESULT_EVENT_TEXT = false;
 
     private Ref<OhTooltip> _tooltip;
@@ -211,7 +211,6 @@ public class EffectRecapUI : GameUIElement
         // Runs after every line is added so the layout sizes to the final content.
         infoUI.RefreshFitters();
 
-        //#20988 SHOW OUTCOMES IN EVENTS  
         // Normally result text shows for roles and apocalypse events, not for story events.
         // This will allow me to show it for story events (testing only).
         if (!showResult && TEST_RESULT_EVENT_TEXT)
@@ -281,7 +280,6 @@ public class EffectRecapUI : GameUIElement
         string[] tpParams = null,
         float chance = 1f)
     {
-        int effectValueToShow = effectValue;
         bool useP = false; // postponed for later
 
         List<string> extraParams = new List<string>();
@@ -302,7 +300,7 @@ public class EffectRecapUI : GameUIElement
             ? LocKey.EMPTY()
             : new LocKey(tpKey, extraParams.ToArray());
         var feedback = new GameElementFeedback(effectSprite,
-            new ToggledInt(useP, effectValueToShow), 
+            new ToggledInt(useP, effectValue), 
             new LocKey(locKey, extraParams.ToArray()), 
             tooltipKey);
         // Showing a result marks the related definition as encountered, so it becomes discovered.
