@@ -36,8 +36,8 @@ public class ExecEffectMiniAnimation : AbstractMiniAnimation
 
 		if (areChoiceEffects)
 		{
-			var pceff = transform.GetComponentInParent<PoseChoiceEventEffect>();
-			yield return pceff.TriggerChoiceEffects(OnlyEffect);
+			var poseChoice = transform.GetComponentInParent<PoseChoiceEventEffect>();
+			yield return poseChoice.TriggerChoiceEffects(OnlyEffect);
 		}
 		else
 		{
@@ -113,7 +113,7 @@ public class ExecEffectMiniAnimation : AbstractMiniAnimation
 							var targetCreature = creatures[iCreature];
 							if (targetCreature is Worker && !targets.Contains(targetCreature))
 							{
-								((IGameplayElement) targetCreature).AddTag(actualTagAssignment.Trait, actualTagAssignment.Level,
+								targetCreature.AddTag(actualTagAssignment.Trait, actualTagAssignment.Level,
 									option, option2, relatedLabel);
 								// Action value grows by one tag's worth for each creature actually
 								// tagged.
