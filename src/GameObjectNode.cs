@@ -866,11 +866,10 @@ using Debug = UnityEngine.Debug;
         public override float GetOutputResourcesValue(ResourceType resType, float value, BuildingDefinition buildingDefinition, MapTerrain buildTerrain, out bool matched, int parameter, int[] parameters)
         {
             int rawScaleValue = Game.I.scalesHandler.GetRawValue(targetScale, true, true);
-            bool matches = false;
 
             // Normally the scale must reach the threshold. Inverted, it must be at or below it, so
             // a value equal to the threshold matches either way.
-            matches = rawScaleValue >= scaleMultiplier;
+            bool matches = rawScaleValue >= scaleMultiplier;
             if (inverted)
             {
                 matches = rawScaleValue <= scaleMultiplier;

@@ -12,8 +12,7 @@ public class GeneralPopUpSpawner : MonoBehaviour, IClearable
 
     public DeltaPopUp SpawnDeltaPopUp()
     {
-        var inst = SpawnOne(deltaPopupPrefab).GetComponent<DeltaPopUp>();
-        return inst;
+        return SpawnOne(deltaPopupPrefab).GetComponent<DeltaPopUp>();
     }
 
     /// <summary>
