@@ -149,9 +149,9 @@ public class EventClassChooser
         System.Collections.Generic.List<PredictedEventClass> predictions = new System.Collections.Generic.List<PredictedEventClass>();
         foreach (var ec in classes) {
             float chance = 0;
-            var cominUp = Game.I.eventController.EventComingUpFor(ec, naturesToConsiderForCircumstantial);
+            var comingUp = Game.I.eventController.EventComingUpFor(ec, naturesToConsiderForCircumstantial);
             var enabled = Game.I.scalesHandler.GetBalance(ec.scale).saveData.Enabled;
-            if (cominUp || !enabled) { //cancel circ predictions if the event will come up
+            if (comingUp || !enabled) { //cancel circ predictions if the event will come up
                 chance = 0;
             }
             else {

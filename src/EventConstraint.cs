@@ -125,10 +125,10 @@ public class HasPastEventOfTagEventConstraint : EventConstraint
         List<EventDefinition> pastEvents = EventController.Instance.GetPastEvents();
 
         bool found = false;
-        foreach (EventDefinition eventio in pastEvents)
+        foreach (EventDefinition pastEvent in pastEvents)
         {
             // Past event entries may be null, and they are skipped rather than counted.
-            if (eventio != null && eventio.HasTrait(eventTrait))
+            if (pastEvent != null && pastEvent.HasTrait(eventTrait))
             {
                 found = true;
                 break;

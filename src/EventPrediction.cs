@@ -727,8 +727,8 @@ public class EventPrediction
 
             // After arrival the strength recorded at arrival is used; before it, the scale's live
             // threat including the boss.
-            int VALUE = IsPassed() ? saveData.ArrivalStrength : Game.I.scalesHandler.ThreatWithBoss(ScaleDef); 
-            if (VALUE >= Config.MAX_SCALE_VALUE)
+            int strength = IsPassed() ? saveData.ArrivalStrength : Game.I.scalesHandler.ThreatWithBoss(ScaleDef); 
+            if (strength >= Config.MAX_SCALE_VALUE)
             {
                 return true;
             }

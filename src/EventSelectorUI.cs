@@ -9,21 +9,21 @@ public class EventSelectorUI : GameUIElement
     /// </summary>
     public void SetSelectors(EventDefinition eventDef)
     {
-        var selectors = EventController.LoadEventLogicPrefab(eventDef)
+        var selector = EventController.LoadEventLogicPrefab(eventDef)
             .GetComponent<EventSelector>();
         var infoUI = GetComponent<InfoContainerUI>();
         infoUI.SetTitle("selector", "info_event_selector");
-        if (selectors != null)
+        if (selector != null)
         {
-            Sprite icon = SpritesHandler.Instance.GetGameDefinitionSprite(selectors.DefinitionType);
+            Sprite icon = SpritesHandler.Instance.GetGameDefinitionSprite(selector.DefinitionType);
             List<string> selectorNumberParam = new List<string>();
             // The number text comes first, so tooltip parameters start at index 1.
-            selectorNumberParam.Add(selectors.NumberText);
-            if (selectors.TooltipParams != null)
-                selectorNumberParam.AddRange(selectors.TooltipParams);
+            selectorNumberParam.Add(selector.NumberText);
+            if (selector.TooltipParams != null)
+                selectorNumberParam.AddRange(selector.TooltipParams);
             infoUI.AddItem(icon, 
-                new LocKey(selectors.Key, selectorNumberParam.ToArray()),
-            new LocKey(selectors.TooltipKey, selectorNumberParam.ToArray()));
+                new LocKey(selector.Key, selectorNumberParam.ToArray()),
+            new LocKey(selector.TooltipKey, selectorNumberParam.ToArray()));
         }
     }
 }

@@ -89,18 +89,18 @@ public abstract class GenericListUI<U, D> : InteractableUIElement where U : Game
             List<U> componentsInChildren = gameObject.GetComponentsInChildren<U>(true).ToList();
             for (int j=0; j<componentsInChildren.Count; j++)
             {
-                U go = componentsInChildren[j];
+                U child = componentsInChildren[j];
                 // Popups and any child named "title" (in any case) stay out of the pool.
-                if (!(go is ResourcePopUp) && !(go.name.Equals("title", StringComparison.OrdinalIgnoreCase)))
+                if (!(child is ResourcePopUp) && !(child.name.Equals("title", StringComparison.OrdinalIgnoreCase)))
                 {
-                    spawnedUIs.Add(go);
+                    spawnedUIs.Add(child);
                 }
             }
             for (int i = 0; i < spawnedUIs.Count; i++)
             {
-                U g = spawnedUIs[i];
-                g.Hide();
-                uiStates[g] = false;
+                U element = spawnedUIs[i];
+                element.Hide();
+                uiStates[element] = false;
             }
             RefreshPage();
         }
