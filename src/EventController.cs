@@ -649,8 +649,8 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         int NTurns = GConfig.I.TargetEndGameDays_BeforeApocalypse;
         int delta = 20;
 
-        string report = "Event Chances:\n";
-        string report2 = "Simulation Result:\n";
+        string chancesReport = "Event Chances:\n";
+        string simulationReport = "Simulation Result:\n";
 
         int nLuckys = 0;
         for (int d = 1; d < NTurns; d += delta)
@@ -664,7 +664,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             EventNature nature = ChooseRndPredictionEventNature(chosenClass);
             EventDefinition ev = ChooseNewEvents(chosenClass, nature, false, false, false, null, true)[0];
 
-            report2 += string.Format("{0}: incoming? {1} Class {2} Nature {3}\n", d, hasPrediction, chosenClass, ev.Nature);
+            simulationReport += string.Format("{0}: incoming? {1} Class {2} Nature {3}\n", d, hasPrediction, chosenClass, ev.Nature);
             if (ev.Nature == EventNature.Lucky)
                 nLuckys++;
 
@@ -684,11 +684,11 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
 
             scalesString += "\n Event chosen: " + ev.name;
 
-            report += string.Format("{0}: Good {1}{2}\n", d, goodChance, scalesString);
+            chancesReport += string.Format("{0}: Good {1}{2}\n", d, goodChance, scalesString);
         }
 
-        Debug.Log(report);
-        Debug.Log(report2);
+        Debug.Log(chancesReport);
+        Debug.Log(simulationReport);
     }
 
     void CreateEventClassesDictionary()
@@ -843,9 +843,9 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         }
     
         // Inverse of ToTurnsBeforeArrival: ToDay(ToTurnsBeforeArrival(d)) == d.
-        int ToDay(int cd)
+        int ToDay(int turnsBeforeArrival)
         {
-            return cd + (TConfig.I.StartDay + 1);
+            return turnsBeforeArrival + (TConfig.I.StartDay + 1);
         }
         // end funcs
         
@@ -860,7 +860,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         seeded[ColdClass] = true;
         
         int daysBetweenVisions = GConfig.I.DaysBetweenFirstDestinyEvents;
-        int mod3 = 8;
+        int visionsPerInfraStep = 8;
         int offset = GConfig.I.DestinyStartOffset;
 
         // One vision every daysBetweenVisions days from the offset up to the apocalypse. For
@@ -873,8 +873,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
 
         Dictionary<ScaleDefinition, List<int>> scaleTicks = Game.I.scalesHandler.GetScaleThreatScenarioTicks();
         
-        int diffLeft = 0;
-        int moda3LeftToggle = 0;
+        int infraStep = 0;
         List<int> forcedDays = new List<int>();
         
         // The first bootstrap event is placed a fixed number of turns after the apocalypse vision.
@@ -931,14 +930,14 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             {
                 if (INFRA_EVENTS_AT_HIGHER_TURNS)
                 {
-                    // The toggle counter grows by one every mod3 visions, so infra events start at
-                    // i % 4 == 0, then also at 2, then 1, then 3, as the game goes on.
+                    // infraStep grows by one every visionsPerInfraStep visions, so infra events start
+                    // at i % 4 == 0, then also at 2, then 1, then 3, as the game goes on.
                     int mod4 = i % 4;
                     int altDay = offset + daysBetweenVisions * i + daysBetweenVisions / 3;
-                    if (mod4 == 0 && moda3LeftToggle > 0 || 
-                        mod4 == 2 && moda3LeftToggle > 1 ||
-                        mod4 == 1 && moda3LeftToggle > 2 ||
-                        mod4 == 3 && moda3LeftToggle > 3)
+                    if (mod4 == 0 && infraStep > 0 || 
+                        mod4 == 2 && infraStep > 1 ||
+                        mod4 == 1 && infraStep > 2 ||
+                        mod4 == 3 && infraStep > 3)
                     {
                         forcedDays.Add(altDay);
                         if (LOG_START_VISIONS)
@@ -962,8 +961,8 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
 
             if (i > 0)
             {
-                if ((i % mod3) == 0)
-                    moda3LeftToggle++;
+                if ((i % visionsPerInfraStep) == 0)
+                    infraStep++;
             }
         }
         // Convert the apocalypse as Boss event
@@ -1050,15 +1049,13 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
                             break; // Just in case, as we have a Season at Boss-Day
                         }
 
-                        int turnsBF = GConfig.I.BossStrengthMod;
-                        destinyPred.saveData.StrengthMod = turnsBF;
+                        destinyPred.saveData.StrengthMod = GConfig.I.BossStrengthMod;
                         // A boss that lands exactly on the slot day counts as this slot's vision,
                         // so no ToBe or omen is added for it.
                         positivePredictionFound = engineForcedDay == day;
                         var finalThreat = Game.I.scalesHandler.GetScaleTargetValue(destinyPred.ScaleDef, destinyPred.PredictedArrivalTurn) + destinyPred.saveData.StrengthMod;
                         if (LOG_START_VISIONS)
                             Debug.LogWarning($"Added BOSS at day {day} (in {efTurnsBeforeArrival} turns) of nature {bClass.name} with strength mod {destinyPred.saveData.StrengthMod} and total threat {finalThreat}");
-                        diffLeft++;
                         destinyPred.InitDestiny();
                         AddToPredictionQueue(destinyPred, false);
                         break;
@@ -1221,9 +1218,8 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
 
                             foreach (var eClass in candidateClasses)
                             {
-                                EventClass ecl = eClass;
-                                var ticks = scaleTicks[ecl.scale];
-                                EventClass destinyClass = ecl;
+                                var ticks = scaleTicks[eClass.scale];
+                                EventClass destinyClass = eClass;
                                 if (destinyClass.isTemperature)
                                 {
                                     destinyClass = Game.I.yearController.IsHotSeasonAt(omenDay) ? HeatClass : ColdClass;
@@ -1401,15 +1397,12 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         
         if (LOG_START_VISIONS)
         {
-            string s = "Total risks: ";
             int count = AllPredictions.Count(x => x.IncomingNature == EventNature.ScaleFlow || x.IncomingNature == EventNature.Risk);
-            Debug.LogWarning(s + count);
-            string s2 = "Total omens: ";
+            Debug.LogWarning("Total risks: " + count);
             count = AllPredictions.Count(x => x.IncomingNature == EventNature.ScaleFlow);
-            Debug.LogWarning(s2 + count);
-            string s3 = "Total bosses: ";
+            Debug.LogWarning("Total omens: " + count);
             count = AllPredictions.Count(x => x.Boss);
-            Debug.LogWarning(s3 + count);
+            Debug.LogWarning("Total bosses: " + count);
         }
 
         foreach(EventPrediction ev in apocalypseController.RollEventPredictions())
@@ -1665,7 +1658,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             for (int i = 0; i < Game.I.buildingsHandler.currentBuildings.Count; i++)
             {
                 Building b = Game.I.buildingsHandler.currentBuildings[i];
-                if (b.definition.ID == 498)
+                if (b.definition.ID == ApocalypseController.DOOMSDAY_BUILDING_ID)
                 {
                     apocBuilding = b;
                     break;
@@ -1694,7 +1687,6 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         {
             foreach(EventPrediction ev in apocalypseController.RollMiniApocalypses())
             {
-                ev.turnsBeforeArrival = ev.turnsBeforeArrival;
                 ev.InitDestiny();
                 ev.apocaliptic = true;
                 ev.saveData.predType = PredictionType.ApocalypticMini;
@@ -1850,9 +1842,9 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
                 return;
         }
 
-        var candidatesItEv = gameplayClassesList.Where( x => x.isAny == false && Game.I.scalesHandler.GetBalance(x.scale).saveData.Enabled);
+        var candidateClasses = gameplayClassesList.Where( x => x.isAny == false && Game.I.scalesHandler.GetBalance(x.scale).saveData.Enabled);
         // The minor arrives next turn. It is not added if that day is already occupied.
-        EventPrediction rndMinorLuckyPred = new EventPrediction(1, candidatesItEv.ChooseOne(true), EventNature.Minor, PredictionType.Minor);
+        EventPrediction rndMinorLuckyPred = new EventPrediction(1, candidateClasses.ChooseOne(true), EventNature.Minor, PredictionType.Minor);
         AddToPredictionQueue(rndMinorLuckyPred, true);
 
     }
@@ -1929,14 +1921,14 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         
         List<EventPrediction> predictions = new List<EventPrediction>();
 
-        EventPrediction predictedPrediction1 = new EventPrediction(turnsBeforeArrival, chosenClass, chosenNature, PredictionType.Risk);
-        List<EventDefinition> evs = ChooseNewEventsForPrediction(predictedPrediction1, predsNum);
+        EventPrediction basePrediction = new EventPrediction(turnsBeforeArrival, chosenClass, chosenNature, PredictionType.Risk);
+        List<EventDefinition> evs = ChooseNewEventsForPrediction(basePrediction, predsNum);
 
         for (int i = 0; i < evs.Count; i++)
         {
             EventDefinition ev = evs[i];
-            EventPrediction newPred = new EventPrediction(predictedPrediction1.turnsBeforeArrival, 
-                predictedPrediction1.eventClass, predictedPrediction1.nature, PredictionType.Risk);
+            EventPrediction newPred = new EventPrediction(basePrediction.turnsBeforeArrival, 
+                basePrediction.eventClass, basePrediction.nature, PredictionType.Risk);
             newPred.Event = ev;
             newPred.nature = ev != null ? ev.Nature : EventNature.None;
             predictions.Add(newPred);
@@ -2246,7 +2238,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         }
         
         // Check for other forced prediction events
-        EventPrediction anEvPredict = null;
+        EventPrediction arrivedPrediction = null;
         if (HasSomePredictions())
         {
             todayEvents.Clear();
@@ -2273,7 +2265,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
                     {
                         // The prediction moved to active is found by its chosen event, which is
                         // not always the one that triggered.
-                        anEvPredict = nextPredictionsList.Find(pred => pred.Event == incomingEvent);
+                        arrivedPrediction = nextPredictionsList.Find(pred => pred.Event == incomingEvent);
 
                         if (!allFixedEventDefinitions.Contains(incomingEvent) && !additionalEventDefData.ContainsKey(incomingEvent.ID))
                         {
@@ -2310,7 +2302,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
                                 incomingEventLogic = PrepareEvent(incomingEvent);
                             }
                             
-                            anEvPredict.Event = incomingEvent;
+                            arrivedPrediction.Event = incomingEvent;
                         }
 
                         // Tags of arrived events feed the PrevTagRequired chain checks.
@@ -2365,12 +2357,12 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             }
 
             // Only one prediction is dequeued per call, even when several triggered.
-            if (anEvPredict != null)
+            if (arrivedPrediction != null)
             {
-                justPassedPrediction = anEvPredict;
+                justPassedPrediction = arrivedPrediction;
                 justPassedPredictions.Clear();
-                justPassedPredictions.Add(anEvPredict);
-                nextPredictionsList.Remove(anEvPredict);
+                justPassedPredictions.Add(arrivedPrediction);
+                nextPredictionsList.Remove(arrivedPrediction);
                 AddToActivePredictions(justPassedPrediction);
                 DLog("Predictions " + (justPassedPredictions.Select(x => x.GetAvailableName()).ToJoinedString()) + " dequeued!");
             }
@@ -2788,7 +2780,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
     /// </summary>
     EventLogic CreateEventLogicPrefab(EventDefinition e)
     {
-        EventLogic createdGO = null;
+        EventLogic createdLogic = null;
 
         EventLogic prefab = LoadEventLogicPrefab(e);
         if (prefab == null)
@@ -2797,16 +2789,16 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         }
         else
         {
-            createdGO = prefab.GetComponent<EventLogic>();
-            createdGO.BuildEventLogic(e);
+            createdLogic = prefab.GetComponent<EventLogic>();
+            createdLogic.BuildEventLogic(e);
         }
 
-        return createdGO;
+        return createdLogic;
     }
 
     public EventLogic InstantiateEventLogicForDefinition(EventDefinition e)
     {
-        EventLogic createdGO = null;
+        EventLogic createdLogic = null;
 
         EventLogic prefab = LoadEventLogicPrefab(e);
         if (prefab == null)
@@ -2815,25 +2807,25 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         }
         else
         {
-            createdGO = Instantiate(prefab);
+            createdLogic = Instantiate(prefab);
         }
 
 
-        if (createdGO == null)
+        if (createdLogic == null)
         {
             Debug.LogError("No logic for event " + e.name);
             return null;
         }
 
         // Parented to the controller so that ClearAllEvents finds it with GetComponentsInChildren.
-        createdGO.transform.parent = transform;
+        createdLogic.transform.parent = transform;
 
-        createdGO.BuildEventLogic(e);
+        createdLogic.BuildEventLogic(e);
 
         // We rename it to always identify the day on which it was instantiated
-        createdGO.name = string.Format("{0}_Day{1}", e.name, Game.CurrentDay);
+        createdLogic.name = string.Format("{0}_Day{1}", e.name, Game.CurrentDay);
 
-        return createdGO;
+        return createdLogic;
     }
 
     public void ForceAsNextEvent(EventDefinition _ev)
@@ -3008,7 +3000,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
     public bool CanChooseNext(EventDefinition eDef, bool ignoreConstraints)
     {
         lastPapableEvents.Clear();
-        List<EventDefinition> outcome = ChooseNewEvents(eDef.GetMainClass(), eDef.Nature,
+        ChooseNewEvents(eDef.GetMainClass(), eDef.Nature,
             ignoreConstraints: ignoreConstraints, ignoreDelta: false, ignoreExcluded: false,
             previousEvent: null, mustFindIt: true, nEvents: 1,
             chosenChoicePath: "", eventsToAvoid: null, chainDepth: 0);
@@ -3129,11 +3121,9 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             foreach (var traitFast in Game.I.elderDefinitionHandler.GetTraitsFast<ForcedBossEventElderTrait>())
             {
                 SeasonPeriod period = MonoSingleton<YearController>.I.SeasonSequence.PeriodAt(Game.CurrentDay);
-                int index = Array.IndexOf(MonoSingleton<YearController>.I.SeasonSequence.Periods, period);
-                var forcedThreat = index;
+                int forcedThreat = Array.IndexOf(MonoSingleton<YearController>.I.SeasonSequence.Periods, period);
                 Debug.Log($"Converting BOSS event to PAGE: {forcedThreat}");
-                var evs = ((ForcedBossEventElderTrait)traitFast).Events.Where(x => x.MainCondition.minValue == forcedThreat).ToList();
-                return evs;
+                return ((ForcedBossEventElderTrait)traitFast).Events.Where(x => x.MainCondition.minValue == forcedThreat).ToList();
             }
         }
         #endregion
@@ -3588,9 +3578,9 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
                     {
                         // Verify that we do not have another prediction that will trigger this same event
                         bool eventAlreadyPredicted = false;
-                        foreach (var keyValuePair in GetAllPredictionsInQueue())
+                        foreach (var queuedPrediction in GetAllPredictionsInQueue())
                         {
-                            if (keyValuePair.PredictedAlsoTheEvent() && keyValuePair.Event == ev)
+                            if (queuedPrediction.PredictedAlsoTheEvent() && queuedPrediction.Event == ev)
                             {
                                 eventAlreadyPredicted = true;
                                 break;
@@ -3775,8 +3765,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         if (incomingPrediction != null && incomingPrediction.Boss && nature == EventNature.Lucky)
         {
             SeasonPeriod period = MonoSingleton<YearController>.I.SeasonSequence.PeriodAt(Game.CurrentDay);
-            int index = Array.IndexOf(MonoSingleton<YearController>.I.SeasonSequence.Periods, period);
-            var forcedThreat = index;
+            int forcedThreat = Array.IndexOf(MonoSingleton<YearController>.I.SeasonSequence.Periods, period);
             Debug.Log($"Converting BOON event to CURRENT PAGE: {forcedThreat}");
             computedStrength = forcedThreat;
             forcedStrength = computedStrength;
@@ -3821,9 +3810,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
         for (int i = validEvents.Count - 1; i >= 0; i--)
         {
             var ev = validEvents[i];
-            float rawWeight = 0;
-            
-            rawWeight = ev.weight;
+            float rawWeight = ev.weight;
 
             if (verboseStatus && verbose)
                 statusDict[ev] += $" W scales: {rawWeight}";
@@ -3954,9 +3941,9 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             
             if (verboseStatus && printDebugStrengthInfo)
             {
-                var comp = ev.EventLogicPrefab.GetComponent<EventLogic>();
-                var eth = ev.CurrentThreatForParametric;
-                statusDict[ev] += $" \tEAV: {comp.EstimatedActionValue(eth, 0, true)}";
+                var eventLogic = ev.EventLogicPrefab.GetComponent<EventLogic>();
+                var threat = ev.CurrentThreatForParametric;
+                statusDict[ev] += $" \tEAV: {eventLogic.EstimatedActionValue(threat, 0, true)}";
             }
 
             // Track back the new final weight
@@ -3998,16 +3985,16 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             
             if (ignoreConstraints == false)
             {
-                for (int iGang = stuffToReturn.Count - 1; iGang >= 0; iGang--)
+                for (int iChosen = stuffToReturn.Count - 1; iChosen >= 0; iChosen--)
                 {
                     string eStr = "";
-                    if (!CreateEventLogicPrefab(stuffToReturn[iGang]).JustCheckExecution(out eStr))
+                    if (!CreateEventLogicPrefab(stuffToReturn[iChosen]).JustCheckExecution(out eStr))
                     {
                         if (verboseStatus)
-                            statusDict[stuffToReturn[iGang]] += " LAZY EXEC CHECK (" + eStr + ")";
-                        totalWeight -= stuffToReturn[iGang].weight;
-                        validEvents.Remove(stuffToReturn[iGang]);
-                        stuffToReturn.RemoveAt(iGang);
+                            statusDict[stuffToReturn[iChosen]] += " LAZY EXEC CHECK (" + eStr + ")";
+                        totalWeight -= stuffToReturn[iChosen].weight;
+                        validEvents.Remove(stuffToReturn[iChosen]);
+                        stuffToReturn.RemoveAt(iChosen);
                     }
                 }
             }
@@ -4103,9 +4090,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
     /// </summary>
     private void ComputeScaleThreat(ScaleDefinition scale, int strengthMod, out int scaleThreatSign, out int incomingThreat, EventPrediction predToCheck)
     {
-        int scaleThreat = 0;
-        int subToBe = 0;
-        scaleThreat = scale.eventClass.isAny ? subToBe : scalesHandler.ThreatWithBoss(scale, false);
+        int scaleThreat = scale.eventClass.isAny ? 0 : scalesHandler.ThreatWithBoss(scale, false);
 
         scaleThreatSign = (int) Mathf.Sign(scaleThreat);
         scaleThreat = Mathf.Abs(scaleThreat);
@@ -4409,8 +4394,7 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
     {
         int targetFlowValue = scalesHandler.GetScaleTargetValue(scaleDef, forcedDay);
         int currentFlowValue = scalesHandler.GetFlowOnlyValue(scaleDef);
-        int diff = targetFlowValue - currentFlowValue;
-        return diff; // negative means we need to push down the flow
+        return targetFlowValue - currentFlowValue; // negative means we need to push down the flow
     }
 
     static EventNature[] defaultNaturesToConsider = new EventNature[] {EventNature.Risk, EventNature.ToBe};
@@ -5145,10 +5129,10 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             
             if (terrain.HasNonTaskBuilding())
             {
-                var x = eventLogic.GetComponentsInChildren<BuildingEventEffect>(true);
-                foreach (var c in x)
+                var buildingEffects = eventLogic.GetComponentsInChildren<BuildingEventEffect>(true);
+                foreach (var effect in buildingEffects)
                 {
-                    StartCoroutine(c.PerformSingle(terrain.ActualBuilding));
+                    StartCoroutine(effect.PerformSingle(terrain.ActualBuilding));
                 }
             }
         }
@@ -5212,17 +5196,17 @@ public class EventController : MonoBehaviour, IClearable, ISaveable
             if ((eventClass.isTemperature && p.eventClass.isTemperature) || p.eventClass.ID == eventClass.ID)
             {
                 // Will it be specifically that
-                bool method = false;
+                bool natureMatches = false;
                 foreach (EventNature nature in naturesToConsider)
                 {
                     if (p.IncomingNature == nature)
                     {
-                        method = true;
+                        natureMatches = true;
                         break;
                     }
                 }
 
-                if (method && p.GetArrivesInVisionRangePlusDelta())
+                if (natureMatches && p.GetArrivesInVisionRangePlusDelta())
                 {
                     if (upToArrivalDay == 0 || p.PredictedArrivalTurn <= upToArrivalDay)
                     {
