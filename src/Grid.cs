@@ -127,9 +127,9 @@ public class Grid : MonoSingleton<Grid>
 
 	public static int GRID_SIZE_Y => Game.I.grid.gridSizeY;
 
-	public static float GRID_WIDTH => (float)GRID_SIZE_X * 1.0625f;
+	public static float GRID_WIDTH => GRID_SIZE_X * CELL_SIZE_X;
 
-	public static float GRID_HEIGHT => (float)GRID_SIZE_Y * 0.78125f;
+	public static float GRID_HEIGHT => GRID_SIZE_Y * CELL_SIZE_Y;
 
 	public float GRID_TOP => _gridTop;
 
@@ -167,8 +167,8 @@ public class Grid : MonoSingleton<Grid>
 		// START_X puts cell centres symmetrically around x = 0. With gridSizeX = 10, START_X = -4,
 		// cell 0 sits at (0 - 4 - 0.5) * 1.0625 = -4.78125, which is leftX (-5.3125) plus half a
 		// cell.
-		START_X = -((float)gridSizeX / 2f - 1f);
-		START_Y = -((float)gridSizeY / 2f - 1f);
+		START_X = -(gridSizeX / 2f - 1f);
+		START_Y = -(gridSizeY / 2f - 1f);
 		clockwiseOrder = new Direction[4]
 		{
 			Direction.N,
@@ -179,19 +179,19 @@ public class Grid : MonoSingleton<Grid>
 		// These are the centres of the first and last rows, not the outer edges; bottomY and topY
 		// hold the edges. With gridSizeY = 8 they come out at ±2.734375, so GRID_BOTTOM is always
 		// -GRID_TOP.
-		_gridBottom = (0f + START_Y - 0.5f) * 0.78125f;
-		_gridTop = ((float)(gridSizeY - 1) + START_Y - 0.5f) * 0.78125f;
-		leftX = (0f - (float)gridSizeX / 2f) * 1.0625f;
-		rightX = (float)gridSizeX / 2f * 1.0625f;
-		topY = (float)gridSizeY / 2f * 0.78125f;
-		bottomY = (0f - (float)gridSizeY / 2f) * 0.78125f;
+		_gridBottom = (0f + START_Y - 0.5f) * CELL_SIZE_Y;
+		_gridTop = (gridSizeY - 1 + START_Y - 0.5f) * CELL_SIZE_Y;
+		leftX = (0f - gridSizeX / 2f) * CELL_SIZE_X;
+		rightX = gridSizeX / 2f * CELL_SIZE_X;
+		topY = gridSizeY / 2f * CELL_SIZE_Y;
+		bottomY = (0f - gridSizeY / 2f) * CELL_SIZE_Y;
 		cells = new Cell[gridSizeX, gridSizeY];
 		for (int i = 0; i < gridSizeX; i++)
 		{
 			for (int j = 0; j < gridSizeY; j++)
 			{
-				float x = ((float)i + START_X - 0.5f) * 1.0625f;
-				float y = ((float)j + START_Y - 0.5f) * 0.78125f;
+				float x = (i + START_X - 0.5f) * CELL_SIZE_X;
+				float y = (j + START_Y - 0.5f) * CELL_SIZE_Y;
 				cells[i, j] = new Cell(i, j, x, y);
 			}
 		}
@@ -231,13 +231,13 @@ public class Grid : MonoSingleton<Grid>
 				// With range 1 and selfToo, this yields the cell itself plus its four orthogonal
 				// neighbours. Diagonals have a Norm1 distance of 2 and are left out, which is why
 				// the list capacity is 5.
-				List<Cell> collection = GetNeighbours(neighs, cell, 1);
-				for (int k = 0; k < collection.Count; k++)
+				List<Cell> neighbours = GetNeighbours(neighs, cell, 1);
+				for (int k = 0; k < neighbours.Count; k++)
 				{
-					Cell cell2 = collection[k];
-					if (cell2 != null)
+					Cell neighbour = neighbours[k];
+					if (neighbour != null)
 					{
-						gridPathPlanner.Connect(cell, cell2);
+						gridPathPlanner.Connect(cell, neighbour);
 					}
 				}
 			}
@@ -384,18 +384,18 @@ public class Grid : MonoSingleton<Grid>
 		{
 			end_y = gridSizeY + end_y;
 		}
-		int num = end_x - start_x + 1;
-		Cell[] array = new Cell[num * (end_y - start_y + 1)];
-		int num2 = 0;
+		int width = end_x - start_x + 1;
+		Cell[] result = new Cell[width * (end_y - start_y + 1)];
+		int index = 0;
 		for (int i = start_x; i <= end_x; i++)
 		{
 			for (int j = start_y; j <= end_y; j++)
 			{
-				array[num2] = cells[i, j];
-				num2++;
+				result[index] = cells[i, j];
+				index++;
 			}
 		}
-		return array;
+		return result;
 	}
 
 	public Direction RotateDirectionClockwise(Direction dir, int nTimes)
@@ -403,10 +403,10 @@ public class Grid : MonoSingleton<Grid>
 		// Adds to the enum value directly, so the Direction values must line up with
 		// clockwiseOrder. Only one wrap is applied, so dir + nTimes has to stay below 8. Negative
 		// turns are not handled.
-		dir = (Direction)((int)(dir + nTimes));
+		dir += nTimes;
 		if ((int)dir >= clockwiseOrder.Length)
 		{
-			dir = (Direction)((int)(dir - clockwiseOrder.Length));
+			dir -= clockwiseOrder.Length;
 		}
 		return dir;
 	}
@@ -419,15 +419,12 @@ public class Grid : MonoSingleton<Grid>
 		{
 			return Direction.NONE;
 		}
-		Direction[] array = clockwiseOrder;
-		Direction direction;
-		foreach (Direction dir in array)
+		foreach (Direction dir in clockwiseOrder)
 		{
 			Cell neighbour = GetNeighbour(startCell, dir);
-			direction = dir;
 			if (neighbour == neighCell)
 			{
-				return direction;
+				return dir;
 			}
 		}
 		return Direction.NONE;
@@ -439,26 +436,26 @@ public class Grid : MonoSingleton<Grid>
 		{
 			return Direction.NONE;
 		}
-		Vector2 vector = targetCell.pos - startCell.pos;
+		Vector2 offset = targetCell.pos - startCell.pos;
 		// When both offsets are equal in size, the vertical direction wins.
-		if (Mathf.Abs(vector.x) > Mathf.Abs(vector.y))
+		if (Mathf.Abs(offset.x) > Mathf.Abs(offset.y))
 		{
-			if (vector.x > 0f)
+			if (offset.x > 0f)
 			{
 				return Direction.E;
 			}
-			if (vector.x < 0f)
+			if (offset.x < 0f)
 			{
 				return Direction.W;
 			}
 		}
 		else
 		{
-			if (vector.y > 0f)
+			if (offset.y > 0f)
 			{
 				return Direction.N;
 			}
-			if (vector.y < 0f)
+			if (offset.y < 0f)
 			{
 				return Direction.S;
 			}
@@ -509,10 +506,10 @@ public class Grid : MonoSingleton<Grid>
 				Cell cellAt = GetCellAt(source.i + i, source.j + j, allowOuterCells);
 				if (cellAt != null)
 				{
-					int num = Norm1Distance(source, cellAt);
+					int distance = Norm1Distance(source, cellAt);
 					// Outer placeholders skip the range check. Because several offsets map to the
 					// same placeholder, it can appear more than once in the result.
-					if (cellAt.isOuter || (num <= max_range && num >= min_range))
+					if (cellAt.isOuter || (distance <= max_range && distance >= min_range))
 					{
 						neighs.Add(cellAt);
 					}
@@ -524,53 +521,53 @@ public class Grid : MonoSingleton<Grid>
 
 	public List<Cell> GetClump(Cell source, int maxNumber, Func<Cell, bool> condition, int jumpRange)
 	{
-		List<Cell> list = new List<Cell>();
-		List<Cell> list2 = new List<Cell>();
-		List<Cell> list3 = new List<Cell>();
+		List<Cell> ring = new List<Cell>();
+		List<Cell> next = new List<Cell>();
+		List<Cell> clump = new List<Cell>();
 		// The source is always part of the clump, even if it fails the condition.
-		list3.Add(source);
-		list.Add(source);
-		int num = 100;
+		clump.Add(source);
+		ring.Add(source);
+		int ringsLeft = 100;
 		// maxNumber 0 means no size limit: growth continues until no new cell qualifies. Each loop
 		// adds one ring of cells within jumpRange of the previous ring.
-		while (list3.Count < maxNumber || maxNumber == 0)
+		while (clump.Count < maxNumber || maxNumber == 0)
 		{
-			list2.Clear();
-			for (int num2 = list.Count - 1; num2 >= 0 && list3.Count != maxNumber; num2--)
+			next.Clear();
+			for (int r = ring.Count - 1; r >= 0 && clump.Count != maxNumber; r--)
 			{
 				int max_range = jumpRange;
-				List<Cell> neighboursNewList = GetNeighboursNewList(list[num2], max_range, 0, allowOuterCells: false, selfToo: false);
-				for (int i = 0; i < neighboursNewList.Count; i++)
+				List<Cell> neighbours = GetNeighboursNewList(ring[r], max_range, 0, allowOuterCells: false, selfToo: false);
+				for (int i = 0; i < neighbours.Count; i++)
 				{
-					Cell item = neighboursNewList[i];
+					Cell item = neighbours[i];
 					// The Contains check on the result list keeps each cell from being added
 					// twice, at linear cost per test.
-					if (!list3.Contains(item) && condition(item) && !Game.I.mapController.GetTerrain(item).Outer)
+					if (!clump.Contains(item) && condition(item) && !Game.I.mapController.GetTerrain(item).Outer)
 					{
-						list3.Add(item);
-						list2.Add(item);
-						if (list3.Count == maxNumber)
+						clump.Add(item);
+						next.Add(item);
+						if (clump.Count == maxNumber)
 						{
 							break;
 						}
 					}
 				}
 			}
-			list.Clear();
-			list.AddRange(list2);
-			if (list.Count == 0 || list3.Count == maxNumber)
+			ring.Clear();
+			ring.AddRange(next);
+			if (ring.Count == 0 || clump.Count == maxNumber)
 			{
 				break;
 			}
 			// After 100 rings the method throws rather than looping on, so very large clumps with
 			// a small jumpRange will fail.
-			num--;
-			if (num <= 0)
+			ringsLeft--;
+			if (ringsLeft <= 0)
 			{
 				throw new Exception("SAFE GUARD REACHED!");
 			}
 		}
-		return list3;
+		return clump;
 	}
 
 	public static SelectionGridType SelectionGridType(SelectionGridTypeEnum gridTypeEnum)
@@ -663,9 +660,9 @@ public class Grid : MonoSingleton<Grid>
 		{
 			for (int i = 0; i < selectionGridType.relativeDirections.Length; i++)
 			{
-				int num = selectionGridType.relativeDirections[i][0];
-				int num2 = selectionGridType.relativeDirections[i][1];
-				Cell cellAt = GetCellAt(source.i + num, source.j + num2, allowOuterCells);
+				int di = selectionGridType.relativeDirections[i][0];
+				int dj = selectionGridType.relativeDirections[i][1];
+				Cell cellAt = GetCellAt(source.i + di, source.j + dj, allowOuterCells);
 				if (cellAt != null)
 				{
 					neighsCache.Add(cellAt);
@@ -676,28 +673,28 @@ public class Grid : MonoSingleton<Grid>
 		// steps. The other patterns stay purely geometric.
 		if (considerWalkability && (gridTypeEnum == SelectionGridTypeEnum.Man2 || gridTypeEnum == SelectionGridTypeEnum.Man3 || gridTypeEnum == SelectionGridTypeEnum.Man4))
 		{
-			int num3 = 0;
+			int maxWalkDistance = 0;
 			switch (gridTypeEnum)
 			{
 			case SelectionGridTypeEnum.Man2:
-				num3 = 2;
+				maxWalkDistance = 2;
 				break;
 			case SelectionGridTypeEnum.Man3:
-				num3 = 3;
+				maxWalkDistance = 3;
 				break;
 			case SelectionGridTypeEnum.Man4:
-				num3 = 4;
+				maxWalkDistance = 4;
 				break;
 			}
 			// Iterates backwards so that RemoveAt does not shift the entries still to be checked.
-			for (int num4 = neighsCache.Count - 1; num4 >= 0; num4--)
+			for (int k = neighsCache.Count - 1; k >= 0; k--)
 			{
-				Cell target = neighsCache[num4];
+				Cell target = neighsCache[k];
 				// norm1optimization is off, so each kept candidate goes through WalkGridDistance.
 				// Results are cached until ClearDistanceCache is called.
-				if (!WalkDistanceIn(source, target, num3, norm1optimization: false, allowWater))
+				if (!WalkDistanceIn(source, target, maxWalkDistance, norm1optimization: false, allowWater))
 				{
-					neighsCache.RemoveAt(num4);
+					neighsCache.RemoveAt(k);
 				}
 			}
 		}
@@ -727,18 +724,18 @@ public class Grid : MonoSingleton<Grid>
 		{
 			return value;
 		}
-		int value2;
-		if (allowWater && distanceCacheWater.TryGetValue(key, out value2))
+		int valueWater;
+		if (allowWater && distanceCacheWater.TryGetValue(key, out valueWater))
 		{
-			return value2;
+			return valueWater;
 		}
-		List<Cell> list = FindPathTo(source, target, allowWater);
-		int num;
-		if (list.Count == 0)
+		List<Cell> path = FindPathTo(source, target, allowWater);
+		int distance;
+		if (path.Count == 0)
 		{
 			// A failed search is cached as UNREACHABLE too, so asking again for a blocked pair
 			// skips the pathfinder.
-			int num2 = 10000;
+			int num2 = UNREACHABLE;
 			if (allowWater)
 			{
 				distanceCacheWater[key] = num2;
@@ -751,16 +748,16 @@ public class Grid : MonoSingleton<Grid>
 		}
 		// The path list holds both the start and the target cells, so its step count is one less.
 		// A path of 3 cells is distance 2.
-		num = list.Count - 1;
+		distance = path.Count - 1;
 		if (allowWater)
 		{
-			distanceCacheWater[key] = num;
+			distanceCacheWater[key] = distance;
 		}
 		else
 		{
-			distanceCache[key] = num;
+			distanceCache[key] = distance;
 		}
-		return num;
+		return distance;
 	}
 
 	public bool WalkDistanceIn(Cell source, Cell target, int maxDistance, bool norm1optimization = true, bool allowWater = false)
@@ -778,8 +775,8 @@ public class Grid : MonoSingleton<Grid>
 		// * 1.0625 up to, but not including, the next edge. With gridSizeX = 10, x = -4.78125
 		// gives floor(-4.5 + 4 + 1) = 0. Positions outside the grid give out-of-range indices, not
 		// clamped ones.
-		int i = Mathf.FloorToInt(villagePos.x / 1.0625f - START_X + 1f);
-		int j = Mathf.FloorToInt(villagePos.y / 0.78125f - START_Y + 1f);
+		int i = Mathf.FloorToInt(villagePos.x / CELL_SIZE_X - START_X + 1f);
+		int j = Mathf.FloorToInt(villagePos.y / CELL_SIZE_Y - START_Y + 1f);
 		return new CellIndices(i, j);
 	}
 
@@ -787,141 +784,136 @@ public class Grid : MonoSingleton<Grid>
 	{
 		// Same mapping as PosToCellIndices, but it returns null off the grid instead of raw
 		// indices.
-		int i = Mathf.FloorToInt(p.x / 1.0625f - START_X + 1f);
-		int j = Mathf.FloorToInt(p.y / 0.78125f - START_Y + 1f);
+		int i = Mathf.FloorToInt(p.x / CELL_SIZE_X - START_X + 1f);
+		int j = Mathf.FloorToInt(p.y / CELL_SIZE_Y - START_Y + 1f);
 		return GetCellAt(i, j);
 	}
 
 	public Vector3 FixPosDepthOnGrid(Vector3 p, int extraPixelDepth = 0)
 	{
-		Vector3 vector = p - Game.I.WorldPos;
-		// num is 0 on the top row and 1 on the bottom row, relative to the world offset. Lower
-		// cells therefore get a z further below WORLD_TOP_DEPTH and sort in front. This relies on
-		// GRID_BOTTOM being -GRID_TOP, as Create guarantees.
-		float num = 1f - (GRID_TOP + vector.y) / (GRID_TOP - GRID_BOTTOM);
-		p.z = Config.WORLD_TOP_DEPTH - Config.WORLD_TOP_TO_BOT * num;
+		Vector3 localPos = p - Game.I.WorldPos;
+		// rowFraction is 0 on the top row and 1 on the bottom row, relative to the world offset.
+		// Lower cells therefore get a z further below WORLD_TOP_DEPTH and sort in front. This
+		// relies on GRID_BOTTOM being -GRID_TOP, as Create guarantees.
+		float rowFraction = 1f - (GRID_TOP + localPos.y) / (GRID_TOP - GRID_BOTTOM);
+		p.z = Config.WORLD_TOP_DEPTH - Config.WORLD_TOP_TO_BOT * rowFraction;
 		// Each extra pixel pushes the point one PER_PIXEL_DEPTH step further, to break ties
 		// between objects on the same row.
-		p.z -= (float)extraPixelDepth * Config.PER_PIXEL_DEPTH;
+		p.z -= extraPixelDepth * Config.PER_PIXEL_DEPTH;
 		return p;
 	}
 
 	public Vector3 GetRandomInsidePoint()
 	{
-		float num = rightX - leftX;
-		float num2 = (rightX + leftX) / 2f;
-		float num3 = topY - bottomY;
-		float num4 = (topY + bottomY) / 2f;
-		float num5 = no_border_percent;
+		float width = rightX - leftX;
+		float centerX = (rightX + leftX) / 2f;
+		float height = topY - bottomY;
+		float centerY = (topY + bottomY) / 2f;
 		// no_border_percent keeps points off the edges. With a width of 10.625 and 0.7, x falls
 		// within ±3.72 of the centre.
-		return new Vector3(num2 + num5 * (0f - num / 2f + CRandom.I.FloatCosmetic() * num), num4 + num5 * (0f - num3 / 2f + CRandom.I.FloatCosmetic() * num3), 0f);
+		return new Vector3(centerX + no_border_percent * (0f - width / 2f + CRandom.I.FloatCosmetic() * width), centerY + no_border_percent * (0f - height / 2f + CRandom.I.FloatCosmetic() * height), 0f);
 	}
 
 	public float GetXForCellFromCenter(int delta)
 	{
-		float num = (rightX + leftX) / 2f;
-		return num + (float)delta * 1.0625f;
+		float centerX = (rightX + leftX) / 2f;
+		return centerX + delta * CELL_SIZE_X;
 	}
 
 	public float GetYForCellFromCenter(int delta)
 	{
-		float num = (topY + bottomY) / 2f;
-		return num + (float)delta * 0.78125f;
+		float centerY = (topY + bottomY) / 2f;
+		return centerY + delta * CELL_SIZE_Y;
 	}
 
 	public Vector3 GetRandomLeftInnerBorderPoint()
 	{
-		return GetRandomLeftOuterBorderPoint() + Vector3.right * 1.0625f;
+		return GetRandomLeftOuterBorderPoint() + Vector3.right * CELL_SIZE_X;
 	}
 
 	public Vector3 GetRandomRightInnerBorderPoint()
 	{
-		return GetRandomRightOuterBorderPoint() + Vector3.left * 1.0625f;
+		return GetRandomRightOuterBorderPoint() + Vector3.left * CELL_SIZE_X;
 	}
 
 	public Vector3 GetRandomTopInnerBorderPoint()
 	{
-		return GetRandomTopOuterBorderPoint() + Vector3.down * 0.78125f;
+		return GetRandomTopOuterBorderPoint() + Vector3.down * CELL_SIZE_Y;
 	}
 
 	public Vector3 GetRandomBottomInnerBorderPoint()
 	{
-		return GetRandomBottomOuterBorderPoint() + Vector3.up * 0.78125f;
+		return GetRandomBottomOuterBorderPoint() + Vector3.up * CELL_SIZE_Y;
 	}
 
 	public Vector3 GetRandomLeftOuterBorderPoint()
 	{
-		float num = topY - bottomY;
-		float num2 = (topY + bottomY) / 2f;
-		float num3 = no_border_percent;
+		float height = topY - bottomY;
+		float centerY = (topY + bottomY) / 2f;
 		// Only the coordinate along the border is randomised and shrunk by no_border_percent; the
 		// other coordinate sits exactly on the edge.
-		return new Vector3(leftX, num2 + num3 * (0f - num / 2f + CRandom.I.FloatCosmetic() * num), 0f);
+		return new Vector3(leftX, centerY + no_border_percent * (0f - height / 2f + CRandom.I.FloatCosmetic() * height), 0f);
 	}
 
 	public Vector3 GetRandomRightOuterBorderPoint()
 	{
-		float num = topY - bottomY;
-		float num2 = (topY + bottomY) / 2f;
-		float num3 = no_border_percent;
-		return new Vector3(rightX, num2 + num3 * (0f - num / 2f + CRandom.I.FloatCosmetic() * num), 0f);
+		float height = topY - bottomY;
+		float centerY = (topY + bottomY) / 2f;
+		return new Vector3(rightX, centerY + no_border_percent * (0f - height / 2f + CRandom.I.FloatCosmetic() * height), 0f);
 	}
 
 	public Vector3 GetRandomTopOuterBorderPoint()
 	{
-		float num = rightX - leftX;
-		float num2 = (rightX + leftX) / 2f;
-		float num3 = no_border_percent;
-		return new Vector3(num2 + num3 * (0f - num / 2f + CRandom.I.FloatCosmetic() * num), topY, 0f);
+		float width = rightX - leftX;
+		float centerX = (rightX + leftX) / 2f;
+		return new Vector3(centerX + no_border_percent * (0f - width / 2f + CRandom.I.FloatCosmetic() * width), topY, 0f);
 	}
 
 	public Vector3 GetRandomBottomOuterBorderPoint()
 	{
-		float num = rightX - leftX;
-		float num2 = (rightX + leftX) / 2f;
-		float num3 = no_border_percent;
-		return new Vector3(num2 + num3 * (0f - num / 2f + CRandom.I.FloatCosmetic() * num), bottomY, 0f);
+		float width = rightX - leftX;
+		float centerX = (rightX + leftX) / 2f;
+		return new Vector3(centerX + no_border_percent * (0f - width / 2f + CRandom.I.FloatCosmetic() * width), bottomY, 0f);
 	}
 
 	public Vector3 GetRandomLeftOutsideBorderPoint()
 	{
-		return GetRandomLeftOuterBorderPoint() + Vector3.left * (out_n_tiles * 1.0625f);
+		return GetRandomLeftOuterBorderPoint() + Vector3.left * (out_n_tiles * CELL_SIZE_X);
 	}
 
 	public Vector3 GetRandomRightOutsideBorderPoint()
 	{
-		return GetRandomRightOuterBorderPoint() + Vector3.right * (out_n_tiles * 1.0625f);
+		return GetRandomRightOuterBorderPoint() + Vector3.right * (out_n_tiles * CELL_SIZE_X);
 	}
 
 	public Vector3 GetRandomTopOutsideBorderPoint()
 	{
-		return GetRandomTopOuterBorderPoint() + Vector3.up * (out_n_tiles * 0.78125f);
+		return GetRandomTopOuterBorderPoint() + Vector3.up * (out_n_tiles * CELL_SIZE_Y);
 	}
 
 	public Vector3 GetRandomBottomOutsideBorderPoint()
 	{
-		return GetRandomBottomOuterBorderPoint() + Vector3.down * (out_n_tiles * 0.78125f);
+		return GetRandomBottomOuterBorderPoint() + Vector3.down * (out_n_tiles * CELL_SIZE_Y);
 	}
 
 	public Vector3 GetRandomLeftHiddenBorderPoint()
 	{
-		return GetRandomLeftOuterBorderPoint() + Vector3.left * (hide_n_tiles * 1.0625f);
+		return GetRandomLeftOuterBorderPoint() + Vector3.left * (hide_n_tiles * CELL_SIZE_X);
 	}
 
 	public Vector3 GetRandomRightHiddenBorderPoint()
 	{
-		return GetRandomRightOuterBorderPoint() + Vector3.right * (hide_n_tiles * 1.0625f);
+		return GetRandomRightOuterBorderPoint() + Vector3.right * (hide_n_tiles * CELL_SIZE_X);
 	}
 
 	public Vector3 GetRandomTopHiddenBorderPoint()
 	{
-		return GetRandomTopOuterBorderPoint() + Vector3.up * (hide_n_tiles * 0.78125f);
+		return GetRandomTopOuterBorderPoint() + Vector3.up * (hide_n_tiles * CELL_SIZE_Y);
 	}
 
 	public Vector3 GetRandomBottomHiddenBorderPoint()
 	{
-		return GetRandomBottomOuterBorderPoint() + Vector3.down * (hide_n_tiles * 0.78125f);
+		return GetRandomBottomOuterBorderPoint() + Vector3.down * (hide_n_tiles * CELL_SIZE_Y);
 	}
 
 	public Vector3 GetRandomInnerPoint(Direction outerDir)
