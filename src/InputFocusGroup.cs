@@ -639,23 +639,23 @@ public class InputFocusGroup<T> : InputFocusGroupNonGeneric where T : MonoBehavi
 			}
 		}
 
-		T right2 = default(T);
-		T left2 = default(T);
-		T up2 = default(T);
-		T down2 = default(T);
+		T rightBtn = default(T);
+		T leftBtn = default(T);
+		T upBtn = default(T);
+		T downBtn = default(T);
 
 		T downRight = default(T);
 		T downLeft = default(T);
 		T upRight = default(T);
 		T upLeft = default(T);
-		RetrieveNeighs(ref left2, ref right2, ref up2, ref down2, ref downRight, ref downLeft, ref upRight, ref upLeft);
+		RetrieveNeighs(ref leftBtn, ref rightBtn, ref upBtn, ref downBtn, ref downRight, ref downLeft, ref upRight, ref upLeft);
 
 		// draw the found neighbours for debugging
 		var c = currentBtn.transform;
-		if (left2 != null) Debug.DrawLine(c.position, left2.transform.position, Color.white);
-		if (right2 != null) Debug.DrawLine(c.position, right2.transform.position, Color.black);
-		if (up2 != null) Debug.DrawLine(c.position, up2.transform.position, Color.yellow);
-		if (down2 != null) Debug.DrawLine(c.position, down2.transform.position, Color.cyan);
+		if (leftBtn != null) Debug.DrawLine(c.position, leftBtn.transform.position, Color.white);
+		if (rightBtn != null) Debug.DrawLine(c.position, rightBtn.transform.position, Color.black);
+		if (upBtn != null) Debug.DrawLine(c.position, upBtn.transform.position, Color.yellow);
+		if (downBtn != null) Debug.DrawLine(c.position, downBtn.transform.position, Color.cyan);
 
 		if (downLeft != null) Debug.DrawLine(c.position, downLeft.transform.position, Color.red);
 		if (downRight != null) Debug.DrawLine(c.position, downRight.transform.position, Color.blue);
@@ -670,20 +670,20 @@ public class InputFocusGroup<T> : InputFocusGroupNonGeneric where T : MonoBehavi
 		// support for diagonals
 		if (wantedMoveTo.x == 1)
 		{
-			chosen = right2;
+			chosen = rightBtn;
 		}
 		else if (wantedMoveTo.x == -1)
 		{
-			chosen = left2;
+			chosen = leftBtn;
 		}
 
 		if (wantedMoveTo.y == 1)
 		{
-			chosen = up2;
+			chosen = upBtn;
 		}
 		else if (wantedMoveTo.y == -1)
 		{
-			chosen = down2;
+			chosen = downBtn;
 		}
 
 		if (wantedMoveTo.x == 1 && wantedMoveTo.y == -1)
