@@ -225,7 +225,7 @@ public class HighscoreHandler : MonoBehaviour
 		int lastRecordedDay = GetValue(ScoreType.Turn);
 		
 		string playerName = Game.I.playerGameDetails.personaName;
-		Texture2D texture2D = Game.I.playerGameDetails.playerIcon;
+		Texture2D playerIcon = Game.I.playerGameDetails.playerIcon;
 		int elderDefID = Game.I.elderDefinitionHandler.GetCurrentElderDefinition().ID;
 		DifficultyChoice difficultyChoice = Game.I.difficultyHandler.GetCurrentDifficultyChoice();
 		
@@ -237,7 +237,7 @@ public class HighscoreHandler : MonoBehaviour
 		int timestampCurrentUnix = (int)((System.DateTime.UtcNow - epochStart).TotalSeconds);
 
 		
-		HighScore hs = new HighScore
+		return new HighScore
 		{
 			playerName = playerName,
 			score = finalScore,
@@ -253,7 +253,7 @@ public class HighscoreHandler : MonoBehaviour
 			nVanquishedDomains = GetValue( ScoreType.VanquishedDomains),
 			win = GetValue(ScoreType.Win),
 			apocalypseCalledBeforeTurns = GetValue( ScoreType.ApocalypseCalled),
-			userIcon = texture2D,
+			userIcon = playerIcon,
 			timestamp = timestampCurrentUnix,
 			difficultyChoice = difficultyChoice,
 			masteryLevel = Game.I.difficultyHandler.CurrentMasteryLevel(),
@@ -261,8 +261,6 @@ public class HighscoreHandler : MonoBehaviour
 			doomsdayCalled = (Game.I.eventController.saveData.apocalypseArrived && (Game.I.eventController.saveData.apocalypseDayStart < GConfig.I.TurnApocalypseForcefullyStarts)),
 			uniqueVersion = Game.I.playerGameDetails.saveData.uniqueVersion
 		};
-
-		return hs;
 	}
 	
 	public int GetValue(ScoreType scoreType)
@@ -282,7 +280,7 @@ public class HighscoreHandler : MonoBehaviour
 					return 1;
 				return 0;
 			case ScoreType.ApocalypseCalled:
-				int apoDay = (int)Game.I.eventController.saveData.apocalypseDayStart;
+				int apoDay = Game.I.eventController.saveData.apocalypseDayStart;
 				bool calledBeforeForcedStart = (apoDay < GConfig.I.TurnApocalypseForcefullyStarts);
 				if ( Game.I.IsGameWon() && calledBeforeForcedStart)
 					return GConfig.I.TurnApocalypseForcefullyStarts - apoDay; //make it into positive number
@@ -389,7 +387,6 @@ public class HighscoreHandler : MonoBehaviour
 
 	public void LoadHighscoreFromDisk( string leaderboardTag, out HighScore hs, int i)
 	{
-		ISaveSystem saveSystem = this.saveSystem;
 		// The key has a double underscore, e.g. "score_normal_3_200__hs_0". Saving must build the
 		// same key.
 		string fileTag = "score_" + leaderboardTag + "_";
@@ -476,7 +473,6 @@ public class HighscoreHandler : MonoBehaviour
 
 	public void SaveHighscoreToDisk(string leaderboardTag, HighScore hs, int i)
 	{
-		ISaveSystem saveSystem = this.saveSystem;
 		string fileTag = "score_" + leaderboardTag + "_";
 		saveSystem.SetSerialized($"{fileTag}_hs_{i}", hs);
 	}
