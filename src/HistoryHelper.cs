@@ -130,10 +130,10 @@ public class HistoryHelper : MonoSingleton<HistoryHelper>
         StartHistory(StatisticScope.Current, StatisticType.C_PIP_SS_CURRENT, StatisticInstance.TOTAL_PARAMETER);
         StartHistory(StatisticScope.Current, StatisticType.C_TERRAINS_FREE, StatisticInstance.TOTAL_PARAMETER);
 
-        foreach (EventDefinition depVis in DefinitionsHelper.GetAllDefinitions<EventDefinition>(GameDefinitionType.EventDefinition, false, false))
+        foreach (EventDefinition eventDef in DefinitionsHelper.GetAllDefinitions<EventDefinition>(GameDefinitionType.EventDefinition, false, false))
         {
-            if (depVis != null)
-                StartHistory(StatisticScope.Game, StatisticType.N_EVENTS_ARRIVED, depVis.UNIQUE_ENTITY_ID);
+            if (eventDef != null)
+                StartHistory(StatisticScope.Game, StatisticType.N_EVENTS_ARRIVED, eventDef.UNIQUE_ENTITY_ID);
         }
 
         StartHistory(StatisticScope.Game, StatisticType.N_EVENTS_ARRIVED, StatisticInstance.TOTAL_PARAMETER);
@@ -301,69 +301,69 @@ public class HistoryHelper : MonoSingleton<HistoryHelper>
 
         LiteCSV.CsvFileWriter csvWriter = new LiteCSV.CsvFileWriter(csvPath);
 
-        List<string> weekRows = new List<string>();
+        List<string> row = new List<string>();
 
         // The number of CSV data rows is taken from the first statistic's length; it assumes at
         // least one statistic was stored at index 0.
-        int cooldownsLength = savedHistoryData.statisticsHistory[0].values.Length;
+        int rowsEnd = savedHistoryData.statisticsHistory[0].values.Length;
         // Incremented so that the 1-based day loop below runs exactly that many times, e.g. 5
         // values give d = 1..5.
-        cooldownsLength++;
+        rowsEnd++;
 
         // Headers
-        weekRows.Clear();
-        weekRows.Add("Day");
-        weekRows.Add("Events");
-        weekRows.Add("BuiltBuildings");
-        weekRows.Add("MeaningfulChoices");
-        weekRows.Add("MeaningfulEvents");
+        row.Clear();
+        row.Add("Day");
+        row.Add("Events");
+        row.Add("BuiltBuildings");
+        row.Add("MeaningfulChoices");
+        row.Add("MeaningfulEvents");
 
         foreach (StatisticHistoryPiece statisticHistory in savedHistoryData.statisticsHistory)
         {
-            weekRows.Add(statisticHistory.key);
+            row.Add(statisticHistory.key);
         }
 
-        csvWriter.WriteRow(weekRows);
+        csvWriter.WriteRow(row);
 
         // The CSV day column is the 1-based step number, not the game day; row d reads list index
         // d - 1.
-        for (int d=1; d<cooldownsLength; d++)
+        for (int d=1; d<rowsEnd; d++)
         {
             int day = d;
             int index = d - 1;
 
-            weekRows.Clear();
-            weekRows.Add(day.ToString());
+            row.Clear();
+            row.Add(day.ToString());
 
             // Read without a bounds check, relying on eventsHistory getting one entry per step as
             // the statistic lists do.
-            weekRows.Add(savedHistoryData.eventsHistory[index].str);
+            row.Add(savedHistoryData.eventsHistory[index].str);
             // Day-indexed lists may be shorter than the step count, so missing days are written as
             // "...".
             if (index < savedHistoryData.buildingsHistory.Length && savedHistoryData.buildingsHistory[index] != null)
-                weekRows.Add(savedHistoryData.buildingsHistory[index].str);
-            else weekRows.Add("...");
+                row.Add(savedHistoryData.buildingsHistory[index].str);
+            else row.Add("...");
 
             if(index < savedHistoryData.meaningfulChoicesHistory.Length && savedHistoryData.meaningfulChoicesHistory[index] != null)
-                weekRows.Add(savedHistoryData.meaningfulChoicesHistory[index].str);
-            else weekRows.Add("...");
+                row.Add(savedHistoryData.meaningfulChoicesHistory[index].str);
+            else row.Add("...");
 
             if (index < savedHistoryData.meaningfulEventsHistory.Length && savedHistoryData.meaningfulEventsHistory[index] != null)
-                weekRows.Add(savedHistoryData.meaningfulEventsHistory[index].str);
-            else weekRows.Add("...");
+                row.Add(savedHistoryData.meaningfulEventsHistory[index].str);
+            else row.Add("...");
 
             foreach (StatisticHistoryPiece statisticHistory in savedHistoryData.statisticsHistory)
             {
                 // A shorter list leaves that cell out, which shifts later columns in this row; the
                 // warning marks where that happens.
                 if (statisticHistory.values.Length > index)
-                    weekRows.Add(statisticHistory.values[index].ToString("0.00"));
+                    row.Add(statisticHistory.values[index].ToString("0.00"));
                 else {
                     Debug.LogWarning($"Cannot get statistic {statisticHistory.key} value at index {index}");
                 }
             }
 
-            csvWriter.WriteRow(weekRows);
+            csvWriter.WriteRow(row);
         }
 
         csvWriter.Dispose();
