@@ -20,8 +20,8 @@ public class MiniAnimSubstitutor : MonoBehaviour
         if (substituted)
             return;
 
-        var i = Instantiate(sobstitutedPrefab);
-        i.transform.SetParent(transform);
+        var instance = Instantiate(sobstitutedPrefab);
+        instance.transform.SetParent(transform);
 
         // Set before recursing so repeat visits from deeper substitutors return early.
         substituted = true;

@@ -16,9 +16,9 @@ public class MoveDirectToTargetCreatureMiniAnimation : AbstractMiniAnimation
             yield break;
 		}
 
-		foreach (var l in creatures)
+		foreach (var creature in creatures)
 		{
-            l.ClearPauseLogic();
+            creature.ClearPauseLogic();
 		}
 
         var targetCreature = targets[targetIndex];

@@ -52,9 +52,9 @@ public class MoveToBuildingMiniAnimation : AbstractMiniAnimation
 	protected override System.Collections.IEnumerator AnimateAllCO(System.Collections.Generic.List<Creature> creatures,
 		System.Collections.Generic.List<GameWorldElement> targets, SSGAData data)
 	{
-		foreach (var l in creatures)
+		foreach (var creature in creatures)
 		{
-			l.ClearPauseLogic();
+			creature.ClearPauseLogic();
 		}
 
 		Building targetBuilding = null;

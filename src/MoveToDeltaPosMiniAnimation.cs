@@ -12,9 +12,9 @@ public class MoveToDeltaPosMiniAnimation : AbstractMiniAnimation
 	protected override System.Collections.IEnumerator AnimateAllCO(System.Collections.Generic.List<Creature> creatures,
 		System.Collections.Generic.List<GameWorldElement> targets, SSGAData data)
 	{
-		foreach (var l in creatures)
+		foreach (var creature in creatures)
 		{
-            l.ClearPauseLogic();
+            creature.ClearPauseLogic();
 		}
 
 		for (int i = 0; i < creatures.Count; i++)
