@@ -19,8 +19,8 @@ public class MoveToDeltaPosMiniAnimation : AbstractMiniAnimation
 
 		for (int i = 0; i < creatures.Count; i++)
 		{
-			// 0.015625 is 1/64, so a pixel offset of (64, 0, 0) moves a creature one unit right.
-			UnityEngine.Vector3 targetpos = creatures[i].transform.position + deltaPixelPos * 0.015625f;
+			// PIXEL_SIZE is 1/64, so a pixel offset of (64, 0, 0) moves a creature one unit right.
+			UnityEngine.Vector3 targetpos = creatures[i].transform.position + deltaPixelPos * ViewGrid.PIXEL_SIZE;
             creatures[i].Do_TravelToPoint(targetpos);
 		}
 

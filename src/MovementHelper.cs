@@ -28,9 +28,9 @@ public static class MovementHelper
             // first ring.
             angle += CRandom.I.IntCosmetic(360);
         }
-        // Adds a radius jitter of a few steps of 0.015625. This applies on every ring, so repeated
-        // calls for the same index return slightly different points.
-        radius += CRandom.I.IntCosmetic(-2, 2) * 0.015625f;
+        // Adds a radius jitter of a few steps of PIXEL_SIZE. This applies on every ring, so
+        // repeated calls for the same index return slightly different points.
+        radius += CRandom.I.IntCosmetic(-2, 2) * ViewGrid.PIXEL_SIZE;
 
         // Convert to radians and create the vectors
         angle = angle / 180 * Mathf.PI;
@@ -52,7 +52,7 @@ public static class MovementHelper
         return result;
     }
 
-    public static float PipsAroundRadius => 0.015625f * GConfig.I.PipsAroundRadius;
+    public static float PipsAroundRadius => ViewGrid.PIXEL_SIZE * GConfig.I.PipsAroundRadius;
     /// <summary>
     /// A position is pickable when no creature that cannot walk is within 16 pixels and the village
     /// grid cell is both walkable and visible. Creatures that can walk are skipped because they
@@ -126,10 +126,10 @@ public static class MovementHelper
             Code.SafeDoWhile(
                 () =>
                 { //Random a new movement until is walkable and can see it
-                    float rdnX = (CRandom.I.FloatCosmetic() - 0.5f) * 2;
+                    float rndX = (CRandom.I.FloatCosmetic() - 0.5f) * 2;
                     float rndY = (CRandom.I.FloatCosmetic() - 0.5f) * 1;
 
-                    currentPos += new Vector3(rdnX, rndY) * rndFactor;
+                    currentPos += new Vector3(rndX, rndY) * rndFactor;
                     // An axis that leaves the grid snaps back to 0, the grid center, and the walk
                     // carries on from there.
                     if (Mathf.Abs(currentPos.x) > Grid.GRID_WIDTH / 2f) // Out of the grid
@@ -180,10 +180,10 @@ public static class MovementHelper
             Code.SafeDoWhile(
                 () =>
                 { //Random a new movement until is walkable and can see it
-                    float rdnX = (CRandom.I.FloatCosmetic() - 0.5f) * 2;
+                    float rndX = (CRandom.I.FloatCosmetic() - 0.5f) * 2;
                     float rndY = (CRandom.I.FloatCosmetic() - 0.5f) * 1;
 
-                    currentPos += new Vector3(rdnX, rndY) * rndFactor;
+                    currentPos += new Vector3(rndX, rndY) * rndFactor;
                     if (Mathf.Abs(currentPos.x) > Grid.GRID_WIDTH / 2f) // Out of the grid
                     {
                         currentPos.x = 0;
