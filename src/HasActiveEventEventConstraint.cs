@@ -7,7 +7,7 @@ public class HasActiveEventEventConstraint : EventConstraint {
     /// <summary>
     /// Passes if any one listed event is active; an empty array always fails.
     /// </summary>
-    public override bool CheckValidity(bool continuousStatel, out string errorStr) {
+    public override bool CheckValidity(bool continuousState, out string errorStr) {
         errorStr = "";
         var ec = Game.I.eventController;
         for (int iActive = 0; iActive < anyActiveEvents.Length; iActive++) {

@@ -44,8 +44,8 @@ public class InputFocusGroupNonGeneric : MonoBehaviour
 			return false;
 		}
 
-		var _data = data as PointerEventData;
-		return _data != null && _data.pointerId == 1241;
+		var pointerData = data as PointerEventData;
+		return pointerData != null && pointerData.pointerId == 1241;
 	}
 
 	/// <summary>

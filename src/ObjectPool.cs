@@ -89,11 +89,11 @@ public class ObjectPool : MonoBehaviour, ISerializationCallbackReceiver {
         // five more instances.
         if (currentPool.Count == 0) IncreasePool(capacityStep);
 
-        var obj = currentPool.Dequeue();
-        obj.AssignPool(this);
+        var pooled = currentPool.Dequeue();
+        pooled.AssignPool(this);
 
         UsedNumber = totCapacity - currentPool.Count;
-        return obj;
+        return pooled;
     }
 
     /// <returns>true if the object has been enqueued back in the pool</returns>
