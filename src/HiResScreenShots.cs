@@ -37,7 +37,7 @@ public class HiResScreenShots : MonoBehaviour
             grabScreen = false;
             // According to manual:
             // ReadPixels looks at the active RenderTexture.
-            Texture2D image = new Texture2D((int)Screen.width, (int)Screen.height, TextureFormat.RGB24, false);
+            Texture2D image = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
             try
             {
                 image.ReadPixels( new Rect(0, 0, Screen.width, Screen.height), 0, 0);

@@ -9,7 +9,7 @@ public class HintsProductionArrowPopUp : GameUIElement
         // A per-instance copy keeps _Cutoff changes from reaching other images that share this
         // material.
         this.prodBarImage.material = new Material(this.prodBarImage.material);
-        float value = (float)this.currentStage / (float)this.maxStages;
+        float value = (float)currentStage / maxStages;
         this.SetStageValue(value);
     }
 
