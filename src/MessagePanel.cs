@@ -380,7 +380,7 @@ public class MessagePanel : GameUIElement
 		while (t <= 1f)
 		{
 			t += Time.deltaTime / period;
-			var x = Mathf.Sin(t * 3.1415927f);
+			var x = Mathf.Sin(t * Mathf.PI);
 			SetPos(p1 + (x * Vector3.up * 50), true);
 
 			yield return null;

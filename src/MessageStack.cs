@@ -16,12 +16,10 @@ public class MessageStack : MessagePanel
     public void Add(string s, bool forceClear = false, Action callback = null)
     {
         string text = "";
-        int num = 0;
         // Copies s into text; a null s throws here, before any state changes.
         for (int i = 0; i < s.Length; i++)
         {
             text += s[i];
-            num++;
         }
         // With the stack empty, CloseMessage runs the final close: the earlier callback fires and
         // play unpauses before the new message opens.
