@@ -96,21 +96,21 @@ public class OptionsGenerator : MonoBehaviour
 		},
 			delegate(string v)
 			{
-				string[] array = v.Split(new char[]
+				string[] parts = v.Split(new char[]
 				{
 					' '
 				});
 				// This parses strings shaped like "1920x1080 60Hz". With no space, there is no
 				// refresh part and 60 is assumed. A string without an 'x', or with a non-numeric
 				// part, makes int.Parse or the [1] index throw.
-				int refreshRate = (array.Length != 1) ? int.Parse(array[1].Replace("Hz", "")) : 60;
-				string[] array2 = array[0].Split(new char[]
+				int refreshRate = (parts.Length != 1) ? int.Parse(parts[1].Replace("Hz", "")) : 60;
+				string[] size = parts[0].Split(new char[]
 				{
 					'x'
 				});
-				int width2 = int.Parse(array2[0]);
-				int height2 = int.Parse(array2[1]);
-				Game.I.cameraResizer.ApplyResolution(width2, height2, OConfig.Instance.fullscreenMode, refreshRate);
+				int width = int.Parse(size[0]);
+				int height = int.Parse(size[1]);
+				Game.I.cameraResizer.ApplyResolution(width, height, OConfig.Instance.fullscreenMode, refreshRate);
 				Game.I.cameraResizer.RefreshOrthoSize();
 			}, hashSet.ToArray<string>(), hashSet.ToArray<string>(), null, true, true);
 		if (MapController.SCheckFrameElapsed(1f))
@@ -118,31 +118,30 @@ public class OptionsGenerator : MonoBehaviour
 			yield return null;
 		}
 
-		Array arrayModes = Enum.GetValues(typeof(FullScreenMode));
-		List<string> list = new List<string>();
-		List<string> list2 = new List<string>();
-		List<string> list3 = new List<string>();
-		FullScreenMode[] array3 = (FullScreenMode[])arrayModes;
-		for (int j = 0; j < array3.Length; j++)
+		List<string> modeNames = new List<string>();
+		List<string> modeLabels = new List<string>();
+		List<string> modeKeys = new List<string>();
+		FullScreenMode[] modes = (FullScreenMode[])Enum.GetValues(typeof(FullScreenMode));
+		for (int j = 0; j < modes.Length; j++)
 		{
-			FullScreenMode fullscreenMode = array3[j];
+			FullScreenMode fullscreenMode = modes[j];
 			// MaximizedWindow is left out of the choices. The three lists are filled together so
 			// that their indexes line up: raw enum name, translated label, localization key.
 			if (fullscreenMode != FullScreenMode.MaximizedWindow)
 			{
-				list.Add(fullscreenMode.ToString());
-				list2.Add(LocalizationEngine.GetText("option_fullscreenmode_" + fullscreenMode.ToString().ToLower(), new string[0]));
-				list3.Add("option_fullscreenmode_" + fullscreenMode.ToString().ToLower());
+				modeNames.Add(fullscreenMode.ToString());
+				modeLabels.Add(LocalizationEngine.GetText("option_fullscreenmode_" + fullscreenMode.ToString().ToLower(), new string[0]));
+				modeKeys.Add("option_fullscreenmode_" + fullscreenMode.ToString().ToLower());
 			}
 		}
 		GenerateOption("fullscreenmode", this.newPivot_Video, () => OConfig.Instance.fullscreenMode.ToString(), delegate(string v)
 		{
 			// The stored name must parse back to a FullScreenMode, so the values list holds enum
 			// names and not translated text.
-			FullScreenMode fullscreenMode2 = EnumUtils.Parse<FullScreenMode>(v);
-			OConfig.Instance.fullscreenMode = fullscreenMode2;
+			FullScreenMode mode = EnumUtils.Parse<FullScreenMode>(v);
+			OConfig.Instance.fullscreenMode = mode;
 			Game.I.cameraResizer.SetFullscreenMode(EnumUtils.Parse<FullScreenMode>(v));
-		}, list.ToArray(), list2.ToArray(), list3.ToArray(), true, true);
+		}, modeNames.ToArray(), modeLabels.ToArray(), modeKeys.ToArray(), true, true);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
 			yield return null;
@@ -160,9 +159,9 @@ public class OptionsGenerator : MonoBehaviour
 		}
 
 
-		List<string> textTranslated = new List<string>();
+		List<string> languages = new List<string>();
 		string[] availableGameLanguages = PlayerGameDetails.availableGameLanguages;
-		textTranslated.AddRange(availableGameLanguages);
+		languages.AddRange(availableGameLanguages);
 		GenerateOption("language", this.newPivot_UI, () => OConfig.Instance.language.ToString(), delegate(string v)
 		{
 			// The language is stored first. The localization engine gets the capitalized name, and
@@ -171,7 +170,7 @@ public class OptionsGenerator : MonoBehaviour
 			OConfig.Instance.AssignLanguage(v);
 			LocalizationEngine.SetLanguage(v.Capitalize(), true);
 			this.ChangeFont(OConfig.Instance.font);
-		}, textTranslated.ToArray(), textTranslated.ToArray(), null, true, false);
+		}, languages.ToArray(), languages.ToArray(), null, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
 			yield return null;
@@ -239,35 +238,35 @@ public class OptionsGenerator : MonoBehaviour
 			delegate(string v)
 			{
 				// Any string not matched below leaves the rate at 30.
-				int num = 30;
+				int frameRate = 30;
 				switch (v)
 				{
 					case "30":
 						{
-							num = 30;
+							frameRate = 30;
 							break;
 						}
 					case "60":
 						{
-							num = 60;
+							frameRate = 60;
 							break;
 						}
 					case "120":
 						{
-							num = 120;
+							frameRate = 120;
 							break;
 						}
 					case "Uncapped":
 						{
 							// In Unity, -1 for Application.targetFrameRate means the platform
 							// default, with no fixed cap.
-							num = -1;
+							frameRate = -1;
 							break;
 						}
 					default: break;
 				}
-				Application.targetFrameRate = num;
-				OConfig.Instance.targetFramerate = num;
+				Application.targetFrameRate = frameRate;
+				OConfig.Instance.targetFramerate = frameRate;
 			}, framerateOptions, framerateOptionsTranslated.ToArray(), null, true, true);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
@@ -502,10 +501,10 @@ public class OptionsGenerator : MonoBehaviour
 		}
 		List<string> values_Font = new List<string>();
 		List<string> locValues_Font = new List<string>();
-		foreach (string text2 in Enum.GetNames(typeof(FontChoice)))
+		foreach (string fontName in Enum.GetNames(typeof(FontChoice)))
 		{
-			values_Font.Add(text2);
-			locValues_Font.Add(LocalizationEngine.GetText("option_font_" + text2.ToLower(), new string[0]));
+			values_Font.Add(fontName);
+			locValues_Font.Add(LocalizationEngine.GetText("option_font_" + fontName.ToLower(), new string[0]));
 		}
 		GenerateOption("accessible_font", this.newPivot_UI, () => OConfig.Instance.font.ToString(), delegate (string v)
 		{
@@ -554,9 +553,9 @@ public class OptionsGenerator : MonoBehaviour
 			OConfig.Instance.gammaChoice = v;
 			// The slider range 1 to 100 maps to 0.01 to 1.0, then to a gamma of 0.8 to 1.2. For
 			// example, 50 gives 0.5, which gives 1.0, and 100 gives 1.2.
-			var choice = (float)OConfig.Instance.gammaChoice / 100f;
-			var val = Mathf.Lerp(0.8f, 1.2f, choice);
-			UIUtils.uiCamera.GetComponent<ColorCorrectionCurves>().gamma = val;
+			var choice = OConfig.Instance.gammaChoice / 100f;
+			var gamma = Mathf.Lerp(0.8f, 1.2f, choice);
+			UIUtils.uiCamera.GetComponent<ColorCorrectionCurves>().gamma = gamma;
 		}, 1, 100, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
@@ -565,11 +564,11 @@ public class OptionsGenerator : MonoBehaviour
 		GenerateOption("saturation", this.newPivot_Video, () => OConfig.Instance.saturationChoice, delegate (int v)
 		{
 			OConfig.Instance.saturationChoice = v;
-			var choice = (float)OConfig.Instance.saturationChoice / 100f;
+			var choice = OConfig.Instance.saturationChoice / 100f;
 			// This uses the same mapping as gamma over 0.7 to 1.3. For example, 50 gives a
 			// saturation of 1.0 and 1 gives about 0.706.
-			var val = Mathf.Lerp(0.7f, 1.3f, choice);
-			UIUtils.uiCamera.GetComponent<ColorCorrectionCurves>().saturation = val;
+			var saturation = Mathf.Lerp(0.7f, 1.3f, choice);
+			UIUtils.uiCamera.GetComponent<ColorCorrectionCurves>().saturation = saturation;
 		}, 1, 100, true, false);
 		if (MapController.SCheckFrameElapsed(1f))
 		{
@@ -679,12 +678,11 @@ public class OptionsGenerator : MonoBehaviour
 		// The current input system is applied again before the binding entries are built from
 		// StaticInput.
 		StaticInput.SwitchInputSystem(StaticInput.CurrentInputSystem);
-		GameInput[] array5 = (GameInput[])Enum.GetValues(typeof(GameInput));
-		List<GameInput> sortedInputs = array5.ToList<GameInput>();
+		GameInput[] allInputs = (GameInput[])Enum.GetValues(typeof(GameInput));
+		List<GameInput> sortedInputs = allInputs.ToList<GameInput>();
 		sortedInputs.SortBy((GameInput x) =>
 		{
-			GameInput gameInput = x;
-			switch (gameInput)
+			switch (x)
 			{
 				case GameInput.mainAction:
 					return 0;
@@ -732,17 +730,16 @@ public class OptionsGenerator : MonoBehaviour
 			{
 				// The enum value is kept as an int so the closures can index the KeyBindings
 				// arrays with the binding slot of this input.
-				int _gameInput = (int)gameInput;
+				int bindingIndex = (int)gameInput;
                 if (StaticInput.IsKeyValidForSystem(gameInput, InputSystem.Controller))
 				{
-					int num = controllerSeq;
 					// Each binding column holds nItemsPerBindingColumn entries. For example, with
 					// 15 per column, controller sequence 0 to 14 goes in column 0 and sequence 15
 					// goes in column 1. controlsPivotsController needs enough columns for every
 					// controller-valid input, or this index runs past the array.
-					GenerateOption(string.Format("bind_{0}", gameInput), this.controlsPivotsController[num / this.nItemsPerBindingColumn], () => OConfig.Instance.KeyBindings_Controller[_gameInput], delegate (int v)
+					GenerateOption(string.Format("bind_{0}", gameInput), this.controlsPivotsController[controllerSeq / this.nItemsPerBindingColumn], () => OConfig.Instance.KeyBindings_Controller[bindingIndex], delegate (int v)
 					{
-						OConfig.Instance.KeyBindings_Controller[_gameInput] = v;
+						OConfig.Instance.KeyBindings_Controller[bindingIndex] = v;
 						StaticInput.SetBinding(gameInput, (SharedKey)v, InputSystem.Controller);
 					}, 0, 1, true, true, InputSystem.Controller, gameInput, "controller", false);
 					controllerSeq++;
@@ -753,18 +750,17 @@ public class OptionsGenerator : MonoBehaviour
 				}
 				if (StaticInput.IsKeyValidForSystem(gameInput, InputSystem.MouseAndKeyboard))
 				{
-					int num2 = keyboardSeq;
 					if (OptionsGenerator.VERBOSE)
 					{
-						Debug.LogError(string.Format("[Options] generating Keyboard option for {0}", _gameInput));
+						Debug.LogError(string.Format("[Options] generating Keyboard option for {0}", bindingIndex));
 					}
 					// The keyboard entries are split into columns the same way as the controller
 					// ones, but they use their own counter. An input valid for both systems
 					// therefore gets one entry in each list, and each may sit at a different
 					// position.
-					GenerateOption(string.Format("bind_{0}", gameInput), this.controlsPivotsKeyboard[num2 / this.nItemsPerBindingColumn], () => OConfig.Instance.KeyBindings_Keyboard[_gameInput], delegate (int v)
+					GenerateOption(string.Format("bind_{0}", gameInput), this.controlsPivotsKeyboard[keyboardSeq / this.nItemsPerBindingColumn], () => OConfig.Instance.KeyBindings_Keyboard[bindingIndex], delegate (int v)
 					{
-						OConfig.Instance.KeyBindings_Keyboard[_gameInput] = v;
+						OConfig.Instance.KeyBindings_Keyboard[bindingIndex] = v;
 						StaticInput.SetBinding(gameInput, (SharedKey)v, InputSystem.MouseAndKeyboard);
 					}, 0, 1, true, true, InputSystem.MouseAndKeyboard, gameInput, "keyboard", false);
 					keyboardSeq++;
@@ -784,10 +780,10 @@ public class OptionsGenerator : MonoBehaviour
 	/// </summary>
 	private void ChangeFont(FontChoice choice)
 	{
-		TextUI[] componentsInChildren = Game.I.guiMain.GetComponentsInChildren<TextUI>(true);
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		TextUI[] texts = Game.I.guiMain.GetComponentsInChildren<TextUI>(true);
+		for (int i = 0; i < texts.Length; i++)
 		{
-			componentsInChildren[i].SetFont(choice);
+			texts[i].SetFont(choice);
 		}
 	}
 
@@ -901,9 +897,9 @@ public class OptionsGenerator : MonoBehaviour
 	/// </summary>
 	public void ApplyOptions()
 	{
-		foreach (OptionsValueHolder unsafeOptionsValueHolder in allOptions)
+		foreach (OptionsValueHolder holder in allOptions)
 		{
-			unsafeOptionsValueHolder.CheckPendingApply();
+			holder.CheckPendingApply();
 		}
 		RefreshUI();
 	}
@@ -920,9 +916,9 @@ public class OptionsGenerator : MonoBehaviour
 	public void ReloadOptions()
 	{
 		Game.I.saveSystemOptions.Load();
-		foreach (var value in this.allOptions)
+		foreach (var holder in this.allOptions)
 		{
-			value.ReloadPreviousValue();
+			holder.ReloadPreviousValue();
 		}
 	}
 
@@ -933,9 +929,9 @@ public class OptionsGenerator : MonoBehaviour
 	public void ConfirmOptions()
 	{
 		Game.I.saveSystemOptions.Save();
-		foreach (var value in this.allOptions)
+		foreach (var holder in this.allOptions)
 		{
-			value.ConfirmPreviousValue();
+			holder.ConfirmPreviousValue();
 		}
 	}
 
@@ -970,12 +966,12 @@ public class OptionsGenerator : MonoBehaviour
 	{
 		for (int i = 0; i < this.newPivots.Count; i++)
 		{
-			Transform transform = this.newPivots[i];
-			transform.SetActive(index == i);
-			if (transform.gameObject.activeSelf)
+			Transform pivot = this.newPivots[i];
+			pivot.SetActive(index == i);
+			if (pivot.gameObject.activeSelf)
 			{
-				transform.GetComponentInParent<AdvancedScrollRect>().content = transform.GetComponent<RectTransform>();
-				StaticInput.AddToStackAndFocus(transform.GetComponentInParent<OptionUIFocusGroup>(true));
+				pivot.GetComponentInParent<AdvancedScrollRect>().content = pivot.GetComponent<RectTransform>();
+				StaticInput.AddToStackAndFocus(pivot.GetComponentInParent<OptionUIFocusGroup>(true));
 				insideInnerSettings = true;
 			}
 		}
