@@ -81,16 +81,16 @@ public class ParameterizableTraitDefinition : TraitDefinition
             return null;
         }
 
-        GameDefRef lube = new GameDefRef(GameDefinitionType.LabelDefinition, pars[5]);
+        GameDefRef labelRef = new GameDefRef(GameDefinitionType.LabelDefinition, pars[5]);
 
-        if(lube.GED == null)
+        if(labelRef.GED == null)
         {
             Debug.LogError("ERROR - could not get any label definition with id "
-                            + lube.ID);
+                            + labelRef.ID);
             return null;
         }
 
-        return lube.GED as LabelDefinition;
+        return labelRef.GED as LabelDefinition;
     }
 
     /// <summary>
