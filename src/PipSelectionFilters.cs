@@ -304,44 +304,44 @@ public class PipSelectionFilters
     /// </summary>
     private bool FilterByStateType(Pipo p)
     {
-        bool b = false;
+        bool matches = false;
         switch (pipState)
         {
             case PipStateType.Any:
-                b = p.IsAlive;
+                matches = p.IsAlive;
                 break;
             case PipStateType.Working:
-                b = !p.Free && p.HasWorkingBuilding();
+                matches = !p.Free && p.HasWorkingBuilding();
                 break;
             case PipStateType.Free:
-                b = p.Free;
+                matches = p.Free;
                 break;
             case PipStateType.Dead:
-                b = p.IsDead(deathType);
+                matches = p.IsDead(deathType);
                 break;
             case PipStateType.Movable:
-                b = !p.AreMovementsBlocked();
+                matches = !p.AreMovementsBlocked();
                 break;
         }
-        return !b;
+        return !matches;
     }
     private bool FilterByJobDefinition(Pipo p)
     {
-        bool b = false;
+        bool matches = false;
         // With no job criterion the check passes, and inverted has no effect.
         if (jobDefinition == null && !anyProfession && !noProfession)
         {
-            b = true;
+            matches = true;
         }
         else
         {
             // noProfession also excludes VIPs.
-            b = (anyProfession && p.IsProfessional ||
+            matches = (anyProfession && p.IsProfessional ||
                 jobDefinition != null && p.jobDefinition == jobDefinition ||
                 noProfession && p.IsNotProfessional && !p.IsVip);
-            if (inverted) b = !b;
+            if (inverted) matches = !matches;
         }
-        return !b;
+        return !matches;
     }
     private bool FilterByMorphDefinition(Pipo p)
     {
@@ -349,9 +349,9 @@ public class PipSelectionFilters
         {
             return false;
         }
-        bool b = p.MorphDefinition == morphDefinition;
-        if (inverted) b = !b;
-        return !b;
+        bool matches = p.MorphDefinition == morphDefinition;
+        if (inverted) matches = !matches;
+        return !matches;
     }
     private bool FilterByRaceDefinition(Pipo p)
     {
@@ -359,9 +359,9 @@ public class PipSelectionFilters
         {
             return false;
         }
-        bool b = p.RaceDefinition == raceDefinition;
-        if (inverted) b = !b;
-        return !b;
+        bool matches = p.RaceDefinition == raceDefinition;
+        if (inverted) matches = !matches;
+        return !matches;
     }
     private bool FilterByVipDefinition(Pipo p)
     {
@@ -374,9 +374,9 @@ public class PipSelectionFilters
         {
             return false;
         }
-        bool b = p.VipDefinition == vipDefinition;
-        if (inverted) b = !b;
-        return !b;
+        bool matches = p.VipDefinition == vipDefinition;
+        if (inverted) matches = !matches;
+        return !matches;
     }
     /// <summary>
     /// The class filter ignores inverted.
@@ -395,9 +395,9 @@ public class PipSelectionFilters
     /// </summary>
     private bool CheckCanParticipateInEvent(Pipo p)
     {
-        foreach (var ccs in p.specialStates)
+        foreach (var state in p.specialStates)
         {
-            if(ccs.cssDef.cannotParticipateInEvents && ccs.cssDef!= withCSS)
+            if(state.cssDef.cannotParticipateInEvents && state.cssDef!= withCSS)
             {
                 // stop right away
                 return false;
@@ -538,34 +538,33 @@ public class PipSelectionFilters
     /// </summary>
     public void TestAddConstraints(Pipo pip)
     {
-        var pipSel = this;
-        if (pipSel.jobDefinition != null)
+        if (jobDefinition != null)
         {
-            pip.SetJob(pipSel.jobDefinition);
+            pip.SetJob(jobDefinition);
         }
-        if (pipSel.vipDefinition != null)
+        if (vipDefinition != null)
         {
-            pip.SetVIP(pipSel.vipDefinition);
+            pip.SetVIP(vipDefinition);
         }
-        if (pipSel.classDefinition != null)
+        if (classDefinition != null)
         {
-            pip.SetClass(pipSel.classDefinition, null, refreshUI: false);
+            pip.SetClass(classDefinition, null, refreshUI: false);
         }
-        if (pipSel.withCSS != null)
+        if (withCSS != null)
         {
-            pip.AddSpecialState(pipSel.withCSS, -1, applyAddedEffects: false);
+            pip.AddSpecialState(withCSS, -1, applyAddedEffects: false);
         }
-        else if(pipSel.withAnyCSS == Alignment.Bad)
+        else if(withAnyCSS == Alignment.Bad)
         {
             pip.AddSpecialState("CSS_Burning", -1);
         }
-        else if (pipSel.withAnyCSS == Alignment.Good)
+        else if (withAnyCSS == Alignment.Good)
         {
             pip.AddSpecialState("CSS_Happy", -1);
         }
-        if (pipSel.onlyWithTags.HasElements())
+        if (onlyWithTags.HasElements())
         {
-            foreach (var item in pipSel.onlyWithTags)
+            foreach (var item in onlyWithTags)
             {
                 if (item is LabelTraitDefinition ltd)
                 {
@@ -581,14 +580,14 @@ public class PipSelectionFilters
                 }
             }
         }
-        if (pipSel.onlyWithTagLink != null)
+        if (onlyWithTagLink != null)
         {
             var other = Game.I.pipsHandler.SpawnNewPip(setInRandomBuilding: true);
-            int new_id = pipSel.onlyWithTagLink.ID;
+            int linkLabelId = onlyWithTagLink.ID;
 
             TagLink tagLink = new TagLink()
             {
-                labelId = new_id,
+                labelId = linkLabelId,
                 otherDef = GameDefinitionType.PipDefinition,
                 otherId = other.GetUID(),
                 isTarget = true
@@ -600,7 +599,7 @@ public class PipSelectionFilters
 
             tagLink = new TagLink()
             {
-                labelId = new_id,
+                labelId = linkLabelId,
                 otherDef = GameDefinitionType.PipDefinition,
                 otherId = pip.GetUID(),
                 isTarget = false
