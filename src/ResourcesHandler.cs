@@ -55,10 +55,10 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 			if (Game.I.elderDefinitionHandler.TryGetTrait<ResourceCapElderTrait>(out var trait)) minCap = trait.Value;
 			if (Game.I.buildingsHandler.ActivableBuildings().Count <= 0) return minCap;
 			var count = 0;
-			var l = Game.I.buildingsHandler.ActivableBuildings();
-			for (var i = 0; i < l.Count; i++)
+			var activable = Game.I.buildingsHandler.ActivableBuildings();
+			for (var i = 0; i < activable.Count; i++)
 			{
-				var building = l[i];
+				var building = activable[i];
 				count += building.definition.ActualResourceCap;
 			}
 
@@ -366,10 +366,10 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 		for (int i = 0; i < known.Count; i++)
 		{
 			var building = known[i];
-			List<Resource> res = building.GetOutputsFromAllExchanges();
-			for (int j = 0; j < res.Count; j++)
+			List<Resource> outputs = building.GetOutputsFromAllExchanges();
+			for (int j = 0; j < outputs.Count; j++)
 			{
-				Resource resource = res[j];
+				Resource resource = outputs[j];
 				if (resource.type.HasTrait(foodTrait))
 				{
 					Resource startingTypeToDefineAsFood =
@@ -800,10 +800,10 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 	public void HandleCouldProduceFrom(Building b)
 	{
 		if (!b.definition.HasAnyOutputResources()) return;
-		var l = b.definition.GetOutputsFromAllExchanges();
-		for (var i = 0; i < l.Count; i++)
+		var outputs = b.definition.GetOutputsFromAllExchanges();
+		for (var i = 0; i < outputs.Count; i++)
 		{
-			var res = l[i];
+			var res = outputs[i];
 			var container = resourceContainers.SafeGet(res.type);
 			// Marks each output type as discovered; the flag is never reset here.
 			if (!container.discoveredOnce)
@@ -846,12 +846,12 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 
 	public int GetTotalValueForTrait(ResourceTrait trait)
 	{
-		var l = Game.I
+		var types = Game.I
 			.resourcesHandler.GetResourceTypesByTrait(trait);
 		var tot = 0;
-		for (var i = 0; i < l.Count; i++)
+		for (var i = 0; i < types.Count; i++)
 		{
-			var resourceType = l[i];
+			var resourceType = types[i];
 			tot += GetCurrentResourceValueForType(resourceType);
 		}
 
@@ -930,13 +930,13 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 		}
 
 
-		var res = new List<ResourceType>();
+		var unaffordable = new List<ResourceType>();
 		for (var i = 0; i < cost.Count; i++)
 		{
 			var r = cost[i];
 			if (!CanPayFor(r))
 			{
-				res.Add(r.type);
+				unaffordable.Add(r.type);
 				if (pop)
 				{
 					Game.I.resourcesPoolGui.PulseError(r.type);
@@ -948,11 +948,11 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 			}
 		}
 
-		var noCost = res.Count == 0;
+		var canPay = unaffordable.Count == 0;
 		if (pop)
-			if (!noCost)
-				EH.I.Pop("noresources_specific", res.ToJoinedStringGame("", "", ", "));
-		return noCost;
+			if (!canPay)
+				EH.I.Pop("noresources_specific", unaffordable.ToJoinedStringGame("", "", ", "));
+		return canPay;
 	}
 
 	/// <summary>
@@ -965,10 +965,10 @@ public class ResourcesHandler : MonoBehaviour, IClearable
 		{
 			if (rt.CountsAsPoolResource)
 			{
-				var cur = resourceContainers[rt].currentValue - CurrentResourceCap;
-				if (cur > 0)
+				var excess = resourceContainers[rt].currentValue - CurrentResourceCap;
+				if (excess > 0)
 				{
-					Game.I.floatingManager.DissipateResourceToTheVoid(rt, cur);
+					Game.I.floatingManager.DissipateResourceToTheVoid(rt, excess);
 					yield return Game.I.floatingManager.floatController.WaitForAllPopUpsToArriveCO();
 					Game.I.instructionsHandler.UnlockHint("Resources_Cap");
 				}
