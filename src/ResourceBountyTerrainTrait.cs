@@ -108,74 +108,74 @@ public class ResourceBountyTerrainTrait : ValuedTerrainTrait
 
     public override string CreatePrettyName()
     {
-        string s1;
-        string s2;
+        string targetName;
+        string key;
 
         if (BountyMode == BountyMode.Building)
         {
             // Get products prettyname
-            s1 = buildingFilters.GetPrettyName(false,false, false);
+            targetName = buildingFilters.GetPrettyName(false,false, false);
 
             // Append suffix
-            s2 = "buildingbounty_terraintrait";
+            key = "buildingbounty_terraintrait";
         }
         else
         {
 
             // Get products prettyname
-            s1 = ObjectUtils.NotNull(creatureDef) ?creatureDef.GetPrettyName(): resourceFilters.GetPrettyName();
+            targetName = ObjectUtils.NotNull(creatureDef) ?creatureDef.GetPrettyName(): resourceFilters.GetPrettyName();
 
             // Append suffix
 
 
-            s2 = IsCreatureBounty ? "creaturebounty_terraintrait" : "resourcebounty_terraintrait";
+            key = IsCreatureBounty ? "creaturebounty_terraintrait" : "resourcebounty_terraintrait";
         }
 
         // Creature bounties keep the plain text key even when bonuses are multipliers.
         if (!IsCreatureBounty && percent)
         {
-            s2 += "_mult";
+            key += "_mult";
 
         }
 
         // Both arguments are passed to the localized text: the filter or creature name and the
         // shown value with one decimal.
-        return LocalizationEngine.GetText(TextSuffix + s2, new string[] { s1, CustomShownValue.ToString("F1") });
+        return LocalizationEngine.GetText(TextSuffix + key, new string[] { targetName, CustomShownValue.ToString("F1") });
     }
 
     public override string GetDescription()
     {
-        string s1;
-        string s2;
+        string targetName;
+        string key;
 
         if (BountyMode == BountyMode.Building)
         {
             // Get products prettyname
-            s1 = buildingFilters.GetPrettyName(false,false, false);
+            targetName = buildingFilters.GetPrettyName(false,false, false);
 
             // Append suffix
-            s2 = "buildingbounty_terraintrait";
+            key = "buildingbounty_terraintrait";
         }
             else
             {
             // Get products prettyname
-            s1 = ObjectUtils.NotNull(creatureDef) ? creatureDef.GetPrettyName() : resourceFilters.GetPrettyName();
+            targetName = ObjectUtils.NotNull(creatureDef) ? creatureDef.GetPrettyName() : resourceFilters.GetPrettyName();
 
             // Append suffix
 
 
-            s2 = IsCreatureBounty ? "creaturebounty_terraintrait" : "resourcebounty_terraintrait";
+            key = IsCreatureBounty ? "creaturebounty_terraintrait" : "resourcebounty_terraintrait";
 
  }
 
         if (!IsCreatureBounty && percent)
         {
-            s2 += "_mult";
+            key += "_mult";
 
         }
 
         // Uses the same key as the pretty name with a "desc_" prefix, so both entries must exist.
-        return LocalizationEngine.GetText("desc_"+ TextSuffix + s2, new string[] { s1, CustomShownValue.ToString("F1") });
+        return LocalizationEngine.GetText("desc_"+ TextSuffix + key, new string[] { targetName, CustomShownValue.ToString("F1") });
 
     }
 
