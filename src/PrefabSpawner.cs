@@ -36,11 +36,11 @@ public class PrefabSpawner : MonoBehaviour
     {
         UnityEngine.Object.Destroy(base.GetComponent<Image>());
 
-        T componentInChildren = GetComponentInChildren<T>();
-        if (componentInChildren != null)
+        T existing = GetComponentInChildren<T>();
+        if (existing != null)
         {
-            spawnedGo = componentInChildren.gameObject;
-            return componentInChildren;
+            spawnedGo = existing.gameObject;
+            return existing;
         }
         
         if (spawnedGo == null)
@@ -49,10 +49,10 @@ public class PrefabSpawner : MonoBehaviour
             {
                 pool = ObjectPoolsHandler.I.GetOrGeneratePool(prefabGO, 10, PoolGenerationPhase.Editor);
             }
-            GameObject gameObject = pool.Take().gameObject;
-            TransformUtils.AssignParent(gameObject.transform, base.transform);
-            gameObject.SetActiveFast(true);
-            spawnedGo = gameObject;
+            GameObject spawned = pool.Take().gameObject;
+            TransformUtils.AssignParent(spawned.transform, base.transform);
+            spawned.SetActiveFast(true);
+            spawnedGo = spawned;
         }
         
         // Returns null when the spawned object has no T.

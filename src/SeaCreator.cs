@@ -19,9 +19,8 @@ public class SeaCreator : MonoSingleton<SeaCreator>
 
     public void CreateTiles_FakeGrid()
     {
-        // Cell width is 4 * 17/64 = 1.0625 units, cell height 0.78125 units, over a 10-column
-        // grid.
-        CreateTiles(10, 4f * (17f / 64f), 0.78125f);
+        // The Grid's cell size, 1.0625 by 0.78125 units, over a 10-column grid.
+        CreateTiles(10, Grid.CELL_SIZE_X, Grid.CELL_SIZE_Y);
     }
 
     /// <summary>
@@ -46,16 +45,16 @@ public class SeaCreator : MonoSingleton<SeaCreator>
         {
             for (int j = 0; j < nRows; j++)
             {
-                var gameObject = waterTileGoV1;
+                var prefab = waterTileGoV1;
 
                 // The last row uses the second prefab variant, so with nRows of 0 no tiles are
                 // made.
                 if (j == nRows - 1)
                 {
-                    gameObject = waterTileGoV2;
+                    prefab = waterTileGoV2;
                 }
 
-                var go = Instantiate(gameObject);
+                var go = Instantiate(prefab);
 
                 var animations = go.GetComponentsInChildren<SpriteSwapAnimation>();
 
