@@ -17,16 +17,16 @@ internal class SSImmune_CreatureTrait : CreatureTrait
 
     public override bool IsAttractingOrRepelling { get { return true; } }
 
-    public override bool RepelsEvent(EventDefinition eventLogic, int[] pars)
-        => ImmuneToEvent(eventLogic, pars);
+    public override bool RepelsEvent(EventDefinition ev, int[] pars)
+        => ImmuneToEvent(ev, pars);
 
     /// <summary>
     /// Immune only if the event prefab applies a special state equal to the target.
     /// </summary>
-    public override bool ImmuneToEvent(EventDefinition eventLogic,
+    public override bool ImmuneToEvent(EventDefinition ev,
                                        int[] parameters)
     {                                    
-        SpecialStateCreatureEffect ssce = eventLogic.EventLogicPrefab.
+        SpecialStateCreatureEffect ssce = ev.EventLogicPrefab.
                                                 GetComponent
                                                 <SpecialStateCreatureEffect>();
 

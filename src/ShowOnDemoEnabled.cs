@@ -9,12 +9,11 @@ public class ShowOnDemoEnabled : MonoBehaviour
     public void OnEnable()
     {
         bool demoEnabled = GConfig.I.demoEnabled;
-        foreach (object obj in base.transform)
+        foreach (Transform child in transform)
         {
-            Transform transform = (Transform)obj;
-            if (!(transform == base.transform))
+            if (child != transform)
             {
-                transform.gameObject.SetActive(demoEnabled);
+                child.gameObject.SetActive(demoEnabled);
             }
         }
     }
