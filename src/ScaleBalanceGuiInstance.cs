@@ -39,7 +39,7 @@ public class ScaleBalanceGuiInstance : InteractableUIElement
     {
         // The tick prefab must hold a DefenseValueUI and a TextUI, because both are looked up
         // below.
-        tickTr = (Instantiate(tickPrefab) as GameObject).transform;
+        tickTr = Instantiate(tickPrefab).transform;
 
         popUpTextGo = tickTr.GetComponentInChildren<DefenseValueUI>().gameObject;
         popUpTextUI = tickTr.GetComponentInChildren<TextUI>();
@@ -164,8 +164,8 @@ public class ScaleBalanceGuiInstance : InteractableUIElement
         tickTr.transform.position = tickTrPivot.position;
         // Only the magnitude is shown, so -7 and 7 both read "7".
         popUpTextUI.Text = string.Format("{0}", Mathf.Abs(v));
-        float positive_value = Mathf.Max(0f, (float)(v)/max_denominator);
-        float negative_value = Mathf.Max(0f, (float)(-v)/max_denominator);
+        float positive_value = Mathf.Max(0f, v/max_denominator);
+        float negative_value = Mathf.Max(0f, -v/max_denominator);
 
         rightGaugeSR.color = scale.plusColor;
         MaterialPropUtils.SetMaterialFloat(rightGaugeSR, "_Cutoff", 1f - positive_value);
