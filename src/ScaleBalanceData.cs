@@ -37,8 +37,6 @@ public class ScaleBalanceData : AbstractSaveData
 
     public override string ToString()
     {
-        string returnString = "";
-        returnString += $"SCALE {id} {saveData.ToString()}";
-        return returnString;
+        return $"SCALE {id} {saveData.ToString()}";
     }
 }

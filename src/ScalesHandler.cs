@@ -86,8 +86,7 @@ public class ScalesHandler : MonoSingleton<ScalesHandler>
         }
 
         Debug.LogError("No balance for scale " + (scale != null ? scale.name : "null"));
-        ScaleBalance missing = new ScaleBalance(scale);
-        return missing;
+        return new ScaleBalance(scale);
     }
 
     public bool ScaleWasAffectedByEvent(ScaleDefinition scale)
