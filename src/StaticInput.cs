@@ -215,12 +215,12 @@ public static class StaticInput
         SharedKey keyboard = GetBinding(input, global::InputSystem.MouseAndKeyboard);
         if (keyboard != SharedKey.None)
         {
-            yield return (KeyCode)(int)keyboard;
+            yield return (KeyCode)keyboard;
         }
         SharedKey controller = GetBinding(input, global::InputSystem.Controller);
         if (controller != SharedKey.None && controller != keyboard)
         {
-            yield return (KeyCode)(int)controller;
+            yield return (KeyCode)controller;
         }
     }
 

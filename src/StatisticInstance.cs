@@ -339,7 +339,7 @@ public class StatisticInstance
             case StatisticType.C_DEFENSE:
             {
                 ScaleDefinition scale = Game.I.scalesHandler.GameplayScales.FirstOrDefault(x => x.UNIQUE_ENTITY_ID == parameter);
-                value = (int)Game.I.scalesHandler.GetTotGemValue(scale);
+                value = Game.I.scalesHandler.GetTotGemValue(scale);
                 break;
             }
             case StatisticType.C_BUILDING_SS_CURRENT:

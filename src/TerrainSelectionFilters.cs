@@ -315,8 +315,7 @@ public class TerrainSelectionFilters
 	public List<MapTerrain> GetFromAll()
 	{
 		List<MapTerrain> all = Game.I.mapController.GetAllInnerTerrains();
-		List<MapTerrain> result = ApplyFilters(all);
-		return result;
+		return ApplyFilters(all);
 	}
 
 	/// <summary>

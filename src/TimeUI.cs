@@ -29,7 +29,7 @@ public class TimeUI : GameUIElement
                 {
                     lastTime = span;
                     // Hours use a single-digit minimum width, so 5 hours 7 minutes shows "5h:07m".
-                    textUI.Text = textUI.Text = $"{(int)span.TotalHours:D1}h:{span.Minutes:D2}m";
+                    textUI.Text = $"{(int)span.TotalHours:D1}h:{span.Minutes:D2}m";
                     if (_onHoverTooltipKey != null)
                     {
                         _onHoverTooltipKey.key = "time_playtime";

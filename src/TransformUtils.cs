@@ -23,7 +23,7 @@ public static class TransformUtils
         for (int i = 0; i < parent.childCount; i++)
         {
             T component = parent.GetChild(i).GetComponent<T>();
-            if ((Object)component != null)
+            if (component != null)
             {
                 result.Add(component);
             }
