@@ -52,7 +52,7 @@ public class TravelAroundPointMovement : MovementBehaviour
         {
             // overridenSpan is given in pixels. At 64 pixels per unit, a span of 16 gives 0.25,
             // the default.
-            stdLine2DPipDelta = 0.015625f * overridenSpan;
+            stdLine2DPipDelta = ViewGrid.PIXEL_SIZE * overridenSpan;
         }
 
         Vector3 posFound = Vector3.zero;

@@ -14,8 +14,8 @@ public class WorldProp : GameWorldElement {
         Vector3 pos = this.tr.position;
         // A jitter of ±4 steps of 1/64 unit each, so at most 0.0625 units, applied before grid
         // depth and alignment.
-        pos.x += CRandom.I.Int(-RANDOM_POS_PIXEL_OFFSET, RANDOM_POS_PIXEL_OFFSET) * 0.015625f;
-        pos.y += CRandom.I.Int(-RANDOM_POS_PIXEL_OFFSET, RANDOM_POS_PIXEL_OFFSET) * 0.015625f;
+        pos.x += CRandom.I.Int(-RANDOM_POS_PIXEL_OFFSET, RANDOM_POS_PIXEL_OFFSET) * ViewGrid.PIXEL_SIZE;
+        pos.y += CRandom.I.Int(-RANDOM_POS_PIXEL_OFFSET, RANDOM_POS_PIXEL_OFFSET) * ViewGrid.PIXEL_SIZE;
         
         pos = Game.I.grid.FixPosDepthOnGrid(pos, 0);
         
