@@ -110,9 +110,9 @@ public class StatisticInstance
                 {
                     // The parse result is ignored; an unparsable parameter counts definitions for
                     // the default enum value.
-                    EnumUtils.TryParse(parameter, out GameDefinitionType gamType);
+                    EnumUtils.TryParse(parameter, out GameDefinitionType definitionType);
 
-                    maxValue = DefinitionsHelper.GetDefinitionsCount(gamType);
+                    maxValue = DefinitionsHelper.GetDefinitionsCount(definitionType);
                 }
                 break;
             case StatisticType.C_PEDIA_ENCOUNTERED_EVENT_BY_TAG:
@@ -174,9 +174,9 @@ public class StatisticInstance
                 }
                 else
                 {
-                    EnumUtils.TryParse(parameter, out GameDefinitionType gamType);
+                    EnumUtils.TryParse(parameter, out GameDefinitionType definitionType);
 
-                    value = DefinitionsHelper.GetAllGameDefinitions(gamType, false, true).Count(x => x.IsEncountered());
+                    value = DefinitionsHelper.GetAllGameDefinitions(definitionType, false, true).Count(x => x.IsEncountered());
                 }
 
                 break;
@@ -194,9 +194,9 @@ public class StatisticInstance
                 }
                 else
                 {
-                    EnumUtils.TryParse(parameter, out GameDefinitionType gamType);
+                    EnumUtils.TryParse(parameter, out GameDefinitionType definitionType);
 
-                    value = DefinitionsHelper.GetAllGameDefinitions(gamType, false, true).Count(x => x.IsEncountered() && !x.IsToBeExamined());
+                    value = DefinitionsHelper.GetAllGameDefinitions(definitionType, false, true).Count(x => x.IsEncountered() && !x.IsToBeExamined());
                 }
                 break;
             case StatisticType.C_PEDIA_ENCOUNTERED_EVENT_BY_TAG:
@@ -262,9 +262,9 @@ public class StatisticInstance
                 {
                     value = 0;
 
-                    foreach (MapTerrain building in Game.I.mapController.GetAllInnerTerrains())
+                    foreach (MapTerrain terrain in Game.I.mapController.GetAllInnerTerrains())
                     {
-                        if (string.Equals(building.Definition.UNIQUE_ENTITY_ID, parameter, StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(terrain.Definition.UNIQUE_ENTITY_ID, parameter, StringComparison.OrdinalIgnoreCase))
                         {
                             value++;
                         }
@@ -280,9 +280,9 @@ public class StatisticInstance
                 {
                     value = 0;
 
-                    foreach (Creature building in Game.I.creaturesHandler.GetAllAliveCreatures())
+                    foreach (Creature creature in Game.I.creaturesHandler.GetAllAliveCreatures())
                     {
-                        if (string.Equals(building.definition.UNIQUE_ENTITY_ID, parameter, StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(creature.definition.UNIQUE_ENTITY_ID, parameter, StringComparison.OrdinalIgnoreCase))
                         {
                             value++;
                         }
@@ -302,9 +302,9 @@ public class StatisticInstance
 
                     int val = 0;
 
-                    foreach (ResourceType type1 in matchingTypes)
+                    foreach (ResourceType resourceType in matchingTypes)
                     {
-                        val += Game.I.resourcesHandler.GetCurrentResourceValueForType(type1);
+                        val += Game.I.resourcesHandler.GetCurrentResourceValueForType(resourceType);
                     }
                     value = val;
                 }
@@ -316,9 +316,9 @@ public class StatisticInstance
                 {
                     value = 0;
 
-                    foreach (Pipo creat in Game.I.pipsHandler.GetAllAlivePips_NoAlloc())
+                    foreach (Pipo pip in Game.I.pipsHandler.GetAllAlivePips_NoAlloc())
                     {
-                        if (string.Equals(creat.definition.UNIQUE_ENTITY_ID, parameter, StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(pip.definition.UNIQUE_ENTITY_ID, parameter, StringComparison.OrdinalIgnoreCase))
                         {
                             value++;
                         }
