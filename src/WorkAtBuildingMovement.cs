@@ -319,15 +319,15 @@ public class WorkAtBuildingMovement : MovementBehaviour {
 
             // With another offset to go to, rerolls until the pick differs from the last one so the
             // worker visibly moves; a single offset would make this loop endless.
-            var rowf = workOffsets.ChooseOne();
+            var workOffset = workOffsets.ChooseOne();
             if(workOffsets.Length > 1 && workOffsets.Any(o => o != latestWorkOffset)) {
-                while(latestWorkOffset == rowf) {
-                    rowf = workOffsets.ChooseOne();
+                while(latestWorkOffset == workOffset) {
+                    workOffset = workOffsets.ChooseOne();
                 }
             }
-            latestWorkOffset = rowf;
+            latestWorkOffset = workOffset;
 
-            yield return GoTowardsPointCO(pip, workingBuilding.ApplyWorkOffset(rowf), 2f);
+            yield return GoTowardsPointCO(pip, workingBuilding.ApplyWorkOffset(workOffset), 2f);
             yield return WorkABitCO(pip, 0.5f);
         }
 
@@ -400,19 +400,19 @@ public class WorkAtBuildingMovement : MovementBehaviour {
 
         SetPhase(WorkAtBuildingPhase.Continue);
         while(Phase == WorkAtBuildingPhase.Continue) {
-            var row = workOffsets.ChooseOne();
+            var workOffset = workOffsets.ChooseOne();
             if(workOffsets.Length > 1 && workOffsets.Any(o => o != latestWorkOffset)) {
-                while(latestWorkOffset == row) {
-                    row = workOffsets.ChooseOne();
+                while(latestWorkOffset == workOffset) {
+                    workOffset = workOffsets.ChooseOne();
                 }
             }
-            latestWorkOffset = row;
+            latestWorkOffset = workOffset;
 
             if(!waitInterrupt) {
                 // With a single offset the worker walks there once and then stays put between work
                 // bouts.
                 if(!reachedOnce || workOffsets.Length > 1) {
-                    yield return GoTowardsPointCO(worker, workingBuilding.ApplyWorkOffset(row));
+                    yield return GoTowardsPointCO(worker, workingBuilding.ApplyWorkOffset(workOffset));
                 }
             }
             worker.LookTowards(workingBuilding.transform.position);
