@@ -132,9 +132,9 @@ public partial class StartSequenceGeneralAnimation : EventAnimation
     IEnumerator TriggerMiniAnimsCO(SSGAData data, StartSequenceGeneralAnimation ssga, bool skipAnimations = false)
     {
         var minis = GetComponentsInChildren<AbstractMiniAnimation>();
-        foreach (var min in minis)
+        foreach (var mini in minis)
         {
-            min.ssga = this;
+            mini.ssga = this;
         }
         // GetComponentsInChildren never returns null, so the null check never fails; only the
         // count decides the branch.

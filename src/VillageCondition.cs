@@ -81,15 +81,15 @@ public class VillageCondition
                 case GameDefinitionType.CSSDefinition:
                     // Only condition checked against the target; throws when the target is not a
                     // Creature.
-                    Creature c2 = target as Creature;
-                    return c2.HasSpecialState(condRef.GED
+                    Creature targetCreature = target as Creature;
+                    return targetCreature.HasSpecialState(condRef.GED
                                                 as CreatureSpecialStateDefinition);
                 case GameDefinitionType.LabelDefinition:
-                    List<Creature> cs2
+                    List<Creature> allCreatures
                         = Game.I.creaturesHandler.GetAllCreatures();
-                    for( int i = 0; i <cs2.Count; ++i)
+                    for( int i = 0; i <allCreatures.Count; ++i)
                     {
-                        Creature c = cs2[i];
+                        Creature c = allCreatures[i];
                         List<ParameterizedTrait> ptrCs = c.GetAllTraits();
                         for(int j=0; j<ptrCs.Count; ++j)
                         {
