@@ -1,6 +1,6 @@
 /// <summary>
-/// The game's input actions; StaticInput binds each to a key per input system. cameraPan is 18:
-/// CameraZoomer reads it back as (GameInput)18. COUNT sizes the binding arrays of OConfig.
+/// The game's input actions; StaticInput binds each to a key per input system. COUNT sizes the
+/// binding arrays of OConfig.
 /// </summary>
 public enum GameInput
 {

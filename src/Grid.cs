@@ -735,16 +735,15 @@ public class Grid : MonoSingleton<Grid>
 		{
 			// A failed search is cached as UNREACHABLE too, so asking again for a blocked pair
 			// skips the pathfinder.
-			int num2 = UNREACHABLE;
 			if (allowWater)
 			{
-				distanceCacheWater[key] = num2;
+				distanceCacheWater[key] = UNREACHABLE;
 			}
 			else
 			{
-				distanceCache[key] = num2;
+				distanceCache[key] = UNREACHABLE;
 			}
-			return num2;
+			return UNREACHABLE;
 		}
 		// The path list holds both the start and the target cells, so its step count is one less.
 		// A path of 3 cells is distance 2.
