@@ -145,10 +145,10 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		// empty tag never matches, and only the first match is cleared.
 		for (int j = 0; j < SSComponent.SpecialStates.Count; j++)
 		{
-			BuildingSpecialStateLogic buildingSpecialStateLogic2 = SSComponent.SpecialStates[j];
-			if (buildingSpecialStateLogic2.bssDef.overridenByTag != "" && string.Equals(buildingSpecialStateLogic2.bssDef.overridenByTag, bssDef.traitTag))
+			BuildingSpecialStateLogic existingState = SSComponent.SpecialStates[j];
+			if (existingState.bssDef.overridenByTag != "" && string.Equals(existingState.bssDef.overridenByTag, bssDef.traitTag))
 			{
-				overriddenState = buildingSpecialStateLogic2;
+				overriddenState = existingState;
 				break;
 			}
 		}
@@ -653,15 +653,15 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		{
 			for (int k = 0; k < SSComponent.SpecialStates.Count; k++)
 			{
-				BuildingSpecialStateLogic buildingSpecialStateLogic = SSComponent.SpecialStates[k];
+				BuildingSpecialStateLogic specialState = SSComponent.SpecialStates[k];
 				// Without a parameter definition every state counts; with one, only the matching
 				// state counts.
-				if (!(parameterDef != null) || !(buildingSpecialStateLogic.bssDef != parameterDef) )
+				if (!(parameterDef != null) || !(specialState.bssDef != parameterDef) )
 				{
 					// A state that is currently being cured by a CureBSS action adds no gems.
-					if (buildingSpecialStateLogic.bssDef.IsProducingScaleGems() && (!ActionChoice.HasAsCurrentAction(WorkAction.CureBSS) || ActionChoice.param != buildingSpecialStateLogic.bssDef.ID))
+					if (specialState.bssDef.IsProducingScaleGems() && (!ActionChoice.HasAsCurrentAction(WorkAction.CureBSS) || ActionChoice.param != specialState.bssDef.ID))
 					{
-						Resource producedScaleGem = buildingSpecialStateLogic.bssDef.producedScaleGem;
+						Resource producedScaleGem = specialState.bssDef.producedScaleGem;
 						if (Creature.GemFunc(producedScaleGem, gemFuncType))
 						{
 							total += producedScaleGem.max;
@@ -891,16 +891,16 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 		{
 			skipAbandoned = true;
 		}
-		bool flag3 = !skipAbandoned && TestAbandoned();
-		CheckAddSpecialState(flag3, Game.I.specialStatesHandler.AbandonedBSS);
+		bool abandoned = !skipAbandoned && TestAbandoned();
+		CheckAddSpecialState(abandoned, Game.I.specialStatesHandler.AbandonedBSS);
 		if (ALLOW_CHECK_FUTURE_ABANDONED)
 		{
 			// The static flag is raised only around this second test so that it checks the future
 			// outcome. The icon is set only when the building is not already abandoned.
 			CHECK_FOR_FUTURE_ABANDONED = true;
-			flag3 = !skipAbandoned && !flag3 && TestAbandoned();
+			abandoned = !skipAbandoned && !abandoned && TestAbandoned();
 			CHECK_FOR_FUTURE_ABANDONED = false;
-			if (flag3)
+			if (abandoned)
 			{
 				TemporaryStateIcon = Game.I.specialStatesHandler.AbandonedBSS.SpecificIcon;
 			}
