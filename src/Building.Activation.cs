@@ -13,7 +13,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
     /// <summary>
     /// Tries to free enough busy pips from other jobs so this building can run the given action.
     /// Pips already free count first, and each loop iteration frees at most one busy pip. The freed
-    /// pips are stored in the four parallel freed* lists, which stay index-aligned.
+    /// pips are stored in the four parallel freed* lists, index-aligned once freedPips' leading free
+    /// pips are skipped.
     /// </summary>
     public void TryForceRemovalFromJobs(WorkAction action, int param = 0)
     {
@@ -35,8 +36,8 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
         freedPips.Clear();
 
         // Pips that are already free are put into freedPips only so the busy-pip filter skips
-        // them. They have no matching entries in freedBuildings, so the second loop only reaches
-        // indices below freedBuildings.Count.
+        // them. They have no matching entries in freedBuildings, so the second loop reads freedPips
+        // past them.
         freedPips.AddRange(available);
 
         // Runs once for each missing worker. If no pip can be freed in an iteration, the loop
@@ -129,7 +130,7 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
             WorkAction freedAction = freedActions[i];
             int freedParam = freedParams[i];
 
-            Pipo originalFreePip = freedPips[i];
+            Pipo originalFreePip = freedPips[nAvailablePips + i];
             // Pips already claimed by this operation are excluded, so the same pip is never handed
             // to two buildings.
             List<Pipo> availability = Game.I.pipsHandler.GetWorkableFreePips(building, freedAction, freedParam).ToList();
@@ -154,10 +155,9 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
 
             if (hasEnoughPips)
             {
-                // This is safe because hasEnoughPips holds only when availability is non-empty or
-                // the remaining workers alone already meet the requirement. The second case is not
-                // guarded here.
-                Pipo newWorker = availability[0];
+                // hasEnoughPips also holds with no free pip when the remaining workers alone meet
+                // the requirement; then the taken pip leaves with no replacement.
+                Pipo newWorker = availability.FirstOrDefault();
 
                 if (VERBOSE_FORCE_REMOVAL){
                     Debug.LogError($"[FORCE] REPLACING FREE WORKER {originalFreePip} WITH {newWorker} TO {building.name} doing {freedAction}-{freedParam}");
@@ -166,15 +166,18 @@ public partial class Building : GameWorldElement, IGameplayElement, ISSTarget
                 // The taken pip is released first (alreadyChosenPip). After that the replacement is assigned on both the building
                 // side and the pip side.
                 building.FreeLastPipFromWorking(keepTools: false, alreadyChosenPip: originalFreePip);
-                building.TakeWorker(new ActionAssignment(freedAction, freedParam), newWorker, true);
-                newWorker.SetWorkingBuilding(building, freedAction, freedParam);
+                if (newWorker != null)
+                {
+                    building.TakeWorker(new ActionAssignment(freedAction, freedParam), newWorker, true);
+                    newWorker.SetWorkingBuilding(building, freedAction, freedParam);
+                }
 
                 // Special actions track their participant creatures, so the library has to be told
                 // about the changed worker set.
                 if (freedAction != WorkAction.Use)
                 {
                     var creatures = building.CurrentActionLogic.WorkerAndTargetCreatures;
-                    Game.I.specialCreatureActionLibrary.ChangeCreaturesInAssignment(this, creatures.ToArray());
+                    Game.I.specialCreatureActionLibrary.ChangeCreaturesInAssignment(building, creatures.ToArray());
                 }
             }
             else
