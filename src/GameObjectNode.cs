@@ -684,14 +684,11 @@ using Debug = UnityEngine.Debug;
                 matched = matched && buildingDefinition.Family == BuildingFamily.Production;
             }
 
-            // FullOrZero here zeroes output while the event is active, and otherwise leaves output
-            // unchanged. That is the reverse of the neighbour rules.
+            // FullOrZero keeps the output while the needed event is active (while the hated one is
+            // absent, inverted) and zeroes it otherwise, as the neighbour rules do.
             if (effectChoice == AffinityEffectChoice.FullOrZero)
             {
-                if (matched)
-                {
-                    return 0;
-                }
+                return matched != inverted ? value : 0;
             }
 
             // SingleMalus and MultiBonus fall through to the same bonus as SingleBonus.
