@@ -73,6 +73,12 @@ public class LoadingMessage : MessagePanel
     public void HideLoading()
     {
         StopAllCoroutines();
+        // Stopped before its appear opened it (or while it went out), the panel is not open and
+        // CloseMessageNoClear would leave it shown: it goes out here.
+        if (!IsOpen && IsShown())
+        {
+            MoveOutOfSightTop();
+        }
         CloseMessageNoClear();
         GameLoader.I.r.HideIt();
     }

@@ -20,5 +20,11 @@ public class StartTests
         Assert.NotNull(Game.I.elder);
         Assert.NotEmpty(Game.I.eventController.nextPredictionsList);
         Assert.Contains("NextDayButton", shown);
+
+        // A load that ends before its panel's first frame, as a fast one does, leaves the story unpaused.
+        Game.I.loadingMessage.ShowLoading("");
+        Game.I.loadingMessage.HideLoading();
+        session.Run("frames 30");
+        Assert.False(Game.I.IsPaused);
     }
 }
