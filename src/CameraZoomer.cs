@@ -431,15 +431,15 @@ public class CameraZoomer : GameVisualElement
     /// </summary>
     public IEnumerator ZoomToCO(Vector3 pos, bool forceMoveOnly = false)
     {
-        InternalZoomIn(pos, false);
+        InternalZoomIn(pos, false, forceMoveOnly);
         NewZoom(forceMoveOnly);
 
         yield return WaitForEndOfZoom();
     }
 
     /// <summary>
-    /// The target level is clamped so that ZOOM_IN stays ZOOM_IN. Only automatic calls jump from
-    /// zoomed out straight to zoomed in.
+    /// The target level is clamped so that ZOOM_IN stays ZOOM_IN. Only automatic zooms (not moves)
+    /// jump from zoomed out straight to zoomed in.
     /// </summary>
     private void ZoomInRefreshSizes(bool forceToInnerZoomLevel, bool moveOnly = false)
     {
@@ -451,7 +451,7 @@ public class CameraZoomer : GameVisualElement
         {
             orthoSizeTo = UnzoomedSize;
             orthoSizeFrom = ZoomedOutSize;
-            if (forceToInnerZoomLevel)
+            if (forceToInnerZoomLevel && !moveOnly)
             {
                 orthoSizeTo = ZoomedInSize;
                 to = ZOOM_IN;
@@ -517,7 +517,7 @@ public class CameraZoomer : GameVisualElement
 
     public void MoveFollow(Transform tr)
     {
-        InternalZoomFollow(tr);
+        InternalZoomFollow(tr, moveOnly: true);
         NewZoom(moveOnly: true);
     }
 
@@ -534,14 +534,14 @@ public class CameraZoomer : GameVisualElement
 
     public bool IsZoomFollowing => isZoomFollowing;
 
-    private void InternalZoomFollow(Transform tr)
+    private void InternalZoomFollow(Transform tr, bool moveOnly = false)
     {
         upToLimit = false;
         isZoomFollowing = true;
         zoomToTr = tr;
         zoomFrom = CameraPos;
         hasSnapped = false;
-        ZoomInRefreshSizes(forceToInnerZoomLevel: true);
+        ZoomInRefreshSizes(forceToInnerZoomLevel: true, moveOnly);
         DeleteCurrentZoomCO();
     }
 
@@ -600,7 +600,7 @@ public class CameraZoomer : GameVisualElement
 
     public IEnumerator ZoomFollowCO(Transform tr, bool forceMoveOnly = false, bool _upToLimit = false)
     {
-        InternalZoomFollow(tr);
+        InternalZoomFollow(tr, forceMoveOnly);
         upToLimit = _upToLimit;
         NewZoom(forceMoveOnly);
 
@@ -986,7 +986,7 @@ public class FloatOption
 
     public void SetOption(int option)
     {
-        value = option - min / (max - min);
+        value = (option - min) / (float)(max - min);
         onSet.Trigger();
     }
 

@@ -99,6 +99,22 @@ public class OptionsInputTests
     }
 
     /// <summary>
+    /// At the highest camera speed, a pan key moves the view at the configured panning speed.
+    /// </summary>
+    [Fact]
+    public void TheHighestCameraSpeedPansAtTheConfiguredSpeed()
+    {
+        using GameSession session = new GameSession();
+        session.Run("click BtnOptions", "click TabAccessibility", "click Option_pan_speed", "key RightArrow", "key RightArrow",
+            "key RightArrow", "key RightArrow", "key RightArrow", "key RightArrow", "click BtnApply", "key Escape");
+        session.NewGame();
+        session.Run("key E", "frames 30");
+        float x = Game.I.WorldPos.x;
+        session.Run("key D");
+        Assert.Equal(UnityEngine.Time.deltaTime * ViewGrid.PIXEL_SIZE * GConfig.I.panningSpeed, x - Game.I.WorldPos.x, 3);
+    }
+
+    /// <summary>
     /// The title, the slot menu and the new game menu by keys: the arrows and Return pick the title's credits (any other
     /// key goes on), Return plays, the arrows reach a difficulty and the start.
     /// </summary>
